@@ -1,0 +1,9 @@
+/// <summary>
+/// Empty response type; only the base fields are read from the reply.
+/// </summary>
+public class DeclineFriendResponse : BaseServerResponse
+{
+	public DeclineFriendResponse()
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace PirateKings.CloudAnalytics.EventTypes
+{
+    public class GameLoadedEvent : AbstractCloudAnalyticsEvent
+    {
+        public GameLoadedEvent() : base("Game_loaded")
+        {
+        }
+    }
+}

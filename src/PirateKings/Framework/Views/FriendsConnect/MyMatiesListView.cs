@@ -1,0 +1,11 @@
+using PirateKings.Assets.Scripts.GUI.VirtualItemList;
+
+namespace PirateKings.Framework.Views.FriendsConnect
+{
+    /// <summary>
+    /// Virtual list holding friend rows.
+    /// </summary>
+    public class MyMatiesListView : VirtualItemList<MyMatiesViewData>
+    {
+    }
+}

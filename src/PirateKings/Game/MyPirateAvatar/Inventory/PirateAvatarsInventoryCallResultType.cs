@@ -1,0 +1,16 @@
+namespace PirateKings.Game.MyPirateAvatar.Inventory
+{
+    /// <summary>
+    /// Outcome codes for inventory calls, delivered through callbacks.
+    /// </summary>
+    public enum PirateAvatarsInventoryCallResultType
+    {
+        Ok,
+        InventoryIsNotInitialized,
+        InventoryAlreadyLoaded,
+        CantFindAvatarInInventory,
+        ErrorUpdatingPlayerAvatarOnServer,
+        ErrorDownloadingBundle,
+        Canceled
+    }
+}

@@ -1,0 +1,7 @@
+using System;
+
+public class PromoNewsData
+{
+    public PromoType    Type;
+    public int          Amount;
+}
