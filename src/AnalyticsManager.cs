@@ -13,7 +13,6 @@ using UnityEngine;
 using Assets.Scripts.Web_Service;
 using Assets.Scripts.Web_Service.ServerObjects;
 using Assets.Scripts.Web_Service.ServerObjects.Responses;
-using ArabicSupport;
 
 public static class AnalyticsManager
 {

@@ -6,7 +6,6 @@ using MideRel;
 using MideRel.Extensions;
 using MideRel.Logs;
 using Newtonsoft.Json;
-using P31RestKit;
 using PirateKings.Assets.Scripts.Web_Service.ServerObjects.Requests;
 using PirateKings.Assets.Scripts.Web_Service.ServerObjects.Responses;
 using PirateKings.Web_Service.ServerObjects.Responses;

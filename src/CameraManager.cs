@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using MideRel;
 using MideRel.Audio;
-using uSequencer;
 using UnityEngine;
 using UnityEngine.UI;
 

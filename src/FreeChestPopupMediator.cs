@@ -14,7 +14,6 @@ using PirateKings.Assets.Scripts.Web_Service.ServerObjects.Responses.ChestPrize;
 using PirateKings.Framework.Signals.Popups;
 using PirateKings.Framework.Signals.Sound;
 using PirateKings.Framework.Signals.StealSuccessful;
-using Strange.Extensions.Command.Impl;
 
 /// <summary>
 /// Runs the free chest reward popup. It plays the reward effect with input locked, hands avatar

@@ -1,5 +1,4 @@
 using System;
-using com.datasect.activities;
 using MideRel;
 using MideRel.Extensions;
 using UnityEngine;

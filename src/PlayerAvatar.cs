@@ -7,7 +7,6 @@ using PirateKings.Assets.Scripts.Managers;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using Localization = I2.Loc.LocalizationManager;
-using AAdvantage;
 using MideRel.Extensions;
 
 

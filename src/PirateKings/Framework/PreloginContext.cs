@@ -1,6 +1,5 @@
 using Assets.Scripts.Web_Service;
 using MideRel;
-using ValterenMobileClientData;
 using PirateKings.Assets.Scripts.Framework.Mediators;
 using PirateKings.Assets.Scripts.Managers;
 using PirateKings.Framework;

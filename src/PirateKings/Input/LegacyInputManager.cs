@@ -5,7 +5,6 @@ using MideRel.Extensions;
 using MideRel.Implementations;
 using MideRel.Interfaces;
 using MideRel.Utils;
-using ModestTree;
 using PirateKingsConfigurationEditor;
 using UnityEngine;
 

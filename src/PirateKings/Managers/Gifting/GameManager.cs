@@ -12,7 +12,6 @@ using Fabric.Crashlytics;
 using MideRel;
 using MideRel.Extensions;
 using MideRel.Logs;
-using P31RestKit;
 using PirateKings.Assets.Scripts.Framework.DataTypes.Powerups;
 using PirateKings.CloudAnalytics.EventTypes;
 using PirateKings.Data.DataObjects.ServerResponseData;
