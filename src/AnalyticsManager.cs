@@ -57,6 +57,7 @@ public static class AnalyticsManager
         OutOfSpinsFbConnect,
         WatchVideo,
         Maties,
+        DailySpinCoin,
     }
 
     public enum MenuButtonTrigger

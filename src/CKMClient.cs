@@ -20,10 +20,8 @@ using Assets.Scripts.Web_Service.ServerObjects.Requests.DataObjects;
 using ClaimGiftRequest = PirateKings.Assets.Scripts.Web_Service.ServerObjects.Requests.ClaimGiftRequest;
 using ClaimGiftResponse = PirateKings.Assets.Scripts.Web_Service.ServerObjects.Responses.ClaimGiftResponse;
 using GetGiftDataRequest = PirateKings.Web_Service.ServerObjects.Requests.GetGiftDataRequest;
-using GetGiftDataResponse = PirateKings.Web_Service.ServerObjects.Responses.GetGiftDataResponse;
 using GetGiftsResponse = PirateKings.Web_Service.ServerObjects.Responses.GetGiftsResponse;
 using RemovePlayerRequest = PirateKings.Web_Service.ServerObjects.Requests.RemovePlayerRequest;
-using RemovePlayerResponse = PirateKings.Web_Service.ServerObjects.Responses.RemovePlayerResponse;
 using SendFourthShieldRequest = PirateKings.Assets.Scripts.Web_Service.ServerObjects.Requests.SendFourthShieldRequest;
 
 

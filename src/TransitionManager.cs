@@ -45,6 +45,9 @@ public class TransitionManager : JellySingleton<TransitionManager, TransitionMan
         Steal, // scout view of a certain island
         Attack, // viewing your friend's island
         ViewIsland,
+        Idle,
+        TransitionToMap,
+        None,
     };
     
     public enum TransitionTrigger

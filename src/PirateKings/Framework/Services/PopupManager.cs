@@ -4,7 +4,7 @@ using PirateKings.Framework.DataTypes;
 using PirateKings.Framework.Signals.Popups;
 using strange.extensions.injector.api;
 using strange.extensions.mediation.api;
-using PirateKings.GUI.Darkbackground.StrangeUguiDarkBackgrounds;
+using static PirateKings.GUI.Darkbackground.StrangeUguiDarkBackgrounds;
 
 namespace PirateKings.Framework.Services
 {
