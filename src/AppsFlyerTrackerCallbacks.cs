@@ -288,7 +288,7 @@ public class AppsFlyerTrackerCallbacks : MonoBehaviour
 
         JellyServiceLocator.TraceLogManager.WriteEntry("[AppsFlyerTrackerCallbacks] Sending rawAttributionData to server...", "Main");
 
-        var gameVersionStr = PirateKings.PirateKingsConfigurationEditor.PirateKingsClientMasterConfiguration.Instance.CurrentConfiguration.BuildGameVersionFormatted;
+        var gameVersionStr = PirateKingsConfigurationEditor.PirateKingsClientMasterConfiguration.Instance.CurrentConfiguration.BuildGameVersionFormatted;
         int gameVersion = 0;
 
         // The formatted build version must parse as a plain integer; if it does not, attribution

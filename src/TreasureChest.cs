@@ -1,7 +1,6 @@
 using System.Collections;
 using Assets.Scripts.Managers;
 using MideRel;
-using MideRel.JellyTween;
 using PirateKings.Input;
 using PirateKingsConfigurationEditor;
 using UnityEngine;

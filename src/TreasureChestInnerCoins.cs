@@ -1,5 +1,4 @@
 using MideRel;
-using MideRel.JellyTween;
 using UnityEngine;
 
 /// <summary>

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Text;
 using MideRel.ServerComms.GameServerComms;
 using MideRel.Utils;
+using MideRel.Extensions;
 using UnityEngine;
 
 namespace PirateKings.CloudAnalytics

@@ -141,7 +141,7 @@ namespace Assets.Scripts.Web_Service
             string functionName,
             byte[] postData,
             List<Action<T>> callbacks,
-            int retriesCount,
+            int retriesCount = 0,
             float timeoutDelay = 0f,
             params string[] parameters)
             where T : BaseServerResponse, new()

@@ -2,8 +2,8 @@ namespace PirateKings.Game.AutoSpin
 {
     using System;
     using Framework.DataTypes;
-    using MideRel;
-    using MideRel.Extensions;
+    using global::MideRel;
+    using global::MideRel.Extensions;
     using OsDetector;
     using UnityEngine;
 

@@ -348,7 +348,7 @@ public class GameManager : JellySingleton<GameManager, GameManager>
     private void RegisterCKRefresh()
     {
         CancelInvoke("RefreshTalviVo");
-        Invoke(RefreshTalviVo, TalviVoRefreshTimeSeconds);
+        this.Invoke(RefreshTalviVo, TalviVoRefreshTimeSeconds);
     }
 
     private void OnReceivedSpinResult(WheelSegmentEconomy resultEconomy)

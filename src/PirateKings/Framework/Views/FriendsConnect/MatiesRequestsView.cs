@@ -10,7 +10,7 @@ namespace PirateKings.Framework.Views.FriendsConnect
     using PirateKings.Assets.Scripts.GUI.Views;
     using PirateKings.Assets.Scripts.GUI.VirtualItemList;
 	using PirateKings.Assets.Scripts.Framework.Views.Friends;
-    using MideRel.Extensions;
+    using global::MideRel.Extensions;
 
 
     /// <summary>

@@ -13,7 +13,7 @@ namespace PirateKings.Framework.Views.FriendsConnect
 
     using PirateKings.Assets.Scripts.GUI.Views;
     using PirateKings.Assets.Scripts.GUI.VirtualItemList;
-    using MideRel.Extensions;
+    using global::MideRel.Extensions;
 	using PirateKings.Assets.Scripts.Framework.Views.Friends;
 
     /// <summary>

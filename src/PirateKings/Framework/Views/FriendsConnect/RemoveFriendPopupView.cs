@@ -7,7 +7,7 @@ namespace PirateKings.Framework.Views.FriendsConnect
     using UnityEngine.UI;
 
     using PirateKings.Utils;
-    using MideRel.Extensions;
+    using global::MideRel.Extensions;
 
 
     /// <summary>

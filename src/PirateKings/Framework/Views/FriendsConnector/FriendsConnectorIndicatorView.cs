@@ -6,7 +6,7 @@ namespace PirateKings.Framework.Views.FriendsConnector
 
     using strange.extensions.mediation.impl;
 
-    using MideRel.Extensions;
+    using global::MideRel.Extensions;
 
 
     /// <summary>

@@ -5,8 +5,8 @@ namespace PirateKings.Assets.Game.MyPirateAvatar.AnimationSequences
     using PirateKings.Chests;
     using Framework.DataTypes;
     using PirateKings.Game.MyPirateAvatar.DataTypes;
-    using MideRel;
-    using MideRel.Extensions;
+    using global::MideRel;
+    using global::MideRel.Extensions;
     using UnityEngine;
     using TMPro;
 

@@ -1,0 +1,12 @@
+/// <summary>
+/// Switches of the native Facebook extension; with no native side they are only remembered.
+/// </summary>
+public static class FBExtention
+{
+	public static bool IsFastSwitchEnabled { get; private set; }
+
+	public static void SetFastSwitch(bool isEnabled)
+	{
+		IsFastSwitchEnabled = isEnabled;
+	}
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// A list item that a search text can filter.
+/// </summary>
+public interface IFilterable
+{
+	bool IncludedInFilter(string filter);
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// The kind of goods a store item or purchase delivers.
+/// </summary>
+public enum InAppType
+{
+	Cash,
+	Spins,
+	SlotSpins,
+	Powerup,
+	SpecialOfferBundle,
+}

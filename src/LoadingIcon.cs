@@ -1,0 +1,45 @@
+using UnityEngine;
+
+/// <summary>
+/// The spinning icon shown while an island or a screen loads, with an optional percentage.
+/// </summary>
+public class LoadingIcon : MonoBehaviour
+{
+	private static LoadingIcon _instance;
+
+	[SerializeField] private GameObject _icon;
+	[SerializeField] private UnityEngine.UI.Text _percentText;
+
+	public static LoadingIcon Instance
+	{
+		get
+		{
+			if (_instance == null)
+				_instance = FindObjectOfType<LoadingIcon>();
+			return _instance;
+		}
+	}
+
+	public bool IsShown { get; private set; }
+
+	public void Show()
+	{
+		IsShown = true;
+		if (_icon != null)
+			_icon.SetActive(true);
+	}
+
+	public void ShowPercent(float progress)
+	{
+		Show();
+		if (_percentText != null)
+			_percentText.text = string.Format("{0:0}%", progress * 100f);
+	}
+
+	public void Hide()
+	{
+		IsShown = false;
+		if (_icon != null)
+			_icon.SetActive(false);
+	}
+}

@@ -1,0 +1,20 @@
+using System;
+
+namespace MideRel.Ioc
+{
+	/// <summary>
+	/// Container that maps source types to concrete types or instances.
+	/// </summary>
+	public interface IIocContainer
+	{
+		void Register<T, TConcrete>() where TConcrete : class, T;
+
+		void Register(Type sourceType, Type concreteType);
+
+		void Register<T, TConcrete>(TConcrete concreteInstance) where TConcrete : class, T;
+
+		T Get<T>();
+
+		void RegisterPropertyInjector(IPropertyInjector injector);
+	}
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Which store packages are on sale.
+/// </summary>
+public enum PremiumStoreSaleType
+{
+	None = 0,
+	Cash,
+	Spins,
+	CashSpins,
+}

@@ -1,0 +1,81 @@
+// Stand-in for StrangeIoC: the context's event dispatcher.
+using System.Collections.Generic;
+using strange.extensions.dispatcher.api;
+using strange.extensions.dispatcher.eventdispatcher.api;
+
+namespace strange.extensions.dispatcher.api
+{
+	public interface IDispatcher
+	{
+		void Dispatch(object eventType);
+	}
+}
+
+namespace strange.extensions.dispatcher.eventdispatcher.api
+{
+	public interface IEvent
+	{
+		object type { get; set; }
+		object target { get; set; }
+		object data { get; set; }
+	}
+
+	public delegate void EventCallback(IEvent payload);
+
+	public interface IEventDispatcher : IDispatcher
+	{
+		void AddListener(object eventType, EventCallback callback);
+		void RemoveListener(object eventType, EventCallback callback);
+	}
+}
+
+namespace strange.extensions.dispatcher.eventdispatcher.impl
+{
+	public class TmEvent : IEvent
+	{
+		public object type { get; set; }
+		public object target { get; set; }
+		public object data { get; set; }
+	}
+
+	public class EventDispatcher : IEventDispatcher
+	{
+		readonly Dictionary<object, List<EventCallback>> listeners = new Dictionary<object, List<EventCallback>>();
+
+		public void AddListener(object eventType, EventCallback callback)
+		{
+			List<EventCallback> list;
+			if (!listeners.TryGetValue(eventType, out list))
+			{
+				listeners[eventType] = list = new List<EventCallback>();
+			}
+			if (!list.Contains(callback))
+			{
+				list.Add(callback);
+			}
+		}
+
+		public void RemoveListener(object eventType, EventCallback callback)
+		{
+			List<EventCallback> list;
+			if (listeners.TryGetValue(eventType, out list))
+			{
+				list.Remove(callback);
+			}
+		}
+
+		public void Dispatch(object eventType)
+		{
+			List<EventCallback> list;
+			if (!listeners.TryGetValue(eventType, out list))
+			{
+				return;
+			}
+			var evt = new TmEvent { type = eventType, target = this };
+			foreach (var callback in list.ToArray())
+			{
+				callback(evt);
+			}
+		}
+	}
+}

@@ -1,0 +1,77 @@
+// Stand-in for the Unity engine (UnityEngine.EventSystems): the event system object, pointer event data and handler interfaces.
+namespace UnityEngine.EventSystems
+{
+	public abstract class UIBehaviour : MonoBehaviour
+	{
+		protected virtual void Awake() { }
+		protected virtual void OnEnable() { }
+		protected virtual void Start() { }
+		protected virtual void OnDisable() { }
+		protected virtual void OnDestroy() { }
+
+		public virtual bool IsActive() => isActiveAndEnabled;
+		public bool IsDestroyed() => this == null;
+	}
+
+	public class EventSystem : UIBehaviour
+	{
+		public static EventSystem current { get; set; }
+
+		public GameObject currentSelectedGameObject { get; private set; }
+
+		public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
+
+		protected override void OnEnable()
+		{
+			base.OnEnable();
+			current = this;
+		}
+	}
+
+	public class BaseEventData
+	{
+		public BaseEventData(EventSystem eventSystem) { this.eventSystem = eventSystem; }
+
+		public EventSystem eventSystem { get; }
+		public bool used { get; private set; }
+		public GameObject selectedObject { get; set; }
+
+		public void Use() => used = true;
+	}
+
+	public class PointerEventData : BaseEventData
+	{
+		public enum InputButton
+		{
+			Left,
+			Right,
+			Middle
+		}
+
+		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+
+		public Vector2 position { get; set; }
+		public Vector2 pressPosition { get; set; }
+		public Vector2 delta { get; set; }
+		public InputButton button { get; set; }
+		public int clickCount { get; set; }
+		public GameObject pointerPress { get; set; }
+	}
+
+	public interface IEventSystemHandler { }
+
+	public interface IPointerClickHandler : IEventSystemHandler
+	{
+		void OnPointerClick(PointerEventData eventData);
+	}
+
+	public interface IPointerDownHandler : IEventSystemHandler
+	{
+		void OnPointerDown(PointerEventData eventData);
+	}
+
+	public interface IPointerUpHandler : IEventSystemHandler
+	{
+		void OnPointerUp(PointerEventData eventData);
+	}
+}
