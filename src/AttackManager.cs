@@ -84,7 +84,7 @@ public class AttackManager : JellySingleton<AttackManager, AttackManager>
         // Gives the cannon load animation a short head start before the screen moves to the attack
         // state.
         yield return new WaitForSeconds(0.3f);
-        StartCoroutine(JellySingletonHolder<TransitionManager, TransitionManager>.Instance.TransitionTo(TransitionManager.TransitionState.Attack, actionTowardsNewState: OnReachedEnemyIsland));
+        StartCoroutine(JellySingletonHolder<TransitionManager, TransitionManager>.Instance.TransitionTo(TransitionManager.TransitionState.Attack, Callback: OnReachedEnemyIsland));
     }
 
     /// <summary>

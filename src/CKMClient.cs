@@ -12,15 +12,15 @@ using PirateKings.Web_Service.ServerObjects.Responses;
 using PirateKings.Web_Service.ServerObjects.Requests;
 using PirateKings.Framework.Services;
 using Assets.Scripts.Web_Service;
-using Assets.Scripts.Web_Service.DataObjects;
+using Web_Service.ServerObjects.DataObjects;
 using Assets.Scripts.Web_Service.ServerObjects;
 using Assets.Scripts.Web_Service.ServerObjects.Responses;
 using Assets.Scripts.Web_Service.ServerObjects.Requests;
-using Assets.Scripts.Web_Service.ServerObjects.Requests.DataObjects;
+using SendFriendInviteRequest = Web_Service.ServerObjects.Requests.SendFriendInviteRequest;
 using ClaimGiftRequest = PirateKings.Assets.Scripts.Web_Service.ServerObjects.Requests.ClaimGiftRequest;
 using ClaimGiftResponse = PirateKings.Assets.Scripts.Web_Service.ServerObjects.Responses.ClaimGiftResponse;
-using GetGiftDataRequest = PirateKings.Web_Service.ServerObjects.Requests.GetGiftDataRequest;
-using GetGiftsResponse = PirateKings.Web_Service.ServerObjects.Responses.GetGiftsResponse;
+using GetGiftDataRequest = Web_Service.ServerObjects.Requests.GetGiftDataRequest;
+using GetGiftsResponse = Web_Service.ServerObjects.Responses.GetGiftsResponse;
 using RemovePlayerRequest = PirateKings.Web_Service.ServerObjects.Requests.RemovePlayerRequest;
 using SendFourthShieldRequest = PirateKings.Assets.Scripts.Web_Service.ServerObjects.Requests.SendFourthShieldRequest;
 
@@ -527,7 +527,7 @@ public class CKMClient : IDisposable
 
 	public void GetGifts(Action<GetGiftsResponse> callback)
 	{
-		var request = new PirateKings.Web_Service.ServerObjects.Requests.GetGiftsRequest(SecretKey, SessionToken, BusinessToken);
+		var request = new Web_Service.ServerObjects.Requests.GetGiftsRequest(SecretKey, SessionToken, BusinessToken);
 		CoroutineService.StartCoroutine(ServerCommunicator.WebServiceCall("v3.6/gifting/getGifts", SerializeRequest(request),
 			GenerateCallbacksList<GetGiftsResponse>(GenericResponseHandler, callback)));
 	}
@@ -536,7 +536,7 @@ public class CKMClient : IDisposable
 	{
 		var request = new Web_Service.ServerObjects.Requests.SendGiftBoxRequest(giftId, players, SecretKey, SessionToken, BusinessToken);
 		CoroutineService.StartCoroutine(ServerCommunicator.WebServiceCall("v3.6/gifting/sendGiftBox", SerializeRequest(request),
-			GenerateCallbacksList<Web_Service.ServerObjects.Responses.SendGiftBoxResponse>(GenericResponseHandler, callback)));
+			GenerateCallbacksList<PirateKings.Web_Service.ServerObjects.Responses.SendGiftBoxResponse>(GenericResponseHandler, callback)));
 	}
 
 	public void ClaimGift(string giftId, Action<ClaimGiftResponse> callback)

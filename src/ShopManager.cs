@@ -246,7 +246,7 @@ public class ShopManager : JellySingleton<ShopManager, ShopManager>
             return false;
         }
 
-        if (response.ErrorCode == PirateKings.Framework.DataTypes.Connectivity.ServerResponseErrorCode.PlayerNotEnoughCash)
+        if (response.ErrorCode == ErrorCodeType.PlayerNotEnoughCash)
         {
             JellySingletonHolder<AudioManager, AudioManager>.Instance.PlayFX(AudioManager.SoundFXType.NotEnoughCash);
 

@@ -11,7 +11,7 @@ public class WheelAnimationManager : JellySingleton<IWheelAnimationManager, Whee
 	
 	public WheelAnimation Steal;
 	public SpinAnimation Spins;
-	public ShieldAnimation Shield;
+	[field: SerializeField] public ShieldAnimation Shield { get; set; }
 	
 	/// <summary>
 	/// Skipped when the game manager is not initialized, so Steal keeps its scene parent in that

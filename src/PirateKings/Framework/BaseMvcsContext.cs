@@ -26,6 +26,7 @@ namespace PirateKings.Framework
 		}
 
 		private readonly IList<Type> _disposableTypes = new List<Type>();
+		private readonly IList<IDisposable> _disposableInstances = new List<IDisposable>();
 
 		protected BaseMvcsContext(MonoBehaviour view) : base(view) { }
 		protected BaseMvcsContext(MonoBehaviour view, bool autoMapping) : base(view, autoMapping) { }
@@ -63,6 +64,14 @@ namespace PirateKings.Framework
 		}
 
 		/// <summary>
+		/// An instance bound by value is disposed itself when the context is removed.
+		/// </summary>
+		public void AddToDisposablesList(IDisposable instance)
+		{
+			_disposableInstances.Add(instance);
+		}
+
+		/// <summary>
 		/// Disposal runs after the base removal. A type that cannot be resolved is logged as a
 		/// warning, so the other types are still disposed.
 		/// </summary>
@@ -90,6 +99,11 @@ namespace PirateKings.Framework
 			// The list is cleared so that removing the context again does not dispose anything a
 			// second time.
 			_disposableTypes.Clear();
+			foreach (var instance in _disposableInstances)
+			{
+				instance.Dispose();
+			}
+			_disposableInstances.Clear();
 		}
 
 		protected override void addCoreComponents()

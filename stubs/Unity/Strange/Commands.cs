@@ -11,7 +11,6 @@ namespace strange.extensions.command.api
 	public interface ICommandBinding
 	{
 		ICommandBinding To<T>();
-		ICommandBinding To(Type type);
 		/// <summary>Runs the commands one after another; a retained one holds the next until Release, Fail stops the rest.</summary>
 		ICommandBinding InSequence();
 	}

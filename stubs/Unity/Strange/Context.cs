@@ -82,7 +82,14 @@ namespace strange.extensions.context.impl
 			started = true;
 			foreach (var view in pendingViews.ToArray())
 			{
-				mediate(view);
+				try
+				{
+					mediate(view);
+				}
+				catch (System.Exception e)
+				{
+					Debug.LogException(e);
+				}
 			}
 			pendingViews.Clear();
 			if (autoLaunch)

@@ -15,9 +15,7 @@ namespace strange.extensions.dispatcher.eventdispatcher.api
 {
 	public interface IEvent
 	{
-		object type { get; set; }
-		object target { get; set; }
-		object data { get; set; }
+		object type { get; }
 	}
 
 	public delegate void EventCallback(IEvent payload);
@@ -34,8 +32,6 @@ namespace strange.extensions.dispatcher.eventdispatcher.impl
 	public class TmEvent : IEvent
 	{
 		public object type { get; set; }
-		public object target { get; set; }
-		public object data { get; set; }
 	}
 
 	public class EventDispatcher : IEventDispatcher
@@ -71,7 +67,7 @@ namespace strange.extensions.dispatcher.eventdispatcher.impl
 			{
 				return;
 			}
-			var evt = new TmEvent { type = eventType, target = this };
+			var evt = new TmEvent { type = eventType };
 			foreach (var callback in list.ToArray())
 			{
 				callback(evt);

@@ -28,7 +28,6 @@ namespace strange.extensions.injector.api
 	public interface IInjectionBinding
 	{
 		IInjectionBinding To<T>();
-		IInjectionBinding To(Type type);
 		IInjectionBinding ToValue(object value);
 		IInjectionBinding ToSingleton();
 		IInjectionBinding ToName(object name);
@@ -40,14 +39,10 @@ namespace strange.extensions.injector.api
 		IInjectionBinding Bind<T>();
 		IInjectionBinding Bind(Type type);
 		void Unbind<T>();
-		void Unbind(Type type, object name = null);
-		IInjectionBinding GetBinding(Type type, object name = null);
+		IInjectionBinding GetBinding(Type type);
 		T GetInstance<T>();
 		T GetInstance<T>(object name);
 		object GetInstance(Type type);
-		object GetInstance(Type type, object name);
-		/// <summary>Fills the [Inject] members of an existing object and runs its [PostConstruct] methods.</summary>
-		object Inject(object target);
 	}
 
 	public interface ICrossContextInjectionBinder : IInjectionBinder
@@ -129,17 +124,17 @@ namespace strange.extensions.injector.impl
 		public void Unbind<T>() { Unbind(typeof(T)); }
 
 		/// <summary>Removes the binding here and in the shared cross-context binder.</summary>
-		public void Unbind(Type type, object name = null)
+		public void Unbind(Type type)
 		{
-			bindings.Remove((type, name));
+			bindings.Remove((type, null));
 			var shared = CrossContextBinder as CrossContextInjectionBinder;
 			if (shared != null && shared != this)
 			{
-				shared.bindings.Remove((type, name));
+				shared.bindings.Remove((type, null));
 			}
 		}
 
-		public IInjectionBinding GetBinding(Type type, object name = null) { return Find(type, name); }
+		public IInjectionBinding GetBinding(Type type) { return Find(type, null); }
 
 		internal InjectionBinding Find(Type type, object name)
 		{
@@ -156,7 +151,7 @@ namespace strange.extensions.injector.impl
 		public T GetInstance<T>(object name) { return (T)GetInstance(typeof(T), name); }
 		public object GetInstance(Type type) { return GetInstance(type, null); }
 
-		public object GetInstance(Type type, object name)
+		internal object GetInstance(Type type, object name)
 		{
 			var b = Find(type, name);
 			if (b == null)
@@ -215,9 +210,8 @@ namespace strange.extensions.injector.impl
 			return b.value;
 		}
 
-		public object Inject(object target) { return Inject(target, null); }
-
-		internal object Inject(object target, IDictionary<Type, object> extra)
+		/// <summary>Fills the [Inject] members of an existing object, then runs its [PostConstruct] methods.</summary>
+		internal object Inject(object target, IDictionary<Type, object> extra = null)
 		{
 			var info = TypeInfo.Of(target.GetType());
 			foreach (var m in info.members)

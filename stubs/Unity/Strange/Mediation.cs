@@ -14,13 +14,11 @@ namespace strange.extensions.mediation.api
 	public interface IMediationBinding
 	{
 		IMediationBinding To<T>();
-		IMediationBinding To(Type type);
 	}
 
 	public interface IMediationBinder
 	{
 		IMediationBinding Bind<T>();
-		IMediationBinding Bind(Type viewType);
 		/// <summary>Injects the view, then adds, injects and registers its bound mediators.</summary>
 		void Mediate(View view);
 	}

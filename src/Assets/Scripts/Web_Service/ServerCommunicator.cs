@@ -6,7 +6,6 @@ namespace Assets.Scripts.Web_Service
     using System.Text;
 
     using MideRel.Extensions;
-    using Framework.Services;
     using UnityEngine;
 
     using global::Web_Service.ServerObjects;

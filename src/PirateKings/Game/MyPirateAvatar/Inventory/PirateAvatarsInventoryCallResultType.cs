@@ -6,6 +6,7 @@ namespace PirateKings.Game.MyPirateAvatar.Inventory
     public enum PirateAvatarsInventoryCallResultType
     {
         Ok,
+        Success = Ok,
         InventoryIsNotInitialized,
         InventoryAlreadyLoaded,
         CantFindAvatarInInventory,

@@ -3,7 +3,7 @@ namespace PirateKings.Assets.Game.MyPirateAvatar.AnimationSequences
     using System;
     using System.Collections;
     using PirateKings.Chests;
-    using Framework.DataTypes;
+    using PirateKings.Framework.DataTypes;
     using PirateKings.Game.MyPirateAvatar.DataTypes;
     using global::MideRel;
     using global::MideRel.Extensions;

@@ -1,0 +1,88 @@
+// The start: runs the game with its server stand-in and plays typed lines from standard input (touch NAME, wait SECONDS, quit).
+using System;
+using System.Collections.Concurrent;
+using System.Globalization;
+using System.IO;
+using System.Threading;
+using UnityEngine;
+
+public static class Program
+{
+	// Settings (environment): GAME_SERVER_ADDRESS, when set, is an already running server (e.g. another
+	// player's host or `dotnet run --project stubs/GameServer`), so two players share one server; otherwise
+	// a server stand-in starts in-process on a free loopback port. GAME_DATA_DIR is the player's saved
+	// data folder (default .gamedata), so a second run logs in as the same player.
+	public static void Main()
+	{
+		GameServer.Server server = null;
+		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_SERVER_ADDRESS")))
+		{
+			server = new GameServer.Server();
+			server.Start(0);
+			Environment.SetEnvironmentVariable("GAME_SERVER_ADDRESS", server.BaseAddress.TrimEnd('/'));
+		}
+		Application.platform = RuntimePlatform.Android;
+		Application.persistentDataPath = Path.GetFullPath(Environment.GetEnvironmentVariable("GAME_DATA_DIR") ?? ".gamedata");
+		GameScenes.Register();
+		EngineHost.LoadScene(0);
+
+		var lines = new BlockingCollection<string>();
+		var reader = new Thread(() =>
+		{
+			string line;
+			while ((line = Console.ReadLine()) != null)
+				lines.Add(line);
+			lines.CompleteAdding();
+		});
+		reader.IsBackground = true;
+		reader.Start();
+
+		// Frames keep running; a line is taken between frames once the previous tap has been delivered.
+		while (!EngineHost.QuitRequested)
+		{
+			EngineHost.RunUntil(() => EngineHost.QuitRequested || Input.Idle && (lines.Count > 0 || lines.IsCompleted), 0.5f);
+			if (EngineHost.QuitRequested || !Input.Idle)
+				continue;
+			if (lines.TryTake(out var text))
+				Handle(text.Trim());
+			else if (lines.IsCompleted)
+			{
+				EngineHost.RunFor(2f);
+				break;
+			}
+		}
+		EngineHost.SendToAll("OnApplicationQuit");
+		server?.Stop();
+	}
+
+	static void Handle(string line)
+	{
+		var space = line.IndexOf(' ');
+		var verb = space < 0 ? line : line.Substring(0, space);
+		var arg = space < 0 ? "" : line.Substring(space + 1).Trim();
+		switch (verb)
+		{
+			case "touch":
+				var target = EngineHost.FindByName(arg);
+				if (target == null)
+					Debug.Log("touch: no object " + arg);
+				else
+					Input.Tap(target);
+				break;
+			case "wait":
+				if (float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out var seconds))
+					EngineHost.RunFor(seconds);
+				else
+					Debug.Log("wait: not a number of seconds: " + arg);
+				break;
+			case "quit":
+				EngineHost.QuitRequested = true;
+				break;
+			case "":
+				break;
+			default:
+				Debug.Log("unknown command: " + line + " (touch NAME, wait SECONDS, quit)");
+				break;
+		}
+	}
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// A popup button whose label the popup sets for each message (confirm, cancel, connect...).
+/// </summary>
+public class DynamicButton : UIButton
+{
+	public exSpriteFont Label;
+
+	public void SetText(string text)
+	{
+		if (Label != null)
+		{
+			Label.text = text;
+		}
+	}
+}

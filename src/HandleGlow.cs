@@ -1,0 +1,19 @@
+using UnityEngine;
+
+/// <summary>
+/// The glow on the slot machine's handle that invites a pull while tokens remain.
+/// </summary>
+public class HandleGlow : MonoBehaviour
+{
+	public bool IsVisible { get; private set; }
+
+	public void SetHandleGlowVisibility(bool visible)
+	{
+		IsVisible = visible;
+		var glow = GetComponent<Renderer>();
+		if (glow != null)
+		{
+			glow.enabled = visible;
+		}
+	}
+}

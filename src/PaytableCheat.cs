@@ -1,0 +1,34 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Debug buttons on the prize table: each one makes the next spin land on its slot (through
+/// Wheel.Cheat, sent only when the game allows cheats). Cleared by DisableCheat.
+/// </summary>
+public class PaytableCheat : MonoBehaviour
+{
+	public List<GameObject> CheatButtons = new List<GameObject>();
+
+	/// <summary>
+	/// Called with the slot index of the pressed cheat button.
+	/// </summary>
+	public void SetCheatSlot(int slotId)
+	{
+		Wheel wheel = Wheel.Instance as Wheel;
+		if (wheel == null)
+		{
+			return;
+		}
+		wheel.Cheat = slotId;
+		Debugger.Log("Paytable cheat: next spin lands on slot " + slotId);
+	}
+
+	public void DisableCheat()
+	{
+		Wheel wheel = Wheel.Instance as Wheel;
+		if (wheel != null)
+		{
+			wheel.Cheat = Wheel.WHEEL_CHEAT_DISABLED;
+		}
+	}
+}

@@ -1,0 +1,25 @@
+using System.Collections;
+
+/// <summary>
+/// The raid screen's top bar (pinned while the player picks one of the three islands).
+/// </summary>
+public class StealMenu : JellySingleton<StealMenu, StealMenu>, ITopMenuContentLegacy
+{
+	public bool IsOpen { get; private set; }
+
+	public IEnumerator Show()
+	{
+		IsOpen = true;
+		yield return StartCoroutine(TopMenu.Instance.Show(this, null, false, null, true));
+	}
+
+	public void Hide()
+	{
+		IsOpen = false;
+	}
+
+	public void Reset()
+	{
+		IsOpen = false;
+	}
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// The wheel's win animations.
+/// </summary>
+public enum WheelAnimationType
+{
+	Steal,
+	Spins,
+	Shield
+}
