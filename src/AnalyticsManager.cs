@@ -6,6 +6,7 @@ using MideRel.Extensions;
 using PirateKings;
 using PirateKings.Assets.Scripts.Framework.DataTypes.Powerups;
 using PirateKings.Framework.Services;
+using PirateKings.Framework.DataTypes;
 using PirateKings.Managers;
 using PirateKings.Managers.Analytics;
 using PirateKingsConfigurationEditor;

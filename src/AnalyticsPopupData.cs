@@ -1,13 +1,8 @@
 using MideRel;
 using MideRel.Logs;
-using MideRel.Services;
-using MideRel.Services.Interfaces.View;
 using MideRel.Utils.JBMonoHelper;
 using PirateKings.Framework.Services;
-using PirateKings.Framework.Services.Interfaces;
 using PirateKings.Managers.Analytics;
-using PirateKings.Network.Commands;
-using PirateKings.Network.Commands.DTO_Objects.Player;
 using UnityEngine;
 using Web_Service.ServerObjects;
 

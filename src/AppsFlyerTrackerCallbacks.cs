@@ -1,17 +1,12 @@
 using System.Collections;
 using System.Collections.Generic;
-using Assets.Scripts.Client.Controllers.Network;
 using MideRel;
 using MideRel.Extensions;
 
-using MideRel.Network.Requests;
 using PirateKings.Framework.Services;
 using UnityEngine;
 using Assets.Scripts.Web_Service.ServerObjects;
-using ServerObjects.Analytics;
 using Debug = Assets.Utils.Debug;
-using PirateKing.Client.Services.App.Interfaces;
-using PirateKings.Client.Controllers.Network.Requests;
 using PirateKings;
 using PirateKings.Managers.Helpers;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using MideRel.Textures;
-using JBUnity.Socials;
 
 /// <summary>
 /// Holds precomputed UV rects for flag and avatar cells in 4-column, 5-row atlases, each cell 0.25

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using MideRel;
-using MideRel.Audio;
 using UnityEngine;
 using UnityEngine.UI;
 

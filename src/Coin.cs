@@ -10,6 +10,9 @@ public class Coin : MonoBehaviour
 	public string InsertAnimationName = "Insert Coin";
 	public float InsertTime = 0.5f;
 
+	private Vector3 _restPosition;
+	private bool _didStoreRest;
+
 	public bool IsInserted { get; private set; }
 
 	public float GetAnimationLength()
@@ -22,6 +25,8 @@ public class Coin : MonoBehaviour
 	/// </summary>
 	public IEnumerator InsertCoin()
 	{
+		_restPosition = transform.localPosition;
+		_didStoreRest = true;
 		var animation = GetComponent<Animation>();
 		if (animation != null)
 		{
@@ -34,5 +39,18 @@ public class Coin : MonoBehaviour
 		{
 			gameObject.SetActive(false);
 		}
+	}
+
+	/// <summary>
+	/// Puts a coin left in the slot back where it was, ready to insert again.
+	/// </summary>
+	public void ResetState()
+	{
+		IsInserted = false;
+		if (_didStoreRest)
+		{
+			transform.localPosition = _restPosition;
+		}
+		gameObject.SetActive(true);
 	}
 }

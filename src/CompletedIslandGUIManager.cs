@@ -2,11 +2,6 @@ using MideRel.Utils;
 using UnityEngine;
 using Assets.Scripts.Web_Service;
 using I2.Loc;
-using MideRel.Log;
-using MideRel.Timing;
-using PirateKings.Assets.Scripts.GUI.Demos.ControllerRelatedHackDeleteMeLater;
-using PirateKings.Framework.Extensions;
-using PirateKings.Framework.Localization;
 using MideRel;
 
 public class CompletedIslandGUIManager : JellySingleton<CompletedIslandGUIManager, CompletedIslandGUIManager>

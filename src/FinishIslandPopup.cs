@@ -1,5 +1,4 @@
 using MideRel;
-using PirateKings.Text;
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using Assets.Framework.Signals.ArtifactUpgrade;
 using MideRel;
 using PirateKings.Assets.Scripts.Framework.DataTypes.Treasure;
 using PirateKings.Framework.DataTypes;
@@ -9,11 +8,7 @@ using PirateKings.GUI.Darkbackground;
 using PirateKings.Framework.Services;
 using PirateKings.GUI.Popups;
 using PirateKings.Input;
-using PirateKings.Sound;
-using PirateKings.Assets.Scripts.Web_Service.ServerObjects.Responses.ChestPrize;
 using PirateKings.Framework.Signals.Popups;
-using PirateKings.Framework.Signals.Sound;
-using PirateKings.Framework.Signals.StealSuccessful;
 
 /// <summary>
 /// Runs the free chest reward popup. It plays the reward effect with input locked, hands avatar

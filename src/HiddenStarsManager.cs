@@ -1,5 +1,3 @@
-using MideRel.Save;
-using MideRel.Save.Interfaces;
 using UnityEngine;
 
 public static class HiddenStarsManager

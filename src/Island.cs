@@ -494,7 +494,7 @@ public class Island : MonoBehaviour
 
 	#region Owner and effects
 
-	public void ShowAvatar(SimplePlayer owner, bool isTalviVo, bool showName)
+	public void ShowAvatar(SimplePlayer owner, bool isTalviVo, bool showName = true)
 	{
 		if (Avatar != null && owner != null)
 		{

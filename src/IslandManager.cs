@@ -1,8 +1,6 @@
 using System.Collections;
-using Assets.Scripts.Utils.Audio;
 using Assets.Scripts.Web_Service.ServerObjects;
 using MideRel;
-using PirateKings.GameMath;
 using PirateKings.Input;
 using PirateKings.Managers.IncentiveManager;
 using UnityEngine;

@@ -6,7 +6,6 @@ using PirateKings.AssetBundleManagment.IslandAssetBundlePackages;
 using PirateKings.Framework.Services;
 using PirateKings.GUI;
 using PirateKings.Input;
-using PirateKings.ResourceManagment;
 using tk2dRuntime;
 using UnityEngine;
 

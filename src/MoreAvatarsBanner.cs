@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Assets.Scripts.Components.GameplayCore;
 using Assets.Scripts.Web_Service.ServerObjects.Responses;
 using MideRel;
 using MideRel.Extensions;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using MideRel;
 using MideRel.Extensions;
-using MideRel.Manager;
 using PirateKings.Assets.Scripts.Framework.DataTypes.Powerups;
 using PirateKings.Game.Events;
 using UnityEngine;

@@ -9,7 +9,6 @@ using PirateKings.Managers.Caching;
 using PirateKings.Managers.Analytics;
 using PirateKings.Managers.Helpers;
 using UnityEngine.SceneManagement;
-using PirateKings.Sponsorpay;
 using PirateKings.Game.MyPirateAvatar.Config;
 using PirateKingsConfigurationEditor;
 using UniRx;

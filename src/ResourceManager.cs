@@ -5,7 +5,6 @@ using MideRel.DownloadableContent;
 using MideRel.DownloadableContent.Data;
 using MideRel.DownloadableContent.Interfaces;
 using MideRel.Extensions;
-using MideRel.Events;
 using MideRel.Utils;
 using System.Collections.Generic;
 using PirateKings.Assets.Scripts.Managers.AssetBundleManagment;

@@ -12,8 +12,6 @@ using PirateKings.InAppPurchase;
 using PirateKings.Input;
 
 using MideRel;
-using PirateKings.Framework.DataTypes.Audio;
-using PirateKings.Framework.DataTypes.Analytics.Events;
 
 using UnityEngine;
 

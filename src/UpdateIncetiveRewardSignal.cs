@@ -1,3 +1,4 @@
+using PirateKings.Assets.Scripts.Framework.DataTypes.Treasure;
 using strange.extensions.signal.impl;
 
 // ReSharper disable once CheckNamespace - Backward Compatability, being accessed by code, this is a legacy signal

@@ -1,5 +1,4 @@
 using MideRel.Logs;
-using MideRel.Services;
 
 
 /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Text;
-using MideRel.ServerComms.GameServerComms;
 using MideRel.Utils;
 using MideRel.Extensions;
 using UnityEngine;

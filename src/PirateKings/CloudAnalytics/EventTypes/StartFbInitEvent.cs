@@ -1,4 +1,3 @@
-using Fabric.Ironbeast;
 
 namespace PirateKings.CloudAnalytics.EventTypes
 {

@@ -1,7 +1,6 @@
 using Assets.Scripts.Web_Service.ServerObjects.Responses;
 using PirateKings.Assets.Scripts.Framework.DataTypes.Treasure;
 using PirateKings.Assets.Scripts.Web_Service.ServerObjects.Responses;
-using PirateKings.Assets.Scripts.Web_Service.ServerObjects.Responses.ChestPrize;
 using PirateKings.Framework.Signals.IncentiveReward;
 using UnityEngine;
 

@@ -60,7 +60,7 @@ namespace PirateKings.Framework.Mediators
 			}
 
 			_isClosed = true;
-			Debug.Log("Popup closed: " + PopupData.PopupName);
+			UnityEngine.Debug.Log("Popup closed: " + PopupData.PopupName);
 			if (view != null)
 			{
 				Destroy(view.gameObject);

@@ -67,10 +67,10 @@ namespace PirateKings.Framework.Views
 
 			if (data.PrefabObject.GetComponent<View>() == null)
 			{
-				Debug.LogWarning("No popup prefab with a view is registered for " + popupName);
+				UnityEngine.Debug.LogWarning("No popup prefab with a view is registered for " + popupName);
 			}
 
-			Debug.Log("Popup opened: " + popupName);
+			UnityEngine.Debug.Log("Popup opened: " + popupName);
 			return data;
 		}
 
@@ -112,7 +112,7 @@ namespace PirateKings.Framework.Views
 			}
 
 			SetActive(_textMessage, true);
-			Debug.Log("Message: " + message);
+			UnityEngine.Debug.Log("Message: " + message);
 		}
 
 		public void HideTextMessage()

@@ -1,6 +1,4 @@
 using MideRel.Extensions;
-using PirateKings.Game.IAP;
-using PirateKings.Game.Notifications;
 using PirateKings.GUI.Button;
 using TMPro;
 using UnityEngine;

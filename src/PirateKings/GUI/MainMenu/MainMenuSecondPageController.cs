@@ -1,6 +1,4 @@
 using MideRel.Extensions;
-using PirateKings.Game.IAP;
-using PirateKings.Game.Player;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

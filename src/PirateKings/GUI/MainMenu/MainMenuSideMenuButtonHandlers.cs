@@ -7,7 +7,6 @@ namespace PirateKings.GUI.MainMenu
     using PirateKings.Framework.DataTypes;
     using PirateKings.Framework.Signals.ShareGame;
     using PirateKings.Managers.Analytics;
-    using PirateKings.Sound;
     using UnityEngine;
 
     /// <summary>

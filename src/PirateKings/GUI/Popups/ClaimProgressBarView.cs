@@ -1,7 +1,6 @@
 using System;
 using MideRel.Extensions;
 using PirateKings.Framework.Behaviours;
-using PirateKings.GUI.Helpers;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

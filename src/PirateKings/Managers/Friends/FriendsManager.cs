@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Web_Service.ServerObjects.Responses;
-using JellyFramework;
 using MideRel.Extensions;
 using Newtonsoft.Json;
 using PirateKings.Assets.Scripts.Web_Service.ServerObjects.Requests;
@@ -11,7 +10,6 @@ using PirateKings.Framework.Services;
 using PirateKings.Web_Service.ServerObjects.Responses;
 using UniRx;
 using UnityEngine;
-using Utils.Property;
 
 namespace PirateKings.Managers.Friends 
 {

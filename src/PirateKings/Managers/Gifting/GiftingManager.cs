@@ -6,7 +6,6 @@ using System.Linq;
 using MideRel;
 using MideRel.Extensions;
 using MideRel.Logs;
-using MideRel.Services.ConnectionService;
 using PirateKings.Framework.Signals.Gifting;
 using PirateKings.Game.Events;
 using PirateKings.Managers.Friends;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using PirateKings.Assets.Scripts.Web_Service.ServerObjects;
-using PirateKings.Assets.Web_Service.Handlers.Responses;
 using PirateKings.Framework.DataTypes;
 using UnityEngine;
 using Assets.Scripts.Web_Service.ServerObjects.Responses;

@@ -2,10 +2,8 @@
 
 using System;
 using System.Text;
-using Assets.Scripts.ServerApi;
 using MideRel.Extensions;
 using MideRel.Logs;
-using MideRel.Services.ConnectionService;
 
 #endregion
 

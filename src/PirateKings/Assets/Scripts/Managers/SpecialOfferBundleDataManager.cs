@@ -3,11 +3,8 @@ using System.Text;
 using System.Collections;
 using System.Collections.Generic;
 
-using PirateKings.Assets.Scripts.DataTypes;
 using PirateKings.Facebook.Responses.DataTypes;
 using PirateKings.Framework.Services;
-using PirateKings.GUI.Backgrounds;
-using PirateKings.Framework.DataTypes.Math;
 using PirateKings.Framework.DataTypes.Store;
 
 using MideRel;

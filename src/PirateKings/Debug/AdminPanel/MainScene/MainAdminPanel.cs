@@ -1,11 +1,7 @@
 using System.Collections.Generic;
-using Assets.Scripts.Config;
-using Assets.Scripts.GUI.Panels;
 using Assets.Scripts.Managers;
-using Assets.Scripts.Utils.Debugging;
 using Facebook.Unity;
 using MideRel;
-using MideRel.External_Pluggins;
 using MideRel.Facebook.DataTypes.SdkCallResults;
 using PirateKings.Debug.AdminPanel.Common;
 using PirateKings.Framework.DataTypes;

@@ -6,7 +6,6 @@ namespace PirateKings.Framework.Commands.Gifting
     using PirateKings.Game.Events;
     using PirateKings.Managers;
     using PirateKings.Managers.Gifting;
-    using PirateKings.Sounds;
     using strange.extensions.command.impl;
     using global::Web_Service.ServerObjects.Requests;
     using global::Web_Service.ServerObjects.Responses;

@@ -1,3 +1,4 @@
+using PirateKings.Assets.Scripts.Framework.DataTypes.Treasure;
 using strange.extensions.command.impl;
 using PirateKings.Framework.Signals.IncentiveReward;
 using PirateKings.Managers.IncentiveManager;

@@ -3,7 +3,7 @@ using MideRel;
 using MideRel.Extensions;
 using PirateKings.Framework.DataTypes;
 using PirateKings.Framework.Services;
-using PirateKings.GUI.Darkbackground.StrangeUguiDarkBackgrounds;
+using static PirateKings.GUI.Darkbackground.StrangeUguiDarkBackgrounds;
 using System;
 using UnityEngine;
 using PirateKings.Input;
@@ -273,7 +273,7 @@ namespace PirateKings.Framework.Commands.Popups
 
         void DisplayLoadingBackground()
         {
-            PopupManager.ShowBackground(BackgroundType.PromoPopupBackground, showTapToClose: true, isPopupUnderlay: false);
+            PopupManager.ShowBackground(BackgroundType.PromoPopupBackground, true, false);
             PopupManager.ShowLoader();
 
             BackgroundClickedSignal.AddListener(OnBackgroundClicked);

@@ -1,6 +1,4 @@
-using PirateKings.Assets.Scripts.Managers.DevHelpers;
 using PirateKings.Framework.DataTypes;
-using PirateKings.Framework.Managers;
 using PirateKings.Framework.Services;
 using PirateKings.Framework.Signals.ShareGame;
 using PirateKings.Managers.Language;

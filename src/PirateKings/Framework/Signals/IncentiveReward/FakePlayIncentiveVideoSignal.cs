@@ -1,3 +1,4 @@
+using PirateKings.Assets.Scripts.Framework.DataTypes.Treasure;
 using PirateKings.Managers.Analytics;
 using strange.extensions.signal.impl;
 

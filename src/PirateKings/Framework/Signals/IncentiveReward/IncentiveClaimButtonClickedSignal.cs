@@ -1,3 +1,4 @@
+using PirateKings.Assets.Scripts.Framework.DataTypes.Treasure;
 using strange.extensions.signal.impl;
 
 namespace PirateKings.Framework.Signals.IncentiveReward

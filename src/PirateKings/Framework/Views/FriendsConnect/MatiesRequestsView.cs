@@ -7,9 +7,7 @@ namespace PirateKings.Framework.Views.FriendsConnect
 
     using strange.extensions.mediation.impl;
 
-    using PirateKings.Assets.Scripts.GUI.Views;
     using PirateKings.Assets.Scripts.GUI.VirtualItemList;
-	using PirateKings.Assets.Scripts.Framework.Views.Friends;
     using global::MideRel.Extensions;
 
 

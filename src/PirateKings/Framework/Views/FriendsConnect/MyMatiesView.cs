@@ -11,10 +11,8 @@ namespace PirateKings.Framework.Views.FriendsConnect
 
     using strange.extensions.mediation.impl;
 
-    using PirateKings.Assets.Scripts.GUI.Views;
     using PirateKings.Assets.Scripts.GUI.VirtualItemList;
     using global::MideRel.Extensions;
-	using PirateKings.Assets.Scripts.Framework.Views.Friends;
 
     /// <summary>
     /// Friends list panel with throttled name search, alphabetical sorting and a friend count

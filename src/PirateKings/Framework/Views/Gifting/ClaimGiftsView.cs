@@ -7,7 +7,7 @@ namespace PirateKings.Framework.Views.Gifting
     using strange.extensions.mediation.impl;
     using PirateKings.Framework.Views.Player;
 
-    using Web_Service.ServerObjects.DataObjects;
+    using global::Web_Service.ServerObjects.DataObjects;
 
     using PirateKings.Assets.Scripts.Framework.Views.Gifting;
 

@@ -2,7 +2,6 @@ namespace PirateKings.Assets.Game.MyPirateAvatar.AnimationSequences
 {
     using System;
     using System.Collections;
-    using PirateKings.Chests;
     using PirateKings.Framework.DataTypes;
     using PirateKings.Game.MyPirateAvatar.DataTypes;
     using global::MideRel;

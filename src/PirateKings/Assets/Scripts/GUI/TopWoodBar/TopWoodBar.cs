@@ -74,7 +74,7 @@ namespace PirateKings.Assets.Scripts.GUI.TopWoodBar
 			ViewState = TopWoodBarViewState.Closing;
 			yield return View.HideTopBar();
 			ViewState = TopWoodBarViewState.Closed;
-			Debug.Log("Top wood bar closed");
+			UnityEngine.Debug.Log("Top wood bar closed");
 		}
 
 		public void SetRibbonState(TopWoodBarRibbonState state)
@@ -90,7 +90,7 @@ namespace PirateKings.Assets.Scripts.GUI.TopWoodBar
 		private IEnumerator ShowInternal(TopWoodBarContentType contentType, string showTrigger, object data)
 		{
 			ViewState = TopWoodBarViewState.Opening;
-			Debug.Log("Top wood bar opens: " + contentType);
+			UnityEngine.Debug.Log("Top wood bar opens: " + contentType);
 			yield return View.ShowTopBar(contentType, showTrigger, data);
 			ViewState = TopWoodBarViewState.Open;
 		}

@@ -25,7 +25,7 @@ namespace PirateKings.Assets.Scripts.GUI.VirtualItemList
 			var parent = _content != null ? _content : transform;
 			if (_itemPrefab == null && _rowPrefab == null)
 			{
-				Debug.LogWarning(name + ": no item prefab, so no item views for " + data.Count + " items");
+				UnityEngine.Debug.LogWarning(name + ": no item prefab, so no item views for " + data.Count + " items");
 			}
 
 			if (_rowPrefab == null)
@@ -51,7 +51,7 @@ namespace PirateKings.Assets.Scripts.GUI.VirtualItemList
 				}
 			}
 
-			Debug.Log(name + " lists " + data.Count + " items");
+			UnityEngine.Debug.Log(name + " lists " + data.Count + " items");
 		}
 	}
 }

@@ -1,9 +1,7 @@
 using PirateKings.Assets.Scripts.GUI.TopWoodBar;
 using PirateKings.Assets.Scripts.Managers;
 using PirateKings.Framework.DataTypes;
-using PirateKings.Framework.DataTypes.Provider;
 using PirateKings.Framework.DataTypes.Store;
-using PirateKings.Framework.Managers;
 using PirateKings.Framework.Services;
 using PirateKings.FX;
 using PirateKings.Game.Events;

@@ -1,4 +1,3 @@
-using PirateKings.Framework.Contexts;
 using strange.extensions.context.impl;
 
 namespace PirateKings.Assets.Scripts.Framework.Contexts.Views

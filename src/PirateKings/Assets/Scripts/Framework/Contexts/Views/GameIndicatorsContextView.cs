@@ -1,5 +1,4 @@
 using PirateKings.Framework;
-using PirateKings.Framework.Contexts;
 using strange.extensions.context.impl;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Assets.Scripts.Interactions;
 using MideRel;
 using PirateKings.Assets.Scripts.Framework.Mediators.Leaderboard;
 using PirateKings.Assets.Scripts.Framework.Views.Gifting;

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Assets.Scripts.Interactions;
 using MideRel;
 using PirateKings.Assets.Scripts.Framework.Views.Leaderboard;
 using PirateKings.Assets.Scripts.GUI.TopWoodBar;
@@ -13,7 +12,6 @@ using strange.extensions.injector.api;
 using strange.extensions.mediation.impl;
 using strange.extensions.injector.impl;
 using strange.extensions.context.impl;
-using Web_Service.ServerObjects.Entities;
 using Assets.Scripts.Web_Service.ServerObjects.Responses;
 using PirateKings.Managers.Friends;
 

@@ -1,10 +1,8 @@
-using JellyFramework.Tutorial;
 using MideRel;
 using MideRel.Extensions;
 using PirateKings.Assets.Scripts.Framework.DataTypes.Powerups;
 using PirateKings.Assets.Scripts.Framework.DataTypes.Powerups.ConcretePowerups;
 using PirateKings.Assets.Scripts.Framework.Services;
-using PirateKings.Assets.Scripts.Framework.Services.TutorialService;
 using PirateKings.Framework.DataTypes;
 using PirateKings.Framework.Helpers;
 using PirateKings.Framework.Services;

@@ -9,10 +9,8 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using PirateKings.Assets.Scripts.Framework.Views.PremiumStore;
-using PirateKings.Framework.Views.Inbox;
 using PirateKings.GUI;
 using PirateKings.Assets.Scripts.GUI.TopWoodBar;
-using PirateKings.GUI.FriendsConnect;
 
 namespace PirateKings.Assets.Scripts.Framework.Views.TopWoodBar
 {
