@@ -233,7 +233,7 @@ public class ActionPopupManager : JellySingleton<ActionPopupManager, ActionPopup
         }
 
 
-        JellySingletonHolder<GUIManager, GUIManager>.Instance.HideSideMenu(doAnimate: true);
+        JellySingletonHolder<GUIManager, GUIManager>.Instance.HideSideMenu(animate: true);
         if (!JellySingletonHolder<GUIManager, GUIManager>.Instance.TopRightMenuSlider.IsVisible)
         {
             JellySingletonHolder<GUIManager, GUIManager>.Instance.TopRightMenuSlider.SlideIn();

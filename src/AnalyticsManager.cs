@@ -59,6 +59,12 @@ public static class AnalyticsManager
         WatchVideo,
         Maties,
         DailySpinCoin,
+        AskAttackMenu,
+        AskIslandMenu,
+        InviteNoFriendsAttackMenu,
+        InviteNoFriendsIslandMenu,
+        NoVideosLeft,
+        CloseButton,
     }
 
     public enum MenuButtonTrigger
@@ -1259,7 +1265,7 @@ public static class AnalyticsManager
         }
     }
 
-    public static void LogSimpleEvent(SimpleEventType eventType, bool isTimed)
+    public static void LogSimpleEvent(SimpleEventType eventType, bool isTimed = false)
     {
         string eventName = GetEventName(eventType);
         if (OnEvent != null)
@@ -2097,7 +2103,7 @@ public static class AnalyticsManager
     #endregion
 
     #region Incetive
-    public static void LogIncentiveRewards(TalviVoDuple[] rewardDuples, string incentiveProvider, bool isIncentiveComplete)
+    public static void LogIncentiveRewards(TalviVoDuple[] rewardDuples, string incentiveProvider = null, bool isIncentiveComplete = true)
     {
         var parameters = new Dictionary<string, object>();
         parameters[GetParamName(AnalyticsParams.PopupTrigger)] = PopupTrigger.Bottle.ToString();
@@ -2125,7 +2131,7 @@ public static class AnalyticsManager
     /// The chest id is sent as a string. remainingVideoBonuses is always written, and it can be
     /// null.
     /// </summary>
-    public static void LogIncentiveEnd(PirateKings.Managers.Analytics.IncentiveTrigger trigger, int? chestId, string incentiveProvider, bool isIncentiveComplete, byte? remainingVideoBonuses)
+    public static void LogIncentiveEnd(PirateKings.Managers.Analytics.IncentiveTrigger trigger, int? chestId = null, string incentiveProvider = null, bool isIncentiveComplete = false, byte? remainingVideoBonuses = null)
     {
         var parameters = new Dictionary<string, object>();
         parameters[GetParamName(AnalyticsParams.PopupTrigger)] = trigger.ToString();

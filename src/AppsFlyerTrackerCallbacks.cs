@@ -6,7 +6,7 @@ using MideRel.Extensions;
 using PirateKings.Framework.Services;
 using UnityEngine;
 using Assets.Scripts.Web_Service.ServerObjects;
-using Debug = Assets.Utils.Debug;
+using Debug = UnityEngine.Debug;
 using PirateKings;
 using PirateKings.Managers.Helpers;
 

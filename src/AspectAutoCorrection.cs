@@ -1,6 +1,6 @@
 using MideRel;
 using UnityEngine;
-using Debug = Assets.Utils.Debug;
+using Debug = UnityEngine.Debug;
 
 /// <summary>
 /// Automatically corrects transform to be always Full Screen no matter what aspect

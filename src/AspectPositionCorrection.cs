@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using MideRel;
 using UnityEngine;
-using Debug = Assets.Utils.Debug;
+using Debug = UnityEngine.Debug;
 
 /// <summary>
 /// Corrects transform position to be always in right spot according to the aspect & resolution.

@@ -36,7 +36,7 @@ public class AttackManager : JellySingleton<AttackManager, AttackManager>
         if (result.RandomAttackIsland == null || result.RandomAttackTarget == null)
         {
             Debug.LogError("Island is null", gameObject);
-            GUIManager.Instance.ShowSimpleTextPopup(SimpleTextPopup.MessageTextType.ServerError);
+            GUIManager.Instance.ShowSimpleTextPopup(SimpleTextPopup.MessageTextType.ServerError, false);
             return;
         }
 

@@ -28,7 +28,7 @@ public class ButtonActionPopup : AbstractActionPopup
     private GameObject _okButton;
 
     [SerializeField]
-    private Button _shareGameButton;
+    private UnityEngine.UI.Button _shareGameButton;
 
     private BragManager.BragType _currentBragType;
 

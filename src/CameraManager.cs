@@ -285,7 +285,7 @@ public class CameraManager : JellySingleton<CameraManager, CameraManager>
 	{
 		// Adds the fixed boosts to the clouds' current speeds, so back-to-back calls without a
 		// reset keep stacking.
-		JellySingletonHolder<Clouds, Clouds>.Instance.ChangeSpeed(JellySingletonHolder<Clouds, Clouds>.Instance.FrontCloudsMovement + FrontCloudSpeedUp, JellySingletonHolder<Clouds, Clouds>.Instance.BackCloudsMovement + BackCloudSpeedUp);
+		JellySingletonHolder<Clouds, Clouds>.Instance.ChangeSpeed(JellySingletonHolder<Clouds, Clouds>.Instance.FrontCloudsMovement + FrontCloudSpeedUp, JellySingletonHolder<Clouds, Clouds>.Instance.BackCloudsMovement + BackCloudSpeedUp, false);
 	}
 	
 	private void SlowDownClouds()

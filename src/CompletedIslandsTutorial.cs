@@ -54,6 +54,7 @@ public class CompletedIslandsTutorial : JellySingleton<CompletedIslandsTutorial,
 	private void OnPirateBought()
 	{
 		EnterState(TutorialStates.PirateBought);
+		GUIManager.Instance.ShowSideMenu();
 	}
 
 	private void OnGoldClaimed(int amount)
@@ -64,7 +65,6 @@ public class CompletedIslandsTutorial : JellySingleton<CompletedIslandsTutorial,
 		var collector = IslandCashCollector.Instance;
 		collector.PurchasedPirateSuccess -= OnPirateBought;
 		collector.ClaimGoldSuccess -= OnGoldClaimed;
-		GUIManager.Instance.ShowSideMenu();
 	}
 
 	private void EnterState(TutorialStates state)

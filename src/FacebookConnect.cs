@@ -261,7 +261,7 @@ public class FacebookConnect : FadingPopup
 
     private void CallBaseShow()
     {
-        StartCoroutine(Show());
+        StartCoroutine(Show(false));
     }
 
     /// <summary>

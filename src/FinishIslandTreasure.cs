@@ -1,3 +1,4 @@
+using MideRel;
 using System.Collections;
 using Smackware.Promises;
 using UnityEngine;

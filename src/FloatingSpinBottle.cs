@@ -1,3 +1,4 @@
+using MideRel;
 using System;
 using System.Collections;
 using PirateKings.Managers.IncentiveManager;

@@ -30,7 +30,7 @@ public class FreeChestPopupView : BasePopupView
     private TextMeshProUGUI _buttonText;
 
     [SerializeField]
-    private Button _claimButton;
+    private UnityEngine.UI.Button _claimButton;
 
     private ValueToTween _valueToTween;
     private int _rewardAmount;

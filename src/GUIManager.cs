@@ -12,7 +12,6 @@ using PirateKings.Input;
 using PirateKings.GUI;
 using PirateKings.GUI.Popups;
 using PirateKings.Web_Service.ServerObjects;
-using Assets.Scripts.GUI.Popups;
 using Assets.Scripts.Web_Service;
 using Assets.Scripts.Web_Service.ServerObjects;
 using Assets.Scripts.Web_Service.ServerObjects.Responses;
@@ -342,10 +341,10 @@ public class GUIManager : JellySingleton<GUIManager, GUIManager> {
         HideSideMenu(true);
         HideNavigationButtons();
 
-        JellySingletonHolder<CameraManager, CameraManager>.Instance.MoveCameraToPosition(PaytableZoomPosition);
+        JellySingletonHolder<CameraManager, CameraManager>.Instance.MoveCameraToPosition(PaytableZoomPosition, false);
         JellySingletonHolder<AudioManager, AudioManager>.Instance.PlayFX(AudioManager.SoundFXType.PaytableZoom);
 
-        StartCoroutine(PaytablePopup.Show());
+        StartCoroutine(PaytablePopup.Show(false));
     }
 
     public void ClosePaytable() {
@@ -1224,7 +1223,7 @@ public class GUIManager : JellySingleton<GUIManager, GUIManager> {
             StartCoroutine(JellySingletonHolder<NewsMenu, NewsMenu>.Instance.Show());
         }
         else if (LoginResponseContainer.IsFacebookConnectedQueued) {
-            AnalyticsManager.LogFbConnectEvent(AnalyticsManager.ComplexEventType.FB_Connect_User_Gave_Permissions);
+            AnalyticsManager.LogFbConnectEvent(AnalyticsManager.ComplexEventType.FB_Connect_User_Gave_Permissions, AnalyticsManager.ExtraData.PermissionsGranted);
             ShowFacebookConnectedPopup(PopupTrigger.LoginQueue);
             LoginResponseContainer.IsFacebookConnectedQueued = false;
             // This flag marks the next invite popup as coming after a Facebook connect and is

@@ -85,5 +85,10 @@ public class IslandMapPopup : MonoBehaviour
 			ClaimBar.SlideDown();
 		}
 		yield return StartCoroutine(GUIManager.Instance.CloseMap());
+		// The islands tutorial keeps the side menu away only while its map is up.
+		if (CompletedIslandsTutorial.Instance.IsRunning)
+		{
+			GUIManager.Instance.ShowSideMenu();
+		}
 	}
 }

@@ -108,7 +108,7 @@ public class IslandNameView : JellySingleton<IslandNameView, IslandNameView>
             return;
         }
 
-        Avatar.SetProfile(toShow, showBg: false);
+        Avatar.SetProfile(toShow, displayCrown: false);
         Name.text = toShow.Name;
         Name.Commit();
         var middleScale = Middle.scale;
@@ -160,7 +160,7 @@ public class IslandNameView : JellySingleton<IslandNameView, IslandNameView>
     void OnCurrentPlayerAvatarChanged(PirateKings.Game.MyPirateAvatar.DataTypes.PirateAvatar avatar)
     {
         GameManager.Instance.PlayerMetadata.PirateAvatar = avatar.Id;
-        Avatar.SetProfile(GameManager.Instance.PlayerMetadata, showBg: false);
+        Avatar.SetProfile(GameManager.Instance.PlayerMetadata, displayCrown: false);
     }
 
     protected override void OnDestroy()

@@ -6,7 +6,6 @@ using PirateKings.AssetBundleManagment.IslandAssetBundlePackages;
 using PirateKings.Framework.Services;
 using PirateKings.GUI;
 using PirateKings.Input;
-using tk2dRuntime;
 using UnityEngine;
 
 /// <summary>
@@ -373,7 +372,7 @@ public class IslandShop : JellySingleton<IslandShop, IslandShop>
             ResourceManager resourceManager = JellyServiceLocator.ResourceManager;
 
             IslandBundlePackage bundlePackage = null;
-            yield return coroutineService.StartCoroutine(resourceManager.GetIslandData(_currentLevel, package =>
+            yield return coroutineService.StartCoroutine(resourceManager.GetIslandData<IslandBundlePackage>(_currentLevel, package =>
             {
                 bundlePackage = package;
             }));

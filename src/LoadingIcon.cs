@@ -29,6 +29,16 @@ public class LoadingIcon : MonoBehaviour
 			_icon.SetActive(true);
 	}
 
+	/// <summary>
+	/// Shows the icon at a point of the interface, such as above the cannon while an island loads.
+	/// </summary>
+	public void Show(Vector3 guiPosition)
+	{
+		if (_icon != null)
+			_icon.transform.position = guiPosition;
+		Show();
+	}
+
 	public void ShowPercent(float progress)
 	{
 		Show();

@@ -1,3 +1,4 @@
+using MideRel;
 using System;
 using System.Collections;
 using PirateKings.GUI.Side_Menu.MessagePopups;
@@ -30,7 +31,8 @@ public class MessagePopup : Popup
         FB_FriendPermissions = 12,
         DuplicateAvatarReceived = 13,
         NoVideosAvailable = 14,
-        RewardedVideo = 15
+        RewardedVideo = 15,
+        GetBottleIncentiveOffers30Used = 16
     }
 
     /// <summary>

@@ -36,7 +36,7 @@ public class MoreAvatarsBanner : MonoBehaviour
 	[SerializeField] private Color _inactiveButtonTextColor;
 	[SerializeField] private Sprite _inactiveButtonImage;
 	[SerializeField] private TextMeshProUGUI _buyButtonText;
-	[SerializeField] private Button _button;
+	[SerializeField] private UnityEngine.UI.Button _button;
 
 	[SerializeField] private PirateAvatarReceivedSequenceManager _avatarReceivedSequenceManager;
 	[SerializeField] private FirstTimeAvatarTutorial _avatarTutorialPrefab;

@@ -20,7 +20,7 @@ public class NavFreeChestVideoButtonView : View
     [SerializeField]
     private TMPro.TextMeshProUGUI _buttonText;
     [SerializeField]
-    private Button _button;
+    private UnityEngine.UI.Button _button;
 
 	public bool IsVisable { get; private set; }
 

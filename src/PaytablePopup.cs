@@ -75,7 +75,7 @@ public class PaytablePopup : FadingPopup
     private void InnerClose()
     {
         JellySingletonHolder<AudioManager, AudioManager>.Instance.PlayFX(AudioManager.SoundFXType.PaytableZoom);
-        JellySingletonHolder<CameraManager, CameraManager>.Instance.MoveCameraToPosition(Vector3.zero);
+        JellySingletonHolder<CameraManager, CameraManager>.Instance.MoveCameraToPosition(Vector3.zero, false);
         StartCoroutine(JellySingletonHolder<TokenCountdown, TokenCountdown>.Instance.Show());
         JellySingletonHolder<GUIManager, GUIManager>.Instance.ShowBuyTokensButton();
         JellySingletonHolder<GUIManager, GUIManager>.Instance.ShowSideMenu();
@@ -230,7 +230,7 @@ public class PaytablePopup : FadingPopup
         IsOpen = true;
         if (_disableInput)
         {
-            _lockedObject = JellyServiceLocator.InputManager.LockInput(new InputLockRequest(InputMode.None, name, "Show popup"));
+            _lockObject = JellyServiceLocator.InputManager.LockInput(new InputLockRequest(InputMode.None, name, "Show popup"));
         }
 
         if (AffectsGUIBackground)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using MideRel.Extensions;
+using UnityEngine;
 
 namespace PirateKings.Input {
     /// <summary>
@@ -82,6 +83,30 @@ namespace PirateKings.Input {
             inputManager.OnSwipe -= OnSwipeCallback;
             inputManager.OnInputChange -= OnInputChangeCallback;
             inputManager.OnModalChange -= OnModalChangeCallback;
+        }
+
+        public void SetInputMode(InputMode inputMode, bool enableLock) {
+            _inputManagers.ForEach(m => m.SetInputMode(inputMode, enableLock));
+        }
+
+        public void ClearInputLock() {
+            _inputManagers.ForEach(m => m.ClearInputLock());
+        }
+
+        public void SetModal(params GameObject[] gameObjects) {
+            _inputManagers.ForEach(m => m.SetModal(gameObjects));
+        }
+
+        public void SetRecursiveModal(params GameObject[] modal) {
+            _inputManagers.ForEach(m => m.SetRecursiveModal(modal));
+        }
+
+        public void AddToModal(GameObject gameObject) {
+            _inputManagers.ForEach(m => m.AddToModal(gameObject));
+        }
+
+        public void ClearModal() {
+            _inputManagers.ForEach(m => m.ClearModal());
         }
 
         private void OnSwipeCallback(SwipeDirection direction, float distance, float speed) {

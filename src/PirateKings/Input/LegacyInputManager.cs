@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using MideRel;
 using MideRel.Extensions;
-using MideRel.Interfaces;
 using MideRel.Utils;
 using PirateKingsConfigurationEditor;
 using UnityEngine;

@@ -23,27 +23,36 @@ namespace MideRel.DownloadableContent.Data
 		{
 			foreach (var property in GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance))
 			{
-				var member = (BundleMemberAttribute)Attribute.GetCustomAttribute(property, typeof(BundleMemberAttribute));
-				if (member == null || !property.CanWrite)
+				var assetName = GetAssetName(property);
+				if (assetName == null || !property.CanWrite)
 				{
 					continue;
 				}
 				Object asset = null;
 				if (assetBundle != null)
 				{
-					var request = assetBundle.LoadAssetAsync(member.Name, property.PropertyType);
+					var request = assetBundle.LoadAssetAsync(assetName, property.PropertyType);
 					yield return request;
 					asset = request.asset;
 				}
 				if (asset == null)
 				{
-					asset = CreatePlaceholder(member.Name, property.PropertyType);
+					asset = CreatePlaceholder(assetName, property.PropertyType);
 				}
 				if (asset != null && property.PropertyType.IsInstanceOfType(asset))
 				{
 					property.SetValue(this, asset, null);
 				}
 			}
+		}
+
+		/// <summary>
+		/// The bundle asset that fills the property, or null when the property is no bundle member.
+		/// </summary>
+		protected static string GetAssetName(PropertyInfo property)
+		{
+			var member = (BundleMemberAttribute)Attribute.GetCustomAttribute(property, typeof(BundleMemberAttribute));
+			return member == null ? null : member.Name;
 		}
 
 		private static Object CreatePlaceholder(string assetName, Type assetType)

@@ -292,7 +292,7 @@ namespace PirateKings.Framework.Mediators
         {
             View.SwitchToWaitForResponseState();
             PirateAvatarsInventory.SetCurrentPlayerAvatar(SelectedAvatarId, 
-                showToast:true, showSpinWindow:true, shiftSpinBarLayout:true, (result) =>
+                true, true, true, (result) =>
                 {
                     UpdateTutorialData();
                     CloseView(View);
@@ -377,7 +377,7 @@ namespace PirateKings.Framework.Mediators
         private void UpdateUserName(string newUserName)
         {
             UserName = newUserName;
-            Debug.Log("USER NAME: " + UserName);
+            UnityEngine.Debug.Log("USER NAME: " + UserName);
         }
     }
 }

@@ -1,11 +1,7 @@
 using MideRel;
 using PirateKings.Framework.DataTypes;
-using PirateKings.Framework.DataTypes.Popups;
-using PirateKings.Framework.Models.Popups;
-using PirateKings.Framework.V3.PopupManager;
 using PirateKings.Framework.Views;
 using PirateKings.Framework.Services;
-using PirateKings.Framework.Services.Popups;
 using PirateKings.Input;
 using PirateKings.Managers.Analytics;
 

@@ -1,12 +1,8 @@
 using System.Collections.Generic;
 using PirateKings.Assets.Scripts.Framework.DataTypes.Powerups;
 using PirateKings.Framework.DataTypes;
-using PirateKings.Framework.DataTypes.Popups;
-using PirateKings.Framework.Models.Popups;
-using PirateKings.Framework.V3.PopupManager;
 using PirateKings.Framework.Views;
 using PirateKings.Framework.Services;
-using PirateKings.Framework.Services.Popups;
 using PirateKings.Managers.Analytics;
 using strange.extensions.mediation.impl;
 using UnityEngine;

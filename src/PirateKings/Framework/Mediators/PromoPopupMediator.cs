@@ -1,9 +1,6 @@
 using Assets.Scripts.Web_Service.ServerObjects;
 using MideRel.Extensions;
 using PirateKings.Framework.DataTypes;
-using PirateKings.Framework.DataTypes.Popups;
-using PirateKings.Framework.Models.Popups;
-using PirateKings.Framework.V3.PopupManager;
 using PirateKings.Framework.Views;
 using PirateKings.Framework.Signals.Popups;
 using PirateKings.Input;

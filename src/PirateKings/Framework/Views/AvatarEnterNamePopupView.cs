@@ -19,9 +19,9 @@ namespace PirateKings.Framework.Views
 		[SerializeField]
 		private Text _errorText;
 		[SerializeField]
-		private Button _saveButton;
+		private UnityEngine.UI.Button _saveButton;
 		[SerializeField]
-		private Button _skipButton;
+		private UnityEngine.UI.Button _skipButton;
 		[SerializeField]
 		private GameObject _disabledSaveButton;
 		[SerializeField]

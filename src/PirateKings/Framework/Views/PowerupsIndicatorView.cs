@@ -15,7 +15,7 @@ namespace PirateKings.Framework.Views
 	public class PowerupsIndicatorView : View
 	{
 		[SerializeField] private Image _icon = null;
-		[SerializeField] private Button _button = null;
+		[SerializeField] private UnityEngine.UI.Button _button = null;
 		[SerializeField] private StopWatch _stopWatch = null;
 		[SerializeField] private Sprite _defaultButtonSprite = null;
 		[SerializeField] private float _indicatorSwitchPeriod = 3f;

@@ -13,9 +13,9 @@ namespace PirateKings.Framework.Views
 	public class PromoPopupView : BasePopupView
 	{
 		[SerializeField] private Image _contentImage = null;
-		[SerializeField] private Button _actionButton = null;
+		[SerializeField] private UnityEngine.UI.Button _actionButton = null;
 		[SerializeField] private Image _actionButtonImage = null;
-		[SerializeField] private Button _closeButton = null;
+		[SerializeField] private UnityEngine.UI.Button _closeButton = null;
 		[SerializeField] private GameObject _dynamicButton = null;
 		[SerializeField] private Image _dynamicButtonImage = null;
 		[SerializeField] private TextMeshProUGUI _priceText = null;

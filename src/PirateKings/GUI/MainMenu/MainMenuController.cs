@@ -4,13 +4,9 @@ using System.Collections.Generic;
 using MideRel;
 using MideRel.Extensions;
 using PirateKings.Game.MyPirateAvatar;
-using PirateKings.GUI.Button;
-using PirateKings.GUI.ConnectUsPopup;
-using PirateKings.GUI.IslandSelection.IslandSelectionPopup;
 using PirateKings.Input;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using TaskExtensions = MideRel.Extensions.TaskExtensions;
 
 namespace PirateKings.GUI.MainMenu
 {
@@ -555,7 +551,7 @@ namespace PirateKings.GUI.MainMenu
                 JellySingletonHolder<GUIManager,GUIManager>.Instance.HideFinishIsland();
                 JellySingletonHolder<ActionPopupManager,ActionPopupManager>.Instance.Hide();
             }
-            JellySingletonHolder<IslandNameView,IslandNameView>.Instance.Hide(animate : false);
+            JellySingletonHolder<IslandNameView,IslandNameView>.Instance.Hide(false);
 
         }
 

@@ -1,5 +1,4 @@
 using MideRel.Extensions;
-using PirateKings.GUI.Button;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,7 +1,7 @@
 namespace PirateKings.GUI.MainMenu
 {
     using I2.Loc;
-    using MideRel;
+    using global::MideRel;
     using PirateKings.Framework.DataTypes;
     using PirateKings.Framework.Services;
     using UnityEngine;
@@ -169,7 +169,7 @@ namespace PirateKings.GUI.MainMenu
         {
             AchievementManager.OnWatchCredits();
 
-            IPopupManager popupManager = MideRel.JellyServiceLocator.GameplayContext.GetInstance<IPopupManager>();
+            IPopupManager popupManager = global::MideRel.JellyServiceLocator.GameplayContext.GetInstance<IPopupManager>();
             popupManager.ShowPopup(PopupNamesType.Credits);
         }
 
@@ -199,7 +199,7 @@ namespace PirateKings.GUI.MainMenu
 
         public void OnSwitchLanguageClick()
         {
-            MideRel.JellyServiceLocator.LanguageManager.SetNextLanguage();
+            global::MideRel.JellyServiceLocator.LanguageManager.SetNextLanguage();
         }
 
         public void ConnectToFacebook()

@@ -1,9 +1,8 @@
 namespace PirateKings.GUI.MainMenu
 {
     using System;
-    using MideRel;
+    using global::MideRel;
     using PirateKings.Assets.Scripts.GUI.TopWoodBar;
-    using PirateKings.Assets.Scripts.GUI.TopWoodBar.GUI;
     using PirateKings.Framework.DataTypes;
     using PirateKings.Framework.Signals.ShareGame;
     using PirateKings.Managers.Analytics;
@@ -241,7 +240,7 @@ namespace PirateKings.GUI.MainMenu
             {
                 StartCoroutine(JellySingletonHolder<TransitionManager>.Instance.TransitionTo(
                     TransitionManager.TransitionState.MyIslandView,
-                    onTransitionEnd: JellySingletonHolder<IslandShop>.Instance.DraggbleUI.SlideOpen));
+                    Callback: JellySingletonHolder<IslandShop>.Instance.DraggbleUI.SlideOpen));
             }
         }
 

@@ -1,6 +1,6 @@
 namespace PirateKings.GUI.MainMenu
 {
-    using MideRel;
+    using global::MideRel;
     using UnityEngine;
 
     /// <summary>

@@ -1,5 +1,4 @@
 using MideRel;
-using MideRel.Interfaces;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -31,7 +31,7 @@ namespace PirateKings.GUI.Popups {
 
         // purchase button
         [SerializeField] private GameObject _purchasePowerupButtonContainer;
-        [SerializeField] private Button _purchasePowerupButton;
+        [SerializeField] private UnityEngine.UI.Button _purchasePowerupButton;
 
         [SerializeField] private Sprite _emptyPurchaseButtonSprite;
 

@@ -83,7 +83,7 @@ namespace PirateKings.GUI.Popups
         /// </summary>
         private string GetAvatarCategory(PirateAvatarCategoryType category)
         {
-            return category == PirateAvatarCategoryType.None
+            return category == PirateAvatarCategoryType.Unknown
                 ? string.Empty
                 : category.ToLocalizedString();
         }

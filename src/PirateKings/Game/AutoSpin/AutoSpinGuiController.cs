@@ -1,6 +1,6 @@
 namespace PirateKings.Game.AutoSpin
 {
-    using MideRel;
+    using global::MideRel;
     using PirateKings.UGUi;
     using UnityEngine;
 

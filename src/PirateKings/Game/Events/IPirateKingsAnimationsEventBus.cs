@@ -4,7 +4,7 @@ using System;
 namespace PirateKings.Game.Events
 {
     using Assets.Scripts.Game.AnimationBehaviours.Powerups;
-    using Web_Service.ServerObjects.DataObjects;
+    using global::Web_Service.ServerObjects.DataObjects;
 
     /// <summary>
     /// Lets animation clips and behaviours tell game logic when a visual step begins or ends, so

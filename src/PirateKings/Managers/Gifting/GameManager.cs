@@ -193,7 +193,7 @@ public class GameManager : JellySingleton<GameManager, GameManager>
 
         GUIManager.Instance.InitVisual(loginResponse.PlayerMetaData.Name, loginResponse.PlayerState);
 
-        yield return StartCoroutine(IslandShop.Instance.UpdateShop(loginResponse.Island));
+        yield return StartCoroutine(IslandShop.Instance.UpdateShop(loginResponse.Island, false));
 
         IslandCashCollector.Instance.UpdateNotifications(IslandManager.Instance.PlayerIsland.CurrentLevel);
 
@@ -645,7 +645,7 @@ public class GameManager : JellySingleton<GameManager, GameManager>
                 break;
         }
 
-        ActionPopupManager.Instance.ShowAttackedBy(attacker.Name, attackData);
+        ActionPopupManager.Instance.ShowAttackedBy(attacker.Name, attackData, 0, ActionPopupManager.ActionQueue.ActionQueueType.AttackedBy);
         IslandManager.Instance.PlayerIsland.PlayAttackAnimation(attackData.Result, Vector3.zero, attackData.AttackedItem);
 
         CameraShake.Instance.Shake();
@@ -669,7 +669,7 @@ public class GameManager : JellySingleton<GameManager, GameManager>
     private void ProcessLiveStealNews(SimplePlayer thief, StealNewsData stealData)
     {
         AudioManager.Instance.PlayFX(AudioManager.SoundFXType.WheelWinSteal);
-        ActionPopupManager.Instance.ShowRobbedBy(thief.Name, stealData.StolenAmount);
+        ActionPopupManager.Instance.ShowRobbedBy(thief.Name, stealData.StolenAmount, 0);
 
         // Stop updating cash if during an attack, we would be updating it when the attack ends
         bool isCurrentlyAttacking = (TransitionManager.Instance.CurrentState == TransitionManager.TransitionState.Attack ||

@@ -101,7 +101,7 @@ namespace PirateKings.Managers.IncentiveManager
                 OnServerResponse(LoginResponseContainer.LoginResponse);
             }
 
-            MideRel.JellyServiceLocator.CkmClient.OnServerResponse += OnServerResponse;
+            global::MideRel.JellyServiceLocator.CkmClient.OnServerResponse += OnServerResponse;
         }
 
         private void OnServerResponse(BaseServerResponse serverResponse)

@@ -164,7 +164,7 @@ namespace PirateKings.Managers.Language
         {
             if (woodenChestData == null)
             {
-                Debug.LogError("woodenChestData null on get language");
+                UnityEngine.Debug.LogError("woodenChestData null on get language");
                 return;
             }
             WoodenChestData = woodenChestData;

@@ -14,11 +14,11 @@ namespace PirateKings.MideRel.Textures
 
 		public IEnumerator LoadTextureFromUrl(string textureUrl, Action<Texture2D, bool> loadCallback, float maxTimeoutSeconds = 5f, Texture2D fallbackTexture = null)
 		{
-			Debug.Log("[DebugTextureUtils] loading " + textureUrl);
+			UnityEngine.Debug.Log("[DebugTextureUtils] loading " + textureUrl);
 			var startTime = Time.realtimeSinceStartup;
 			return _textureUtils.LoadTextureFromUrl(textureUrl, (texture, didLoad) =>
 			{
-				Debug.Log(string.Format("[DebugTextureUtils] {0} {1} after {2:0.00}s", textureUrl, didLoad ? "loaded" : "failed", Time.realtimeSinceStartup - startTime));
+				UnityEngine.Debug.Log(string.Format("[DebugTextureUtils] {0} {1} after {2:0.00}s", textureUrl, didLoad ? "loaded" : "failed", Time.realtimeSinceStartup - startTime));
 				if (loadCallback != null)
 				{
 					loadCallback(texture, didLoad);

@@ -58,17 +58,17 @@ namespace PirateKings.Debug.AdminPanel.MainScene
 
 		public void OnFBConnect()
 		{
-			JellySingletonHolder<GUIManager, GUIManager>.Instance.ShowFacebookConnectPopup(FacebookConnect.ConnectPopupType.Connect);
+			JellySingletonHolder<GUIManager, GUIManager>.Instance.ShowFacebookConnectPopup(FacebookConnect.ConnectPopupType.Connect, PopupTrigger.None);
 		}
 
 		public void OnFBConnectInvite()
 		{
-			JellySingletonHolder<GUIManager, GUIManager>.Instance.ShowFacebookConnectPopup(FacebookConnect.ConnectPopupType.Invite);
+			JellySingletonHolder<GUIManager, GUIManager>.Instance.ShowFacebookConnectPopup(FacebookConnect.ConnectPopupType.Invite, PopupTrigger.None);
 		}
 
 		public void OnFBConnectConnected()
 		{
-			JellySingletonHolder<GUIManager, GUIManager>.Instance.ShowFacebookConnectPopup(FacebookConnect.ConnectPopupType.Connected);
+			JellySingletonHolder<GUIManager, GUIManager>.Instance.ShowFacebookConnectPopup(FacebookConnect.ConnectPopupType.Connected, PopupTrigger.None);
 		}
 
 		public void ShowInviteGiftPopup()

@@ -1,7 +1,6 @@
 namespace PirateKings.Framework.Commands.Gifting
 {
     using global::MideRel;
-    using global::MideRel.PopupManager;
     using PirateKings.Assets.Scripts.Web_Service.ServerObjects.Responses;
     using PirateKings.Game.Events;
     using PirateKings.Managers;

@@ -520,7 +520,7 @@ namespace PirateKings.Framework.Commands.IncentiveReward
 				break;
 				
 			default:
-				Debug.Log("Not valid chest prize");
+				UnityEngine.Debug.Log("Not valid chest prize");
 				break;
 			}
 		}
@@ -563,7 +563,7 @@ namespace PirateKings.Framework.Commands.IncentiveReward
 				break;
 				
 			default:
-				Debug.Log("Not valid chest prize");
+				UnityEngine.Debug.Log("Not valid chest prize");
 				break;
 			}
 			

@@ -1,3 +1,4 @@
+using PirateKings.Framework.DataTypes;
 using System.Collections.Generic;
 using MideRel;
 using PirateKings.Framework.Services;

@@ -7,7 +7,7 @@ namespace PirateKings.Framework.Views.FriendsConnect
     using PirateKings.Assets.Scripts.GUI.VirtualItemList;
     using PirateKings.Utils;
 
-    using MideRel;
+    using global::MideRel;
 
 
     /// <summary>

@@ -6,7 +6,7 @@ namespace PirateKings.Framework.Views.FriendsConnect
     using UnityEngine;
     using TMPro;
 
-    using MideRel;
+    using global::MideRel;
     
     
     

@@ -18,8 +18,8 @@ namespace PirateKings.GUI.Popups.FirstAvatarPopup
         [SerializeField] private EnterPirateName _enterPirateName;
         [SerializeField] private FirstAvatarButtonController _firstAvatarButtonController;
         [SerializeField] private Text _errorTxtBox;
-        [SerializeField] private Button _saveBtn;
-        [SerializeField] private Button _skipBtn;
+        [SerializeField] private UnityEngine.UI.Button _saveBtn;
+        [SerializeField] private UnityEngine.UI.Button _skipBtn;
         [SerializeField] private GameObject _disabledSaveBtn;
         [SerializeField] private TextMeshProUGUI _validNameText;
         [SerializeField] private GameObject _showCurrentUserNameContainer;

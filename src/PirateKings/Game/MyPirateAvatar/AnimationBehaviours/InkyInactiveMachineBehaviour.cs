@@ -13,7 +13,7 @@ namespace PirateKings.Game.MyPirateAvatar.AnimationBehaviours
         /// </summary>
         public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
         {
-            MideRel.JellyServiceLocator.AnimationsEventBus.ReportInkyInactive();
+            global::MideRel.JellyServiceLocator.AnimationsEventBus.ReportInkyInactive();
         }
     }
 }

@@ -18,7 +18,7 @@ namespace PirateKings.Assets.Scripts.GUI.Store
 		[SerializeField] private TextMeshProUGUI _currencyText = null;
 		[SerializeField] private GameObject _bestValueBadge = null;
 		[SerializeField] private GameObject _bestSellerBadge = null;
-		[SerializeField] private Button _button = null;
+		[SerializeField] private UnityEngine.UI.Button _button = null;
 
 		private PremiumItem _item;
 
@@ -39,7 +39,7 @@ namespace PirateKings.Assets.Scripts.GUI.Store
 			if (_bestValueBadge != null) { _bestValueBadge.SetActive(item.IsItemBestValue); }
 			if (_bestSellerBadge != null) { _bestSellerBadge.SetActive(item.IsItemBestSeller); }
 
-			var button = _button != null ? _button : GetComponent<Button>();
+			var button = _button != null ? _button : GetComponent<UnityEngine.UI.Button>();
 			if (button != null)
 			{
 				button.onClick.RemoveListener(OnClick);

@@ -86,7 +86,7 @@ namespace PirateKings.Assets.Scripts.Framework.Commands.PremiumStore
 			if (response.IsValid)
 			{
 				GameplayEvents.ReportSpecialOfferPurchased(SpecialOfferBundleManager.BundleItems, SpecialOfferBundleManager.IsOneTimeOffer);
-				GameplayEvents.ReportInAppPurchaseComplete();
+				GameplayEvents.ReportInAppPurchaseComplete(true);
 
 				// Removing the handler before adding it keeps it registered once, so Success
 				// cannot run twice if this path is reached again.
@@ -106,7 +106,7 @@ namespace PirateKings.Assets.Scripts.Framework.Commands.PremiumStore
 			else if (response.ErrorCode != ErrorCodeType.PurchaseCancelled)
 			{
 				PopupManager.ShowTextMessage(PirateKingStrings.SimpleTextPopup.PurchaseFailure, false, 2f);
-				GameplayEvents.ReportInAppPurchaseComplete();
+				GameplayEvents.ReportInAppPurchaseComplete(false);
 				Error();
 			}
 			else
@@ -153,7 +153,7 @@ namespace PirateKings.Assets.Scripts.Framework.Commands.PremiumStore
 
 		private void LockInput()
 		{
-			_inputLock = InputManager.LockInput(new InputLockRequest(InputMode.None, GetType().Name, "Play Purchase Animation", runChecks: true));
+			_inputLock = InputManager.LockInput(new InputLockRequest(InputMode.None, GetType().Name, "Play Purchase Animation"));
 		}
 
 		private void UnlockInput()

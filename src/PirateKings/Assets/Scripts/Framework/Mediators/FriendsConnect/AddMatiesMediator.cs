@@ -1,3 +1,4 @@
+using PirateKings.Framework.DataTypes;
 using MideRel;
 using PirateKings.Assets.Scripts.Framework.Views.Gifting;
 using PirateKings.Assets.Scripts.Framework.Views.Leaderboard;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using MideRel;
 using PirateKings.Assets.Scripts.Framework.Views.Leaderboard;
 using PirateKings.Assets.Scripts.GUI.TopWoodBar;
-using PirateKings.Assets.Scripts.GUI.TopWoodBar.Leaderboard;
 using PirateKings.Assets.Scripts.Managers;
 using PirateKings.Framework.Services;
 using PirateKings.Input;

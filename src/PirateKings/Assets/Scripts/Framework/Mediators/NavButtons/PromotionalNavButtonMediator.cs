@@ -92,7 +92,7 @@ namespace PirateKings.Assets.Scripts.Framework.Mediators.NavButtons
 
             // A show request is ignored while the main menu tab is hidden, a tutorial is running,
             // or a transition is under way.
-            if (!MideRel.JellyServiceLocator.MainMenuInterface.IsTabVisible || TutorialManager.InTutorial || isInTransitionRequireHide)
+            if (!global::MideRel.JellyServiceLocator.MainMenuInterface.IsTabVisible || TutorialManager.InTutorial || isInTransitionRequireHide)
                 return;
             
             ShowView();

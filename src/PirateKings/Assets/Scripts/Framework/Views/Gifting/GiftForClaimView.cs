@@ -20,7 +20,7 @@ namespace PirateKings.Assets.Scripts.Framework.Views.Gifting
 		[SerializeField]
 		private TextMeshProUGUI _contentText;
 		[SerializeField]
-		private Button _claimButton;
+		private UnityEngine.UI.Button _claimButton;
 		[SerializeField]
 		private GameObject _claimedObject;
 

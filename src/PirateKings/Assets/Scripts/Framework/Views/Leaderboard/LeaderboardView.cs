@@ -1,3 +1,4 @@
+using PirateKings.Assets.Scripts.GUI.TopWoodBar;
 using System;
 using Assets.Scripts.Web_Service.ServerObjects.Responses;
 using MideRel;

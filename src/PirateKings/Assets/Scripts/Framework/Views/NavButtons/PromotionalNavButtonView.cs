@@ -26,7 +26,7 @@ namespace PirateKings.Assets.Scripts.Framework.Views.NavButtons
         [SerializeField]
         private RectTransform _rectTransform;
         [SerializeField]
-        private Button _promoIconButton;
+        private UnityEngine.UI.Button _promoIconButton;
 
         private bool _isHidden = true;
 

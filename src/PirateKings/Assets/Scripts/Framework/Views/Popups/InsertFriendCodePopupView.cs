@@ -25,7 +25,7 @@ namespace PirateKings.Assets.Scripts.Framework.Views.Popups
 		private TextMeshProUGUI _foundPlayerNameText;
 
 		[SerializeField]
-		private Button _sendRequestButton;
+		private UnityEngine.UI.Button _sendRequestButton;
 
 		public event Action<string> SearchClicked;
 		public event Action SendRequestClicked;

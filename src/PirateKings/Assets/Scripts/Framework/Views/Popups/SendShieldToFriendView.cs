@@ -19,7 +19,7 @@ namespace PirateKings.Assets.Scripts.Framework.Views.Popups
 		private SendShieldFriendsList _friendsList;
 
 		[SerializeField]
-		private Button _sendButton;
+		private UnityEngine.UI.Button _sendButton;
 
 		[SerializeField]
 		private GameObject _friendsListObject;

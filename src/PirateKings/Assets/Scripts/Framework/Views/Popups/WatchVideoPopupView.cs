@@ -12,7 +12,7 @@ namespace PirateKings.Assets.Scripts.Framework.Views.Popups
 	public class WatchVideoPopupView : BasePopupView
 	{
 		[SerializeField]
-		private Button _watchVideoButton;
+		private UnityEngine.UI.Button _watchVideoButton;
 
 		public event System.Action WatchVideoButtonClicked;
 		public event System.Action CloseButtonClicked;

@@ -26,7 +26,7 @@ namespace PirateKings.Assets.Scripts.Framework.Views.Powerups {
         [Inject]
         public IPowerupManager PowerupsManager { get; set; }
 
-        private GUI.Popups.ClaimProgressBarView View { get; set; }
+        private PirateKings.GUI.Popups.ClaimProgressBarView View { get; set; }
 
         private PirateKings.GUI.Popups.ClaimProgressBarView _view;
 
@@ -144,7 +144,7 @@ namespace PirateKings.Assets.Scripts.Framework.Views.Powerups {
             if (IsFasterMinersPackageExists()) {
                 EmptyPopupData popupData = new EmptyPopupData();
                 popupData.IsFxPopup = true;
-                popupData.RequestedBackground = GUI.Darkbackground.StrangeUguiDarkBackgrounds.BackgroundType.HalfBlack;
+                popupData.RequestedBackground = PirateKings.GUI.Darkbackground.StrangeUguiDarkBackgrounds.BackgroundType.HalfBlack;
                 PopupManager.ShowPopup(PopupNamesType.BuyFasterMiners, popupData);
             } else {
                 PopupManager.ShowTextMessage(PirateKingStrings.SimpleTextPopup.PurchaseFailure);

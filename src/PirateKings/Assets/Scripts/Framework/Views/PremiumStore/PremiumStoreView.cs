@@ -53,7 +53,7 @@ namespace PirateKings.Assets.Scripts.Framework.Views.PremiumStore
         [SerializeField] private GameObject _specialOfferBundleGameObject;
         [SerializeField] private Image _specialOfferBundleImage;
 
-        [SerializeField] private Button _purchaseButton;
+        [SerializeField] private UnityEngine.UI.Button _purchaseButton;
 
         [SerializeField] private GameObject _specialOfferExpirationTimerObject;
         [SerializeField] private StopWatchCustomFormat _specialOfferExpirationStopWatch;
@@ -71,7 +71,7 @@ namespace PirateKings.Assets.Scripts.Framework.Views.PremiumStore
         [SerializeField] private PlayerResourcesStatusBarView _playerResourcesStatusBar;
         [SerializeField] private Color _endingTimerColor;
         [SerializeField] private Animator _timerAnimator;
-        [SerializeField] private Button _bannerButton;
+        [SerializeField] private UnityEngine.UI.Button _bannerButton;
 
         private InAppType _inAppType;
         private GradientMappedImage _purchaseButtonImage;
