@@ -1,0 +1,69 @@
+// Runs the game in-process as the host does (server stand-in, the host's scenes, typed taps) and keeps its log.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using PirateKingsConfigurationEditor;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public sealed class GameRun : IDisposable
+	{
+		public readonly GameServer.Server Server;
+		public readonly List<string> Log = new List<string>();
+		private readonly bool _ownsServer;
+
+		/// <summary>A player with its own saved data, on the given server or a new one.</summary>
+		public GameRun(GameServer.Server server = null, string dataDir = null)
+		{
+			EngineHost.Reset();
+			_ownsServer = server == null;
+			Server = server ?? new GameServer.Server();
+			if (_ownsServer)
+				Server.Start(0);
+			Environment.SetEnvironmentVariable("GAME_SERVER_ADDRESS", Server.BaseAddress.TrimEnd('/'));
+			PirateKingsClientMasterConfiguration.Reload();
+			Application.platform = RuntimePlatform.Android;
+			Application.persistentDataPath = dataDir ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+			Application.logMessageReceived += (text, stack, type) => Log.Add(text);
+			GameScenes.Register();
+		}
+
+		/// <summary>Starts the game and plays as a guest until the main game is reached.</summary>
+		public GameRun Start()
+		{
+			EngineHost.LoadScene(0);
+			if (EngineHost.RunUntil(() => EngineHost.FindByName("PlayButton") != null || Logged("Total loading time"), 20f) && !Logged("Total loading time"))
+				Tap("PlayButton");
+			Assert.True(WaitFor("Total loading time", 30f), "the main game was not reached");
+			return this;
+		}
+
+		public bool Logged(string text)
+		{
+			return Log.Exists(line => line.Contains(text));
+		}
+
+		public bool WaitFor(string text, float seconds)
+		{
+			return EngineHost.RunUntil(() => Logged(text), seconds);
+		}
+
+		/// <summary>A player's tap on the named object, delivered through the engine's input.</summary>
+		public void Tap(string name)
+		{
+			var target = EngineHost.FindByName(name);
+			Assert.True(target != null, "no object " + name);
+			Input.Tap(target);
+			EngineHost.RunUntil(() => Input.Idle, 5f);
+		}
+
+		public void Dispose()
+		{
+			EngineHost.Reset();
+			if (_ownsServer)
+				Server.Stop();
+		}
+	}
+}
