@@ -1,4 +1,4 @@
-// The start: runs the game with its server stand-in and plays typed lines from standard input (touch NAME, wait SECONDS, quit).
+// The start: runs the game with its server stand-in and plays typed lines from standard input (touch NAME, key KEYCODE, wait SECONDS, quit).
 using System;
 using System.Collections.Concurrent;
 using System.Globalization;
@@ -69,6 +69,12 @@ public static class Program
 				else
 					Input.Tap(target);
 				break;
+			case "key":
+				if (Enum.TryParse(arg, out KeyCode key))
+					Input.PressKey(key);
+				else
+					Debug.Log("key: no key " + arg);
+				break;
 			case "wait":
 				if (float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out var seconds))
 					EngineHost.RunFor(seconds);
@@ -81,7 +87,7 @@ public static class Program
 			case "":
 				break;
 			default:
-				Debug.Log("unknown command: " + line + " (touch NAME, wait SECONDS, quit)");
+				Debug.Log("unknown command: " + line + " (touch NAME, key KEYCODE, wait SECONDS, quit)");
 				break;
 		}
 	}
