@@ -11,18 +11,20 @@ public static class Program
 	// Settings (environment): GAME_SERVER_ADDRESS, when set, is an already running server (e.g. another
 	// player's host or `dotnet run --project stubs/GameServer`), so two players share one server; otherwise
 	// a server stand-in starts in-process on a free loopback port. GAME_DATA_DIR is the player's saved
-	// data folder (default .gamedata), so a second run logs in as the same player.
+	// data folder (default .gamedata); the in-process server keeps its players in server-state.json there,
+	// so a second run logs in as the same player.
 	public static void Main()
 	{
+		Application.platform = RuntimePlatform.Android;
+		Application.persistentDataPath = Path.GetFullPath(Environment.GetEnvironmentVariable("GAME_DATA_DIR") ?? ".gamedata");
 		GameServer.Server server = null;
 		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_SERVER_ADDRESS")))
 		{
+			Directory.CreateDirectory(Application.persistentDataPath);
 			server = new GameServer.Server();
-			server.Start(0);
+			server.Start(0, null, Path.Combine(Application.persistentDataPath, "server-state.json"));
 			Environment.SetEnvironmentVariable("GAME_SERVER_ADDRESS", server.BaseAddress.TrimEnd('/'));
 		}
-		Application.platform = RuntimePlatform.Android;
-		Application.persistentDataPath = Path.GetFullPath(Environment.GetEnvironmentVariable("GAME_DATA_DIR") ?? ".gamedata");
 		GameScenes.Register();
 		EngineHost.LoadScene(0);
 

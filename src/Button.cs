@@ -136,8 +136,8 @@ public class Button : MonoBehaviour, ITouchable
 
     public void OnTouch()
     {
-        // With zero total spins, touches are ignored until the first press has shown the wheel.
-        if (CkmClient.LatestPlayerImage.TotalSpins == 0 && !_alreadyShownWheel)
+        // With zero total spins, touches are ignored while the tutorial runs, until its first press has shown the wheel.
+        if (CkmClient.LatestPlayerImage.TotalSpins == 0 && !_alreadyShownWheel && TutorialManager.Instance.InTutorial)
         {
             return;
         }

@@ -13,7 +13,7 @@ namespace GameServer
 	/// All players (and the bots that stand in for absent ones) in memory. Handle answers one
 	/// request at a time: every reply is computed from the request and the stored state.
 	/// </summary>
-	public class Game
+	public partial class Game
 	{
 		private delegate ErrorCode Route(Player p, JObject req, JObject res);
 

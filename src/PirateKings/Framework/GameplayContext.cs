@@ -130,7 +130,7 @@ namespace PirateKings.Framework
 			// The binder injects itself, so commands and helpers can add bindings at runtime.
 			injectionBinder.Bind<ICrossContextInjectionBinder>().ToValue(injectionBinder).ToSingleton();
 
-			injectionBinder.Bind<IPopupManager>().To<PopupManager>().ToSingleton();
+			injectionBinder.Bind<IPopupManager>().To<PirateKings.Framework.Services.PopupManager>().ToSingleton();
 
 			// The UGUI input manager is resolved straight away, so it is created at startup rather
 			// than lazily on first injection.

@@ -9,8 +9,18 @@ namespace UnityEngine
 {
 	public class AnimationClip : Object
 	{
-		// Clips have no content here; the host may set a real length.
+		// Clips have no content here; the host may set a real length and add the events a clip asset carries.
 		public float length { get; set; } = 1f;
+		internal readonly List<AnimationEvent> events = new List<AnimationEvent>();
+		public void AddEvent(AnimationEvent evt) => events.Add(evt);
+	}
+
+	// A clip's event: when a playing state's time reaches it, its function is sent to the animated object.
+	public class AnimationEvent
+	{
+		public float time { get; set; }
+		public string functionName { get; set; }
+		public string stringParameter { get; set; }
 	}
 
 	public class AnimationState
@@ -98,6 +108,8 @@ namespace UnityEngine
 				if (other != state && other.layer == state.layer)
 					other.Stop();
 			state.Start();
+			if (state.clip.events.Count > 0 && state.speed >= 0f)
+				ClipEvents.Watch(this, state);
 			return true;
 		}
 
@@ -116,6 +128,47 @@ namespace UnityEngine
 		}
 
 		public void Rewind(string name) => this[name].time = 0f;
+	}
+
+	// Fires the events of legacy clips that are playing, once each per play, in time order.
+	static class ClipEvents
+	{
+		sealed class Watched
+		{
+			public Animation animation;
+			public AnimationState state;
+			public int next;
+		}
+
+		static readonly List<Watched> _watched = new List<Watched>();
+
+		static ClipEvents()
+		{
+			EngineHost.OnFrame += Step;
+			EngineHost.OnReset += _watched.Clear;
+		}
+
+		public static void Watch(Animation animation, AnimationState state)
+		{
+			_watched.RemoveAll(w => w.state == state);
+			state.clip.events.Sort((a, b) => a.time.CompareTo(b.time));
+			_watched.Add(new Watched { animation = animation, state = state });
+		}
+
+		static void Step()
+		{
+			foreach (var w in _watched.ToArray())
+			{
+				var events = w.state.clip.events;
+				while (w.animation != null && w.state.playing && w.next < events.Count && events[w.next].time <= w.state.time)
+				{
+					var evt = events[w.next++];
+					w.animation.gameObject.SendMessage(evt.functionName, evt.stringParameter, SendMessageOptions.DontRequireReceiver);
+				}
+				if (w.animation == null || !w.state.playing || w.next >= events.Count)
+					_watched.Remove(w);
+			}
+		}
 	}
 
 	public struct AnimatorStateInfo
