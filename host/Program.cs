@@ -1,4 +1,4 @@
-// The start: runs the game with its server stand-in and plays typed lines from standard input (touch NAME, key KEYCODE, wait SECONDS, quit).
+// The start: runs the game with its server stand-in and plays typed lines from standard input (touch NAME, hold NAME SECONDS, key KEYCODE, type NAME TEXT, wait SECONDS, quit).
 using System;
 using System.Collections.Concurrent;
 using System.Globalization;
@@ -71,11 +71,28 @@ public static class Program
 				else
 					Input.Tap(target);
 				break;
+			case "hold":
+				var last = arg.LastIndexOf(' ');
+				var held = last < 0 ? null : EngineHost.FindByName(arg.Substring(0, last));
+				if (held == null || !float.TryParse(arg.Substring(last + 1), NumberStyles.Float, CultureInfo.InvariantCulture, out var holdSeconds))
+					Debug.Log("hold: no object or seconds in " + arg + " (hold NAME SECONDS)");
+				else
+					Input.Hold(held, holdSeconds);
+				break;
 			case "key":
 				if (Enum.TryParse(arg, out KeyCode key))
 					Input.PressKey(key);
 				else
 					Debug.Log("key: no key " + arg);
+				break;
+			case "type":
+				// A player's typing into an input field: `type NAME TEXT`.
+				var words = arg.Split(' ', 2);
+				var field = EngineHost.FindByName(words[0])?.GetComponent<UnityEngine.UI.InputField>();
+				if (field == null)
+					Debug.Log("type: no input field " + words[0]);
+				else
+					field.text = words.Length > 1 ? words[1] : "";
 				break;
 			case "wait":
 				if (float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out var seconds))
@@ -89,7 +106,7 @@ public static class Program
 			case "":
 				break;
 			default:
-				Debug.Log("unknown command: " + line + " (touch NAME, key KEYCODE, wait SECONDS, quit)");
+				Debug.Log("unknown command: " + line + " (touch NAME, hold NAME SECONDS, key KEYCODE, type NAME TEXT, wait SECONDS, quit)");
 				break;
 		}
 	}

@@ -10,6 +10,13 @@ public static partial class GameScenes
 	{
 		public Component Target;
 		public string Method;
+		public bool NameAfterAvatar;
+
+		void Start()
+		{
+			if (NameAfterAvatar)
+				name = "AvatarIcon " + Target.GetType().GetProperty("DisplayedAvatarId").GetValue(Target);
+		}
 
 		void Awake()
 		{
@@ -30,6 +37,50 @@ public static partial class GameScenes
 
 	static partial void PrefabsAvatars()
 	{
+		// The pirate character an avatar's asset bundle holds (the bundle stand-in reads assets by name).
+		EngineHost.CreatePrefab("pirate_avatar_prefab", null);
+		EngineHost.CreatePrefab("Prefabs/PlayerPirateCharacterBucket", go =>
+		{
+			go.AddComponent<Animator>();
+			Complete(go.AddComponent(GameType("PlayerPirateCharacterBucketController")), 1);
+		});
+		// One avatar icon of the My Pirates page; the clone takes its avatar's id as its name, so a tap can name it.
+		EngineHost.CreatePrefab("Prefabs/PirateAvatarSelectableIcon", go =>
+		{
+			go.AddComponent<RectTransform>();
+			var icon = Complete(go.AddComponent(GameType("PirateAvatarSelectableIcon")), 1);
+			go.AddComponent<UnityEngine.UI.Button>();
+			var click = go.AddComponent<AvatarsClick>();
+			click.Target = icon;
+			click.Method = "OnIconClicked";
+			click.NameAfterAvatar = true;
+		});
+		// The avatar popups PopupManager instantiates (the scene holds them as prefabs, not as live objects).
+		foreach (var popup in new[] { "NewAvatarPopup", "DuplicateAvatarPopup", "FirstTimeAvatarPopup" })
+		{
+			EngineHost.CreatePrefab("Prefabs/" + popup, go =>
+			{
+				var view = Complete(go.AddComponent(GameType(popup)), 1);
+				if (popup == "NewAvatarPopup")
+				{
+					AvatarsButton(go, "UseNowButton", view, "ButtonGuiUseNow");
+					AvatarsButton(go, "NewAvatarBackButton", view, "ButtonGuiBack");
+				}
+				else
+					AvatarsButton(go, popup + "Button", view, popup == "DuplicateAvatarPopup" ? "ButtonGuiClose" : "ButtonGuiClaim");
+			});
+		}
+		// The statistics and credits popups (Resources Popups/<name>).
+		EngineHost.CreatePrefab("Popups/Statistics", go =>
+		{
+			var view = Complete(go.AddComponent(GameType("StatisticsPopupView")), 1);
+			AvatarsButton(go, "StatisticsCloseButton", view, "OnCloseClick");
+		});
+		EngineHost.CreatePrefab("Popups/Credits", go =>
+		{
+			go.AddComponent<Animator>();
+			Complete(go.AddComponent(GameType("CreditsPopupView")), 1);
+		});
 		// The back button's "leave the game?" popup.
 		EngineHost.CreatePrefab("Popups/ExitApplication", go =>
 		{
@@ -40,7 +91,90 @@ public static partial class GameScenes
 		});
 	}
 
+	// The side menu: its tab, the My Pirates page (avatar icons by category, the chest banner) and the settings page.
+	static void WireSideMenu()
+	{
+		var menu = (Component)Object.FindObjectOfType(GameType("MainMenuController"));
+		if (menu == null)
+			return;
+		var handlers = (Component)Object.FindObjectOfType(GameType("MainMenuSideMenuButtonHandlers")) ?? menu.gameObject.AddComponent(GameType("MainMenuSideMenuButtonHandlers"));
+		Set(handlers, "_mainMenuController", menu);
+		AvatarsButton(menu.gameObject, "SideMenuButton", handlers, "OnSlideRightSideMenuClick");
+		AvatarsButton(menu.gameObject, "MyPiratesButton", handlers, "OnMyPiratesButtonClick");
+		AvatarsButton(menu.gameObject, "SettingsButton", handlers, "OnSettingsButtonClick");
+		AvatarsButton(menu.gameObject, "SecondPageBackButton", menu, "ReturnToSideMenuFromSecondPage");
+
+		var second = (Component)Get(menu, "_secondPageController");
+		var page = (Component)Get(second, "_myPirateAvatarsPage");
+		page.gameObject.name = "MyPiratesPage";
+		var displayer = (Component)Get(page, "_pirateAvatarsInventoryDisplayer");
+		Complete(displayer, 0);
+		var categoryType = GameType("PirateAvatarCategoryDisplayer");
+		var categories = new[] { "Special", "Legendary", "Rare", "Common" };
+		var array = System.Array.CreateInstance(categoryType, categories.Length);
+		for (var i = 0; i < categories.Length; i++)
+		{
+			var go = Child(displayer.gameObject, categories[i] + "Avatars");
+			go.AddComponent<RectTransform>();
+			var category = go.AddComponent(categoryType);
+			Set(category, "_pirateAvatarCategory", System.Enum.Parse(FindField(categoryType, "_pirateAvatarCategory").FieldType, categories[i]));
+			Set(category, "_pirateAvatarIconPrefab", Resources.Load("Prefabs/PirateAvatarSelectableIcon"));
+			Set(category, "_categoryDisplayerRootGameObject", go);
+			array.SetValue(category, i);
+		}
+		Set(displayer, "_categoryDisplayers", array);
+		var banner = (Component)Get(page, "_moreAvatarsBanner");
+		Complete(banner, 0);
+		var sequence = (Component)Get(banner, "_avatarReceivedSequenceManager");
+		if (sequence != null)
+			Complete(sequence, 0);
+		foreach (var image in new[] { "_buttonImage", "_backgroundImage", "_bannerImage" })
+			((Component)Get(banner, image)).gameObject.AddComponent<RectTransform>();
+		var buy = (Component)Get(banner, "_button");
+		buy.gameObject.name = "BuyChestButton";
+		buy.gameObject.AddComponent<AvatarsClick>().Target = banner;
+		buy.gameObject.GetComponent<AvatarsClick>().Method = "OnBuyChestButtonGUI";
+		AvatarsButton(page.gameObject, "StatisticsButton", (Component)Object.FindObjectOfType(GameType("GUIManager")), "ShowStatistics");
+		AvatarsButton(page.gameObject, "EnterNameButton", (Component)Object.FindObjectOfType(GameType("GUIManager")), "ShowAvatarEnterNamePopup");
+
+		var settings = (Component)Get(second, "_settingsPage");
+		settings.gameObject.name = "SettingsPage";
+		Complete(settings, 0);
+		Set(settings, "_mainMenuController", menu);
+		AvatarsButton(settings.gameObject, "SwitchLanguageButton", settings, "OnSwitchLanguageClick");
+		AvatarsButton(settings.gameObject, "CreditsButton", settings, "OnCreditsButtonClick");
+		AvatarsButton(settings.gameObject, "SupportButton", settings, "OnSupportButtonClick");
+		AvatarsButton(settings.gameObject, "GameServicesButton", settings, "OnGameServicesClick");
+		var notifications = Complete(Child(settings.gameObject, "Notifications").AddComponent(GameType("NotificationsGuiController")), 0);
+		var push = (Toggle)Get(notifications, "_attackStealNotificationsToggle");
+		push.gameObject.name = "PushToggle";
+		push.onValueChanged.AddListener(on => notifications.GetType().GetMethod("OnAttackStealToggle").Invoke(notifications, new object[] { on }));
+	}
+
 	static partial void WireAvatars()
 	{
+		// PopupManager's popup fields are prefabs; the generic filling made live placeholders of them.
+		var popupManager = (Component)Object.FindObjectOfType(GameType("PopupManager"));
+		if (popupManager != null)
+		{
+			foreach (var field in new[] { "_newAvatarPopupPrefab", "_duplicateAvatarPopupPrefab", "_firstTimeAvatarPopup" })
+			{
+				if (Get(popupManager, field) is Component placeholder && placeholder != null)
+					Object.DestroyImmediate(placeholder.gameObject);
+				var type = FindField(popupManager.GetType(), field).FieldType;
+				Set(popupManager, field, ((GameObject)Resources.Load("Prefabs/" + type.Name)).GetComponent(type));
+			}
+		}
+		WireSideMenu();
+		// The player's pirate in its bucket beside the wheel: it sends the avatar chosen on the My Pirates page when the menu closes.
+		if (Object.FindObjectOfType(GameType("PlayerPirateCharacterBucketAppearanceController")) == null)
+		{
+			var bucket = new GameObject("PlayerPirateCharacterBucketAppearanceController").AddComponent(GameType("PlayerPirateCharacterBucketAppearanceController"));
+			Complete(bucket, 0);
+			Set(bucket, "_characterBucketPrefab", Resources.Load("Prefabs/PlayerPirateCharacterBucket"));
+		}
+		foreach (var canvas in new[] { "FX UI Canvas", "UI Canvas" })
+			if (GameObject.Find(canvas) == null)
+				new GameObject(canvas).AddComponent<Canvas>();
 	}
 }

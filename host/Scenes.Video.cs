@@ -24,10 +24,35 @@ public static partial class GameScenes
 		var contextView = EngineHost.FindByName("GameplayContextView");
 		// The popup layer the game's PopupManager shows its popups through (one in the scene).
 		if (UnityEngine.Object.FindObjectOfType(GameType("PopupManagerView")) == null)
-			SceneView(contextView, "PopupManagerView");
+		{
+			// Its prefab list sits on its own object (the filler took the field, named "...Prefabs...", for a prefab).
+			var popups = SceneView(contextView, "PopupManagerView");
+			var holderType = GameType("PopupPrefabsHolder");
+			Set(popups, "_popupPrefabsHolder", popups.GetComponent(holderType) ?? popups.gameObject.AddComponent(holderType));
+		}
 		// The wheel screen's free chest button and the side menu's, each a UI button calling its view.
 		UiButton(SceneView(contextView, "NavFreeChestVideoButtonView"), "ButtonClickedHandler", "_button");
 		UiButton(SceneView(contextView, "MenuFreeChestVideoButtonView"), "ButtonClickedHandler", null);
+		// The spin bottle (an ITouchable the input's raycast finds) and its offer popup's confirm button (the game's UIButton).
+		var bottle = EngineHost.FindByName("FloatingSpinBottle");
+		if (bottle != null && bottle.GetComponent<Collider>() == null)
+			bottle.AddComponent<BoxCollider>();
+		var offer = EngineHost.FindByName("SpinPromotionPopup")?.GetComponent(GameType("SpinPromotionPopup"));
+		if (offer != null && Get(offer, "ConfirmButton") is GameObject confirm)
+		{
+			confirm.name = "SpinPromotionConfirmButton";
+			confirm.AddComponent<BoxCollider>();
+			var button = confirm.AddComponent(GameType("UIButton"));
+			Set(button, "Target", offer.gameObject);
+			Set(button, "MethodName", "OnConfirmButton");
+		}
+		// The raid's offer of a video hint (the raid's camera transition turns the player island's collider off).
+		var islands = EngineHost.FindByName("IslandManager")?.GetComponent(GameType("IslandManager"));
+		if (islands != null && Get(islands, "PlayerIsland") is Component island && island.GetComponent<Collider>() == null)
+			island.gameObject.AddComponent<BoxCollider>();
+		var actionPopups = EngineHost.FindByName("ActionPopupManager")?.GetComponent(GameType("ActionPopupManager"));
+		if (actionPopups != null)
+			Set(actionPopups, "_rvStealPopupPrefab", ((GameObject)Resources.Load("Prefabs/RvStealPopup")).GetComponent(GameType("RvStealPopup")));
 	}
 
 	static partial void PrefabsVideo()
@@ -36,6 +61,11 @@ public static partial class GameScenes
 		{
 			var view = Complete(go.AddComponent(GameType("FreeChestPopupView")), 0);
 			PrefabClick(go, "ClaimButton", view, "ClaimButtonClickedHandler");
+		});
+		EngineHost.CreatePrefab("Prefabs/RvStealPopup", go =>
+		{
+			var popup = Complete(go.AddComponent(GameType("RvStealPopup")), 0);
+			PrefabClick(go, "RvStealVideoButton", popup, "PlayVideo");
 		});
 		EngineHost.CreatePrefab("Popups/NoFreeChestVideo", go =>
 		{

@@ -101,7 +101,7 @@ public class InvitePopup : JellySingletonHolder<InvitePopup>
 		}
 
 		var invitedAll = ids.Count == _friends.Count;
-		JellyServiceLocator.PirateKingsFacebook.SendInviteToFriends(ids.ToArray(), (success, requestId, invitedIds, error) =>
+		JellyServiceLocator.PirateKingsFacebook.SendInviteToFriends(ids.ToArray(), (success, requestId, unsentIds, error) =>
 		{
 			if (!success)
 			{
@@ -110,7 +110,8 @@ public class InvitePopup : JellySingletonHolder<InvitePopup>
 				return;
 			}
 
-			var count = invitedIds == null ? ids.Count : invitedIds.Length;
+			// The third argument lists the ids left unsent (none once every batch went out).
+			var count = ids.Count - (unsentIds == null ? 0 : unsentIds.Length);
 			Debugger.Log(string.Format("[Invite] Invites sent to {0} friends", count));
 			AnalyticsManager.LogInviteFbAction(AnalyticsManager.ComplexEventType.Invite_FB_Invites_Sent, count, _openedFrom);
 			if (invitedAll)

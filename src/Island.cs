@@ -292,8 +292,8 @@ public class Island : MonoBehaviour
 		{
 			Debugger.Log(string.Format("Not enough cash to {0} the {1}: {2:N0} needed, {3:N0} held",
 				isDamaged ? "repair" : "build", IslandItemNameConverter.GetItemName(type), price, cash));
-			AudioManager.Instance.PlayFX(AudioManager.SoundFXType.NotEnoughCash);
-			GUIManager.Instance.ShowOutOfCash(PopupTrigger.None);
+			// The shop picks the out-of-cash pack for the shortfall (and plays the not-enough-cash sound).
+			ShopManager.Instance.CheckPurchaseResponse(new BaseServerResponse { ErrorCode = ErrorCodeType.PlayerNotEnoughCash }, price - cash, PopupTrigger.None);
 			return;
 		}
 
@@ -498,6 +498,7 @@ public class Island : MonoBehaviour
 	{
 		if (Avatar != null && owner != null)
 		{
+			LogOwner(owner, isTalviVo);
 			Avatar.Show(owner, isTalviVo, false, showName);
 		}
 	}
@@ -506,7 +507,19 @@ public class Island : MonoBehaviour
 	{
 		if (Avatar != null && owner != null)
 		{
+			LogOwner(owner, isTalviVo);
 			Avatar.Show(owner, isTalviVo, false, showName, position);
+		}
+	}
+
+	/// <summary>
+	/// The owner the player now sees over a raid or attack island.
+	/// </summary>
+	private void LogOwner(SimplePlayer owner, bool isTalviVo)
+	{
+		if (Type != IslandType.MyIsland)
+		{
+			Debugger.Log(string.Format("{0} {1}: {2}{3}", Type, name, owner.Name, isTalviVo ? " (Cash King)" : string.Empty));
 		}
 	}
 

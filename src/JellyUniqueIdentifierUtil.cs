@@ -12,12 +12,16 @@ public static class JellyUniqueIdentifierUtil
 
 	private static string _identifier;
 
+	// The folder the identifier was read from: another saved-data folder is another device.
+	private static string _identifierFolder;
+
 	public static string GetUniqueIdentifier()
 	{
-		if (_identifier != null)
+		if (_identifier != null && _identifierFolder == Application.persistentDataPath)
 		{
 			return _identifier;
 		}
+		_identifierFolder = Application.persistentDataPath;
 		string path = null;
 		try
 		{

@@ -7,7 +7,7 @@ using PirateKingsConfigurationEditor;
 /// <summary>
 /// Holds the data the client needs before it logs in: the deep link a push notification opened
 /// the game with, and the prelogin settings. No address serves prelogin settings, so they are the
-/// defaults of PreloginData, with reports sent to the configured server.
+/// defaults of PreloginData, with reports sent to the configured server and cloud analytics on.
 /// </summary>
 public class PreloginManager
 {
@@ -30,7 +30,8 @@ public class PreloginManager
 		Data = new PreloginData
 		{
 			IsDefaultValues = true,
-			LogURL = PirateKingsClientMasterConfiguration.Instance.PirateKingsServerBaseAddress + "/log"
+			LogURL = PirateKingsClientMasterConfiguration.Instance.PirateKingsServerBaseAddress + "/log",
+			CloudAnalyticsOn = true
 		};
 		yield return null;
 		callback(true, Data);

@@ -9,6 +9,8 @@ public class UIButton : MonoBehaviour, ITouchable
 {
 	public GameObject Target;
 	public string MethodName;
+	/// <summary>When set, sent as MethodName's argument (a scene's string argument).</summary>
+	public string MethodParameter;
 	public bool IsEnabled = true;
 
 	private Vector3 _normalScale = Vector3.one;
@@ -58,7 +60,7 @@ public class UIButton : MonoBehaviour, ITouchable
 
 		if (Target != null && !string.IsNullOrEmpty(MethodName))
 		{
-			Target.SendMessage(MethodName, SendMessageOptions.DontRequireReceiver);
+			Target.SendMessage(MethodName, string.IsNullOrEmpty(MethodParameter) ? null : MethodParameter, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 }

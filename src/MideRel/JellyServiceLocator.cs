@@ -40,14 +40,19 @@ namespace MideRel
 
 		#region Contexts
 
+		// A new bootstrapper starts the game afresh and a new prelogin scene comes before any gameplay,
+		// so the later contexts of a previous start no longer serve.
 		public static void SetBootstrapperContext(IStrangeBaseContext context)
 		{
 			_bootstrapperContext = context;
+			_preloginContext = null;
+			_gameplayContext = null;
 		}
 
 		public static void SetPreloginContext(IStrangeBaseContext context)
 		{
 			_preloginContext = context;
+			_gameplayContext = null;
 		}
 
 		public static void SetGameplayContext(IStrangeBaseContext context)

@@ -32,10 +32,24 @@ namespace GameServer
 		private Player _kingBot;
 		private int _nextId = 100000;
 
+		/// <summary>Login's dynamic parameters (name → value), from data.json; tests may change them.</summary>
+		public readonly Dictionary<string, string> DynamicParameters;
+		/// <summary>The promotion (a name in data.json's Promotions) offered at login: the GAME_SERVER_PROMOTION setting; tests may set it.</summary>
+		public string Promotion = Environment.GetEnvironmentVariable("GAME_SERVER_PROMOTION");
+		/// <summary>How many video claims still answer Backoff (0: none), for the client's retry rule.</summary>
+		public int VideoBackoffs;
+		/// <summary>Analytics, error reports and support mails the client posted ("sqs/..." and "mail/..." paths with their bodies).</summary>
+		public readonly List<string> Reports = new List<string>();
+
+		public Data Data { get { return _data; } }
+		/// <summary>Called with each new (not bot) player before its first reply; tests may set its state.</summary>
+		public Action<Player> NewPlayerMade;
+
 		public Game(Data data, string baseAddress)
 		{
 			_data = data;
 			_baseAddress = baseAddress;
+			DynamicParameters = new Dictionary<string, string>(data.DynamicParameters ?? new Dictionary<string, string>());
 			_routes["v3.3/spin/wheel"] = _routes["v3.3/spin/wheelLegacy"] = SpinWheel;
 			_routes["v3.2/attack/random"] = (p, q, r) => Attack(p, q, r, Find(p.Pending == null ? null : p.Pending.TargetKey), false);
 			_routes["v4.0/attack/friend"] = (p, q, r) => Attack(p, q, r, Find((string)q["PlayerId"]), false);
@@ -114,6 +128,11 @@ namespace GameServer
 			{
 				return Login(req);
 			}
+			if (path.StartsWith("sqs/", StringComparison.Ordinal) || path.StartsWith("mail/", StringComparison.Ordinal))
+			{
+				Reports.Add(path + " " + body);
+				return new JObject { ["ErrorCode"] = ErrorCode.OK.ToString() };
+			}
 			Route route;
 			Player p;
 			if (path.StartsWith("promo/use/", StringComparison.Ordinal))
@@ -150,6 +169,11 @@ namespace GameServer
 
 		private JObject Login(JObject req)
 		{
+			if ((int?)req["GameVersion"] < _data.MinGameVersion)
+			{
+				// A client older than the server supports is told to update.
+				return new JObject { ["ErrorCode"] = ErrorCode.OldGameClient.ToString() };
+			}
 			string udid = Blank((string)req["UDID"]), fbid = Blank((string)req["FBID"]);
 			var real = _players.Values.Where(q => !q.IsBot).ToList();
 			Player p = fbid == null ? null : real.FirstOrDefault(q => q.Fbid == fbid);
@@ -171,6 +195,7 @@ namespace GameServer
 				p = NewPlayer(false);
 				p.Udid = udid;
 				p.Fbid = fbid;
+				NewPlayerMade?.Invoke(p);
 			}
 			if (p.Name == "" && fbid != null)
 			{
@@ -206,7 +231,7 @@ namespace GameServer
 				["WheelEconomy"] = Economy(p.Island.Level),
 				["IslandShopPrice"] = ShopPrices(p.Island.Level),
 				["Statistics"] = J(p.Stats),
-				["DynamicParameters"] = new JArray(),
+				["DynamicParameters"] = new JArray(DynamicParameters.Select(d => new JObject { ["Name"] = d.Key, ["Value"] = d.Value })),
 				["AttributionData"] = new JArray(),
 				["SlotSpinTokens"] = p.SlotTokens,
 				["HasFreeSlotSpin"] = now >= p.FreeSlotAt,
@@ -224,6 +249,20 @@ namespace GameServer
 				["CurrentBucketCashAmount"] = (int)p.Bucket
 			};
 			res.Merge(_data.Packages.DeepClone());
+			// No promotion: an empty one, which the client skips quietly.
+			res["PromotionalData"] = new JObject();
+			if (!string.IsNullOrEmpty(Promotion) && _data.Promotions != null && _data.Promotions[Promotion] is JObject promo)
+			{
+				// The promotion's popup and nav icon; their image paths are this server's.
+				promo = (JObject)promo.DeepClone();
+				foreach (var url in promo.Descendants().OfType<JProperty>().Where(u => u.Name.EndsWith("URL", StringComparison.Ordinal)).ToList())
+				{
+					url.Value = _baseAddress + (string)url.Value;
+				}
+				res.Merge(promo);
+			}
+			// The game's share link is this server's invite page of the player, as getShareURL answers.
+			res["Variables"]["share_game_link"] = _baseAddress + "invite/" + p.Code;
 			if (p.Pending != null)
 			{
 				res["StoredAttackOrSteal"] = p.Pending.SpinReply.DeepClone();
@@ -696,6 +735,11 @@ namespace GameServer
 
 		private ErrorCode ClaimVideoBonus(Player p, JObject req, JObject res)
 		{
+			if (VideoBackoffs > 0)
+			{
+				VideoBackoffs--;
+				return ErrorCode.Backoff;
+			}
 			if (p.VideoBonuses <= 0)
 			{
 				return ErrorCode.InvalidRequest;
@@ -703,7 +747,9 @@ namespace GameServer
 			p.VideoBonuses--;
 			p.VideosWatched++;
 			p.RvSlotSpin = true; // the daily-bonus placement follows its video with a slot spin
-			VideoPrize prize = _data.VideoPrizes[_rnd.Next(_data.VideoPrizes.Count)];
+			// The spin bottle's video (placement 6) gives the offer's spins; the others the prizes in turn.
+			VideoPrize prize = (int?)req["PlacementType"] == 6 ? new VideoPrize { PrizeType = 2, Amount = _data.OfferSpinValue }
+				: _data.VideoPrizes[(p.VideosWatched - 1) % _data.VideoPrizes.Count];
 			int amount = prize.PrizeType == 1 ? Scale(prize.Amount, p.Island.Level) : prize.Amount;
 			switch (prize.PrizeType)
 			{
@@ -1036,7 +1082,8 @@ namespace GameServer
 		private Player NewBot(int islandLevel, int cash)
 		{
 			Player bot = NewPlayer(true);
-			bot.Name = _data.BotNames[_rnd.Next(_data.BotNames.Length)];
+			string[] free = _data.BotNames.Where(n => !_bots.Any(b => b.Name == n) && (_kingBot == null || _kingBot.Name != n)).ToArray();
+			bot.Name = free.Length > 0 ? free[_rnd.Next(free.Length)] : _data.BotNames[_rnd.Next(_data.BotNames.Length)];
 			bot.Avatar = _data.Avatars[_rnd.Next(_data.Avatars.Count)].Id;
 			bot.Island.Level = islandLevel;
 			foreach (Item item in bot.Island.Items())

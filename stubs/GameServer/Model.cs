@@ -7,7 +7,7 @@ using Newtonsoft.Json.Linq;
 namespace GameServer
 {
 	// Enums travel as their names; these are the names the client's enums declare.
-	public enum ErrorCode { OK, SessionExpired, InvalidRequest, OutOfSpins, Backoff, PurchaseCancelled, NameAlreadyInUse, PlayerNotEnoughCash }
+	public enum ErrorCode { OK, SessionExpired, InvalidRequest, OutOfSpins, Backoff, PurchaseCancelled, NameAlreadyInUse, PlayerNotEnoughCash, OldGameClient }
 	public enum AttackResult { Shield, DamagedItem, DestroyedItem }
 	public enum NewsType { Attack, Steal }
 	public enum PlayerType { Random, Friend, Revenge, Invite, Me }
@@ -170,16 +170,17 @@ namespace GameServer
 	/// <summary>The server's fixed data, read from data.json beside the program.</summary>
 	public class Data
 	{
-		public JObject Variables, Packages, Powerups, ShareGame, BuyChestButton;
+		public JObject Variables, Packages, Powerups, ShareGame, BuyChestButton, Promotions;
 		public List<WheelSlot> Wheel;
 		public double CashGrowth, StealShare;
 		public int ShopBasePrice;
 		public float ShopPriceStep;
-		public int StartCash, StartSlotTokens, MaxShields, FreeSlotSpinSeconds, SlotChestPrize;
+		public int MinGameVersion, StartCash, StartSlotTokens, MaxShields, FreeSlotSpinSeconds, SlotChestPrize;
 		public int[] SlotPrizes, CompletedUpgradePrices, CompletedDailyIncome;
 		public int AttackDamageGold, AttackDestroyGold, AttackShieldGold, BotStealMin, BotStealMax, BotTalviVoCash;
 		public int VideoBonuses, StealHints, OfferSpinValue, CompletedROIDays, BucketCapDays, AvatarChestPrice, DuplicateCredits, GiftExpiresInSecs;
 		public List<VideoPrize> VideoPrizes;
+		public Dictionary<string, string> DynamicParameters;
 		public List<AvatarInfo> Avatars;
 		public string[] StartAvatars, BotNames;
 		public List<GiftBox> GiftBoxes;

@@ -10,6 +10,15 @@ namespace MideRel.Textures
 	{
 		public Vector2[] OriginalUV { get; private set; }
 
+		// A helper the object already carries (not added by AtlasManager) takes the mesh's UVs as it wakes.
+		private void Awake()
+		{
+			if (OriginalUV == null)
+			{
+				SetUV();
+			}
+		}
+
 		/// <summary>
 		/// Takes the mesh's current UVs as the originals.
 		/// </summary>

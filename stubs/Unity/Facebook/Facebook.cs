@@ -66,6 +66,8 @@ namespace Facebook.Unity
 		public static string UserId { get; set; } = Environment.GetEnvironmentVariable("FB_STANDIN_USER_ID") ?? "100000000000001";
 		public static string UserName { get; set; } = Environment.GetEnvironmentVariable("FB_STANDIN_USER_NAME") ?? "Local Player";
 		public static string Token { get; set; } = "local-token-" + UserId;
+		/// <summary>Names of the user's friends who don't play yet (FB_STANDIN_INVITABLE_FRIENDS, comma-separated).</summary>
+		public static string[] InvitableFriends { get; set; } = (Environment.GetEnvironmentVariable("FB_STANDIN_INVITABLE_FRIENDS") ?? "Anne Bonny,Mary Read").Split(',', StringSplitOptions.RemoveEmptyEntries);
 	}
 
 	public static class FacebookSettings
@@ -271,7 +273,7 @@ namespace Facebook.Unity
 			AccessToken.CurrentAccessToken = null;
 		}
 
-		/// <summary>Graph queries on "me" answer the local user with no friends; others answer success.</summary>
+		/// <summary>Graph queries on "me" answer the local user with no playing friends (the invitable ones from the settings); others answer success.</summary>
 		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
 		{
 			Record("API " + method + " " + query);
@@ -315,7 +317,7 @@ namespace Facebook.Unity
 				{ "picture", new Dictionary<string, object> { { "data", new Dictionary<string, object> { { "is_silhouette", true }, { "url", string.Empty } } } } },
 				{ "permissions", permissions },
 				{ "friends", empty },
-				{ "invitable_friends", empty },
+				{ "invitable_friends", new Dictionary<string, object> { { "data", FacebookStandInSettings.InvitableFriends.Select((n, i) => (object)new Dictionary<string, object> { { "id", "invitable-" + id + "-" + i }, { "name", n.Trim() } }).ToList() } } },
 				{ "currency", new Dictionary<string, object> { { "user_currency", "USD" }, { "currency_exchange", 10.0 }, { "currency_exchange_inverse", 0.1 }, { "usd_exchange", 1.0 }, { "usd_exchange_inverse", 1.0 } } }
 			};
 			return all.Where(p => p.Key == "id" || fields.Count == 0 && p.Key == "name" || fields.Contains(p.Key)).ToDictionary(p => p.Key, p => p.Value);

@@ -143,6 +143,14 @@ namespace strange.extensions.mediation.impl
 			{
 				registeredWithContext = true;
 				context.AddView(this);
+				// Registered in Start: this view's OnEnable came before its mediators, so they hear of it now.
+				if (finalTry && isActiveAndEnabled)
+				{
+					foreach (var m in mediators.ToArray())
+					{
+						m.OnEnabled();
+					}
+				}
 			}
 		}
 	}

@@ -57,9 +57,9 @@ namespace MideRel.DownloadableContent.Data
 
 		private static Object CreatePlaceholder(string assetName, Type assetType)
 		{
-			if (assetType == typeof(GameObject))
+			if (assetType == typeof(GameObject) || assetType == typeof(Object))
 			{
-				// An asset, not a scene object: inactive and kept across scene loads.
+				// An asset, not a scene object: inactive and kept across scene loads. A plain Object member is a prefab reference.
 				var gameObject = new GameObject(assetName);
 				gameObject.SetActive(false);
 				Object.DontDestroyOnLoad(gameObject);

@@ -17,7 +17,18 @@ namespace MideRel.Utils.JBMonoHelper
 	{
 		private static HelperGameObject _instance;
 
-		public static event Action OnUpdateFrame;
+		private static Action _onUpdateFrame;
+
+		// A listener to the frame update makes the runner exist, so the update reaches it (also after the runner was destroyed).
+		public static event Action OnUpdateFrame
+		{
+			add
+			{
+				Instance.enabled = true;
+				_onUpdateFrame += value;
+			}
+			remove { _onUpdateFrame -= value; }
+		}
 		public static event Action<bool> ApplicationPause;
 		public static event Action Destroyed;
 
@@ -51,7 +62,7 @@ namespace MideRel.Utils.JBMonoHelper
 
 		protected void Update()
 		{
-			var handler = OnUpdateFrame;
+			var handler = _onUpdateFrame;
 			if (handler != null)
 			{
 				handler();
@@ -77,6 +88,14 @@ namespace MideRel.Utils.JBMonoHelper
 			if (handler != null)
 			{
 				handler();
+			}
+			// The runner lives as long as the game: once it is gone its listeners are too, so a runner
+			// made later (a new game in the same process) does not call the old game's objects.
+			if (_instance == null)
+			{
+				_onUpdateFrame = null;
+				ApplicationPause = null;
+				Destroyed = null;
 			}
 		}
 	}

@@ -100,6 +100,7 @@ namespace PirateKings.Framework.Mediators
             {
                 PopupType = PopupData.PopupType,
                 PremiumItemId = PopupData.PremiumItemId,
+                PremiumItemType = PopupData.PremiumItemType,
                 ExtraData = PopupData.ExtraData,
                 PromotionId = PopupData.PromotionId,
                 AppleIapItemIdsRestriction = PopupData.AppleIapItemIdsRestriction,

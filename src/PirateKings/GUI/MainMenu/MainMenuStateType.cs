@@ -7,7 +7,8 @@ namespace PirateKings.GUI.MainMenu
 	{
 		Closed,
 		Open,
-		SideMenu,
+		// The state a closing side menu reports (the bucket swaps the avatar on it).
+		SideMenu = Closed,
 		SideMenuOpened,
 		SettingsOpened,
 		MyPirateAvatarsOpened,

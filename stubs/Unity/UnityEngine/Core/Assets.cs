@@ -104,7 +104,7 @@ namespace UnityEngine
 				Engine.BuildingAsset--;
 				return typeof(Component).IsAssignableFrom(type) ? go.AddComponent(type) : go;
 			}
-			var o = typeof(Texture2D).IsAssignableFrom(type) ? new Texture2D(2, 2) : (Object)Activator.CreateInstance(type, true);
+			var o = typeof(Texture2D).IsAssignableFrom(type) ? new Texture2D(2, 2) : type == typeof(Material) ? new Material((Shader)null) : (Object)Activator.CreateInstance(type, true);
 			o.name = name;
 			return o;
 		}

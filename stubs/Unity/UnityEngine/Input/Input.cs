@@ -15,11 +15,12 @@ namespace UnityEngine
 			public bool tap;
 			public KeyCode key;
 			public bool down;
+			public float hold, upAt;
 		}
 
 		static readonly Queue<Press> _queue = new Queue<Press>();
 		static Press _current;
-		static bool _mouseDown, _mouseUp, _keyDown, _keyUp;
+		static bool _mouseDown, _mouseUp, _mouseHeld, _keyDown, _keyUp;
 
 		// The press state advances once per frame, at the frame's start; an engine reset clears it.
 		static Input()
@@ -33,7 +34,7 @@ namespace UnityEngine
 
 		public static bool GetMouseButtonDown(int button) => button == 0 && _mouseDown;
 		public static bool GetMouseButtonUp(int button) => button == 0 && _mouseUp;
-		public static bool GetMouseButton(int button) => button == 0 && _mouseDown;
+		public static bool GetMouseButton(int button) => button == 0 && (_mouseDown || _mouseHeld);
 		public static bool GetKeyDown(KeyCode key) => _keyDown && _current.key == key;
 		public static bool GetKeyUp(KeyCode key) => _keyUp && _current.key == key;
 		public static bool GetKey(KeyCode key) => _keyDown && _current.key == key;
@@ -46,6 +47,15 @@ namespace UnityEngine
 				throw new ArgumentNullException(nameof(target));
 			lock (_queue)
 				_queue.Enqueue(new Press { target = target, tap = true });
+		}
+
+		// Host side: a long press, held down over the target for that many seconds (game clock), then up.
+		public static void Hold(GameObject target, float seconds)
+		{
+			if (target == null)
+				throw new ArgumentNullException(nameof(target));
+			lock (_queue)
+				_queue.Enqueue(new Press { target = target, tap = true, hold = seconds });
 		}
 
 		// Host side: one frame down, the next frame up. The Android back button is KeyCode.Escape.
@@ -64,17 +74,20 @@ namespace UnityEngine
 			lock (_queue)
 				_queue.Clear();
 			_current = null;
-			_mouseDown = _mouseUp = _keyDown = _keyUp = false;
+			_mouseDown = _mouseUp = _mouseHeld = _keyDown = _keyUp = false;
 		}
 
 		// The target of the tap under way, for Physics.Raycast.
-		internal static GameObject TapTarget => _mouseDown || _mouseUp ? _current?.target : null;
+		internal static GameObject TapTarget => _mouseDown || _mouseHeld || _mouseUp ? _current?.target : null;
 
 		static void Step()
 		{
 			_mouseDown = _mouseUp = _keyDown = _keyUp = false;
 			if (_current != null && _current.down)
 			{
+				_mouseHeld = _current.tap && Time.unscaledTime < _current.upAt;
+				if (_mouseHeld)
+					return;
 				_current.down = false;
 				if (!_current.tap)
 					_keyUp = true;
@@ -90,6 +103,7 @@ namespace UnityEngine
 			if (_current == null)
 				return;
 			_current.down = true;
+			_current.upAt = Time.unscaledTime + _current.hold;
 			if (!_current.tap)
 			{
 				_keyDown = true;

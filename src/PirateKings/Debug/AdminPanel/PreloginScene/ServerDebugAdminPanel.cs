@@ -1,4 +1,6 @@
 using Assets.Scripts.Web_Service;
+using MideRel;
+using PirateKingsConfigurationEditor;
 using PirateKings.Debug.AdminPanel.Common;
 
 namespace PirateKings.Debug.AdminPanel.PreloginScene
@@ -9,12 +11,23 @@ namespace PirateKings.Debug.AdminPanel.PreloginScene
 	public class ServerDebugAdminPanel : BasicOpenPanel
 	{
 		/// <summary>
-		/// Never assigned here, so the toggles need it set first to avoid a null reference.
+		/// Assigned by the debug-activate toggle, so the other toggles need it switched on first to avoid a null reference.
 		/// </summary>
 		private DebugSimpleRetryCommunicator _communicator;
 
 		public void OnDebugActivateToggle(bool isDebugActive)
 		{
+			// As MasterAdminController switches servers: the client gets a new communicator for the configured
+			// server, the debug one while active, a plain one after.
+			string address = PirateKingsClientMasterConfiguration.Instance.PirateKingsServerBaseAddress;
+			if (isDebugActive)
+			{
+				_communicator = new DebugSimpleRetryCommunicator(2, address, 1.5f, 5f);
+			}
+			SimpleRetryCommunicator communicator = isDebugActive ? _communicator : new SimpleRetryCommunicator(2, address, 1.5f, 5f);
+			communicator.CoroutineService = JellyServiceLocator.CoroutineService;
+			JellyServiceLocator.CkmClient.ServerCommunicator = communicator;
+			JellyServiceLocator.CkmClient.Initialize();
 		}
 
 		public void OnAttemptToFBConnectOnNewUserToggle(bool isOn)

@@ -344,6 +344,8 @@ namespace PirateKings.Framework.Commands.IncentiveReward
 			switch (PlayVideoSignal.Placement)
 			{
 			case RewardedVideoPlacementType.MainscreenRV:
+			case RewardedVideoPlacementType.BottleRV:
+				// The spin bottle's video claims like the free chest's (else the command stayed retained).
 				// The counter is sent with the claim so the server can see which retry this is; it
 				// is 0 on the first try.
 				CkmClient.ReceiveVideoOfferChest(_backoffCounter, PlayVideoSignal.Placement, OnReceiveWoodenChestServerCallback);

@@ -1,0 +1,220 @@
+// The social part of scene 2 (Facebook connect, invites, maties, gifts, leaderboard, sharing), wired as the scene would be.
+using System;
+using System.Linq;
+using System.Reflection;
+using strange.extensions.mediation.impl;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public static partial class GameScenes
+{
+	// A button's persistent call as the scene sets it: a tap calls Method (with Argument when it takes one) on Target.
+	// Unlike run-time listeners it is kept by Instantiate, so list items and popups made from prefabs keep their buttons.
+	public class SceneCall : MonoBehaviour, IPointerClickHandler
+	{
+		public Component Target;
+		public string Method;
+		public int Argument;
+
+		public void OnPointerClick(PointerEventData data)
+		{
+			var selectable = GetComponent<Selectable>();
+			if (Target == null || selectable != null && !selectable.IsInteractable())
+				return;
+			var method = Target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).First(m => m.Name == Method);
+			try
+			{
+				method.Invoke(Target, method.GetParameters().Length == 0 ? null : new object[] { Argument });
+			}
+			catch (TargetInvocationException e)
+			{
+				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+			}
+		}
+	}
+
+	static GameObject Tappable(GameObject parent, string name, Component target, string method, int argument = 0)
+	{
+		var go = parent == null ? new GameObject(name) : Child(parent, name);
+		var call = go.AddComponent<SceneCall>();
+		call.Target = target;
+		call.Method = method;
+		call.Argument = argument;
+		return go;
+	}
+
+	// A prefab holding the named game component (plus an Animator for wood bar contents), filled as a scene asset would be.
+	static Component SocialPrefab(string path, string type, Action<Component> wire = null)
+	{
+		Component view = null;
+		EngineHost.CreatePrefab("Social/" + path, go =>
+		{
+			go.AddComponent<RectTransform>();
+			go.AddComponent<Animator>();
+			view = go.AddComponent(GameType(type));
+			wire?.Invoke(view);
+			Complete(view, 0);
+		});
+		return view;
+	}
+
+	static Component _leaderboardPrefab, _friendsConnectPrefab, _giftsPrefab;
+
+	static partial void PrefabsSocial()
+	{
+		// Maties: the friends list (a delete button a row) and the requests list (Aye/Nay a row).
+		var matey = SocialPrefab("MyMatiesListItem", "MyMatiesListItemView", v => Tappable(v.gameObject, "RemoveMateyButton", v, "OnDeleteBtn"));
+		var myMaties = SocialPrefab("MyMaties", "MyMatiesView", v =>
+		{
+			var list = Child(v.gameObject, "MyMatiesList").AddComponent(GameType("MyMatiesListView"));
+			Set(list, "_itemPrefab", matey);
+			Set(v, "_myMatiesListView", list);
+			Tappable(v.gameObject, "AddMatiesButton", v, "OnAddNewBtn");
+		});
+		var request = SocialPrefab("MatiesRequestsItem", "MatiesRequestsItemView", v =>
+		{
+			Tappable(v.gameObject, "AyeButton", v, "OnAyeButton");
+			Tappable(v.gameObject, "NayButton", v, "OnNayButton");
+		});
+		var requests = SocialPrefab("MatiesRequests", "MatiesRequestsView", v =>
+		{
+			var list = Child(v.gameObject, "MatiesRequestsList").AddComponent(GameType("MatiesRequestsListView"));
+			Set(list, "_itemPrefab", request);
+			Set(v, "_matiesRequestsListView", list);
+		});
+		_friendsConnectPrefab = SocialPrefab("FriendsConnect", "FriendsConnectView", v =>
+		{
+			Set(v, "_leftPrefab", myMaties.gameObject);
+			Set(v, "_rightPrefab", requests.gameObject);
+		});
+
+		// Gifts: choose a gift box, the maties, send; claim rows with a claim button.
+		var send = SocialPrefab("SendGifts", "SendGiftsView", v =>
+		{
+			Tappable(v.gameObject, "GiftBox0", v, "OnGiftClicked", 0);
+			Tappable(v.gameObject, "SelectAllMatiesButton", v, "OnSelectAllClicked");
+			Tappable(v.gameObject, "SendGiftsButton", v, "OnSendClicked");
+		});
+		var giftRow = SocialPrefab("GiftForClaim", "GiftForClaimView", v =>
+		{
+			var button = Tappable(v.gameObject, "ClaimGiftButton", v, "OnClaimButton");
+			Set(v, "_claimButton", button.AddComponent<UnityEngine.UI.Button>());
+		});
+		var claim = SocialPrefab("ClaimGifts", "ClaimGiftsView", v => Set(v, "_giftForClaimItemPrefab", giftRow.gameObject));
+		_giftsPrefab = SocialPrefab("Gifts", "GiftsView", v =>
+		{
+			Set(v, "_leftPrefab", send.gameObject);
+			Set(v, "_rightPrefab", claim.gameObject);
+		});
+
+		// Leaderboard: the friends and global boards.
+		var board = SocialPrefab("LeaderboardBoard", "AddMatiesView");
+		_leaderboardPrefab = SocialPrefab("Leaderboard", "LeaderboardView", v =>
+		{
+			Set(v, "_leftPrefab", board.gameObject);
+			Set(v, "_rightPrefab", board.gameObject);
+		});
+
+		// The invite maties popup (Resources Popups/<name>): share my code, type a matey's code, invite Facebook friends.
+		EngineHost.CreatePrefab("Popups/InviteMaties", go =>
+		{
+			var view = go.AddComponent(GameType("InviteMatiesPopupView"));
+			var insert = Child(go, "InsertFriendCode").AddComponent(GameType("InsertFriendCodePopupView"));
+			Set(insert, "_codeInputField", Child(insert.gameObject, "FriendCodeInput").AddComponent<InputField>());
+			Set(insert, "_sendRequestButton", Tappable(insert.gameObject, "SendFriendRequestButton", insert, "OnSendRequestButton").AddComponent<UnityEngine.UI.Button>());
+			Tappable(insert.gameObject, "SearchCodeButton", insert, "OnSearchButton");
+			Set(view, "_insertFriendCodeView", insert);
+			Set(view, "_facebookInviteButton", Tappable(go, "FacebookInviteButton", view, "OnFacebookInviteButton"));
+			Tappable(go, "ShareCodeButton", view, "OnShareCodeButton");
+			Tappable(go, "InsertCodeButton", view, "OnInsertCodeButton");
+			Tappable(go, "CloseInviteMatiesButton", view, "OnCloseButton");
+			Complete(insert, 0);
+			Complete(view, 0);
+		});
+	}
+
+	static partial void WireSocial()
+	{
+		var contextView = UnityEngine.Object.FindObjectOfType(GameType("GameplayContextView"));
+		var context = ((Component)contextView).gameObject;
+
+		// The popup layer the game's popup manager opens popups under.
+		if (UnityEngine.Object.FindObjectOfType(GameType("PopupManagerView")) == null)
+		{
+			// Its prefab list sits on its own object (the filler took the field, named "...Prefabs...", for a prefab).
+			var popups = Complete(Child(context, "PopupManagerView").AddComponent(GameType("PopupManagerView")), 0);
+			var holder = GameType("PopupPrefabsHolder");
+			Set(popups, "_popupPrefabsHolder", popups.GetComponent(holder) ?? popups.gameObject.AddComponent(holder));
+		}
+
+		// The top wood bar hosts its panels under the context view, so their views reach the gameplay context.
+		var woodBar = (Component)UnityEngine.Object.FindObjectOfType(GameType("TopWoodBarView"));
+		if (woodBar.transform.parent == null)
+			woodBar.transform.SetParent(context.transform, false);
+		Set(woodBar, "_leaderboardPrefab", _leaderboardPrefab);
+		Set(woodBar, "_giftsPrefab", _giftsPrefab);
+		Set(woodBar, "_friendsConnectPrefab", _friendsConnectPrefab);
+		WoodBarToggles(woodBar);
+		// One ribbon icon for each ribbon state (the bar looks its sprite up by state).
+		var settingType = GameAssembly.GetType("PirateKings.Assets.Scripts.GUI.TopWoodBar.TopWoodBarRibbonIconSetting");
+		var states = Enum.GetValues(GameAssembly.GetType("PirateKings.Assets.Scripts.GUI.TopWoodBar.TopWoodBarRibbonState"));
+		if (((Array)Get(woodBar, "_ribbonIconSettings")).Length == 0)
+		{
+			var icons = Array.CreateInstance(settingType, states.Length);
+			for (var i = 0; i < states.Length; i++)
+			{
+				var setting = Activator.CreateInstance(settingType);
+				Set(setting, "RibbonState", states.GetValue(i));
+				Set(setting, "Icon", Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), Vector2.zero));
+				icons.SetValue(setting, i);
+			}
+			Set(woodBar, "_ribbonIconSettings", icons);
+		}
+		Tappable(woodBar.gameObject, "WoodBarRibbonButton", woodBar, "OnRibbonClicked");
+
+		// The side menu's buttons and the settings page's Facebook button.
+		var menu = (Component)UnityEngine.Object.FindObjectOfType(GameType("MainMenuController"));
+		var handlers = (Component)UnityEngine.Object.FindObjectOfType(GameType("MainMenuSideMenuButtonHandlers"));
+		if (handlers == null)
+		{
+			handlers = menu.gameObject.AddComponent(GameType("MainMenuSideMenuButtonHandlers"));
+			Set(handlers, "_mainMenuController", menu);
+		}
+		if (EngineHost.FindByName("SideMenuButton") == null)
+			Tappable(null, "SideMenuButton", handlers, "OnSlideRightSideMenuClick");
+		Tappable(null, "InviteMatiesButton", handlers, "OnInviteFriendsButtonClick");
+		Tappable(null, "LeaderboardsButton", handlers, "OnLeaderboardsButtonClick");
+		Tappable(null, "ShareGameButton", handlers, "OnShareGameClick");
+		var settings = (Component)UnityEngine.Object.FindObjectOfType(GameType("MainMenuSettingsPage")) ?? Complete(menu.gameObject.AddComponent(GameType("MainMenuSettingsPage")), 0);
+		Tappable(null, "FacebookConnectButton", settings, "ConnectToFacebook");
+
+		// The main screen's maties and gifts indicators, and the remove-matey popup that waits for a delete.
+		Tappable(null, "FriendsConnectorIndicator", Complete(Child(context, "FriendsConnectorIndicatorView").AddComponent(GameType("FriendsConnectorIndicatorView")), 0), "HandleIndicatorClicked");
+		Tappable(null, "GiftingIndicator", Complete(Child(context, "GiftingIndicatorView").AddComponent(GameType("GiftingIndicatorView")), 0), "HandleIndicatorClicked");
+		var remove = Complete(Child(context, "RemoveFriendPopupView").AddComponent(GameType("RemoveFriendPopupView")), 0);
+		Tappable(remove.gameObject, "RemoveMateyYesButton", remove, "OnYesButton");
+
+		// Facebook invites: the popup's send and close buttons.
+		var invite = (Component)UnityEngine.Object.FindObjectOfType(GameType("InvitePopup"));
+		Tappable(invite.gameObject, "SendInvitesButton", invite, "SendInvites");
+	}
+
+	// The wood bar's two toggles in one group; turning one on reports the bar's button click, as their scene listeners do.
+	static void WoodBarToggles(Component woodBar)
+	{
+		var group = Child(woodBar.gameObject, "WoodBarToggles").AddComponent<ToggleGroup>();
+		var click = woodBar.GetType().GetMethod("OnTopWoodBarButtonClick");
+		foreach (var side in new[] { "Left", "Right" })
+		{
+			var toggle = Get(woodBar, "_" + side.ToLowerInvariant() + "Button") as Toggle;
+			toggle.gameObject.name = "WoodBar" + side + "Button";
+			toggle.group = group;
+			toggle.onValueChanged.AddListener(on =>
+			{
+				if (on)
+					click.Invoke(woodBar, null);
+			});
+		}
+	}
+}

@@ -1,0 +1,192 @@
+// The core loop (jobs 2, 3, 4, 5, 10, 22) from the start: the wheel's button, the prize table's cheat slots, attack, raid, news and revenge.
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	[Collection("Engine")]
+	public class CoreLoopTests
+	{
+		// A guest whose server-side player is set up before its first reply and kept for the checks.
+		private static GameRun Player(Action<GameServer.Player> setUp, out GameServer.Player player, GameServer.Server server = null, string dataDir = null)
+		{
+			var run = new GameRun(server, dataDir);
+			GameServer.Player made = null;
+			run.Server.Game.NewPlayerMade = p =>
+			{
+				made = p;
+				setUp(p);
+			};
+			run.Start();
+			player = made;
+			return run;
+		}
+
+		// The dev build's prize table cheat: the next spins land on the slot.
+		private static void Cheat(GameRun game, int slot)
+		{
+			game.Tap("PaytableButton");
+			EngineHost.RunFor(1f);
+			game.Tap("PaytableCheat" + slot);
+			Assert.True(game.WaitFor("Paytable cheat: next spin lands on slot " + slot, 2f));
+			game.Tap("PaytableCloseButton");
+			EngineHost.RunFor(1.5f);
+		}
+
+		// A spin that lands on an attack, up to the target's island and its buttons.
+		private static void SpinToAttack(GameRun game)
+		{
+			var before = game.Log.Count;
+			game.Tap("WheelButton");
+			Assert.True(EngineHost.RunUntil(() => game.Log.Skip(before).Any(l => l.Contains("View transition from: Wheel to: Attack")), 15f));
+			EngineHost.RunFor(4f);
+		}
+
+		private static bool LoggedAfter(GameRun game, int from, string text, float seconds)
+		{
+			return EngineHost.RunUntil(() => game.Log.Skip(from).Any(l => l.Contains(text)), seconds);
+		}
+
+		[Fact]
+		public void PrizeTableCheatSlotIsWhatTheSpinPays()
+		{
+			using (var game = Player(p => { }, out var player))
+			{
+				Cheat(game, 11);
+				game.Tap("WheelButton");
+				Assert.True(game.WaitFor("Result: Cash-100000,   Spins: 49,   Updated Cash: 150000", 15f));
+				Assert.Equal(150000, player.Cash);
+				Assert.Equal(49, player.Spins);
+			}
+		}
+
+		[Fact]
+		public void LongPressRunsAutoSpinWithFastSpinsUntilTheBackKey()
+		{
+			using (var game = Player(p => { }, out var player))
+			{
+				Cheat(game, 7);
+				Input.Hold(EngineHost.FindByName("WheelButton"), 3f);
+				Assert.True(game.WaitFor("Spin Type: Auto,   Result: Cash-50000", 15f));
+				Assert.True(game.WaitFor("Spin Type: Fast,   Result: Cash-50000", 15f));
+				Input.PressKey(KeyCode.Escape);
+				EngineHost.RunFor(5f);
+				var spins = player.Spins;
+				EngineHost.RunFor(5f);
+				Assert.True(spins <= 47, "auto spin made " + (50 - spins) + " spins");
+				Assert.Equal(spins, player.Spins);
+				Assert.Equal(50000 + (50 - spins) * 50000, player.Cash);
+			}
+		}
+
+		[Fact]
+		public void AttackOnARandomTargetPaysItsGold()
+		{
+			using (var game = Player(p => { }, out var player))
+			{
+				Cheat(game, 1);
+				SpinToAttack(game);
+				game.Tap("ShipAttackButton");
+				Assert.True(game.WaitFor("Attack complete:    gained gold: ", 10f));
+				var line = game.Log.First(l => l.Contains("Attack complete:"));
+				var gold = int.Parse(line.Split("gained gold: ")[1].Split(',')[0]);
+				Assert.Equal(50000 + gold, player.Cash);
+				Assert.True(game.WaitFor("Action popup: ", 10f));
+				Assert.True(game.WaitFor("View transition from: Attack to: Wheel", 10f));
+			}
+		}
+
+		[Fact]
+		public void RaidTakesTheAmountOfTheChosenIsland()
+		{
+			using (var game = Player(p => { }, out var player))
+			{
+				Cheat(game, 6);
+				game.Tap("WheelButton");
+				Assert.True(game.WaitFor("View transition from: Wheel to: Steal", 15f));
+				EngineHost.RunFor(3f);
+				var amounts = player.Pending.CashAmounts;
+				Assert.Equal(3, amounts.Length);
+				game.Tap("StealButton2");
+				Assert.True(game.WaitFor("Stole amount:    " + amounts[1] + " ", 10f));
+				Assert.Equal(50000 + amounts[1], player.Cash);
+				Assert.True(game.WaitFor("StealIsland StealIsland1: ", 10f));
+				Assert.True(game.WaitFor("StealIsland StealIsland3: ", 10f));
+				Assert.True(game.WaitFor("StealIsland StealIsland2: ", 10f));
+				Assert.True(game.WaitFor("Action popup: ", 10f));
+			}
+		}
+
+		[Fact]
+		public void OutOfSpinsStartsTheOutOfSpinsFunnel()
+		{
+			using (var game = Player(p => p.Spins = 0, out var player))
+			{
+				game.Tap("WheelButton");
+				Assert.True(game.WaitFor("Received error from server: OutOfSpins", 10f));
+				Assert.True(game.WaitFor("Out_Of_Spins_Flow_Start {Trigger=Click}", 10f));
+				Assert.True(game.WaitFor("Opening message popup of type: OutOfSpins", 10f));
+				Assert.Equal(0, player.TotalSpins);
+			}
+		}
+
+		[Fact]
+		public void ShieldBlocksTheFirstAttackThenNewsAtLoginAndRevenge()
+		{
+			var server = new GameServer.Server();
+			server.Start(0);
+			var anneDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+			try
+			{
+				// Anne: a shield and a ship, then she leaves.
+				GameServer.Player anne;
+				using (Player(p => { p.Name = "Anne"; p.Shields = 1; p.Island.Ship.Level = 2; }, out anne, server, anneDir))
+				{
+				}
+				// Bart attacks her (the only other player) twice: the shield blocks the first shot.
+				using (var bart = Player(p => { p.Name = "Bart"; p.Island.Ship.Level = 1; }, out var b, server))
+				{
+					Cheat(bart, 1);
+					SpinToAttack(bart);
+					bart.Tap("ShipAttackButton");
+					Assert.True(bart.WaitFor("Action popup: Anne blocked your attack!", 15f));
+					Assert.Equal(0, anne.Shields);
+					Assert.True(bart.WaitFor("View transition from: Attack to: Wheel", 10f));
+					EngineHost.RunFor(2f);
+					var from = bart.Log.Count;
+					SpinToAttack(bart);
+					bart.Tap("ShipAttackButton");
+					Assert.True(LoggedAfter(bart, from, "Action popup: You damaged Anne's ship", 15f));
+					Assert.True(anne.Island.Ship.IsDamaged);
+				}
+				// Anne comes back: the news lists both attacks; her attack spin offers Bart for revenge.
+				using (var game = new GameRun(server, anneDir).Start())
+				{
+					Assert.True(game.Logged("[Unread] NewsItem(Attack: by Bart Attacked item: Ships, Result is: Shield"));
+					game.Tap("SideMenuButton");
+					EngineHost.RunFor(2f);
+					game.Tap("NewsButton");
+					Assert.True(game.WaitFor("News 0: Bart attacked your Ships (DamagedItem)", 10f));
+					Assert.True(game.WaitFor("News 1: Bart attacked your Ships (Shield)", 10f));
+					EngineHost.RunFor(3f);
+					Cheat(game, 1);
+					SpinToAttack(game);
+					Assert.True(game.Logged("Revenge target 0: Bart"));
+					game.Tap("RevengeTarget0");
+					Assert.True(game.WaitFor("Attack target: Bart (Revenge)", 5f));
+					EngineHost.RunFor(4f);
+					game.Tap("ShipAttackButton");
+					Assert.True(game.WaitFor("v3.2/attack/revenge", 10f));
+					Assert.True(game.WaitFor("Action popup: You damaged Bart's ship", 15f));
+				}
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+	}
+}

@@ -1,0 +1,98 @@
+// The islands (jobs 6 to 9): build and repair items, finish an island, completed islands, the daily slot machine and its chest.
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	[Collection("Engine")]
+	public class IslandsTests
+	{
+		// A player on the server stand-in, its state set before the game logs in.
+		private static GameRun Player(System.Action<GameServer.Player> setUp, out GameServer.Player player)
+		{
+			var run = new GameRun();
+			GameServer.Player made = null;
+			run.Server.Game.NewPlayerMade = p =>
+			{
+				made = p;
+				setUp(p);
+			};
+			run.Start();
+			player = made;
+			return run;
+		}
+
+		// A side menu button, after the menu slid open, then the view it leads to.
+		private static void Open(GameRun game, string button)
+		{
+			game.Tap("SideMenuButton");
+			EngineHost.RunFor(2f);
+			game.Tap(button);
+			EngineHost.RunFor(4f);
+		}
+
+		[Fact]
+		public void ShopBuildsAnItemAndRepairsADamagedOne()
+		{
+			using (var game = Player(p => { }, out var player))
+			{
+				Open(game, "ShopButton");
+				game.Tap("ShopShips1");
+				Assert.True(game.WaitFor("Built the ship (level 1) on island 1 for 20,000; cash left 30,000", 5f));
+				Assert.Equal(1, player.Island.Ship.Level);
+				Assert.Equal(30000, player.Cash);
+				// Attacked meanwhile: the next answer brings the damaged ship, shown as a half-price fix.
+				player.Island.Ship.IsDamaged = true;
+				game.Tap("ShopAnimals1");
+				Assert.True(game.WaitFor("Built the animal (level 1)", 5f));
+				EngineHost.RunFor(1f);
+				game.Tap("ShopShips1");
+				Assert.True(game.WaitFor("Repaired the ship (level 1) on island 1 for 10,000", 5f));
+				Assert.False(player.Island.Ship.IsDamaged);
+				Assert.Equal(0, player.Cash);
+			}
+		}
+
+		[Fact]
+		public void TheLastItemFinishesTheIslandAndTheShipSailsToTheNext()
+		{
+			using (var game = Player(p =>
+			{
+				p.Cash = 100000;
+				foreach (var item in p.Island.Items())
+					item.Level = 5;
+				p.Island.Ship.Level = 4;
+			}, out var player))
+			{
+				Open(game, "ShopButton");
+				game.Tap("ShopShips5");
+				Assert.True(game.WaitFor("Island 1 is complete", 5f));
+				Assert.True(game.WaitFor("Player finished island level: 1", 8f), string.Join("\n", game.Log));
+				game.Tap("NextIslandButton");
+				Assert.True(game.WaitFor("My island 2", 20f), string.Join("\n", game.Log.Skip(game.Log.Count - 60)));
+				Assert.Equal(2, player.Island.Level);
+			}
+		}
+
+		[Fact]
+		public void ASlotSpinPaysOutAndTheFifthOpensTheChest()
+		{
+			using (var game = Player(p => p.FreeSlotSpinsCount = 4, out var player))
+			{
+				Open(game, "DailyBonusButton");
+				var cash = player.Cash;
+				game.Tap("SlotMachineButton");
+				Assert.True(game.WaitFor("Slot machine reward: ", 10f));
+				Assert.True(player.Cash > cash);
+				EngineHost.RunFor(6f);
+				game.Tap("TreasureChest");
+				EngineHost.RunFor(2f);
+				for (var i = 0; i < 10; i++)
+					game.Tap("Lock");
+				Assert.True(game.WaitFor("Treasure chest: +$250,000", 10f));
+				Assert.Equal(0, player.FreeSlotSpinsCount);
+			}
+		}
+	}
+}

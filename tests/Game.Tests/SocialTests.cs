@@ -1,0 +1,188 @@
+// Facebook connect and invites, maties, gifts, the leaderboard and sharing (jobs 17-21, 24), two players on one server.
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+	[Collection("Engine")]
+	public class SocialTests
+	{
+		// A player's typing into the named input field.
+		static void Type(string field, string text)
+		{
+			EngineHost.FindByName(field).GetComponent<InputField>().text = text;
+		}
+
+		// Waits for the log text; a failure shows the log's last lines.
+		static void Expect(GameRun game, string text, float seconds)
+		{
+			Assert.True(game.WaitFor(text, seconds), "no \"" + text + "\" in:\n" + string.Join("\n", game.Log.Skip(Math.Max(0, game.Log.Count - 25))));
+		}
+
+		static string NewDir()
+		{
+			return Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+		}
+
+		// The side menu slides open before its buttons answer.
+		static void OpenSideMenu(GameRun game)
+		{
+			game.Tap("SideMenuButton");
+			EngineHost.RunFor(1.5f);
+		}
+
+		[Fact]
+		public void FacebookConnectLogsInAgainWithItsIdAndInvitesTheFriends()
+		{
+			using (var game = new GameRun().Start())
+			{
+				game.Tap("FacebookConnectButton");
+				Expect(game, "[CKMCLIENT]::Login> AT=***, FBID=100000000000001", 20f);
+				Expect(game, "Login: name: Local Player", 20f);
+				Assert.True(LoginResponseContainer.LoginResponse.IsConnectedToFacebook);
+				// The first connect of a device player pays the connect bonus (50 spins and 100,000 cash with the server's data).
+				Assert.Equal(100, LoginResponseContainer.LoginResponse.PlayerState.Spins);
+				Expect(game, "Session started", 20f);
+
+				OpenSideMenu(game);
+				game.Tap("InviteMatiesButton");
+				Expect(game, "Popup opened: InviteMaties", 5f);
+				game.Tap("FacebookInviteButton");
+				Expect(game, "[Invite] Invite friends and get +10 spins each (2 friends)", 5f);
+				game.Tap("SendInvitesButton");
+				Expect(game, "[Invite] Full invite bonus received", 5f);
+				Assert.True(game.Logged("[Invite] Invites sent to 2 friends"));
+			}
+		}
+
+		[Fact]
+		public void AMateyIsFoundByCodeRequestedAcceptedListedAndRemoved()
+		{
+			var server = new GameServer.Server();
+			server.Start(0);
+			var first = NewDir();
+			string code;
+			try
+			{
+				using (var game = new GameRun(server, first).Start())
+					code = LoginResponseContainer.LoginResponse.ShortCode;
+				using (var game = new GameRun(server).Start())
+				{
+					game.Tap("FriendsConnectorIndicator");
+					game.Tap("AddMatiesButton");
+					game.Tap("InsertCodeButton");
+					// One's own code is not searched for; another's is, whatever its case.
+					Type("FriendCodeInput", LoginResponseContainer.LoginResponse.ShortCode);
+					game.Tap("SearchCodeButton");
+					Type("FriendCodeInput", code.ToLowerInvariant());
+					game.Tap("SearchCodeButton");
+					Expect(game, "[Maties] Found", 5f);
+					Assert.Single(game.Log, l => l.StartsWith("Sending request: GetPlayerByCodeRequest"));
+					game.Tap("SendFriendRequestButton");
+					Expect(game, "[Maties] Friend request sent", 5f);
+				}
+				using (var game = new GameRun(server, first).Start())
+				{
+					game.Tap("FriendsConnectorIndicator");
+					Expect(game, "[Maties] You have no maties yet", 5f);
+					game.Tap("WoodBarRightButton");
+					Expect(game, "[Maties] 1 requests are waiting", 5f);
+					game.Tap("AyeButton");
+					Expect(game, "is now your matey", 5f);
+					game.Tap("WoodBarLeftButton");
+					Expect(game, "[Maties] Matey:", 5f);
+					game.Tap("RemoveMateyButton");
+					game.Tap("RemoveMateyYesButton");
+					Expect(game, "[SQS] Event Maties_Remove", 5f);
+					Assert.Equal(0, MideRel.JellyServiceLocator.FriendsManager.FriendsCount);
+				}
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void AGiftGoesToAMateyWhoClaimsItAndTheLeaderboardListsBoth()
+		{
+			var server = new GameServer.Server();
+			server.Start(0);
+			var receiverDir = NewDir();
+			GameServer.Player receiver = null, sender = null;
+			// The two are maties already (the maties test makes them so through the game).
+			server.Game.NewPlayerMade = p =>
+			{
+				if (receiver == null)
+				{
+					receiver = p;
+					return;
+				}
+				sender = p;
+				p.Friends.Add(receiver.Key);
+				receiver.Friends.Add(p.Key);
+			};
+			try
+			{
+				new GameRun(server, receiverDir).Start().Dispose();
+				using (var game = new GameRun(server).Start())
+				{
+					OpenSideMenu(game);
+					game.Tap("LeaderboardsButton");
+					Expect(game, "[Leaderboard] Friends leaderboard, 2 pirates", 5f);
+					EngineHost.RunFor(1f);
+					game.Tap("WoodBarRibbonButton");
+					Expect(game, "Top wood bar closed", 5f);
+
+					game.Tap("GiftingIndicator");
+					game.Tap("GiftBox0");
+					game.Tap("SelectAllMatiesButton");
+					game.Tap("SendGiftsButton");
+					Expect(game, "[Gifts] Gifts sent to 1 maties", 5f);
+				}
+				// A matey gets one gift a day from a player.
+				Assert.Equal(new[] { receiver.Key }, sender.SentGiftTo.ToArray());
+				var cash = receiver.Cash;
+				using (var game = new GameRun(server, receiverDir).Start())
+				{
+					game.Tap("GiftingIndicator");
+					game.Tap("WoodBarRightButton");
+					Expect(game, "[Gifts] 1 gifts to claim", 5f);
+					game.Tap("ClaimGiftButton");
+					Expect(game, "[Gifts] Claimed", 5f);
+				}
+				Assert.Equal(cash + 25000, receiver.Cash);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void SharingHandsTheMateyLinkAndTheGameLinkToTheShareService()
+		{
+			using (var game = new GameRun().Start())
+			{
+				var code = LoginResponseContainer.LoginResponse.ShortCode;
+				var link = game.Server.BaseAddress + "invite/" + code;
+				OpenSideMenu(game);
+				game.Tap("InviteMatiesButton");
+				Expect(game, "Popup opened: InviteMaties", 5f);
+				game.Tap("ShareCodeButton");
+				Expect(game, "[Maties] Sharing link " + link, 5f);
+				Assert.Contains(game.Log, l => l.StartsWith("[AndroidShareGameService]") && l.Contains("Add me as a matey with my code " + code + ": " + link));
+				game.Tap("CloseInviteMatiesButton");
+
+				OpenSideMenu(game);
+				game.Tap("ShareGameButton");
+				Expect(game, "ShareGame: [MainMenuClick]", 5f);
+				Assert.Contains(game.Log, l => l.StartsWith("[AndroidShareGameService]") && l.EndsWith(" " + link + "\""));
+			}
+		}
+	}
+}

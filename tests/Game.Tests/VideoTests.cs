@@ -1,0 +1,91 @@
+// Watching a video for a reward (job 16) and the analytics senders login turns on (job 31).
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	[Collection("Engine")]
+	public class VideoTests
+	{
+		// The wheel screen's free chest button: the video plays, the server's prize is applied, one video fewer is left.
+		[Fact]
+		public void FreeChestVideoGivesTheServersPrize()
+		{
+			using (var game = new GameRun().Start())
+			{
+				game.Tap("NavFreeChestVideoButtonView");
+				Assert.True(game.WaitFor("Popup opened: IncentiveChestPopup", 15f));
+				Assert.True(game.Logged("prizeType: Cash, prize amount: 50000, updated amount 100000"));
+				Assert.True(game.Logged("remainingVideoBonuses=4"));
+				EngineHost.RunFor(6f);
+				game.Tap("ClaimButton");
+				Assert.True(game.WaitFor("Popup closed: IncentiveChestPopup", 10f));
+			}
+		}
+
+		// The spin bottle (shown when the wooden chest is off, after 25 spins, at no more than the offer's spins).
+		[Fact]
+		public void SpinBottleVideoGivesTheOffersSpins()
+		{
+			var game = new GameRun();
+			using (game)
+			{
+				game.Server.Game.Data.Variables["is_wooden_chest_enabled_v277"] = false;
+				game.Server.Game.NewPlayerMade = p => { p.TotalSpins = 25; p.Spins = 5; };
+				game.Start();
+				Assert.True(EngineHost.RunUntil(() => EngineHost.FindByName("FloatingSpinBottle").activeSelf, 5f));
+				EngineHost.RunFor(3f);
+				game.Tap("FloatingSpinBottle");
+				EngineHost.RunFor(2f);
+				game.Tap("SpinPromotionConfirmButton");
+				Assert.True(game.WaitFor("Popup opened: IncentiveChestPopup", 15f));
+				Assert.True(game.Logged("prizeType: Spins, prize amount: 10, updated amount 15"));
+			}
+		}
+
+		// Backoff answers are retried three times; the fourth try's answer is taken.
+		[Fact]
+		public void BackoffIsRetriedThreeTimes()
+		{
+			var game = new GameRun();
+			using (game)
+			{
+				game.Server.Game.VideoBackoffs = 3;
+				game.Start();
+				game.Tap("NavFreeChestVideoButtonView");
+				Assert.True(game.WaitFor("Popup opened: IncentiveChestPopup", 25f));
+				Assert.Equal(3, game.Log.Count(l => l.StartsWith("VideoBonusClaimResponse backoff retry")));
+				Assert.Equal(0, game.Server.Game.VideoBackoffs);
+			}
+		}
+
+		// With no videos left the side menu's button plays nothing and says so.
+		[Fact]
+		public void NoVideosLeftPlaysNoVideo()
+		{
+			var game = new GameRun();
+			using (game)
+			{
+				game.Server.Game.NewPlayerMade = p => p.VideoBonuses = 0;
+				game.Start();
+				game.Tap("MenuFreeChestVideoButtonView");
+				Assert.True(game.WaitFor("Video didn't play, video available: True, under max cap: False", 5f));
+				Assert.False(game.Logged("Incentive Manager playing video"));
+			}
+		}
+
+		// Login's dynamic parameters pick the senders (Mixpanel unless switched off; SQS for a tracking queue, from
+		// data.json), once a process; the SQS sender's events go to the configured server, the queue in their body.
+		[Fact]
+		public void LoginDynamicParametersRegisterTheSenders()
+		{
+			using (var game = new GameRun().Start())
+			{
+				Assert.True(game.WaitFor("[SQS] Event General_New_Session", 5f));
+				Assert.True(game.Logged("[Mixpanel stand-in] SendEvent General_New_Session"));
+				Assert.True(EngineHost.RunUntil(() => game.Server.Game.Reports.Any(r => r.StartsWith("sqs/event") && r.Contains("General_New_Session") && r.Contains("analytics-queue")), 5f));
+			}
+		}
+	}
+}
