@@ -11,22 +11,14 @@ public static partial class GameScenes
 	static readonly string[] PreloginAdminPanels = { "ServerDebugAdminPanel", "ChangeServerAdminPanel", "ChangeFacebookIdAdminPanel", "FacebookDebugPanel", "LocalNotificationTestPanel" };
 	static readonly string[] MainAdminPanels = { "MainAdminPanel", "PreloaderAdminPanel", "DayNightDebugPanel", "SystemInfoDebugPanel" };
 
-	static partial void WireAdmin();
-	static partial void PrefabsAdmin();
-
 	static partial void WireAdmin()
 	{
 		AdminPanels(MainAdminPanels);
 	}
 
-	static partial void PrefabsAdmin()
+	static partial void WirePreloginAdmin()
 	{
-		// Scene 1 has no job hook: it is registered again as the same build plus its admin panels.
-		EngineHost.RegisterScene(1, () =>
-		{
-			Scene(Prelogin);
-			AdminPanels(PreloginAdminPanels);
-		});
+		AdminPanels(PreloginAdminPanels);
 	}
 
 	// Objects are named after their class; a panel's button or toggle is named "<Panel>.<Method>".
