@@ -24,6 +24,9 @@ public static partial class GameScenes
 
 	static partial void WireIslands()
 	{
+		// The builders' animator states, as the scene names them (the code picks two distinct ones at random).
+		foreach (var builders in Object.FindObjectsOfType(GameType("BuildersAnimationNew")))
+			Set(builders, "_animationNames", new[] { "Hammer", "Saw", "Carry" });
 		// The side menu's buttons (their onClick targets in the scene): the menu tab, then the island view, the shop,
 		// my islands and the daily bonus.
 		var handlers = (Component)Object.FindObjectOfType(GameType("MainMenuSideMenuButtonHandlers"));
