@@ -6,21 +6,6 @@ namespace Game.Tests
 	[Collection("Engine")]
 	public class AvatarsTests
 	{
-		// A guest whose server-side player is kept for the checks.
-		private static GameRun Player(System.Action<GameServer.Player> setUp, out GameServer.Player player)
-		{
-			var run = new GameRun();
-			GameServer.Player made = null;
-			run.Server.Game.NewPlayerMade = p =>
-			{
-				made = p;
-				setUp(p);
-			};
-			run.Start();
-			player = made;
-			return run;
-		}
-
 		private static void OpenPage(GameRun game, string button)
 		{
 			game.Tap("SideMenuButton");
@@ -33,7 +18,7 @@ namespace Game.Tests
 		public void ChestTheServerRefusesForLackOfCash()
 		{
 			GameServer.Player player;
-			using (var game = Player(p => p.Cash = 1000, out player))
+			using (var game = GameRun.Player(p => p.Cash = 1000, out player))
 			{
 				OpenPage(game, "MyPiratesButton");
 				game.Tap("BuyChestButton");
@@ -59,7 +44,7 @@ namespace Game.Tests
 		public void LanguageSwitchedAndPushTurnedOffAreSent()
 		{
 			GameServer.Player player;
-			using (var game = Player(p => { }, out player))
+			using (var game = GameRun.Player(p => { }, out player))
 			{
 				OpenPage(game, "SettingsButton");
 				game.Tap("SwitchLanguageButton");

@@ -10,21 +10,6 @@ namespace Game.Tests
 	[Collection("Engine")]
 	public class CoreLoopTests
 	{
-		// A guest whose server-side player is set up before its first reply and kept for the checks.
-		private static GameRun Player(Action<GameServer.Player> setUp, out GameServer.Player player, GameServer.Server server = null, string dataDir = null)
-		{
-			var run = new GameRun(server, dataDir);
-			GameServer.Player made = null;
-			run.Server.Game.NewPlayerMade = p =>
-			{
-				made = p;
-				setUp(p);
-			};
-			run.Start();
-			player = made;
-			return run;
-		}
-
 		// The dev build's prize table cheat: the next spins land on the slot.
 		private static void Cheat(GameRun game, int slot)
 		{
@@ -53,7 +38,7 @@ namespace Game.Tests
 		[Fact]
 		public void PrizeTableCheatSlotIsWhatTheSpinPays()
 		{
-			using (var game = Player(p => { }, out var player))
+			using (var game = GameRun.Player(p => { }, out var player))
 			{
 				Cheat(game, 11);
 				game.Tap("WheelButton");
@@ -66,7 +51,7 @@ namespace Game.Tests
 		[Fact]
 		public void LongPressRunsAutoSpinWithFastSpinsUntilTheBackKey()
 		{
-			using (var game = Player(p => { }, out var player))
+			using (var game = GameRun.Player(p => { }, out var player))
 			{
 				Cheat(game, 7);
 				Input.Hold(EngineHost.FindByName("WheelButton"), 3f);
@@ -85,7 +70,7 @@ namespace Game.Tests
 		[Fact]
 		public void AttackOnARandomTargetPaysItsGold()
 		{
-			using (var game = Player(p => { }, out var player))
+			using (var game = GameRun.Player(p => { }, out var player))
 			{
 				Cheat(game, 1);
 				SpinToAttack(game);
@@ -102,7 +87,7 @@ namespace Game.Tests
 		[Fact]
 		public void RaidTakesTheAmountOfTheChosenIsland()
 		{
-			using (var game = Player(p => { }, out var player))
+			using (var game = GameRun.Player(p => { }, out var player))
 			{
 				Cheat(game, 6);
 				game.Tap("WheelButton");
@@ -123,7 +108,7 @@ namespace Game.Tests
 		[Fact]
 		public void OutOfSpinsStartsTheOutOfSpinsFunnel()
 		{
-			using (var game = Player(p => p.Spins = 0, out var player))
+			using (var game = GameRun.Player(p => p.Spins = 0, out var player))
 			{
 				game.Tap("WheelButton");
 				Assert.True(game.WaitFor("Received error from server: OutOfSpins", 10f));
@@ -143,11 +128,11 @@ namespace Game.Tests
 			{
 				// Anne: a shield and a ship, then she leaves.
 				GameServer.Player anne;
-				using (Player(p => { p.Name = "Anne"; p.Shields = 1; p.Island.Ship.Level = 2; }, out anne, server, anneDir))
+				using (GameRun.Player(p => { p.Name = "Anne"; p.Shields = 1; p.Island.Ship.Level = 2; }, out anne, server, anneDir))
 				{
 				}
 				// Bart attacks her (the only other player) twice: the shield blocks the first shot.
-				using (var bart = Player(p => { p.Name = "Bart"; p.Island.Ship.Level = 1; }, out var b, server))
+				using (var bart = GameRun.Player(p => { p.Name = "Bart"; p.Island.Ship.Level = 1; }, out var b, server))
 				{
 					Cheat(bart, 1);
 					SpinToAttack(bart);

@@ -30,6 +30,24 @@ namespace Game.Tests
 			GameScenes.Register();
 		}
 
+		/// <summary>
+		/// A guest started to the main game whose server-side player is set up before its first reply
+		/// and kept for the checks.
+		/// </summary>
+		public static GameRun Player(Action<GameServer.Player> setUp, out GameServer.Player player, GameServer.Server server = null, string dataDir = null)
+		{
+			var run = new GameRun(server, dataDir);
+			GameServer.Player made = null;
+			run.Server.Game.NewPlayerMade = p =>
+			{
+				made = p;
+				setUp(p);
+			};
+			run.Start();
+			player = made;
+			return run;
+		}
+
 		/// <summary>Starts the game and plays as a guest until the main game is reached.</summary>
 		public GameRun Start()
 		{

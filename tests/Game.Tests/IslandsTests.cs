@@ -8,21 +8,6 @@ namespace Game.Tests
 	[Collection("Engine")]
 	public class IslandsTests
 	{
-		// A player on the server stand-in, its state set before the game logs in.
-		private static GameRun Player(System.Action<GameServer.Player> setUp, out GameServer.Player player)
-		{
-			var run = new GameRun();
-			GameServer.Player made = null;
-			run.Server.Game.NewPlayerMade = p =>
-			{
-				made = p;
-				setUp(p);
-			};
-			run.Start();
-			player = made;
-			return run;
-		}
-
 		// A side menu button, after the menu slid open, then the view it leads to.
 		private static void Open(GameRun game, string button)
 		{
@@ -35,7 +20,7 @@ namespace Game.Tests
 		[Fact]
 		public void ShopBuildsAnItemAndRepairsADamagedOne()
 		{
-			using (var game = Player(p => { }, out var player))
+			using (var game = GameRun.Player(p => { }, out var player))
 			{
 				Open(game, "ShopButton");
 				game.Tap("ShopShips1");
@@ -57,7 +42,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheLastItemFinishesTheIslandAndTheShipSailsToTheNext()
 		{
-			using (var game = Player(p =>
+			using (var game = GameRun.Player(p =>
 			{
 				p.Cash = 100000;
 				foreach (var item in p.Island.Items())
@@ -78,7 +63,7 @@ namespace Game.Tests
 		[Fact]
 		public void ASlotSpinPaysOutAndTheFifthOpensTheChest()
 		{
-			using (var game = Player(p => p.FreeSlotSpinsCount = 4, out var player))
+			using (var game = GameRun.Player(p => p.FreeSlotSpinsCount = 4, out var player))
 			{
 				Open(game, "DailyBonusButton");
 				var cash = player.Cash;
