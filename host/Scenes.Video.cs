@@ -19,6 +19,20 @@ public static partial class GameScenes
 		}
 	}
 
+	// On the raid's video offer: logs when the player sees it open (the game only sets its animator's flag).
+	public sealed class VideoOfferShown : MonoBehaviour
+	{
+		bool _open;
+
+		void LateUpdate()
+		{
+			var open = GetComponentInChildren<Animator>().GetBool("IsOpen");
+			if (open && !_open)
+				Debug.Log("Raid video hint offered: " + name);
+			_open = open;
+		}
+	}
+
 	static partial void WireVideo()
 	{
 		var contextView = EngineHost.FindByName("GameplayContextView");
@@ -46,10 +60,7 @@ public static partial class GameScenes
 			Set(button, "Target", offer.gameObject);
 			Set(button, "MethodName", "OnConfirmButton");
 		}
-		// The raid's offer of a video hint (the raid's camera transition turns the player island's collider off).
-		var islands = EngineHost.FindByName("IslandManager")?.GetComponent(GameType("IslandManager"));
-		if (islands != null && Get(islands, "PlayerIsland") is Component island && island.GetComponent<Collider>() == null)
-			island.gameObject.AddComponent<BoxCollider>();
+		// The raid's offer of a video hint (the islands' colliders, which each camera transition sets, are the islands' wiring).
 		var actionPopups = EngineHost.FindByName("ActionPopupManager")?.GetComponent(GameType("ActionPopupManager"));
 		if (actionPopups != null)
 			Set(actionPopups, "_rvStealPopupPrefab", ((GameObject)Resources.Load("Prefabs/RvStealPopup")).GetComponent(GameType("RvStealPopup")));
@@ -66,6 +77,7 @@ public static partial class GameScenes
 		{
 			var popup = Complete(go.AddComponent(GameType("RvStealPopup")), 0);
 			PrefabClick(go, "RvStealVideoButton", popup, "PlayVideo");
+			go.AddComponent<VideoOfferShown>();
 		});
 		EngineHost.CreatePrefab("Popups/NoFreeChestVideo", go =>
 		{

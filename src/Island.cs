@@ -437,6 +437,10 @@ public class Island : MonoBehaviour
 	public void SinkIsland(bool immediate, float time = -1f)
 	{
 		StoreRestPositions();
+		if (!immediate)
+		{
+			Debugger.Log(string.Format("{0} {1} sinks", Type, name));
+		}
 		var sunk = _restPosition + Vector3.down * SinkDepth;
 		MoveTo(sunk, immediate ? 0f : (time < 0 ? SinkTime : time));
 	}

@@ -370,7 +370,8 @@ namespace GameServer
 					for (int i = 0; i < 3; i++)
 					{
 						pending.StealKeys[i] = taken[i].Key;
-						pending.CashAmounts[i] = Round100((int)(taken[i].Cash * _data.StealShare));
+						// The Cash King's island holds his whole pot; the client calls a smaller take an interrupted raid.
+						pending.CashAmounts[i] = i == pending.TalviVoIndex ? taken[i].Cash : Round100((int)(taken[i].Cash * _data.StealShare));
 					}
 					p.Pending = pending;
 					res["StealIslands"] = new JArray(taken.Select(q => J(q.Island)));

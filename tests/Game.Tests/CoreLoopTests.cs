@@ -11,7 +11,7 @@ namespace Game.Tests
 	public class CoreLoopTests
 	{
 		// The dev build's prize table cheat: the next spins land on the slot.
-		private static void Cheat(GameRun game, int slot)
+		internal static void Cheat(GameRun game, int slot)
 		{
 			game.Tap("PaytableButton");
 			EngineHost.RunFor(1f);

@@ -44,6 +44,28 @@ namespace Game.Tests
 			}
 		}
 
+		// The raid's video offer: watched, the server names an island without the Cash King, it sinks and a hint is used.
+		[Fact]
+		public void RaidVideoHintSinksAnIslandWithoutTheCashKing()
+		{
+			using (var game = GameRun.Player(p => { }, out var player))
+			{
+				CoreLoopTests.Cheat(game, 6);
+				game.Tap("WheelButton");
+				Assert.True(game.WaitFor("Raid video hint offered: RvStealPopup", 20f));
+				var hints = player.StealHints;
+				var king = "StealIsland" + (player.Pending.TalviVoIndex + 1);
+				game.Tap("RvStealVideoButton");
+				Assert.True(game.WaitFor(" sinks", 10f));
+				Assert.Single(game.Log, l => l.StartsWith("StealIsland StealIsland") && l.EndsWith(" sinks") && !l.Contains(king));
+				Assert.Equal(hints - 1, player.StealHints);
+				game.Tap(king.Replace("Island", "Button"));
+				Assert.True(game.WaitFor("Found TalviVo?     True", 10f));
+				// The Cash King's whole pot is taken, so the raid is not told as interrupted.
+				Assert.True(game.WaitFor("Action popup: You stole $2,500,000", 15f));
+			}
+		}
+
 		// Backoff answers are retried three times; the fourth try's answer is taken.
 		[Fact]
 		public void BackoffIsRetriedThreeTimes()
