@@ -49,6 +49,7 @@ public static partial class GameScenes
 		{
 			go.AddComponent<RectTransform>();
 			var icon = Complete(go.AddComponent(GameType("PirateAvatarSelectableIcon")), 1);
+			((Component)Get(icon, "_iconImage")).gameObject.AddComponent<RectTransform>();
 			go.AddComponent<UnityEngine.UI.Button>();
 			var click = go.AddComponent<AvatarsClick>();
 			click.Target = icon;
@@ -70,6 +71,19 @@ public static partial class GameScenes
 					AvatarsButton(go, popup + "Button", view, popup == "DuplicateAvatarPopup" ? "ButtonGuiClose" : "ButtonGuiClaim");
 			});
 		}
+		// The first-time name popup: the name field a player types into, the save and skip buttons.
+		EngineHost.CreatePrefab("Popups/AvatarEnterName", go =>
+		{
+			var view = Complete(go.AddComponent(GameType("AvatarEnterNamePopupView")), 1);
+			((Component)Get(Get(view, "_enterPirateName"), "_inputField")).name = "PirateNameField";
+			foreach (var button in new[] { "Save", "Skip" })
+			{
+				var click = ((Component)Get(view, "_" + button.ToLower() + "Button")).gameObject.AddComponent<AvatarsClick>();
+				click.name = button + "NameButton";
+				click.Target = view;
+				click.Method = button + "ButtonClickHandler";
+			}
+		});
 		// The statistics and credits popups (Resources Popups/<name>).
 		EngineHost.CreatePrefab("Popups/Statistics", go =>
 		{
@@ -166,6 +180,19 @@ public static partial class GameScenes
 			}
 		}
 		WireSideMenu();
+		// The rating popup inside the message popup: five star buttons, the support (3 stars or fewer) and store (4 or 5) buttons.
+		if (Object.FindObjectOfType(GameType("GUIManager")) is Component gui && Get(gui, "MessagePopup") is Component message && message != null)
+		{
+			var rating = (Component)Get(message, "_ratingPopup");
+			Set(message, "RatingPopup", rating.gameObject);
+			var stars = (Component)Get(rating, "_ratingStars");
+			var buttons = new UnityEngine.UI.Button[5];
+			for (var i = 0; i < 5; i++)
+				buttons[i] = (UnityEngine.UI.Button)Complete(Child(stars.gameObject, "RatingStar" + (i + 1)).AddComponent<UnityEngine.UI.Button>(), 0);
+			Set(stars, "_stars", buttons);
+			AvatarsButton((GameObject)Get(rating, "BadRatingScreen"), "RatingSupportButton", rating, "Support");
+			AvatarsButton((GameObject)Get(rating, "GoodRatingScreen"), "RatingStoreButton", rating, "AppStore");
+		}
 		// The player's pirate in its bucket beside the wheel: it sends the avatar chosen on the My Pirates page when the menu closes.
 		if (Object.FindObjectOfType(GameType("PlayerPirateCharacterBucketAppearanceController")) == null)
 		{

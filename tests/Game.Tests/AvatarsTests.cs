@@ -1,4 +1,4 @@
-// Avatars, statistics, settings and the back button (jobs 14, 23, 27, 30) from the start, through the side menu's buttons.
+// Avatars, the first-time name, statistics, settings, achievements, rating and the back button (jobs 14, 15, 23, 27-30) from the start, through the side menu's buttons.
 using Xunit;
 
 namespace Game.Tests
@@ -12,6 +12,101 @@ namespace Game.Tests
 			game.WaitFor("never", 2f);
 			game.Tap(button);
 			game.WaitFor("never", 2f);
+		}
+
+		[Fact]
+		public void AvatarChosenAndChestBoughtAreSentToTheServer()
+		{
+			GameServer.Player player;
+			using (var game = GameRun.Player(p => p.Cash = 150000, out player))
+			{
+				OpenPage(game, "MyPiratesButton");
+				game.Tap("AvatarIcon 2_common_pirate_avatar");
+				game.Tap("SecondPageBackButton");
+				game.WaitFor("never", 2f);
+				game.Tap("SideMenuButton");
+				Assert.True(game.WaitFor("Pirate avatar 2_common_pirate_avatar set on the server", 5f));
+				Assert.Equal("2_common_pirate_avatar", player.Avatar);
+				OpenPage(game, "MyPiratesButton");
+				game.Tap("BuyChestButton");
+				Assert.True(game.WaitFor("New pirate revealed", 10f));
+				game.Tap("UseNowButton");
+				Assert.True(game.WaitFor("Pirate avatar " + player.Avatars[2] + " set on the server", 5f));
+				Assert.Equal(0, player.Cash);
+			}
+		}
+
+		[Fact]
+		public void NameTakenIsRefusedThenAFreeOneSaved()
+		{
+			using (var game = new GameRun())
+			{
+				game.Server.Game.NewPlayerMade = p => p.Name = "Blackbeard";
+				game.Server.Game.Handle("v4.0/login", "{\"UDID\":\"rival\"}");
+				GameServer.Player player = null;
+				game.Server.Game.NewPlayerMade = p => player = p;
+				game.Start();
+				OpenPage(game, "MyPiratesButton");
+				game.Tap("EnterNameButton");
+				Assert.True(game.WaitFor("Popup opened: AvatarEnterName", 5f));
+				UnityEngine.GameObject.Find("PirateNameField").GetComponent<UnityEngine.UI.InputField>().text = "blackbeard";
+				game.Tap("SaveNameButton");
+				Assert.True(game.WaitFor("Received error from server: NameAlreadyInUse", 5f));
+				UnityEngine.GameObject.Find("PirateNameField").GetComponent<UnityEngine.UI.InputField>().text = "Redbeard";
+				game.Tap("SaveNameButton");
+				Assert.True(game.WaitFor("Popup closed: AvatarEnterName", 5f));
+				Assert.Equal("Redbeard", player.Name);
+			}
+		}
+
+		[Fact]
+		public void RatingAfterTheIslandRoutesLowToSupportAndHighToTheStore()
+		{
+			using (var game = new GameRun())
+			{
+				// The rating comes on reaching rate_us_popup_level unless completed islands unlock there too.
+				game.Server.Game.Data.Variables["completed_island_unlock_level"] = 5;
+				game.Server.Game.NewPlayerMade = p =>
+				{
+					foreach (var item in p.Island.Items())
+						item.Level = 5;
+					p.Island.Ship.Level = 4;
+					p.Cash = 100000;
+				};
+				game.Start();
+				OpenPage(game, "ShopButton");
+				game.WaitFor("never", 2f);
+				game.Tap("ShopShips5");
+				Assert.True(game.WaitFor("Player finished island level: 1", 8f));
+				game.Tap("NextIslandButton");
+				Assert.True(game.WaitFor("Opening message popup of type: Rating", 40f));
+				game.Tap("RatingStar3");
+				game.Tap("RatingSupportButton");
+				Assert.True(game.WaitFor("Application.OpenURL: https://support", 5f));
+				GUIManager.Instance.ShowMessagePopup(MessagePopup.PopupType.Rating, false);
+				game.WaitFor("never", 2f);
+				game.Tap("RatingStar5");
+				game.Tap("RatingStoreButton");
+				Assert.True(game.WaitFor("Application.OpenURL: market://details", 5f));
+			}
+		}
+
+		[Fact]
+		public void PlayGamesSignInLogsInAgainThenTheCreditsAchievementIsReported()
+		{
+			using (var game = new GameRun().Start())
+			{
+				OpenPage(game, "SettingsButton");
+				game.Tap("GameServicesButton");
+				// Signed in from the settings, a guest is taken back to the login to log in with the Play Games id.
+				Assert.True(game.WaitFor("Template popup opened: LoginControls", 10f));
+				game.Tap("PlayButton");
+				Assert.True(game.WaitFor("Game center Id = local-player", 15f));
+				Assert.True(UnityEngine.EngineHost.RunUntil(() => game.Log.FindAll(l => l.Contains("Total loading time")).Count == 2, 20f));
+				OpenPage(game, "SettingsButton");
+				game.Tap("CreditsButton");
+				Assert.True(game.WaitFor("[PlayGames stand-in] ReportProgress ACHIEVEMENT_ID_THANKS_GIVER_DEV", 5f));
+			}
 		}
 
 		[Fact]

@@ -8,12 +8,25 @@ namespace MideRel.Textures
 	/// </summary>
 	public class JBTextureAtlasMonoHelper : MonoBehaviour
 	{
-		public Vector2[] OriginalUV { get; private set; }
+		private Vector2[] _originalUV;
 
-		// A helper the object already carries (not added by AtlasManager) takes the mesh's UVs as it wakes.
+		// A helper the object already carries (not added by AtlasManager) takes the mesh's UVs as it wakes, or when first asked if it has not woken (an inactive object).
+		public Vector2[] OriginalUV
+		{
+			get
+			{
+				if (_originalUV == null)
+				{
+					SetUV();
+				}
+				return _originalUV;
+			}
+			private set { _originalUV = value; }
+		}
+
 		private void Awake()
 		{
-			if (OriginalUV == null)
+			if (_originalUV == null)
 			{
 				SetUV();
 			}
@@ -37,10 +50,6 @@ namespace MideRel.Textures
 			if (mesh == null)
 			{
 				return;
-			}
-			if (OriginalUV == null)
-			{
-				SetUV();
 			}
 			var newUV = new Vector2[OriginalUV.Length];
 			for (var i = 0; i < newUV.Length; i++)

@@ -12,6 +12,9 @@ namespace GooglePlayGames
 		static PlayGamesPlatform _instance;
 		readonly Local _local = new Local();
 
+		// A new game (a test's) starts signed out.
+		static PlayGamesPlatform() { EngineHost.OnReset += () => { _instance = null; Social.Active = new Local(); }; }
+
 		public static bool DebugLogEnabled { get; set; }
 		public static PlayGamesPlatform Instance => _instance ?? (_instance = new PlayGamesPlatform());
 		public readonly Dictionary<string, int> Steps = new Dictionary<string, int>();

@@ -163,6 +163,7 @@ namespace PirateKings.Game.MyPirateAvatar.Inventory
 			JellyServiceLocator.CkmClient.SetCurrentPlayerPirateAvatar(avatarId, response =>
 			{
 				bool isValid = response != null && response.IsValid;
+				Debugger.Log("Pirate avatar " + avatarId + (isValid ? " set on the server" : " refused by the server"));
 				if (!waitForServerResponse)
 				{
 					return;
