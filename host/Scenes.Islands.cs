@@ -22,6 +22,16 @@ public static partial class GameScenes
 		}
 	}
 
+	// The claim bar is one of the gameplay context's views (its mediator claims): once awake it moves under the
+	// context, so it joins it in Start, after its own Awake has set up its animator.
+	public sealed class IslandsClaimBarContext : MonoBehaviour
+	{
+		void Awake()
+		{
+			transform.SetParent(EngineHost.FindByName("GameplayContextView").transform, false);
+		}
+	}
+
 	static partial void WireIslands()
 	{
 		// The builders' animator states, as the scene names them (the code picks two distinct ones at random).
@@ -51,6 +61,45 @@ public static partial class GameScenes
 			chest.AddComponent<Animation>();
 		WireIslandObjects();
 		WireSlotMachine();
+		WireCompletedIslands();
+	}
+
+	// My islands: the map's island tiles are tapped; the pirate shop's five worker slots are legacy buttons sending
+	// OnPressed to their slot; the claim bar's button claims the gold.
+	static void WireCompletedIslands()
+	{
+		// The last island's "new islands coming soon" popup shows its message.
+		if (Get(Object.FindObjectOfType<ActionPopupManager>(), "_finishedIlIslandActionPopupPrefab") is Component finished)
+			finished.gameObject.AddComponent<CoreLoopShownText>().Label = "Action popup";
+		var popup = Object.FindObjectOfType<GUIManager>()?.IslandMapPopup;
+		if (popup == null)
+			return;
+		if (popup.IslandMap.ItemPrefab.GetComponent<Collider>() == null)
+			popup.IslandMap.ItemPrefab.gameObject.AddComponent<BoxCollider>();
+		var shop = popup.IslandMap.PirateShop;
+		for (var i = shop.Buttons.Count; i < 5; i++)
+		{
+			var go = Child(shop.gameObject, "PirateShopItem" + (i + 1));
+			go.AddComponent<BoxCollider>();
+			var button = go.AddComponent<UIButton>();
+			button.Target = go;
+			button.MethodName = "OnPressed";
+			shop.Buttons.Add((PirateShopItem)Complete(go.AddComponent<PirateShopItem>(), 1));
+		}
+		// What the shop shows after a hire (it closes on the server's answer).
+		shop.ItemPurchased += () =>
+		{
+			var level = (int)Get(shop, "_currentIslandLevel");
+			var pirates = IslandCashCollector.Instance.GetPirateAmount(level);
+			Debug.Log($"Island {level}: {pirates} of 5 worker pirates, ${IslandCashCollector.Instance.GetIslandDailyGoldRate(level, pirates):N0} a day");
+		};
+		var bar = popup.ClaimBar;
+		if (bar != null && Get(bar, "_claimButton") is UnityEngine.UI.Button claim)
+		{
+			bar.gameObject.AddComponent<IslandsClaimBarContext>();
+			claim.name = "ClaimGoldButton";
+			claim.onClick.AddListener(bar.OnClaimButtonPressed);
+		}
 	}
 
 	// The islands' colliders and shields as the scene has them.

@@ -50,6 +50,12 @@ namespace GameServer
 			_data = data;
 			_baseAddress = baseAddress;
 			DynamicParameters = new Dictionary<string, string>(data.DynamicParameters ?? new Dictionary<string, string>());
+			// The GAME_SERVER_VARIABLES setting (a JSON object) overrides data.json's variables, e.g. {"completed_island_unlock_level": 1}.
+			var variables = Environment.GetEnvironmentVariable("GAME_SERVER_VARIABLES");
+			if (!string.IsNullOrEmpty(variables))
+			{
+				_data.Variables.Merge(JObject.Parse(variables));
+			}
 			_routes["v3.3/spin/wheel"] = _routes["v3.3/spin/wheelLegacy"] = SpinWheel;
 			_routes["v3.2/attack/random"] = (p, q, r) => Attack(p, q, r, Find(p.Pending == null ? null : p.Pending.TargetKey), false);
 			_routes["v4.0/attack/friend"] = (p, q, r) => Attack(p, q, r, Find((string)q["PlayerId"]), false);

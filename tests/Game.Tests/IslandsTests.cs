@@ -1,4 +1,4 @@
-// The islands (jobs 6 to 9): build and repair items, finish an island, completed islands, the daily slot machine and its chest.
+// The islands (jobs 6 to 9): build and repair items, finish an island, completed islands (hire a worker, claim the gold), the daily slot machine and its chest.
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -57,6 +57,68 @@ namespace Game.Tests
 				game.Tap("NextIslandButton");
 				Assert.True(game.WaitFor("My island 2", 20f), string.Join("\n", game.Log.Skip(game.Log.Count - 60)));
 				Assert.Equal(2, player.Island.Level);
+			}
+		}
+
+		[Fact]
+		public void AWorkerIsHiredOnACompletedIslandAndItsGoldClaimed()
+		{
+			using (var game = GameRun.Player(p =>
+			{
+				// Island 1 finished, with one worker (a hired worker keeps the islands open below the unlock level).
+				p.Cash = 300000;
+				p.Island.Level = 2;
+				p.Completed.Add(new GameServer.CompletedIsland { IslandIndex = 1, UpgradeLevel = 1 });
+				p.Bucket = 30000;
+			}, out var player))
+			{
+				Open(game, "MyIslandsButton");
+				game.Tap("Island 1");
+				EngineHost.RunFor(1f);
+				game.Tap("PirateShopItem2");
+				Assert.True(game.WaitFor("Island 1: 2 of 5 worker pirates, $45,000 a day", 5f));
+				Assert.True(game.Logged("Cash after purchase: 100000"));
+				Assert.Equal(2, player.Completed[0].UpgradeLevel);
+				EngineHost.RunFor(2f);
+				game.Tap("ClaimGoldButton");
+				Assert.True(game.WaitFor("of mined gold; cash 130,0", 5f));
+				Assert.InRange(player.Cash, 130000, 130100);
+			}
+		}
+
+		[Fact]
+		public void AWorkerBeyondThePlayersCashIsRefused()
+		{
+			// Past the server's unlock level (2) the islands open with no worker yet.
+			using (var game = GameRun.Player(p =>
+			{
+				p.Island.Level = 3;
+				p.Completed.Add(new GameServer.CompletedIsland { IslandIndex = 1 });
+			}, out var player))
+			{
+				Open(game, "MyIslandsButton");
+				game.Tap("Island 1");
+				EngineHost.RunFor(1f);
+				game.Tap("PirateShopItem1");
+				Assert.True(game.WaitFor("Opening message popup of type: OutOfCash", 5f));
+				Assert.True(game.Logged("Received error from server: PlayerNotEnoughCash"));
+				Assert.Equal(0, player.Completed[0].UpgradeLevel);
+				Assert.Equal(50000, player.Cash);
+			}
+		}
+
+		[Fact]
+		public void TheLastIslandFinishedSaysNewIslandsAreComing()
+		{
+			using (var game = GameRun.Player(p =>
+			{
+				p.Island.Level = 3;
+				foreach (var item in p.Island.Items())
+					item.Level = 5;
+			}, out _))
+			{
+				Open(game, "IslandViewButton");
+				Assert.True(game.WaitFor("Action popup: You can keep playing on this island. NEW islands are coming soon!", 5f));
 			}
 		}
 

@@ -88,7 +88,7 @@ namespace PirateKings.GUI.Popups
 
 		private void OnClaimGoldSuccess(int amount)
 		{
-			UnityEngine.Debug.Log(string.Format("Claimed ${0:N0} of mined gold", amount));
+			UnityEngine.Debug.Log(string.Format("Claimed ${0:N0} of mined gold; cash {1:N0}", amount, JellyServiceLocator.CkmClient.LatestPlayerImage.Cash));
 			// The bar empties with the claim animation; polling waits so it is not overwritten.
 			Collector.PauseContinuousUpdates(View.ClaimAnimationTime);
 			View.ShowClaimSuccessAnimation(View.ClaimAnimationTime);
