@@ -77,6 +77,10 @@ public static partial class GameScenes
 		var popups = (Component)UnityEngine.Object.FindObjectOfType(GameType("ActionPopupManager"));
 		foreach (var field in new[] { "_buttonActionPopupPrefab", "_iconActionPopupPrefab" })
 			((Component)Get(popups, field)).gameObject.AddComponent<CoreLoopShownText>().Label = "Action popup";
+		// The result popup's brag button (offered when the other player is a Facebook friend) posts through the popup manager.
+		var brag = (GameObject)Get(Get(popups, "_buttonActionPopupPrefab"), "_bragButton");
+		brag.name = "BragButton";
+		CoreLoopButton(brag, popups.gameObject, "Brag");
 	}
 
 	// The attack: the five target buttons over the enemy island (each sends its item type); the enemy and raid islands' items.

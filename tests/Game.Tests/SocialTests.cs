@@ -184,5 +184,48 @@ namespace Game.Tests
 				Assert.Contains(game.Log, l => l.StartsWith("[AndroidShareGameService]") && l.EndsWith(" " + link + "\""));
 			}
 		}
+
+		// With share mode off, the result of an attack on a Facebook friend offers the brag, posted on the friend's wall.
+		[Fact]
+		public void AnAttackOnAFacebookFriendIsBraggedOnTheirWall()
+		{
+			var server = new GameServer.Server();
+			server.Start(0);
+			server.Game.Data.Variables["share_game_enabled"] = false;
+			var friends = Facebook.Unity.FacebookStandInSettings.PlayingFriends;
+			try
+			{
+				GameRun.Player(p =>
+				{
+					p.Fbid = "200000000000002";
+					p.Name = "Anne Bonny";
+					p.Island.Ship.Level = 1;
+				}, out _, server).Dispose();
+				server.Game.NewPlayerMade = null;
+				Facebook.Unity.FacebookStandInSettings.PlayingFriends = new[] { "200000000000002" };
+				using (var game = new GameRun(server).Start())
+				{
+					game.Tap("FacebookConnectButton");
+					Expect(game, "Login: name: Local Player", 20f);
+					Expect(game, "Spin bar: 100/50 spins", 20f);
+					EngineHost.RunFor(3f);
+					CoreLoopTests.Cheat(game, 1);
+					game.Tap("WheelButton");
+					Expect(game, "Attack target: Anne Bonny", 10f);
+					EngineHost.RunFor(4f);
+					game.Tap("ShipAttackButton");
+					Expect(game, "Action popup: You damaged Anne Bonny's ship", 15f);
+					Assert.Contains(game.Log, l => l.Contains("v4.0/attack/friend"));
+					game.Tap("BragButton");
+					Expect(game, "[Brag] Posting to 200000000000002: I just damaged your ship!", 5f);
+					Expect(game, "Brag posted successfully", 5f);
+				}
+			}
+			finally
+			{
+				Facebook.Unity.FacebookStandInSettings.PlayingFriends = friends;
+				server.Stop();
+			}
+		}
 	}
 }

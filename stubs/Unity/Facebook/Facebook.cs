@@ -68,6 +68,8 @@ namespace Facebook.Unity
 		public static string Token { get; set; } = "local-token-" + UserId;
 		/// <summary>Names of the user's friends who don't play yet (FB_STANDIN_INVITABLE_FRIENDS, comma-separated).</summary>
 		public static string[] InvitableFriends { get; set; } = (Environment.GetEnvironmentVariable("FB_STANDIN_INVITABLE_FRIENDS") ?? "Anne Bonny,Mary Read").Split(',', StringSplitOptions.RemoveEmptyEntries);
+		/// <summary>Ids of the user's friends who play (FB_STANDIN_PLAYING_FRIENDS, comma-separated; none by default).</summary>
+		public static string[] PlayingFriends { get; set; } = (Environment.GetEnvironmentVariable("FB_STANDIN_PLAYING_FRIENDS") ?? string.Empty).Split(',', StringSplitOptions.RemoveEmptyEntries);
 	}
 
 	public static class FacebookSettings
@@ -273,7 +275,7 @@ namespace Facebook.Unity
 			AccessToken.CurrentAccessToken = null;
 		}
 
-		/// <summary>Graph queries on "me" answer the local user with no playing friends (the invitable ones from the settings); others answer success.</summary>
+		/// <summary>Graph queries on "me" answer the local user with the playing and invitable friends from the settings; others answer success.</summary>
 		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
 		{
 			Record("API " + method + " " + query);
@@ -305,7 +307,7 @@ namespace Facebook.Unity
 		{
 			string name = FacebookStandInSettings.UserName, id = FacebookStandInSettings.UserId;
 			int space = name.IndexOf(' ');
-			var empty = new Dictionary<string, object> { { "data", new List<object>() } };
+			var picture = new Dictionary<string, object> { { "data", new Dictionary<string, object> { { "is_silhouette", true }, { "url", string.Empty } } } };
 			var all = new Dictionary<string, object>
 			{
 				{ "id", id },
@@ -314,9 +316,9 @@ namespace Facebook.Unity
 				{ "last_name", space > 0 ? name.Substring(space + 1) : string.Empty },
 				{ "third_party_id", "tp-" + id },
 				{ "token_for_business", "tfb-" + id },
-				{ "picture", new Dictionary<string, object> { { "data", new Dictionary<string, object> { { "is_silhouette", true }, { "url", string.Empty } } } } },
+				{ "picture", picture },
 				{ "permissions", permissions },
-				{ "friends", empty },
+				{ "friends", new Dictionary<string, object> { { "data", FacebookStandInSettings.PlayingFriends.Select(f => (object)new Dictionary<string, object> { { "id", f.Trim() }, { "name", "Friend " + f.Trim() }, { "picture", picture } }).ToList() } } },
 				{ "invitable_friends", new Dictionary<string, object> { { "data", FacebookStandInSettings.InvitableFriends.Select((n, i) => (object)new Dictionary<string, object> { { "id", "invitable-" + id + "-" + i }, { "name", n.Trim() } }).ToList() } } },
 				{ "currency", new Dictionary<string, object> { { "user_currency", "USD" }, { "currency_exchange", 10.0 }, { "currency_exchange_inverse", 0.1 }, { "usd_exchange", 1.0 }, { "usd_exchange_inverse", 1.0 } } }
 			};
