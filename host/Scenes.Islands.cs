@@ -22,8 +22,8 @@ public static partial class GameScenes
 		}
 	}
 
-	// The claim bar is one of the gameplay context's views (its mediator claims): once awake it moves under the
-	// context, so it joins it in Start, after its own Awake has set up its animator.
+	// The claim bar is one of the gameplay context's views (its mediator claims): added after the bar has woken (and set up
+	// its animator), this moves it under the context, which it then joins in its Start.
 	public sealed class IslandsClaimBarContext : MonoBehaviour
 	{
 		void Awake()
@@ -80,10 +80,7 @@ public static partial class GameScenes
 		for (var i = shop.Buttons.Count; i < 5; i++)
 		{
 			var go = Child(shop.gameObject, "PirateShopItem" + (i + 1));
-			go.AddComponent<BoxCollider>();
-			var button = go.AddComponent<UIButton>();
-			button.Target = go;
-			button.MethodName = "OnPressed";
+			CoreLoopButton(go, go, "OnPressed");
 			shop.Buttons.Add((PirateShopItem)Complete(go.AddComponent<PirateShopItem>(), 1));
 		}
 		// What the shop shows after a hire (it closes on the server's answer).
