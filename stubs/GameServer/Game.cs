@@ -832,7 +832,10 @@ namespace GameServer
 				return ErrorCode.PlayerNotEnoughCash;
 			}
 			p.Cash -= _data.AvatarChestPrice;
-			AvatarInfo avatar = _data.Avatars[_rnd.Next(_data.Avatars.Count)];
+			// A chest holds a pirate the player lacks; only a player who has them all gets a duplicate.
+			List<AvatarInfo> lacking = _data.Avatars.Where(a => !p.Avatars.Contains(a.Id)).ToList();
+			List<AvatarInfo> pool = lacking.Count > 0 ? lacking : _data.Avatars;
+			AvatarInfo avatar = pool[_rnd.Next(pool.Count)];
 			bool isNew = !p.Avatars.Contains(avatar.Id);
 			int credit = isNew ? 0 : _data.DuplicateCredits;
 			if (isNew)
