@@ -92,7 +92,8 @@ public static partial class GameScenes
 		// Gifts: choose a gift box, the maties, send; claim rows with a claim button.
 		var send = SocialPrefab("SendGifts", "SendGiftsView", v =>
 		{
-			Tappable(v.gameObject, "GiftBox0", v, "OnGiftClicked", 0);
+			for (var i = 0; i < 3; i++)
+				Tappable(v.gameObject, "GiftBox" + i, v, "OnGiftClicked", i);
 			Tappable(v.gameObject, "SelectAllMatiesButton", v, "OnSelectAllClicked");
 			Tappable(v.gameObject, "SendGiftsButton", v, "OnSendClicked");
 		});
@@ -108,8 +109,8 @@ public static partial class GameScenes
 			Set(v, "_rightPrefab", claim.gameObject);
 		});
 
-		// Leaderboard: the friends and global boards.
-		var board = SocialPrefab("LeaderboardBoard", "AddMatiesView");
+		// Leaderboard: the friends and global boards, each with its list of rows.
+		var board = SocialPrefab("LeaderboardBoard", "AddMatiesView", v => Child(v.gameObject, "LeaderboardList").AddComponent<LeaderboardRows>());
 		_leaderboardPrefab = SocialPrefab("Leaderboard", "LeaderboardView", v =>
 		{
 			Set(v, "_leftPrefab", board.gameObject);
@@ -185,7 +186,10 @@ public static partial class GameScenes
 			Tappable(null, "SideMenuButton", handlers, "OnSlideRightSideMenuClick");
 		Tappable(null, "InviteMatiesButton", handlers, "OnInviteFriendsButtonClick");
 		Tappable(null, "LeaderboardsButton", handlers, "OnLeaderboardsButtonClick");
-		Tappable(null, "ShareGameButton", handlers, "OnShareGameClick");
+		// The share button's region goes when the server turns sharing off.
+		var shareRegion = new GameObject("ShareGameRegion");
+		Tappable(shareRegion, "ShareGameButton", handlers, "OnShareGameClick");
+		shareRegion.AddComponent(GameType("ShareGameRegionVisibilityController"));
 		var settings = (Component)UnityEngine.Object.FindObjectOfType(GameType("MainMenuSettingsPage")) ?? Complete(menu.gameObject.AddComponent(GameType("MainMenuSettingsPage")), 0);
 		Tappable(null, "FacebookConnectButton", settings, "ConnectToFacebook");
 
@@ -198,6 +202,22 @@ public static partial class GameScenes
 		// Facebook invites: the popup's send and close buttons.
 		var invite = (Component)UnityEngine.Object.FindObjectOfType(GameType("InvitePopup"));
 		Tappable(invite.gameObject, "SendInvitesButton", invite, "SendInvites");
+	}
+
+	// A leaderboard list: a row for each pirate the board shows (LeaderboardItem<index>), a tap calling the view's OnItemClicked(index).
+	public class LeaderboardRows : MonoBehaviour
+	{
+		readonly System.Collections.Generic.List<GameObject> _rows = new System.Collections.Generic.List<GameObject>();
+
+		void Update()
+		{
+			var view = GetComponentInParent<PirateKings.Assets.Scripts.Framework.Views.Leaderboard.LeaderboardView>();
+			var shown = view == null ? 0 : view.ShownPlayers.Length;
+			for (var i = _rows.Count; i < shown; i++)
+				_rows.Add(Tappable(gameObject, "LeaderboardItem" + i, view, "OnItemClicked", i));
+			for (; _rows.Count > shown; _rows.RemoveAt(shown))
+				Destroy(_rows[shown]);
+		}
 	}
 
 	// The wood bar's two toggles in one group; turning one on reports the bar's button click, as their scene listeners do.

@@ -26,7 +26,7 @@ public class InvitePopup : JellySingletonHolder<InvitePopup>
 	private Text _selectedCountText;
 
 	private readonly List<InviteDataObject> _friends = new List<InviteDataObject>();
-	private readonly List<InviteListItem> _items = new List<InviteListItem>();
+	private readonly List<InviteItem> _items = new List<InviteItem>();
 	private AnalyticsManager.ExtraData _openedFrom;
 	private PopupTrigger _trigger;
 	private bool _isOpen;
@@ -122,6 +122,9 @@ public class InvitePopup : JellySingletonHolder<InvitePopup>
 					if (response.IsValid)
 					{
 						Debugger.Log("[Invite] Full invite bonus received");
+						// The reply's state carries the bonus spins.
+						JellySingletonHolder<GameManager, GameManager>.Instance.Spins = response.PlayerState.Spins;
+						JellySingletonHolder<SpinBar, SpinBar>.Instance.UpdateSpinsBarVisual(response.PlayerState.Spins);
 					}
 				});
 			}
@@ -137,7 +140,7 @@ public class InvitePopup : JellySingletonHolder<InvitePopup>
 		}
 		foreach (var item in _items)
 		{
-			item.Populate(_friends[_items.IndexOf(item)]);
+			item.Populate(_items.IndexOf(item), _friends[_items.IndexOf(item)]);
 		}
 		UpdateSelectedCount();
 	}
@@ -197,7 +200,7 @@ public class InvitePopup : JellySingletonHolder<InvitePopup>
 			{
 				var item = Instantiate(prefab);
 				item.transform.SetParent(_listContainer, false);
-				item.Populate(data);
+				item.Populate(_items.Count, data);
 				_items.Add(item);
 			}
 		}

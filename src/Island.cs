@@ -206,11 +206,11 @@ public class Island : MonoBehaviour
 		}
 		_isLoading = false;
 
-		if (Type == IslandType.MyIsland)
+		if (Type == IslandType.MyIsland || Type == IslandType.ViewIsland)
 		{
-			Debugger.Log(string.Format("My island {0}: animal {1}, statue {2}, building {3}, tree {4}, ship {5}",
+			Debugger.Log(string.Format("{6} island {0}: animal {1}, statue {2}, building {3}, tree {4}, ship {5}",
 				island.Level, Describe(island.Animal), Describe(island.Artifact), Describe(island.Building),
-				Describe(island.Nature), Describe(island.Ship)));
+				Describe(island.Nature), Describe(island.Ship), Type == IslandType.MyIsland ? "My" : "Viewed"));
 		}
 
 		if (onLoaded != null)

@@ -87,7 +87,17 @@ namespace GameServer
 			_routes["v3.2/change/name"] = ChangeName;
 			_routes["v3.2/change/settings"] = (p, q, r) => { byte.TryParse((string)q["NewFlag"], out p.Flag); return ErrorCode.OK; };
 			_routes["v3.2/change/notification"] = (p, q, r) => { p.PushEnabled = (string)q["IsEnabled"] == "True"; return ErrorCode.OK; };
-			_routes["v3.2/change/referral"] = _routes["v3.2/invite/complete"] = (p, q, r) => ErrorCode.OK;
+			_routes["v3.2/change/referral"] = (p, q, r) => ErrorCode.OK;
+			_routes["v3.2/invite/complete"] = (p, q, r) =>
+			{
+				// Inviting every Facebook friend pays the full invite bonus once.
+				if (!p.InviteBonusPaid)
+				{
+					p.InviteBonusPaid = true;
+					p.Spins += _data.Var("invite_all_spins_amount_bonus");
+				}
+				return ErrorCode.OK;
+			};
 			_routes["v3.2/stats/get"] = (p, q, r) => { r["Statistics"] = J(p.Stats); return ErrorCode.OK; };
 			_routes["v3.2/cheat"] = (p, q, r) => { p.SlotTokens += 3; return ErrorCode.OK; };
 			_routes["v4.0/friendsConnector/getFriends"] = GetFriends;
@@ -207,7 +217,8 @@ namespace GameServer
 			{
 				p.Name = (string)req["FBName"] ?? "";
 			}
-			p.Token = Guid.NewGuid().ToString("N");
+			// A login again keeps the player's session: the client's earlier objects (e.g. GiftDataManager's CKMClient) stay in use.
+			p.Token = p.Token ?? Guid.NewGuid().ToString("N");
 			p.Sessions++;
 			p.Language = (string)req["Language"] ?? p.Language;
 			Tick(p);

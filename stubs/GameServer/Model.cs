@@ -126,7 +126,7 @@ namespace GameServer
 		public byte Flag;
 		public int Cash, Spins, TotalSpins, Shields, RankPoints, SlotTokens, FreeSlotSpinsCount, CacheIndex, Sessions;
 		public int VideoBonuses, StealHints, VideosWatched, PirateCredits;
-		public bool RvSlotSpin;
+		public bool RvSlotSpin, InviteBonusPaid;
 		public DateTime Created = DateTime.UtcNow, SpinTick = DateTime.UtcNow, FreeSlotAt = DateTime.UtcNow, BucketAt = DateTime.UtcNow;
 		public double Bucket;
 		public Island Island = new Island();

@@ -2,7 +2,6 @@
 using System;
 using Assets.Scripts.Web_Service.ServerObjects.Requests;
 using MideRel;
-using Newtonsoft.Json;
 using PirateKingsConfigurationEditor;
 using UnityEngine;
 using Xunit;
@@ -51,14 +50,6 @@ namespace Game.Tests
 			var segment = _client.LatestWheelEconomy.GetEconomyForSlot(spin.SlotId);
 			Assert.Equal(spins - 1 + (segment.EconomyType == WheelEconomyType.Spins ? segment.Parameter1 : 0), _client.LatestPlayerImage.Spins);
 			Assert.Equal(cash + (segment.EconomyType == WheelEconomyType.Cash ? segment.Parameter1 : 0), _client.LatestPlayerImage.Cash);
-		}
-
-		[Fact]
-		public void LoginElsewhereExpiresTheSession()
-		{
-			var again = new LoginRequest(JellyUniqueIdentifierUtil.GetUniqueIdentifier(), null, null, "token", null, 304, LoginRequest.PlatformType.Android, null, null, "en", null, null);
-			_server.Game.Handle("v4.0/login", JsonConvert.SerializeObject(again));
-			Assert.Equal(ErrorCodeType.SessionExpired, Call<SpinWheelResponse>(done => _client.SpinWheel(-1, done)).ErrorCode);
 		}
 
 		[Fact]

@@ -53,9 +53,13 @@ namespace Game.Tests
 				Expect(game, "Popup opened: InviteMaties", 5f);
 				game.Tap("FacebookInviteButton");
 				Expect(game, "[Invite] Invite friends and get +10 spins each (2 friends)", 5f);
+				// A row a friend, each showing the spins its invite earns.
+				Assert.Equal(new[] { "+10", "+10" }, UnityEngine.Object.FindObjectsOfType<InviteItem>().Select(i => i.SpinAmount.text));
 				game.Tap("SendInvitesButton");
 				Expect(game, "[Invite] Full invite bonus received", 5f);
 				Assert.True(game.Logged("[Invite] Invites sent to 2 friends"));
+				// Inviting them all pays the full invite bonus (50 spins with the server's data).
+				Expect(game, "Spin bar: 150/50 spins", 5f);
 			}
 		}
 
@@ -120,6 +124,7 @@ namespace Game.Tests
 				if (receiver == null)
 				{
 					receiver = p;
+					p.Name = "Anne Bonny";
 					return;
 				}
 				sender = p;
@@ -131,22 +136,31 @@ namespace Game.Tests
 				new GameRun(server, receiverDir).Start().Dispose();
 				using (var game = new GameRun(server).Start())
 				{
+					// A login again (the Facebook connect) leaves the gifts' earlier session in use.
+					game.Tap("FacebookConnectButton");
+					Expect(game, "Login: name: Local Player", 20f);
+					Expect(game, "Spin bar: 100/50 spins", 20f);
 					OpenSideMenu(game);
 					game.Tap("LeaderboardsButton");
 					Expect(game, "[Leaderboard] Friends leaderboard, 2 pirates", 5f);
 					EngineHost.RunFor(1f);
+					game.Tap("LeaderboardItem0");
+					Expect(game, "ViewIsland AttackIsland: Anne Bonny", 10f);
+					Expect(game, "Viewed island 1:", 10f);
+					EngineHost.RunFor(1f);
 					game.Tap("WoodBarRibbonButton");
 					Expect(game, "Top wood bar closed", 5f);
+					Expect(game, "View transition from: ViewIsland to: Wheel", 5f);
 
 					game.Tap("GiftingIndicator");
-					game.Tap("GiftBox0");
+					game.Tap("GiftBox1");
 					game.Tap("SelectAllMatiesButton");
 					game.Tap("SendGiftsButton");
 					Expect(game, "[Gifts] Gifts sent to 1 maties", 5f);
 				}
 				// A matey gets one gift a day from a player.
 				Assert.Equal(new[] { receiver.Key }, sender.SentGiftTo.ToArray());
-				var cash = receiver.Cash;
+				var spins = receiver.Spins;
 				using (var game = new GameRun(server, receiverDir).Start())
 				{
 					game.Tap("GiftingIndicator");
@@ -155,7 +169,7 @@ namespace Game.Tests
 					game.Tap("ClaimGiftButton");
 					Expect(game, "[Gifts] Claimed", 5f);
 				}
-				Assert.Equal(cash + 25000, receiver.Cash);
+				Assert.Equal(spins + 5, receiver.Spins);
 			}
 			finally
 			{
@@ -209,6 +223,8 @@ namespace Game.Tests
 					Expect(game, "Login: name: Local Player", 20f);
 					Expect(game, "Spin bar: 100/50 spins", 20f);
 					EngineHost.RunFor(3f);
+					// Share mode off takes the side menu's share button away.
+					Assert.Null(EngineHost.FindByName("ShareGameButton"));
 					CoreLoopTests.Cheat(game, 1);
 					game.Tap("WheelButton");
 					Expect(game, "Attack target: Anne Bonny", 10f);
