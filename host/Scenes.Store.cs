@@ -14,12 +14,22 @@ public static partial class GameScenes
 {
 	static partial void PrefabsStore()
 	{
-		// The power-up store: one item a timed power-up, each with its buy button (the first is the cash multiplier).
-		var item = StorePopup<PowerupStoreItemView>("Prefabs/PowerupStoreItem", (go, v) => PrefabCall(go, "BuyPowerupButton", v, "BuyButtonClickedHandler"));
+		// The power-up store: one item a timed power-up, each with its buy button, named after its power-up once the store has set it.
+		var item = StorePopup<PowerupStoreItemView>("Prefabs/PowerupStoreItem", (go, v) =>
+		{
+			Set(v, "_buyButton", PrefabCall(go, "BuyPowerupButton", v, "BuyButtonClickedHandler"));
+			go.AddComponent<StorePowerupButtonName>();
+		});
 		StorePopup<PowerupStoreView>("Popups/PowerupsStore", (go, v) =>
 		{
 			Set(v, "_itemPrefab", item);
 			PrefabCall(go, "PowerupStoreCloseButton", v, "OnCloseButtonClicked");
+		});
+		// The faster-miners offer the claim bar's power-up button opens: its buy and close buttons.
+		StorePopup<PirateKings.Assets.Scripts.Framework.Views.Popups.BuyFasterMinersPowerupPopupView>("Popups/BuyFasterMiners", (go, v) =>
+		{
+			PrefabCall(go, "BuyFasterMinersBuyButton", v, "OnPurchaseButtonClicked");
+			PrefabCall(go, "BuyFasterMinersCloseButton", v, "OnClosePopupButtonClicked");
 		});
 		// The promotional popup: its action button and its close button (the view listens to them).
 		StorePopup<PromoPopupView>("Popups/Promo", (go, v) =>
@@ -65,6 +75,14 @@ public static partial class GameScenes
 		// The power-ups nav button on the main screen.
 		var indicator = Complete(Child(contextView.gameObject, "PowerupsIndicatorView").AddComponent<PowerupsIndicatorView>(), 0);
 		StoreButton("PowerupsButton", ((PowerupsIndicatorView)indicator).OnIndicatorClicked, indicator.gameObject);
+		// The finished islands' claim bar offers the faster-miners power-up; its button sits in the bar's purchase container.
+		var claimBar = gui.IslandMapPopup != null ? gui.IslandMapPopup.ClaimBar : null;
+		if (claimBar != null && Get(claimBar, "_purchasePowerupButton") is UnityEngine.UI.Button miners)
+		{
+			miners.transform.SetParent(((GameObject)Get(claimBar, "_purchasePowerupButtonContainer")).transform, false);
+			miners.name = "BuyFasterMinersButton";
+			miners.onClick.AddListener(claimBar.OnPurchasePowerupButtonClick);
+		}
 		// The promotional nav button (shown when the login names a promotion).
 		var promo = Complete(Child(contextView.gameObject, "PromotionalNavButtonView").AddComponent<PirateKings.Assets.Scripts.Framework.Views.NavButtons.PromotionalNavButtonView>(), 0);
 		StoreButton("PromoNavButton", ((PirateKings.Assets.Scripts.Framework.Views.NavButtons.PromotionalNavButtonView)promo).ButtonClickedHandler, promo.gameObject);
@@ -100,6 +118,16 @@ public static partial class GameScenes
 					go.AddComponent<Animator>();
 					go.SetActive(false);
 				}
+	}
+
+	// Names a power-up store item's buy button after its power-up ("BuyPowerupButton.SpinCap"), as a player tells them apart by their icons.
+	public sealed class StorePowerupButtonName : MonoBehaviour
+	{
+		void Start()
+		{
+			var view = GetComponent<PowerupStoreItemView>();
+			((GameObject)Get(view, "_buyButton")).name = "BuyPowerupButton." + view.PowerupType;
+		}
 	}
 
 	// A scene UI button whose onClick calls the given target.

@@ -4,4 +4,6 @@
 public enum PromoType
 {
 	None = 0,
+	Cash = 1,
+	Spins = 2,
 }

@@ -143,10 +143,10 @@ namespace GameServer
 			Player p;
 			if (path.StartsWith("promo/use/", StringComparison.Ordinal))
 			{
-				// A GET carrying only the secret key: no promo codes exist here.
+				// A GET carrying only the secret key and the code.
 				string[] parts = path.Split('/');
 				p = Find(parts[2]);
-				route = (a, b, c) => ErrorCode.InvalidRequest;
+				route = (a, b, c) => UsePromoCode(a, parts.Length > 3 ? parts[3] : null, c);
 			}
 			else
 			{
@@ -884,6 +884,24 @@ namespace GameServer
 			res["GlobalHighScores"] = new JArray(global.Take(20).Select(entry));
 			res["FriendScores"] = new JArray(friends.Select(entry));
 			res["LeaderboardPosition"] = new JObject { ["GlobalPosition"] = global.IndexOf(p) + 1, ["FriendsPosition"] = friends.IndexOf(p) + 1 };
+			return ErrorCode.OK;
+		}
+
+		/// <summary>A known promo code credits its reward once to each player; a used or unknown code is refused.</summary>
+		private ErrorCode UsePromoCode(Player p, string code, JObject res)
+		{
+			ValuableAmount reward;
+			if (code == null || !_data.PromoCodes.TryGetValue(code, out reward) || !p.UsedPromoCodes.Add(code))
+			{
+				return ErrorCode.InvalidRequest;
+			}
+			switch (reward.Valuable)
+			{
+				case Valuable.Cash: p.Cash += reward.Amount; break;
+				case Valuable.Spins: p.Spins += reward.Amount; break;
+			}
+			res["PromoType"] = reward.Valuable.ToString();
+			res["Amount"] = reward.Amount;
 			return ErrorCode.OK;
 		}
 

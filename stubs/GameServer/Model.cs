@@ -137,6 +137,7 @@ namespace GameServer
 		public bool HasNewRequest, HasNewGifts;
 		public List<Gift> Gifts = new List<Gift>();
 		public HashSet<string> SentGiftTo = new HashSet<string>();
+		public HashSet<string> UsedPromoCodes = new HashSet<string>();
 		public List<NewsEntry> News = new List<NewsEntry>();
 		public List<NewsEntry> Unsent = new List<NewsEntry>();
 		public List<string> RevengeKeys = new List<string>();
@@ -184,6 +185,8 @@ namespace GameServer
 		public List<AvatarInfo> Avatars;
 		public string[] StartAvatars, BotNames;
 		public List<GiftBox> GiftBoxes;
+		/// <summary>Promo codes and the reward each gives (Cash or Spins).</summary>
+		public Dictionary<string, ValuableAmount> PromoCodes;
 
 		public int Var(string name)
 		{

@@ -62,6 +62,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void APromoCodeCreditsItsRewardOnceAndAnUnknownCodeIsRefused()
+		{
+			int cash = _client.LatestPlayerImage.Cash;
+			var used = Call<PromoCodeResponse>(done => _client.UsePromoCode("PIRATEGOLD", done));
+			Assert.Equal(ErrorCodeType.OK, used.ErrorCode);
+			Assert.Equal(PromoType.Cash, used.PromoType);
+			Assert.Equal(100000, used.Amount);
+			Assert.Equal(cash + 100000, _client.LatestPlayerImage.Cash);
+			Assert.Equal(ErrorCodeType.InvalidRequest, Call<PromoCodeResponse>(done => _client.UsePromoCode("PIRATEGOLD", done)).ErrorCode);
+			Assert.Equal(ErrorCodeType.InvalidRequest, Call<PromoCodeResponse>(done => _client.UsePromoCode("NOSUCHCODE", done)).ErrorCode);
+			Assert.Equal(cash + 100000, _client.LatestPlayerImage.Cash);
+		}
+
+		[Fact]
 		public void CallsNoScreenMakesYetComeBackParsed()
 		{
 			var calls = new (string, Func<BaseServerResponse>, ErrorCodeType)[]

@@ -6,7 +6,6 @@ using Billing;
 using MideRel;
 using PirateKings.Assets.Scripts.Framework.DataTypes.Powerups;
 using PirateKings.Assets.Scripts.Framework.Services;
-using PirateKings.Assets.Scripts.Framework.Views.Powerups;
 using PirateKings.Framework.DataTypes;
 using PirateKings.Game.Events;
 using UnityEngine;
@@ -91,9 +90,7 @@ namespace Game.Tests
 
 				// Paid at the store, the server still refuses it: the buy fails and nothing runs.
 				BillingService.SetPaidForTest("powerup_spin_cap");
-				var item = Object.FindObjectsOfType<PowerupStoreItemView>().First(v => v.PowerupType == PowerupType.SpinCap);
-				UnityEngine.Input.Tap(item.transform.Find("BuyPowerupButton").gameObject);
-				Assert.True(game.WaitFor("purchase of Powerup <SpinCap> failed", 8f));
+				Step(game, "BuyPowerupButton.SpinCap", "purchase of Powerup <SpinCap> failed");
 				Assert.True(game.Logged("Store: server validation of powerup_spin_cap: PurchaseCancelled"));
 				var spinCap = (TimedPowerup)JellyServiceLocator.PowerupManager.GetPowerUp(PowerupType.SpinCap);
 				Assert.False(spinCap.IsActive);
@@ -106,6 +103,27 @@ namespace Game.Tests
 				Assert.True(game.WaitFor("Power-ups button: SpinCap", 5f));
 				game.WaitFor("\u0001", 2.5f);
 				Assert.InRange(spinCap.RemainingSeconds, 86390, 86399);
+			}
+		}
+
+		[Fact]
+		public void TheClaimBarsPowerupButtonOffersFasterMinersAndItsBuyEndsUnpaid()
+		{
+			// Island 1 finished with one worker: the islands map shows its claim bar.
+			using (var game = GameRun.Player(p =>
+			{
+				p.Island.Level = 2;
+				p.Completed.Add(new GameServer.CompletedIsland { IslandIndex = 1, UpgradeLevel = 1 });
+			}, out _))
+			{
+				game.Tap("SideMenuButton");
+				game.WaitFor("\u0001", 2f);
+				Step(game, "MyIslandsButton", "My islands: ");
+				game.WaitFor("\u0001", 2f);
+				Step(game, "BuyFasterMinersButton", "Popup opened: BuyFasterMiners");
+				Assert.True(game.WaitFor("Faster miners offer: Faster completed island miners", 3f));
+				Step(game, "BuyFasterMinersBuyButton", "purchase of Powerup <MinersSpeed> failed");
+				Assert.True(game.Logged("Store: purchase of powerup_miners_speed cancelled"));
 			}
 		}
 
