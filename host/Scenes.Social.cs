@@ -63,6 +63,7 @@ public static partial class GameScenes
 
 	static partial void PrefabsSocial()
 	{
+		PrefabsFourthShieldAndDisconnect();
 		// Maties: the friends list (a delete button a row) and the requests list (Aye/Nay a row).
 		var matey = SocialPrefab("MyMatiesListItem", "MyMatiesListItemView", v => Tappable(v.gameObject, "RemoveMateyButton", v, "OnDeleteBtn"));
 		var myMaties = SocialPrefab("MyMaties", "MyMatiesView", v =>
@@ -138,6 +139,7 @@ public static partial class GameScenes
 	{
 		var contextView = UnityEngine.Object.FindObjectOfType(GameType("GameplayContextView"));
 		var context = ((Component)contextView).gameObject;
+		WireFourthShieldAndDisconnect(context);
 
 		// The popup layer the game's popup manager opens popups under.
 		if (UnityEngine.Object.FindObjectOfType(GameType("PopupManagerView")) == null)
@@ -215,6 +217,60 @@ public static partial class GameScenes
 				if (on)
 					click.Invoke(woodBar, null);
 			});
+		}
+	}
+
+	// The send-a-shield popup (Resources Popups/SendFourthShield): a row a matey, send and close; with no maties, the invite.
+	// The Facebook disconnect popup (Popups/FacebookDisconnect): disconnect and cancel.
+	static void PrefabsFourthShieldAndDisconnect()
+	{
+		var matey = SocialPrefab("SendShieldFriendItem", "SendShieldFriendItemView", v => Tappable(v.gameObject, "ShieldMateyButton", v, "OnItemClicked"));
+		EngineHost.CreatePrefab("Popups/SendFourthShield", go =>
+		{
+			var view = go.AddComponent(GameType("SendShieldToFriendView"));
+			var friends = Child(go, "ShieldMateys");
+			var list = Child(friends, "SendShieldFriendsList").AddComponent(GameType("SendShieldFriendsList"));
+			Set(list, "_itemPrefab", matey);
+			Set(view, "_friendsList", list);
+			Set(view, "_friendsListObject", friends);
+			Set(view, "_sendButton", Tappable(friends, "SendShieldButton", view, "OnSendButton").AddComponent<UnityEngine.UI.Button>());
+			var noFriends = Complete(Child(go, "ShieldNoMaties").AddComponent(GameType("FacebookNoFriendsFourthShield")), 0);
+			Set(view, "_addMatiesObject", noFriends.gameObject);
+			Set(view, "_noFriends", noFriends);
+			Tappable(noFriends.gameObject, "ShieldInviteMatiesButton", noFriends, "InviteButtonClick");
+			Tappable(go, "SendShieldCloseButton", view, "OnCloseButton");
+			Complete(view, 0);
+		});
+		EngineHost.CreatePrefab("Popups/FacebookDisconnect", go =>
+		{
+			var view = go.AddComponent(GameType("FacebookDisconnectPopupView"));
+			Tappable(go, "DisconnectButton", view, "DisconnectButtonClicked");
+			Tappable(go, "DisconnectCancelButton", view, "CancelButtonClicked");
+		});
+	}
+
+	// The tab offered with the won-shield animation when the shields are full (shown as the animation plays, so hidden
+	// until then), and the settings page's disconnect button under its Facebook-connected part.
+	static void WireFourthShieldAndDisconnect(GameObject context)
+	{
+		var animations = (Component)UnityEngine.Object.FindObjectOfType(GameType("WheelAnimationManager"));
+		if (animations?.GetType().GetProperty("Shield").GetValue(animations) is Component shield && shield != null)
+		{
+			shield.gameObject.SetActive(false);
+			shield.transform.SetParent(context.transform, false);
+			var tab = Child(shield.gameObject, "SendFourthShieldTab").AddComponent(GameType("SendFourthShieldTabView"));
+			Set(tab, "_button", Tappable(tab.gameObject, "SendShieldTabButton", tab, "ButtonClickedHandler").AddComponent<UnityEngine.UI.Button>());
+			Complete(tab, 0);
+		}
+		var settings = (Component)UnityEngine.Object.FindObjectOfType(GameType("MainMenuSettingsPage"));
+		var gui = (Component)UnityEngine.Object.FindObjectOfType(GameType("GUIManager"));
+		if (settings != null && Get(settings, "_disconnectButton") is GameObject disconnect)
+		{
+			disconnect.name = "FacebookDisconnectButton";
+			disconnect.transform.SetParent(((GameObject)Get(settings, "_fbConnectedContainer")).transform, false);
+			var call = disconnect.AddComponent<SceneCall>();
+			call.Target = gui;
+			call.Method = "ShowFacebookDisconnectPopup";
 		}
 	}
 }

@@ -43,7 +43,8 @@ public class SendFourthShieldTabMediator : Mediator
 	public override void OnEnabled()
 	{
 		base.OnEnabled();
-		if (!SaveManager.GetFourthShieldActiveUserCtrl())
+		// Offered only when the won shield was not added (the shields are full), as the wheel waits for it.
+		if (!SaveManager.GetFourthShieldActiveUserCtrl() || JellySingletonHolder<IWheel, Wheel>.Instance.AddedShield)
 		{
 			return;
 		}

@@ -12,7 +12,7 @@ public class SendFourthShieldTabView : BasePopupView
     private RectTransform _loadingBar;
 
     [SerializeField]
-    private Button _button;
+    private UnityEngine.UI.Button _button;
 
     [SerializeField]
     private GameObject _backgroundClickHandler;

@@ -1026,7 +1026,7 @@ namespace GameServer
 			{
 				return ErrorCode.InvalidRequest;
 			}
-			Give(other, p, new List<ValuableAmount> { new ValuableAmount { Valuable = Valuable.Shield, Amount = 1 } });
+			other.Shields = Math.Min(_data.MaxShields, other.Shields + 1);
 			return ErrorCode.OK;
 		}
 

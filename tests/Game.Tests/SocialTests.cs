@@ -227,5 +227,40 @@ namespace Game.Tests
 				server.Stop();
 			}
 		}
+
+		// A shield won with the shields full is offered to a matey through the tab shown with it; the matey gets it and the wheel goes on.
+		[Fact]
+		public void TheFourthShieldIsSentToAMateyAndTheWheelGoesOn()
+		{
+			var server = new GameServer.Server();
+			server.Start(0);
+			try
+			{
+				GameRun.Player(p => { }, out var matey, server).Dispose();
+				using (var game = GameRun.Player(p =>
+				{
+					p.Shields = 3;
+					p.Friends.Add(matey.Key);
+					matey.Friends.Add(p.Key);
+				}, out _, server))
+				{
+					CoreLoopTests.Cheat(game, 4);
+					game.Tap("WheelButton");
+					Expect(game, "[Shield] Your shields are full - send this shield to a matey?", 15f);
+					game.Tap("SendShieldTabButton");
+					Expect(game, "SendShieldFriendsList lists 1 items", 5f);
+					game.Tap("ShieldMateyButton");
+					game.Tap("SendShieldButton");
+					Expect(game, "[Shield] Shield sent to your matey", 10f);
+					Assert.Equal(1, matey.Shields);
+					game.Tap("WheelButton");
+					Expect(game, "Spins: 48", 15f);
+				}
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
 	}
 }

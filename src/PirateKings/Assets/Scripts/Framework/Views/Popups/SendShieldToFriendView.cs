@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using MideRel.Extensions;
+using PirateKings.Assets.Scripts.GUI.Facebook.FourthShield;
 using PirateKings.Framework.Views;
 using PirateKings.GUI.SendShield;
 using TMPro;
@@ -31,6 +32,9 @@ namespace PirateKings.Assets.Scripts.Framework.Views.Popups
 		private GameObject _shieldSentObject;
 
 		[SerializeField]
+		private FacebookNoFriendsFourthShield _noFriends;
+
+		[SerializeField]
 		private TextMeshProUGUI _titleText;
 
 		[SerializeField]
@@ -47,6 +51,16 @@ namespace PirateKings.Assets.Scripts.Framework.Views.Popups
 
 		/// <summary>The friends shown, after the filter, sorted by name.</summary>
 		public IList<ShieldGiftFriend> ShownFriends { get; private set; }
+
+		/// <summary>The no-maties part's invite button asks, as the popup's own invite button does.</summary>
+		protected override void Awake()
+		{
+			base.Awake();
+			if (_noFriends != null)
+			{
+				_noFriends.InviteButtonClicked += OnInviteFriendsButton;
+			}
+		}
 
 		public void InitializeFriendsList(List<ShieldGiftFriend> friends)
 		{
