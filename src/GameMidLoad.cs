@@ -212,6 +212,8 @@ public class GameMidLoad : MonoBehaviour
     {
         JellyLog.Log("GameMidLoad: Connecting to FB");
         DidConnectToFacebook = true;
+        // Saved as the in-game connect saves it, so loading goes on as the Facebook player.
+        SaveManager.IsConnectedToFacebook = true;
         _preloader.ConnectToFacebook();
     }
 

@@ -228,6 +228,32 @@ namespace Game.Tests
 			}
 		}
 
+		// A disconnect from Facebook goes back to the login; Play as a guest then meets the saved Facebook game, and OK goes on with it.
+		[Fact]
+		public void AfterAFacebookDisconnectPlayOffersTheSavedFacebookGame()
+		{
+			using (var game = new GameRun().Start())
+			{
+				game.Tap("FacebookConnectButton");
+				Expect(game, "Login: name: Local Player", 20f);
+				Expect(game, "Session started", 20f);
+				var key = LoginResponseContainer.LoginResponse.Key;
+				OpenSideMenu(game);
+				game.Tap("SettingsButton");
+				EngineHost.RunFor(1.5f);
+				game.Tap("FacebookDisconnectButton");
+				game.Tap("DisconnectButton");
+				Expect(game, "Facebook logout success", 10f);
+				Assert.True(EngineHost.RunUntil(() => EngineHost.FindByName("PlayButton") != null, 20f));
+				game.Tap("PlayButton");
+				Expect(game, "Template popup opened: GameSaveConflict", 5f);
+				game.Tap("OkButton");
+				Assert.True(EngineHost.RunUntil(() => game.Log.Count(l => l.Contains("Total loading time")) == 3, 30f), "the saved Facebook game was not loaded");
+				Assert.Equal(2, game.Log.Count(l => l.Contains("FBID=100000000000001")));
+				Assert.Equal(key, LoginResponseContainer.LoginResponse.Key);
+			}
+		}
+
 		// A shield won with the shields full is offered to a matey through the tab shown with it; the matey gets it and the wheel goes on.
 		[Fact]
 		public void TheFourthShieldIsSentToAMateyAndTheWheelGoesOn()
