@@ -243,5 +243,66 @@ namespace Game.Tests
 				server.Stop();
 			}
 		}
+
+		// A disconnect from Facebook goes back to the login; Play as a guest then meets the saved Facebook game, and OK goes on with it.
+		[Fact]
+		public void AfterAFacebookDisconnectPlayOffersTheSavedFacebookGame()
+		{
+			using (var game = new GameRun().Start())
+			{
+				game.Tap("FacebookConnectButton");
+				Expect(game, "Login: name: Local Player", 20f);
+				Expect(game, "Session started", 20f);
+				var key = LoginResponseContainer.LoginResponse.Key;
+				OpenSideMenu(game);
+				game.Tap("SettingsButton");
+				EngineHost.RunFor(1.5f);
+				game.Tap("FacebookDisconnectButton");
+				game.Tap("DisconnectButton");
+				Expect(game, "Facebook logout success", 10f);
+				Assert.True(EngineHost.RunUntil(() => EngineHost.FindByName("PlayButton") != null, 20f));
+				game.Tap("PlayButton");
+				Expect(game, "Template popup opened: GameSaveConflict", 5f);
+				game.Tap("OkButton");
+				Assert.True(EngineHost.RunUntil(() => game.Log.Count(l => l.Contains("Total loading time")) == 3, 30f), "the saved Facebook game was not loaded");
+				Assert.Equal(2, game.Log.Count(l => l.Contains("FBID=100000000000001")));
+				Assert.Equal(key, LoginResponseContainer.LoginResponse.Key);
+			}
+		}
+
+		// A shield won with the shields full is offered to a matey through the tab shown with it; the matey gets it and the wheel goes on.
+		[Fact]
+		public void TheFourthShieldIsSentToAMateyAndTheWheelGoesOn()
+		{
+			var server = new GameServer.Server();
+			server.Start(0);
+			try
+			{
+				GameRun.Player(p => { }, out var matey, server).Dispose();
+				using (var game = GameRun.Player(p =>
+				{
+					p.Shields = 3;
+					p.Friends.Add(matey.Key);
+					matey.Friends.Add(p.Key);
+				}, out _, server))
+				{
+					CoreLoopTests.Cheat(game, 4);
+					game.Tap("WheelButton");
+					Expect(game, "[Shield] Your shields are full - send this shield to a matey?", 15f);
+					game.Tap("SendShieldTabButton");
+					Expect(game, "SendShieldFriendsList lists 1 items", 5f);
+					game.Tap("ShieldMateyButton");
+					game.Tap("SendShieldButton");
+					Expect(game, "[Shield] Shield sent to your matey", 10f);
+					Assert.Equal(1, matey.Shields);
+					game.Tap("WheelButton");
+					Expect(game, "Spins: 48", 15f);
+				}
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
 	}
 }
