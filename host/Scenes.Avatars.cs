@@ -93,7 +93,9 @@ public static partial class GameScenes
 		EngineHost.CreatePrefab("Popups/Credits", go =>
 		{
 			go.AddComponent<Animator>();
-			Complete(go.AddComponent(GameType("CreditsPopupView")), 1);
+			var view = Complete(go.AddComponent(GameType("CreditsPopupView")), 1);
+			AvatarsButton(go, "CreditsStudioLinkButton", view, "OnJaldeLiaLinkClick");
+			AvatarsButton(go, "CreditsSecretKeyButton", view, "OnPlayerSecretKeyClick");
 		});
 		// The back button's "leave the game?" popup.
 		EngineHost.CreatePrefab("Popups/ExitApplication", go =>
@@ -115,6 +117,7 @@ public static partial class GameScenes
 		Set(handlers, "_mainMenuController", menu);
 		AvatarsButton(menu.gameObject, "SideMenuButton", handlers, "OnSlideRightSideMenuClick");
 		AvatarsButton(menu.gameObject, "MyPiratesButton", handlers, "OnMyPiratesButtonClick");
+		AvatarsButton(menu.gameObject, "MyPiratesBanner", handlers, "OnMyPiratesBannerClick");
 		AvatarsButton(menu.gameObject, "SettingsButton", handlers, "OnSettingsButtonClick");
 		AvatarsButton(menu.gameObject, "SecondPageBackButton", menu, "ReturnToSideMenuFromSecondPage");
 
@@ -163,6 +166,24 @@ public static partial class GameScenes
 		var push = (Toggle)Get(notifications, "_attackStealNotificationsToggle");
 		push.gameObject.name = "PushToggle";
 		push.onValueChanged.AddListener(on => notifications.GetType().GetMethod("OnAttackStealToggle").Invoke(notifications, new object[] { on }));
+		// Auto spin's info button beside its switch, help, back, and the sound buttons and sliders (a tap on a slider releases it).
+		var autoSpin = Complete(Child(settings.gameObject, "AutoSpin").AddComponent(GameType("AutoSpinGuiController")), 0);
+		AvatarsButton(autoSpin.gameObject, "AutoSpinInfoButton", autoSpin, "ShowAutoSpinInfo");
+		AvatarsButton(settings.gameObject, "HelpButton", settings, "OnHelpButtonClick");
+		AvatarsButton(settings.gameObject, "SettingsBackButton", settings, "OnSettingsPageBackButtonClick");
+		var sound = Complete(Child(settings.gameObject, "Sound").AddComponent(GameType("MainMenuSoundController")), 0);
+		foreach (var (kind, changed) in new[] { ("Music", "OnMusicVolumeSliderValueChanged"), ("Effects", "OnEfectsVolumeSliderValueChanged") })
+		{
+			var button = (UnityEngine.UI.Button)Get(sound, "_" + kind.ToLower() + "Button");
+			button.name = kind + "Button";
+			button.onClick.AddListener(() => sound.SendMessage("On" + kind + "ButtonClicked"));
+			var slider = (Slider)Get(sound, "_" + kind.ToLower() + "VolumeSlider");
+			slider.name = kind + "Slider";
+			slider.onValueChanged.AddListener(value => sound.SendMessage(changed, value));
+			var release = slider.gameObject.AddComponent<SceneCall>();
+			release.Target = sound;
+			release.Method = "On" + kind + "SliderReleased";
+		}
 	}
 
 	static partial void WireAvatars()
@@ -203,5 +224,8 @@ public static partial class GameScenes
 		foreach (var canvas in new[] { "FX UI Canvas", "UI Canvas" })
 			if (GameObject.Find(canvas) == null)
 				new GameObject(canvas).AddComponent<Canvas>();
+		// The bought avatar's chest opens on a tap (else after its timeout).
+		if (Object.FindObjectOfType(GameType("AvatarBoughtSequence")) is Component chest)
+			AvatarsButton(chest.gameObject, "AvatarChest", chest, "OnChestClicked");
 	}
 }

@@ -60,7 +60,7 @@ public static partial class GameScenes
 		// The prize table: its board on the wheel screen opens it; its close button; the dev build's cheat buttons, one a slot.
 		CoreLoopButton(new GameObject("PaytableButton"), gui.gameObject, "OpenPaytable");
 		var paytable = (Component)Get(gui, "PaytablePopup");
-		var close = CoreLoopButton(((Component)Get(paytable, "CloseButton")).gameObject, paytable.gameObject, "Close");
+		var close = CoreLoopButton(((Component)Get(paytable, "CloseButton")).gameObject, gui.gameObject, "ClosePaytable");
 		close.name = "PaytableCloseButton";
 		var cheat = (Component)Get(paytable, "_paytableCheat");
 		var cheatButtons = (IList)Get(cheat, "CheatButtons");
@@ -81,6 +81,12 @@ public static partial class GameScenes
 		var brag = (GameObject)Get(Get(popups, "_buttonActionPopupPrefab"), "_bragButton");
 		brag.name = "BragButton";
 		CoreLoopButton(brag, popups.gameObject, "Brag");
+		// The cannon's clips call back at their frames: loading lights the fuse, firing puts it out and bangs.
+		var cannon = EngineHost.FindByName("CannonAnimations");
+		var cannonClips = cannon.GetComponent<Animation>() ?? cannon.AddComponent<Animation>();
+		cannonClips["Ball Movement"].clip.AddEvent(new AnimationEvent { time = 0.2f, functionName = "ShowCannonSpark" });
+		cannonClips["Fire"].clip.AddEvent(new AnimationEvent { time = 0f, functionName = "HideCannonSpark" });
+		cannonClips["Fire"].clip.AddEvent(new AnimationEvent { time = 0.1f, functionName = "ShowCannonBang" });
 	}
 
 	// The attack: the five target buttons over the enemy island (each sends its item type); the enemy and raid islands' items.
@@ -147,6 +153,15 @@ public static partial class GameScenes
 
 	static partial void PrefabsCoreLoop()
 	{
+		// Auto spin's tutorial popup (Resources Popups/AutoSpinTutorial): its "got it" and close buttons.
+		EngineHost.CreatePrefab("Popups/AutoSpinTutorial", go =>
+		{
+			go.AddComponent<RectTransform>();
+			go.AddComponent<Animator>();
+			var view = Complete(go.AddComponent(GameType("AutoSpinTutorialPopupView")), 1);
+			Tappable(go, "AutoSpinGotItButton", view, "GotItButtonClicked");
+			Tappable(go, "AutoSpinTutorialCloseButton", view, "OnClosePopupButtonClick");
+		});
 	}
 
 	// A legacy button (the game's UIButton) the input's raycast finds: on release it sends method(parameter) to target.

@@ -32,6 +32,21 @@ public static partial class GameScenes
 		}
 	}
 
+	// The slot machine's handle: a touch grabs it, then the machine follows the drag (a quick release spins).
+	public sealed class IslandsHandleGrip : MonoBehaviour, ITouchable
+	{
+		public Component Slot;
+
+		public void OnTouch()
+		{
+			Slot.SendMessage("OnTouchHandle");
+		}
+
+		public void OnRelease()
+		{
+		}
+	}
+
 	static partial void WireIslands()
 	{
 		// The builders' animator states, as the scene names them (the code picks two distinct ones at random).
@@ -176,6 +191,16 @@ public static partial class GameScenes
 		// The development build's debug buttons: three cheat tokens for the slot machine (its own cheat call).
 		if (PirateKingsConfigurationEditor.PirateKingsClientMasterConfiguration.Instance.IsDevelopment)
 			IslandsButton(slot.gameObject, "SlotCheatButton", () => slot.SendMessage("GetCheatTokens"));
+		// The buy-tokens button (shown on the slot screen) buys the slot token pack; the handle is grabbed on touch.
+		var gui = (Component)Object.FindObjectOfType(GameType("GUIManager"));
+		CoreLoopButton(((Component)Get(gui, "BuySlotTokensButton")).gameObject, gui.gameObject, "OnClickedPurchaseTokensButton");
+		handle.name = "SlotMachineHandle";
+		if (handle.GetComponent<Collider>() == null)
+			handle.AddComponent<BoxCollider>();
+		handle.AddComponent<IslandsHandleGrip>().Slot = slot;
+		// The star a new build throws is tapped to collect it.
+		if (Get(Get(Object.FindObjectOfType(GameType("IslandManager")), "PlayerIsland"), "BuildingAnimation") is Component building && Get(building, "Star") is Component star)
+			CoreLoopButton(star.gameObject, star.gameObject, "StarClicked").name = "BuildStar";
 	}
 
 	static GameObject IslandsButton(GameObject parent, string name, UnityEngine.Events.UnityAction onClick)

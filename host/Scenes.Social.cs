@@ -82,6 +82,7 @@ public static partial class GameScenes
 			var list = Child(v.gameObject, "MatiesRequestsList").AddComponent(GameType("MatiesRequestsListView"));
 			Set(list, "_itemPrefab", request);
 			Set(v, "_matiesRequestsListView", list);
+			Tappable(v.gameObject, "InviteMoreMatiesButton", v, "InviteMoreButtonHandler");
 		});
 		_friendsConnectPrefab = SocialPrefab("FriendsConnect", "FriendsConnectView", v =>
 		{
@@ -114,6 +115,10 @@ public static partial class GameScenes
 		{
 			Set(v, "_leftPrefab", board.gameObject);
 			Set(v, "_rightPrefab", board.gameObject);
+			// Its add-maties offer, shown while the player has no maties.
+			var addMaties = Child(v.gameObject, "AddMaties").AddComponent(GameType("AddMatiesView"));
+			Set(v, "_addMatiesObject", addMaties.gameObject);
+			Tappable(addMaties.gameObject, "LeaderboardAddMatiesButton", addMaties, "AddMatiesButtonClicked");
 		});
 
 		// The invite maties popup (Resources Popups/<name>): share my code, type a matey's code, invite Facebook friends.
@@ -194,10 +199,23 @@ public static partial class GameScenes
 		Tappable(null, "GiftingIndicator", Complete(Child(context, "GiftingIndicatorView").AddComponent(GameType("GiftingIndicatorView")), 0), "HandleIndicatorClicked");
 		var remove = Complete(Child(context, "RemoveFriendPopupView").AddComponent(GameType("RemoveFriendPopupView")), 0);
 		Tappable(remove.gameObject, "RemoveMateyYesButton", remove, "OnYesButton");
+		Tappable(remove.gameObject, "RemoveMateyCancelButton", remove, "OnCancelButton");
 
 		// Facebook invites: the popup's send and close buttons.
 		var invite = (Component)UnityEngine.Object.FindObjectOfType(GameType("InvitePopup"));
 		Tappable(invite.gameObject, "SendInvitesButton", invite, "SendInvites");
+		// The funnel's Facebook connect popup: its connect button and the friends-permission screen's button.
+		var connect = (Component)Get(UnityEngine.Object.FindObjectOfType(GameType("GUIManager")), "FacebookConnectPopup");
+		Tappable((GameObject)Get(connect, "FacebookButton"), "FacebookConnectPopupButton", connect, "ConnectClicked");
+		Tappable((GameObject)Get(connect, "ProvideFriendsPermissionScreen"), "FriendsPermissionButton", connect, "AskForFriendsPermissionClicked");
+		// The attack and raid result popup's share region: its share button.
+		var actionPopup = (Component)Get(UnityEngine.Object.FindObjectOfType(GameType("ActionPopupManager")), "_buttonActionPopupPrefab");
+		var shareButton = (Component)Get(actionPopup, "_shareGameButton");
+		shareButton.transform.SetParent(((GameObject)Get(actionPopup, "_shareGameView")).transform, false);
+		shareButton.name = "ShareGameActionButton";
+		var share = shareButton.gameObject.AddComponent<SceneCall>();
+		share.Target = actionPopup;
+		share.Method = "OnShareGameButtonClick";
 	}
 
 	// The wood bar's two toggles in one group; turning one on reports the bar's button click, as their scene listeners do.

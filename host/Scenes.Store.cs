@@ -100,6 +100,15 @@ public static partial class GameScenes
 					go.AddComponent<Animator>();
 					go.SetActive(false);
 				}
+		// The store's special-offer bundle (shown when the login offers one) has its buy button.
+		if (bar != null && Get(bar, "_premiumStorePrefab") is PremiumStoreView offerStore && Get(offerStore, "_purchaseButton") is UnityEngine.UI.Button offerBuy)
+		{
+			offerBuy.transform.SetParent(((GameObject)Get(offerStore, "_specialOfferBundleGameObject")).transform, false);
+			offerBuy.name = "SpecialOfferBuyButton";
+			var call = offerBuy.gameObject.AddComponent<SceneCall>();
+			call.Target = offerStore;
+			call.Method = "OnPurchaseSpecialOfferButtonClick";
+		}
 	}
 
 	// A scene UI button whose onClick calls the given target.

@@ -14,10 +14,10 @@ public class MainMenuSoundController : MonoBehaviour
     private GameObject _musicMuted;
 
     [SerializeField]
-    private Button _effectsButton;
+    private UnityEngine.UI.Button _effectsButton;
 
     [SerializeField]
-    private Button _musicButton;
+    private UnityEngine.UI.Button _musicButton;
 
     [SerializeField]
     private Slider _effectsVolumeSlider;

@@ -153,6 +153,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void EffectsMuteIsSavedAndASecondTapRestoresTheVolume()
+		{
+			using (var game = new GameRun().Start())
+			{
+				OpenPage(game, "SettingsButton");
+				game.Tap("EffectsButton");
+				game.WaitFor("never", 1f);
+				Assert.Equal(0f, UnityEngine.PlayerPrefs.GetFloat("AudioVolume", 1f));
+				game.Tap("EffectsButton");
+				game.WaitFor("never", 1f);
+				Assert.Equal(1f, UnityEngine.PlayerPrefs.GetFloat("AudioVolume", 0f));
+			}
+		}
+
+		[Fact]
 		public void BackButtonAsksThenCloses()
 		{
 			using (var game = new GameRun().Start())
