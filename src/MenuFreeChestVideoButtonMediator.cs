@@ -169,7 +169,7 @@ public class MenuFreeChestVideoButtonMediator : Mediator
   /// </summary>
   private void ShowNoVideoPopupWhenReady()
   {
-    if (TransitionManager.Instance.CurrentState == TransitionManager.TransitionState.None)
+    if (!TransitionManager.Instance.IsTransitioning)
     {
       SubscribeToMenuClosedEvent();
     }

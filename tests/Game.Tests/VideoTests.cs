@@ -82,7 +82,7 @@ namespace Game.Tests
 			}
 		}
 
-		// With no videos left the side menu's button plays nothing and says so.
+		// With no videos left the side menu's button plays nothing and says so once the menu closes; OK closes that popup.
 		[Fact]
 		public void NoVideosLeftPlaysNoVideo()
 		{
@@ -91,9 +91,40 @@ namespace Game.Tests
 			{
 				game.Server.Game.NewPlayerMade = p => p.VideoBonuses = 0;
 				game.Start();
+				game.Tap("SideMenuButton");
+				EngineHost.RunFor(2f);
 				game.Tap("MenuFreeChestVideoButtonView");
 				Assert.True(game.WaitFor("Video didn't play, video available: True, under max cap: False", 5f));
 				Assert.False(game.Logged("Incentive Manager playing video"));
+				game.Tap("SideMenuButton");
+				Assert.True(game.WaitFor("Popup opened: NoFreeChestVideo", 5f));
+				game.Tap("NoFreeChestVideoOkButton");
+				Assert.True(game.WaitFor("Popup closed: NoFreeChestVideo", 5f));
+			}
+		}
+
+		// A slot-coins prize shows the slot machine's arrow (its scaler scales itself); the side menu then closes and the wheel spins.
+		[Fact]
+		public void SlotCoinsVideoPrizeLeavesTheMenuWorking()
+		{
+			var game = new GameRun();
+			using (game)
+			{
+				game.Server.Game.NewPlayerMade = p => p.VideosWatched = 3;
+				game.Start();
+				game.Tap("SideMenuButton");
+				EngineHost.RunFor(2f);
+				game.Tap("MenuFreeChestVideoButtonView");
+				Assert.True(game.WaitFor("Popup opened: IncentiveChestPopup", 15f));
+				Assert.True(game.Logged("prizeType: Bonus_Coins, prize amount: 1"));
+				EngineHost.RunFor(6f);
+				game.Tap("ClaimButton");
+				Assert.True(game.WaitFor("Popup closed: IncentiveChestPopup", 10f));
+				game.Tap("SideMenuButton");
+				EngineHost.RunFor(2f);
+				game.Tap("WheelButton");
+				Assert.True(game.WaitFor("Spin Type: Regular", 10f));
+				Assert.False(game.Logged("NullReferenceException"));
 			}
 		}
 

@@ -7,11 +7,12 @@ namespace PirateKings.GUI.MainMenu
 	{
 		Closed,
 		Open,
-		// The state a closing side menu reports (the bucket swaps the avatar on it).
+		// The state a closing side menu reports (the bucket swaps the avatar on it, the free chest
+		// button's no-video popup waits for it).
 		SideMenu = Closed,
+		MapMenu = Closed,
 		SideMenuOpened,
 		SettingsOpened,
 		MyPirateAvatarsOpened,
-		MapMenu,
 	}
 }
