@@ -840,7 +840,8 @@ public class GUIManager : JellySingleton<GUIManager, GUIManager> {
     public void ShowStatistics()
     {
         var popupManager = JellyServiceLocator.GameplayContext.GetInstance<IPopupManager>();
-        popupManager.ShowPopup(PopupNamesType.Statistics,   new GameStatisticsData(Assets.Scripts.GUI.Side_Menu.StatisticsManager.Instance.StatisticsData));
+        Assets.Scripts.GUI.Side_Menu.StatisticsManager.Instance.Refresh(() =>
+            popupManager.ShowPopup(PopupNamesType.Statistics,   new GameStatisticsData(Assets.Scripts.GUI.Side_Menu.StatisticsManager.Instance.StatisticsData)));
     }
 
     public void ShowIncentiveChestPopup(VideoBonusClaimResponse videoBonusClaimResponse)

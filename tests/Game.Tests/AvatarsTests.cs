@@ -124,14 +124,21 @@ namespace Game.Tests
 			}
 		}
 
+		// The popup asks the server for the statistics, so a slot spin of this run shows in them.
 		[Fact]
-		public void StatisticsShownFromTheLogin()
+		public void StatisticsShowASlotSpinOfThisRun()
 		{
 			using (var game = new GameRun().Start())
 			{
+				OpenPage(game, "DailyBonusButton");
+				game.WaitFor("never", 2f);
+				game.Tap("SlotMachineButton");
+				Assert.True(game.WaitFor("Slot machine reward: ", 10f));
+				game.WaitFor("never", 6f);
 				OpenPage(game, "MyPiratesButton");
 				game.Tap("StatisticsButton");
-				Assert.True(game.WaitFor("Statistics: Attacks blocked", 5f));
+				Assert.True(game.WaitFor("Statistics: ", 5f));
+				Assert.Contains(game.Log, l => l.StartsWith("Statistics: ") && l.Contains("; Slot spins 1;"));
 			}
 		}
 

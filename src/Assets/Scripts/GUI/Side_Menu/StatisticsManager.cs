@@ -1,10 +1,12 @@
+using System;
+using MideRel;
 using UnityEngine;
 
 namespace Assets.Scripts.GUI.Side_Menu
 {
 	/// <summary>
-	/// Keeps the player's statistics from the last login for the statistics
-	/// popup; Hide closes the side-menu statistics panel when the inner menu closes.
+	/// Keeps the player's statistics for the statistics popup (the login's, then the server's each
+	/// time they are shown); Hide closes the side-menu statistics panel when the inner menu closes.
 	/// </summary>
 	public class StatisticsManager : JellySingleton<StatisticsManager, StatisticsManager>
 	{
@@ -46,6 +48,19 @@ namespace Assets.Scripts.GUI.Side_Menu
 				return;
 			}
 			_statistics = statistics;
+		}
+
+		/// <summary>
+		/// Asks the server for the current statistics, keeps them, then calls done (after a failed
+		/// call too, the previous ones kept).
+		/// </summary>
+		public void Refresh(Action done)
+		{
+			JellyServiceLocator.CkmClient.GetStatistics(response =>
+			{
+				UpdateStatistics(response.Statistics);
+				done();
+			});
 		}
 
 		public void Hide()
