@@ -52,10 +52,15 @@ public static partial class GameScenes
 		var shop = (Component)Object.FindObjectOfType(GameType("IslandShop"));
 		if (shop != null)
 			shop.gameObject.AddComponent<IslandsShopNames>();
-		// The finished island's "next island" button sails on; the chest animates its shakes and lid.
-		var gui = (Component)Object.FindObjectOfType(GameType("GUIManager"));
-		if (gui != null && Get(gui, "NextIslandButton") is GameObject next && next.GetComponent<UnityEngine.UI.Button>() == null)
-			next.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => gui.SendMessage("MoveToNextIsland"));
+		// The finished island's "next island" button sails on, a part of the finished-island panel, hidden until
+		// GUIManager.ShowFinishIsland fades it in; the chest animates its shakes and lid.
+		var gui = Object.FindObjectOfType<GUIManager>();
+		if (gui != null && gui.NextIslandButton.GetComponent<UnityEngine.UI.Button>() == null)
+		{
+			gui.NextIslandButton.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(gui.MoveToNextIsland);
+			gui.NextIslandButton.transform.SetParent(gui.FinishedIsland.transform, false);
+			gui.FinishedIsland.gameObject.SetActive(false);
+		}
 		var chest = EngineHost.FindByName("TreasureChest");
 		if (chest != null && chest.GetComponent<Animation>() == null)
 			chest.AddComponent<Animation>();
@@ -76,6 +81,9 @@ public static partial class GameScenes
 			return;
 		if (popup.IslandMap.ItemPrefab.GetComponent<Collider>() == null)
 			popup.IslandMap.ItemPrefab.gameObject.AddComponent<BoxCollider>();
+		// The map's close button, shown with the map.
+		if (EngineHost.FindByName("IslandMapCloseButton") == null)
+			IslandsButton(popup.IslandMap.gameObject, "IslandMapCloseButton", popup.OnCloseButtonClick);
 		var shop = popup.IslandMap.PirateShop;
 		for (var i = shop.Buttons.Count; i < 5; i++)
 		{

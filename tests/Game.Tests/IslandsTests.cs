@@ -42,21 +42,39 @@ namespace Game.Tests
 		[Fact]
 		public void TheLastItemFinishesTheIslandAndTheShipSailsToTheNext()
 		{
-			using (var game = GameRun.Player(p =>
+			using (var game = new GameRun())
 			{
-				p.Cash = 100000;
-				foreach (var item in p.Island.Items())
-					item.Level = 5;
-				p.Island.Ship.Level = 4;
-			}, out var player))
-			{
+				// Island 1 mines gold once finished, so the map opens on arrival at island 2.
+				game.Server.Game.Data.Variables["completed_island_unlock_level"] = 1;
+				GameServer.Player player = null;
+				game.Server.Game.NewPlayerMade = p =>
+				{
+					player = p;
+					p.Cash = 100000;
+					foreach (var item in p.Island.Items())
+						item.Level = 5;
+					p.Island.Ship.Level = 4;
+				};
+				game.Start();
 				Open(game, "ShopButton");
+				// Tapped before the island is done, the hidden button sends nothing.
+				game.Tap("NextIslandButton");
+				EngineHost.RunFor(2f);
+				Assert.False(game.Logged("v3.3/island/finish"));
 				game.Tap("ShopShips5");
 				Assert.True(game.WaitFor("Island 1 is complete", 5f));
 				Assert.True(game.WaitFor("Player finished island level: 1", 8f), string.Join("\n", game.Log));
 				game.Tap("NextIslandButton");
 				Assert.True(game.WaitFor("My island 2", 20f), string.Join("\n", game.Log.Skip(game.Log.Count - 60)));
 				Assert.Equal(2, player.Island.Level);
+				// The map opened on arrival is closed, and the wheel spins again.
+				Assert.True(game.WaitFor("Your finished islands can mine gold", 40f));
+				EngineHost.RunFor(3f);
+				game.Tap("IslandMapCloseButton");
+				EngineHost.RunFor(2f);
+				Open(game, "SideMenuWheelButton");
+				game.Tap("WheelButton");
+				Assert.True(game.WaitFor("Spin Type: Regular", 10f));
 			}
 		}
 
