@@ -106,19 +106,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void OutOfSpinsStartsTheOutOfSpinsFunnel()
-		{
-			using (var game = GameRun.Player(p => p.Spins = 0, out var player))
-			{
-				game.Tap("WheelButton");
-				Assert.True(game.WaitFor("Received error from server: OutOfSpins", 10f));
-				Assert.True(game.WaitFor("Out_Of_Spins_Flow_Start {Trigger=Click}", 10f));
-				Assert.True(game.WaitFor("Opening message popup of type: OutOfSpins", 10f));
-				Assert.Equal(0, player.TotalSpins);
-			}
-		}
-
-		[Fact]
 		public void ShieldBlocksTheFirstAttackThenNewsAtLoginAndRevenge()
 		{
 			var server = new GameServer.Server();

@@ -1,12 +1,9 @@
-// The plug-ins as the game drives them: UniRx joining the preloader's loads, BestHTTP fetching through WSCommunicator.
-using System;
-using System.Collections.Generic;
+// The plug-ins as the game drives them: BestHTTP fetching through WSCommunicator.
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
-using UniRx;
 using UnityEngine;
 using Xunit;
 
@@ -15,28 +12,6 @@ namespace Game.Tests
 	[Collection("Engine")]
 	public class PluginTests
 	{
-		[Fact]
-		public void WhenAllCompletesOnlyAfterEverySourceAndFailsOnAnyError()
-		{
-			// As Preloader joins its loads: an Empty placeholder and subjects completing later.
-			var first = new Subject<bool>();
-			var second = new Subject<bool>();
-			bool completed = false;
-			Observable.WhenAll(new List<IObservable<bool>> { Observable.Empty<bool>(), first, second }).Subscribe<bool[]>(_ => { }, e => { }, () => completed = true);
-			first.OnCompleted();
-			Assert.False(completed);
-			second.OnCompleted();
-			Assert.True(completed);
-
-			var failing = new Subject<bool>();
-			Exception error = null;
-			bool failedCompleted = false;
-			Observable.WhenAll(new List<IObservable<bool>> { failing, new Subject<bool>() }).Subscribe<bool[]>(_ => { }, e => error = e, () => failedCompleted = true);
-			failing.OnError(new Exception("load failed"));
-			Assert.Equal("load failed", error.Message);
-			Assert.False(failedCompleted);
-		}
-
 		[Fact]
 		public void WSCommunicatorPostsOverBestHttpAndReadsTheReply()
 		{

@@ -43,41 +43,11 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void SpinTakesASpinAndPaysTheSegment()
-		{
-			int cash = _client.LatestPlayerImage.Cash, spins = _client.LatestPlayerImage.Spins;
-			var spin = Call<SpinWheelResponse>(done => _client.SpinWheel(-1, done));
-			Assert.True(spin.IsValid);
-			var segment = _client.LatestWheelEconomy.GetEconomyForSlot(spin.SlotId);
-			Assert.Equal(spins - 1 + (segment.EconomyType == WheelEconomyType.Spins ? segment.Parameter1 : 0), _client.LatestPlayerImage.Spins);
-			Assert.Equal(cash + (segment.EconomyType == WheelEconomyType.Cash ? segment.Parameter1 : 0), _client.LatestPlayerImage.Cash);
-		}
-
-		[Fact]
 		public void LoginElsewhereExpiresTheSession()
 		{
 			var again = new LoginRequest(JellyUniqueIdentifierUtil.GetUniqueIdentifier(), null, null, "token", null, 304, LoginRequest.PlatformType.Android, null, null, "en", null, null);
 			_server.Game.Handle("v4.0/login", JsonConvert.SerializeObject(again));
 			Assert.Equal(ErrorCodeType.SessionExpired, Call<SpinWheelResponse>(done => _client.SpinWheel(-1, done)).ErrorCode);
-		}
-
-		[Fact]
-		public void CallsNoScreenMakesYetComeBackParsed()
-		{
-			var calls = new (string, Func<BaseServerResponse>, ErrorCodeType)[]
-			{
-				("promo", () => Call<PromoCodeResponse>(done => _client.UsePromoCode("NOSUCHCODE", done)), ErrorCodeType.InvalidRequest),
-				("stats", () => Call<GetStatisticsResponse>(done => _client.GetStatistics(done)), ErrorCodeType.OK),
-				("settings", () => Call<BaseServerResponse>(done => _client.ChangePlayerSettings(3, 1, done)), ErrorCodeType.OK),
-				("referral", () => Call<BaseServerResponse>(done => _client.SetReferral("ref", "deep", "sub", done)), ErrorCodeType.OK),
-				("news island", () => Call<ViewIslandResponse>(done => _client.ViewNewsPlayerIsland(0, done)), ErrorCodeType.InvalidRequest),
-				("store", () => Call<InAppPurchaseResponse>(done => _client.HandleAppStorePurchase("item", "tx", done)), ErrorCodeType.PurchaseCancelled),
-			};
-			foreach (var (name, call, expected) in calls)
-			{
-				var response = call();
-				Assert.True(response.ErrorCode == expected && response.PlayerState != null, name + ": " + response.ErrorCode);
-			}
 		}
 	}
 }

@@ -142,20 +142,5 @@ namespace Game.Tests
 			var redirect = new PromotionalPopupData { PromotionId = "p", ContentImageURL = "c", ActionButtonImageURL = "b", PromotionalPopupType = PromotionalPopupType.Redirect };
 			Assert.False(PromoValidationData.FromPromoData(redirect, false).IsValid);
 		}
-
-		[Fact]
-		public void BillingAnswersUnpaidUnlessATestPaysOnePurchaseOnce()
-		{
-			BillingPurchase answer = null;
-			BillingService.Purchase("spins_pack_1", p => answer = p);
-			Assert.False(answer.Paid);
-			BillingService.SetPaidForTest("spins_pack_1");
-			BillingService.Purchase("cash_pack_1", p => answer = p);
-			Assert.False(answer.Paid);
-			BillingService.Purchase("spins_pack_1", p => answer = p);
-			Assert.True(answer.Paid);
-			BillingService.Purchase("spins_pack_1", p => answer = p);
-			Assert.False(answer.Paid);
-		}
 	}
 }

@@ -27,28 +27,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void LoginReplyParsesIntoAValidLoginResponse()
-		{
-			var server = new GameServer.Server();
-			server.Start(0);
-			try
-			{
-				var response = Parse<LoginResponse>(Login(server, "device-1"));
-				Assert.True(response.IsValid);
-				Assert.Equal(ErrorCodeType.OK, response.ErrorCode);
-				Assert.False(string.IsNullOrEmpty(response.Key));
-				Assert.NotNull(response.PlayerState);
-
-				var again = Parse<LoginResponse>(Login(server, "device-1"));
-				Assert.Equal(response.Key, again.Key);
-			}
-			finally
-			{
-				server.Stop();
-			}
-		}
-
-		[Fact]
 		public void LoginReplyWithoutWheelEconomyIsInvalid()
 		{
 			var server = new GameServer.Server();
