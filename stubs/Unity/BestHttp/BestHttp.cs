@@ -113,7 +113,6 @@ namespace BestHTTP
 		public string Message { get; private set; }
 		public byte[] Data { get; private set; }
 
-		public bool IsSuccess => StatusCode >= 200 && StatusCode < 300;
 		public string DataAsText => _text ?? (_text = Encoding.UTF8.GetString(Data));
 	}
 }

@@ -29,21 +29,6 @@ namespace I2.Loc
 			set { SetLanguageAndCode(value, GetLanguageCode(value)); }
 		}
 
-		public static void AddLanguage(string name, string code)
-		{
-			Languages[name] = code;
-		}
-
-		public static void AddTranslation(string language, string term, string translation)
-		{
-			Dictionary<string, string> table;
-			if (!Terms.TryGetValue(language, out table))
-			{
-				Terms[language] = table = new Dictionary<string, string>();
-			}
-			table[term] = translation;
-		}
-
 		public static string GetLanguageCode(string language)
 		{
 			string code;

@@ -15,8 +15,6 @@ namespace strange.extensions.context.api
 {
 	public enum ContextKeys
 	{
-		CONTEXT,
-		CONTEXT_VIEW,
 		CONTEXT_DISPATCHER
 	}
 
@@ -160,8 +158,6 @@ namespace strange.extensions.context.impl
 			base.addCoreComponents();
 			injectionBinder.Bind<IInjectionBinder>().ToValue(injectionBinder);
 			injectionBinder.Bind<ICrossContextInjectionBinder>().ToValue(injectionBinder);
-			injectionBinder.Bind<IContext>().ToValue(this).ToName(ContextKeys.CONTEXT);
-			injectionBinder.Bind<GameObject>().ToValue(((MonoBehaviour)contextView).gameObject).ToName(ContextKeys.CONTEXT_VIEW);
 			injectionBinder.Bind<IEventDispatcher>().To<EventDispatcher>().ToSingleton().ToName(ContextKeys.CONTEXT_DISPATCHER);
 			injectionBinder.Bind<ICommandBinder>().To<CommandBinder>().ToSingleton();
 			injectionBinder.Bind<IMediationBinder>().To<MediationBinder>().ToSingleton();

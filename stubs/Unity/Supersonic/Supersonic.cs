@@ -16,24 +16,18 @@ public class SupersonicPlacement
 		_rewardAmount = rewardAmount;
 	}
 
-	public string getPlacementName() => _placementName;
-	public string getRewardName() => _rewardName;
-	public int getRewardAmount() => _rewardAmount;
 	public override string ToString() => _placementName + " : " + _rewardName + " : " + _rewardAmount;
 }
 
 public class SupersonicError
 {
-	readonly int _code;
 	readonly string _description;
 
 	public SupersonicError(int errorCode, string errorDescription)
 	{
-		_code = errorCode;
 		_description = errorDescription;
 	}
 
-	public int getCode() => _code;
 	public string getDescription() => _description;
 }
 
@@ -41,18 +35,12 @@ public static class SupersonicEvents
 {
 	public static event Action onRewardedVideoInitSuccessEvent;
 	public static event Action<SupersonicError> onRewardedVideoInitFailEvent;
-	public static event Action onRewardedVideoAdOpenedEvent;
 	public static event Action onRewardedVideoAdClosedEvent;
-	public static event Action onVideoStartEvent;
-	public static event Action onVideoEndEvent;
 	public static event Action<SupersonicPlacement> onRewardedVideoAdRewardedEvent;
 	public static event Action<bool> onVideoAvailabilityChangedEvent;
 
 	internal static void InitSuccess() => onRewardedVideoInitSuccessEvent?.Invoke();
-	internal static void Opened() => onRewardedVideoAdOpenedEvent?.Invoke();
 	internal static void Closed() => onRewardedVideoAdClosedEvent?.Invoke();
-	internal static void Started() => onVideoStartEvent?.Invoke();
-	internal static void Ended() => onVideoEndEvent?.Invoke();
 	internal static void Rewarded(SupersonicPlacement placement) => onRewardedVideoAdRewardedEvent?.Invoke(placement);
 	internal static void Availability(bool available) => onVideoAvailabilityChangedEvent?.Invoke(available);
 }
@@ -64,7 +52,6 @@ public interface SupersonicIAgent
 	void onPause();
 	void validateIntegration();
 	void initRewardedVideo(string appKey, string userId);
-	bool isRewardedVideoAvailable();
 	void showRewardedVideo();
 	void showRewardedVideo(string placementName);
 }
@@ -111,16 +98,13 @@ public class Supersonic
 			Chain(SupersonicEvents.InitSuccess, () => SupersonicEvents.Availability(true));
 		}
 
-		public bool isRewardedVideoAvailable() => true;
-
 		public void showRewardedVideo() => showRewardedVideo("DefaultRewardedVideo");
 
 		public void showRewardedVideo(string placementName)
 		{
 			Record("showRewardedVideo " + placementName);
 			var placement = new SupersonicPlacement(placementName, "Virtual Item", 1);
-			Chain(SupersonicEvents.Opened, SupersonicEvents.Started, SupersonicEvents.Ended,
-				() => SupersonicEvents.Rewarded(placement), SupersonicEvents.Closed);
+			Chain(() => SupersonicEvents.Rewarded(placement), SupersonicEvents.Closed);
 		}
 	}
 }

@@ -65,21 +65,17 @@ public class tk2dBaseSprite : MonoBehaviour
 	public Vector3 scale { get; set; } = Vector3.one;
 	public int SortingOrder { get; set; }
 	public tk2dSpriteCollectionData Collection { get; set; }
-	public string SpriteName { get; private set; }
-	public int spriteId { get; private set; }
 
 	public bool SetSprite(string spriteName)
 	{
-		SpriteName = spriteName;
 		return true;
 	}
 
-	public void SetSprite(int newSpriteId) => spriteId = newSpriteId;
+	public void SetSprite(int newSpriteId) { }
 
 	public void SetSprite(tk2dSpriteCollectionData collection, int newSpriteId)
 	{
 		Collection = collection;
-		spriteId = newSpriteId;
 	}
 
 	public bool SetSprite(tk2dSpriteCollectionData collection, string spriteName)
@@ -109,7 +105,6 @@ public class tk2dSpriteAnimationClip
 
 public class tk2dSpriteAnimator : MonoBehaviour
 {
-	public tk2dSpriteAnimationClip CurrentClip { get; private set; }
 	public bool Playing { get; private set; }
 
 	public tk2dBaseSprite Sprite
@@ -125,7 +120,6 @@ public class tk2dSpriteAnimator : MonoBehaviour
 
 	public void Play(tk2dSpriteAnimationClip clip)
 	{
-		CurrentClip = clip;
 		Playing = true;
 	}
 

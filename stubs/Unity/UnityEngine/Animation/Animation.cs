@@ -178,16 +178,13 @@ namespace UnityEngine
 
 		public float length { get; internal set; }
 		public float speedMultiplier => speed;
-		public int shortNameHash => name?.GetHashCode() ?? 0;
 		public float normalizedTime => name == null ? 0f : startNormalized + (Time.time - startedAt) * speed / Math.Max(length, 1e-4f);
-		public bool IsName(string name) => this.name == name;
 	}
 
 	public class StateMachineBehaviour : ScriptableObject
 	{
 		public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
 		public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex, AnimatorControllerPlayable controller) { }
-		public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
 		public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
 		public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex, AnimatorControllerPlayable controller) { }
 	}
@@ -223,7 +220,6 @@ namespace UnityEngine
 
 		public bool GetBool(string name) => _bools.TryGetValue(name, out var v) && v;
 		public void SetBool(string name, bool value) => _bools[name] = value;
-		public bool IsTriggerSet(string name) => _triggers.Contains(name);
 		public void ResetTrigger(string name) => _triggers.Remove(name);
 
 		public void SetTrigger(string name)

@@ -56,7 +56,6 @@ namespace UnityEngine
 		public static int targetFrameRate { get; set; } = -1;
 		public static int loadedLevel { get; internal set; }
 		public static string dataPath { get { return Dir(ref s_DataPath, "data"); } }
-		public static string lastOpenedUrl { get; private set; }
 
 		// Defaults to a folder under the system temp dir; the host sets its own.
 		public static string persistentDataPath
@@ -93,11 +92,9 @@ namespace UnityEngine
 		}
 
 		public static void LoadLevel(int index) { Engine.RequestScene(index); }
-		public static AsyncOperation LoadLevelAsync(int index) { return Engine.RequestScene(index); }
 
 		public static void OpenURL(string url)
 		{
-			lastOpenedUrl = url;
 			Debug.Log("Application.OpenURL: " + url);
 		}
 
@@ -115,15 +112,12 @@ namespace UnityEngine
 			logMessageReceived = null;
 			loadedLevel = 0;
 			targetFrameRate = -1;
-			lastOpenedUrl = null;
 		}
 	}
 
 	public static class Debug
 	{
 		static readonly object s_Lock = new object();
-
-		public static bool isDebugBuild { get { return true; } }
 
 		public static void Log(object message) { Write(message, LogType.Log, null); }
 		public static void Log(object message, Object context) { Write(message, LogType.Log, null); }

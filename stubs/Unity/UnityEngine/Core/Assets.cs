@@ -14,7 +14,6 @@ namespace UnityEngine
 
 		public bool isDone { get { return m_Done; } }
 		public float progress { get { return m_Done ? 1f : 0f; } }
-		public bool allowSceneActivation { get; set; } = true;
 		public int priority { get; set; }
 
 		internal void Complete() { m_Done = true; }
@@ -49,9 +48,7 @@ namespace UnityEngine
 	// A blank bundle: its assets are what the host registered by name, else placeholders.
 	public class AssetBundle : Object
 	{
-		public Object mainAsset { get { return null; } }
 		public Object LoadAsset(string name, Type type) { return Resources.Load(name, type); }
-		public T LoadAsset<T>(string name) where T : Object { return (T)LoadAsset(name, typeof(T)); }
 
 		public AssetBundleRequest LoadAssetAsync(string name, Type type)
 		{
@@ -149,7 +146,6 @@ namespace UnityEngine
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
 			this.url = url;
-			responseHeaders = new Dictionary<string, string>();
 			var request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
 			if (postData != null)
 			{
@@ -171,10 +167,6 @@ namespace UnityEngine
 					using (var response = await s_Http.SendAsync(request, m_Cancel.Token))
 					{
 						m_Bytes = await response.Content.ReadAsByteArrayAsync();
-						foreach (var h in response.Headers)
-						{
-							responseHeaders[h.Key.ToUpperInvariant()] = string.Join(",", h.Value);
-						}
 						if (!response.IsSuccessStatusCode)
 						{
 							m_Error = (int)response.StatusCode + " " + response.ReasonPhrase;
@@ -195,7 +187,6 @@ namespace UnityEngine
 		public string error { get { return m_Done ? m_Error : null; } }
 		public byte[] bytes { get { return m_Done ? m_Bytes : new byte[0]; } }
 		public string text { get { return m_Done ? Encoding.UTF8.GetString(m_Bytes) : ""; } }
-		public Dictionary<string, string> responseHeaders { get; private set; }
 		public AssetBundle assetBundle { get { return m_Done && m_Error == null ? new AssetBundle { name = url } : null; } }
 
 		public void Dispose() { m_Cancel.Cancel(); }
@@ -204,6 +195,5 @@ namespace UnityEngine
 
 		// Unity style: spaces become '+'.
 		public static string EscapeURL(string s) { return HttpUtility.UrlEncode(s, Encoding.UTF8); }
-		public static string UnEscapeURL(string s) { return HttpUtility.UrlDecode(s, Encoding.UTF8); }
 	}
 }

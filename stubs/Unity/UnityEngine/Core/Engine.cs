@@ -78,16 +78,13 @@ namespace UnityEngine
 		internal static bool InFrame;
 		static readonly Stopwatch s_Clock = Stopwatch.StartNew();
 		static double s_ClockStart;
-		static double s_Skipped;
 		static double s_LastReal;
 
-		internal static float RealNow { get { return (float)(s_Clock.Elapsed.TotalSeconds + s_Skipped - s_ClockStart); } }
-
-		internal static void SkipTime(float seconds) { s_Skipped += seconds; }
+		internal static float RealNow { get { return (float)(s_Clock.Elapsed.TotalSeconds - s_ClockStart); } }
 
 		internal static void ResetClock()
 		{
-			s_ClockStart = s_Clock.Elapsed.TotalSeconds + s_Skipped;
+			s_ClockStart = s_Clock.Elapsed.TotalSeconds;
 			s_LastReal = 0;
 			Time.time = Time.deltaTime = Time.unscaledTime = Time.unscaledDeltaTime = 0f;
 			Time.frameCount = 0;

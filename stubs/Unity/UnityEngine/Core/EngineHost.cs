@@ -76,9 +76,6 @@ namespace UnityEngine
 			}
 		}
 
-		// Moves the engine clock forward (game and real time) without sleeping; timers fire on the next frame.
-		public static void SkipTime(float seconds) { Engine.SkipTime(seconds); }
-
 		// Queues work from any thread to run on the main thread at the start of the next frame.
 		public static void Post(Action action) { Engine.Posted.Enqueue(action); }
 

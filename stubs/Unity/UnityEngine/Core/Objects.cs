@@ -35,8 +35,6 @@ namespace UnityEngine
 			}
 		}
 
-		public int GetInstanceID() { return m_Id; }
-
 		internal static bool Dead(Object o) { return ReferenceEquals(o, null) || o.m_Destroyed; }
 
 		// Unity's null rule: a destroyed object compares equal to null.
@@ -134,7 +132,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool CompareTag(string t) { return tag == t; }
 
 		public void SetActive(bool value)
 		{
@@ -302,7 +299,6 @@ namespace UnityEngine
 		public bool CompareTag(string t) { return m_GameObject.tag == t; }
 		public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
-		public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }

@@ -5,7 +5,6 @@ namespace UnityEngine
 	{
 		public int width { get; set; }
 		public int height { get; set; }
-		public int refreshRate { get; set; }
 	}
 
 	public static class Screen
@@ -15,7 +14,7 @@ namespace UnityEngine
 		public static int height { get; set; } = 1920;
 		public static float dpi { get; set; } = 420f;
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-		public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
+		public static Resolution currentResolution => new Resolution { width = width, height = height };
 	}
 
 	public sealed class SleepTimeout
@@ -36,7 +35,6 @@ namespace UnityEngine
 	{
 		public static string deviceModel { get; set; } = "StandIn Phone";
 		public static string deviceName { get; set; } = "stand-in";
-		public static string deviceUniqueIdentifier { get; set; } = "00000000-0000-0000-0000-000000000001";
 		public static string operatingSystem { get; set; } = "Android OS 7.0 / API-24";
 		public static DeviceType deviceType { get; set; } = DeviceType.Handheld;
 		public static int systemMemorySize { get; set; } = 2048;

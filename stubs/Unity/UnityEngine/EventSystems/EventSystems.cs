@@ -17,10 +17,6 @@ namespace UnityEngine.EventSystems
 	{
 		public static EventSystem current { get; set; }
 
-		public GameObject currentSelectedGameObject { get; private set; }
-
-		public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
-
 		protected override void OnEnable()
 		{
 			base.OnEnable();
@@ -30,11 +26,9 @@ namespace UnityEngine.EventSystems
 
 	public class BaseEventData
 	{
-		public BaseEventData(EventSystem eventSystem) { this.eventSystem = eventSystem; }
+		public BaseEventData(EventSystem eventSystem) { }
 
-		public EventSystem eventSystem { get; }
 		public bool used { get; private set; }
-		public GameObject selectedObject { get; set; }
 
 		public void Use() => used = true;
 	}
@@ -54,8 +48,6 @@ namespace UnityEngine.EventSystems
 		public Vector2 pressPosition { get; set; }
 		public Vector2 delta { get; set; }
 		public InputButton button { get; set; }
-		public int clickCount { get; set; }
-		public GameObject pointerPress { get; set; }
 	}
 
 	public interface IEventSystemHandler { }

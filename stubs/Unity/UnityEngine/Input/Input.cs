@@ -30,14 +30,11 @@ namespace UnityEngine
 		}
 
 		public static Vector3 mousePosition { get; private set; }
-		public static bool anyKeyDown => _mouseDown || _keyDown;
 
 		public static bool GetMouseButtonDown(int button) => button == 0 && _mouseDown;
 		public static bool GetMouseButtonUp(int button) => button == 0 && _mouseUp;
-		public static bool GetMouseButton(int button) => button == 0 && (_mouseDown || _mouseHeld);
 		public static bool GetKeyDown(KeyCode key) => _keyDown && _current.key == key;
 		public static bool GetKeyUp(KeyCode key) => _keyUp && _current.key == key;
-		public static bool GetKey(KeyCode key) => _keyDown && _current.key == key;
 
 		// Host side (not Unity API). Tap: next frame the button goes down over the target, the frame
 		// after it comes up; uGUI pointer handlers on the target (Button.onClick among them) are called.
@@ -124,7 +121,7 @@ namespace UnityEngine
 			var system = EventSystem.current;
 			if (system != null && !system.isActiveAndEnabled)
 				return;
-			var data = new PointerEventData(system) { position = mousePosition, pressPosition = mousePosition, clickCount = 1, pointerPress = target };
+			var data = new PointerEventData(system) { position = mousePosition, pressPosition = mousePosition };
 			var components = target.GetComponents<Component>();
 			foreach (var c in components)
 			{
@@ -152,7 +149,6 @@ namespace UnityEngine
 
 		public Vector3 origin { get; set; }
 		public Vector3 direction { get; set; }
-		public Vector3 GetPoint(float distance) => origin + direction * distance;
 	}
 
 	public struct RaycastHit
@@ -167,7 +163,6 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled { get; set; } = true;
-		public bool isTrigger { get; set; }
 		public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
 	}
 

@@ -14,8 +14,6 @@ namespace UnityEngine.Events
 
 		public void AddListener(TAction call) => _listeners.Add(call);
 		public void RemoveListener(TAction call) => _listeners.Remove(call);
-		public void RemoveAllListeners() => _listeners.Clear();
-		public int GetListenerCount() => _listeners.Count;
 	}
 
 	[Serializable]

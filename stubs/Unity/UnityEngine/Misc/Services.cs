@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.Analytics, Assertions, Profiling): recorded analytics events, logging asserts, no-op profiler.
+// Stand-in for the Unity engine (UnityEngine.Analytics, Assertions, Profiling): recorded analytics events; the Assertions and Profiling namespaces the scripts import.
 using System.Collections.Generic;
 
 namespace UnityEngine.Analytics
@@ -34,17 +34,6 @@ namespace UnityEngine.Assertions
 {
 	public static class Assert
 	{
-		public static void IsTrue(bool condition, string message = null)
-		{
-			if (!condition)
-				Debug.LogError("Assertion failed: " + (message ?? "value was false"));
-		}
-
-		public static void IsNotNull(object value, string message = null)
-		{
-			if (value == null || (value is Object o && o == null))
-				Debug.LogError("Assertion failed: " + (message ?? "value was null"));
-		}
 	}
 }
 
@@ -52,7 +41,5 @@ namespace UnityEngine.Profiling
 {
 	public static class Profiler
 	{
-		public static void BeginSample(string name) { }
-		public static void EndSample() { }
 	}
 }

@@ -13,10 +13,7 @@ namespace UnityEngine
 		public Color startColor { get; set; } = Color.white;
 		public float startSize { get; set; } = 1f;
 		public float startLifetime { get; set; } = 1f;
-		public float startSpeed { get; set; } = 5f;
-		public float playbackSpeed { get; set; } = 1f;
 		public int maxParticles { get; set; } = 1000;
-		public int particleCount => _count;
 		public EmissionModule emission => new EmissionModule(this);
 
 		internal bool emissionEnabled = true;
@@ -25,7 +22,6 @@ namespace UnityEngine
 		// A non-looping system plays for its duration plus the last particles' lifetime.
 		public bool isPlaying => _playing && (loop || Time.time - _playStart < duration + startLifetime);
 		public bool isPaused { get; private set; }
-		public bool isStopped => !isPlaying && !isPaused;
 
 		public void Play() => Play(true);
 		public void Play(bool withChildren)
@@ -62,20 +58,12 @@ namespace UnityEngine
 			_count = size < 0 ? _particles.Length : System.Math.Min(size, _particles.Length);
 		}
 
-		public int GetParticles(Particle[] particles)
-		{
-			int n = System.Math.Min(particles.Length, System.Math.Min(_count, _particles.Length));
-			System.Array.Copy(_particles, particles, n);
-			return n;
-		}
-
 		public struct MinMaxCurve
 		{
-			public MinMaxCurve(float constant) { constantMin = constantMax = constant; }
+			public MinMaxCurve(float constant) { constantMax = constant; }
 
-			public float constantMin { get; set; }
 			public float constantMax { get; set; }
-			public float constant { get => constantMax; set => constantMin = constantMax = value; }
+			public float constant { get => constantMax; set => constantMax = value; }
 
 			public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
 		}
@@ -98,7 +86,6 @@ namespace UnityEngine
 			public Color32 startColor { get; set; }
 			public float startSize { get; set; }
 			public float startLifetime { get; set; }
-			public float remainingLifetime { get; set; }
 		}
 	}
 }

@@ -30,11 +30,7 @@ namespace UnityEngine
 		}
 
 		public float fieldOfView { get; set; } = 60f;
-		public float orthographicSize { get; set; } = 5f;
-		public bool orthographic { get; set; }
 		public float depth { get; set; }
-		public int cullingMask { get; set; } = -1;
-		public Color backgroundColor { get; set; } = Color.black;
 		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 		public int pixelWidth => (int)(Screen.width * rect.width);
 		public int pixelHeight => (int)(Screen.height * rect.height);
@@ -46,7 +42,6 @@ namespace UnityEngine
 		public Vector3 WorldToScreenPoint(Vector3 position) => position;
 		public Vector3 ScreenToWorldPoint(Vector3 position) => position;
 		public Vector3 ViewportToWorldPoint(Vector3 position) => new Vector3(position.x * pixelWidth, position.y * pixelHeight, position.z);
-		public Vector3 WorldToViewportPoint(Vector3 position) => new Vector3(position.x / Math.Max(pixelWidth, 1), position.y / Math.Max(pixelHeight, 1), position.z);
 		public Ray ScreenPointToRay(Vector3 position) => new Ray(new Vector3(position.x, position.y, 0f), Vector3.forward);
 	}
 
@@ -58,7 +53,6 @@ namespace UnityEngine
 		public bool enabled { get; set; } = true;
 		public bool isVisible => enabled && gameObject.activeInHierarchy;
 		public int sortingOrder { get; set; }
-		public string sortingLayerName { get; set; } = "Default";
 		public Bounds bounds { get; set; }
 
 		// Like Unity, material hands out this renderer's own copy of the shared material.
@@ -75,7 +69,6 @@ namespace UnityEngine
 		}
 
 		public Material[] materials { get => new[] { material }; set => material = value != null && value.Length > 0 ? value[0] : null; }
-		public Material[] sharedMaterials { get => new[] { sharedMaterial }; set => sharedMaterial = value != null && value.Length > 0 ? value[0] : null; }
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -84,8 +77,6 @@ namespace UnityEngine
 	{
 		public Sprite sprite { get; set; }
 		public Color color { get; set; } = Color.white;
-		public bool flipX { get; set; }
-		public bool flipY { get; set; }
 	}
 
 	public class Shader : Object
@@ -112,11 +103,9 @@ namespace UnityEngine
 		public int renderQueue { get; set; } = 2000;
 		public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
 		public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
-		public Vector2 mainTextureOffset { get => GetTextureOffset("_MainTex"); set => SetTextureOffset("_MainTex", value); }
 
 		T Get<T>(string key, T fallback) => _props.TryGetValue(key, out var v) && v is T t ? t : fallback;
 
-		public bool HasProperty(string name) => _props.ContainsKey(name);
 		public void SetColor(string name, Color value) => _props[name] = value;
 		public Color GetColor(string name) => Get(name, Color.white);
 		public void SetFloat(string name, float value) => _props[name] = value;
@@ -127,8 +116,6 @@ namespace UnityEngine
 		public Texture GetTexture(string name) => Get<Texture>(name, null);
 		public void SetTextureOffset(string name, Vector2 value) => _props[name + "_ST.offset"] = value;
 		public Vector2 GetTextureOffset(string name) => Get(name + "_ST.offset", Vector2.zero);
-		public void SetTextureScale(string name, Vector2 value) => _props[name + "_ST.scale"] = value;
-		public Vector2 GetTextureScale(string name) => Get(name + "_ST.scale", Vector2.one);
 	}
 
 	public class Texture : Object
@@ -204,6 +191,5 @@ namespace UnityEngine
 		Mesh _mesh;
 
 		public Mesh mesh { get => _mesh ??= new Mesh(); set => _mesh = value; }
-		public Mesh sharedMesh { get => mesh; set => _mesh = value; }
 	}
 }

@@ -19,7 +19,6 @@ namespace UnityEngine.SocialPlatforms
 {
 	public interface IUserProfile
 	{
-		string userName { get; }
 		string id { get; }
 	}
 
@@ -35,7 +34,6 @@ namespace UnityEngine.SocialPlatforms
 		double percentCompleted { get; set; }
 		bool completed { get; }
 		bool hidden { get; }
-		DateTime lastReportedDate { get; }
 	}
 
 	public interface ISocialPlatform
@@ -60,7 +58,6 @@ namespace UnityEngine.SocialPlatforms
 				if (!_achievements.TryGetValue(achievementID, out var a))
 					_achievements[achievementID] = a = new Achievement { id = achievementID };
 				a.percentCompleted = Math.Max(a.percentCompleted, progress);
-				a.lastReportedDate = DateTime.Now;
 			}
 			callback?.Invoke(true);
 		}
@@ -82,7 +79,6 @@ namespace UnityEngine.SocialPlatforms.Impl
 	public class LocalUser : ILocalUser
 	{
 		public string id { get; set; } = "local-player";
-		public string userName { get; set; } = "Player";
 		public bool authenticated { get; private set; }
 
 		public void Authenticate(Action<bool> callback)
@@ -98,6 +94,5 @@ namespace UnityEngine.SocialPlatforms.Impl
 		public double percentCompleted { get; set; }
 		public bool completed => percentCompleted >= 100.0;
 		public bool hidden { get; set; }
-		public DateTime lastReportedDate { get; set; }
 	}
 }

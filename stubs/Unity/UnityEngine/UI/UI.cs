@@ -25,7 +25,6 @@ namespace UnityEngine
 		public Vector3 position;
 		public Vector3 normal;
 		public Color32 color;
-		public Vector2 uv0;
 		public Vector2 uv1;
 		public Vector4 tangent;
 	}
@@ -38,7 +37,6 @@ namespace UnityEngine.UI
 		readonly List<UIVertex> _vertices = new List<UIVertex>();
 
 		public int currentVertCount => _vertices.Count;
-		public void AddVert(UIVertex v) => _vertices.Add(v);
 		public void PopulateUIVertex(ref UIVertex vertex, int i) => vertex = _vertices[i];
 		public void SetUIVertex(UIVertex vertex, int i) => _vertices[i] = vertex;
 		public void Clear() => _vertices.Clear();
@@ -54,13 +52,11 @@ namespace UnityEngine.UI
 		// Nothing is drawn, so a dirty mark needs no rebuild.
 		public virtual void SetVerticesDirty() { }
 		public virtual void SetMaterialDirty() { }
-		public virtual void SetAllDirty() { }
 		protected virtual void OnPopulateMesh(VertexHelper vh) => vh.Clear();
 	}
 
 	public abstract class MaskableGraphic : Graphic
 	{
-		public bool maskable { get; set; } = true;
 	}
 
 	public class Image : MaskableGraphic
@@ -68,15 +64,12 @@ namespace UnityEngine.UI
 		float _fillAmount = 1f;
 
 		public Sprite sprite { get; set; }
-		public Sprite overrideSprite { get; set; }
-		public bool preserveAspect { get; set; }
 		public float fillAmount { get => _fillAmount; set => _fillAmount = Mathf.Clamp01(value); }
 	}
 
 	public class Text : MaskableGraphic
 	{
 		public virtual string text { get; set; } = "";
-		public int fontSize { get; set; } = 14;
 	}
 
 	public class Selectable : UIBehaviour
@@ -88,7 +81,7 @@ namespace UnityEngine.UI
 		public Image image { get => _image ?? targetGraphic as Image ?? GetComponent<Image>(); set => _image = value; }
 
 		public virtual bool IsInteractable() => interactable;
-		public virtual void Select() => EventSystem.current?.SetSelectedGameObject(gameObject);
+		public virtual void Select() { }
 	}
 
 	public class Button : Selectable, IPointerClickHandler
@@ -193,8 +186,6 @@ namespace UnityEngine.UI
 			foreach (var t in _toggles.ToArray())
 				t.SetOffQuietly(true);
 		}
-
-		public bool AnyTogglesOn() => _toggles.Exists(t => t.isOn);
 	}
 
 	public class Slider : Selectable
@@ -253,12 +244,6 @@ namespace UnityEngine.UI
 		public RectTransform content { get; set; }
 		public Vector2 velocity { get; set; }
 		public float verticalNormalizedPosition { get; set; } = 1f;
-		public float horizontalNormalizedPosition { get; set; }
-		public Vector2 normalizedPosition
-		{
-			get => new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition);
-			set { horizontalNormalizedPosition = value.x; verticalNormalizedPosition = value.y; }
-		}
 	}
 
 	public class Dropdown : Selectable
@@ -295,11 +280,5 @@ namespace UnityEngine.UI
 
 		public void AddOptions(List<OptionData> options) => this.options.AddRange(options);
 		public void AddOptions(List<string> options) => options.ForEach(o => this.options.Add(new OptionData(o)));
-		public void ClearOptions()
-		{
-			options.Clear();
-			_value = 0;
-		}
-		public void RefreshShownValue() { }
 	}
 }

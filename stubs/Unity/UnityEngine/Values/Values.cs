@@ -177,12 +177,6 @@ namespace UnityEngine
 		public GradientColorKey[] colorKeys { get; set; } = { new GradientColorKey(Color.white, 0f) };
 		public GradientAlphaKey[] alphaKeys { get; set; } = { new GradientAlphaKey(1f, 0f) };
 
-		public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
-		{
-			this.colorKeys = colorKeys;
-			this.alphaKeys = alphaKeys;
-		}
-
 		public Color Evaluate(float t)
 		{
 			var (i, j, f) = AnimationCurve.Segment(t, colorKeys.Length, k => colorKeys[k].time);
