@@ -538,7 +538,7 @@ public class SlotMachine : JellySingleton<SlotMachine, SlotMachine>
 
             MideRel.JellyServiceLocator.InputManager.UnlockInput(_inputLock);
 
-            JellySingletonHolder<GUIManager, GUIManager>.Instance.ShowNavigationButtons(false);
+            JellySingletonHolder<GUIManager, GUIManager>.Instance.ShowNavigationButtons();
             return;
         }
 
@@ -557,7 +557,7 @@ public class SlotMachine : JellySingleton<SlotMachine, SlotMachine>
 
             MideRel.JellyServiceLocator.InputManager.UnlockInput(_inputLock);
 
-            JellySingletonHolder<GUIManager, GUIManager>.Instance.ShowNavigationButtons(false);
+            JellySingletonHolder<GUIManager, GUIManager>.Instance.ShowNavigationButtons();
             
             return;
         }
@@ -722,7 +722,7 @@ public class SlotMachine : JellySingleton<SlotMachine, SlotMachine>
 
         if (_result == SlotMachineResultType.Win8)
         {
-            JellySingletonHolder<ConfettiEffect, ConfettiEffect>.Instance.PlayEffect(false);
+            JellySingletonHolder<ConfettiEffect, ConfettiEffect>.Instance.PlayEffect();
         }
 
         JellySingletonHolder<DailySpin, DailySpin>.Instance.SetDustVisibility(true);
@@ -749,7 +749,7 @@ public class SlotMachine : JellySingleton<SlotMachine, SlotMachine>
             OnFinishSpin();
         }
 
-        JellySingletonHolder<GUIManager, GUIManager>.Instance.ShowNavigationButtons(false);
+        JellySingletonHolder<GUIManager, GUIManager>.Instance.ShowNavigationButtons();
 
         // Input is unlocked last, after the token countdown has been shown and after OnFinishSpin
         // has run.

@@ -261,7 +261,7 @@ public class TransitionManager : JellySingleton<TransitionManager, TransitionMan
 
 	    if (IslandNameView.Instance.IsOpen)
 	    {
-		    IslandNameView.Instance.Hide(false);
+		    IslandNameView.Instance.Hide();
 	    }
 
 	    // Stored so OnCameraAnimationComplete can run it once and clear it; a later move that
@@ -314,7 +314,7 @@ public class TransitionManager : JellySingleton<TransitionManager, TransitionMan
 	            
 	            if (IslandNameView.Instance.IsOpen)
 	            {
-		            IslandNameView.Instance.Hide(false);
+		            IslandNameView.Instance.Hide();
 	            }
 	            
                 if (GUIManager.Instance.FinishedIsland.IsVisible)

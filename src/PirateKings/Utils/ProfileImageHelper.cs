@@ -45,7 +45,7 @@ namespace PirateKings.Utils
 			}
 			avatar.GetIconsVisualDataAsync((callResult, icons) =>
 			{
-				if (callResult == PirateAvatarsInventoryCallResultType.Success && icons != null && callback != null)
+				if (callResult == PirateAvatarsInventoryCallResultType.Ok && icons != null && callback != null)
 				{
 					callback(icons.PirateInBucketSprite);
 				}
