@@ -68,6 +68,8 @@ public static class Program
 				var target = EngineHost.FindByName(arg);
 				if (target == null)
 					Debug.Log("touch: no object " + arg);
+				else if (Input.IsHidden(target))
+					Debug.Log("touch: " + arg + " is hidden");
 				else
 					Input.Tap(target);
 				break;

@@ -57,13 +57,14 @@ public class SpinBar : JellySingleton<SpinBar, SpinBar>
 	}
 
 	/// <summary>
-	/// A spin was taken: the bar shows one spin less until the server's count arrives.
+	/// A spin was taken: the game's count is one less until the server's count arrives.
 	/// </summary>
 	public void SpinStarted()
 	{
-		if (Spins > 0)
+		if (GameManager.Instance.Spins > 0)
 		{
-			UpdateSpinsBarVisual(Spins - 1);
+			GameManager.Instance.Spins--;
+			UpdateSpinsBarVisual(GameManager.Instance.Spins);
 		}
 	}
 

@@ -950,6 +950,7 @@ public class Wheel : JellySingleton<IWheel, Wheel>, IWheel
                     yield return null;
                 }
                 AudioManager.Instance.PlayFX(AudioManager.SoundFXType.SpinBarFill);
+                SpinBar.UpdateSpinsBarVisual(GameManager.Instance.Spins);
                 break;
             case WheelEconomyType.Shield:
                 AudioManager.Instance.PlayFX(AudioManager.SoundFXType.WheelWinShield);

@@ -30,6 +30,18 @@ namespace Game.Tests
 			EngineHost.RunFor(4f);
 		}
 
+		// Back on the wheel, the side menu has come back: its statistics open.
+		private static void OpenStatistics(GameRun game)
+		{
+			EngineHost.RunFor(2f);
+			game.Tap("SideMenuButton");
+			EngineHost.RunFor(2f);
+			game.Tap("MyPiratesButton");
+			EngineHost.RunFor(2f);
+			game.Tap("StatisticsButton");
+			Assert.True(game.WaitFor("Popup opened: Statistics", 5f));
+		}
+
 		private static bool LoggedAfter(GameRun game, int from, string text, float seconds)
 		{
 			return EngineHost.RunUntil(() => game.Log.Skip(from).Any(l => l.Contains(text)), seconds);
@@ -44,6 +56,31 @@ namespace Game.Tests
 				game.Tap("WheelButton");
 				Assert.True(game.WaitFor("Result: Cash-100000,   Spins: 49,   Updated Cash: 150000", 15f));
 				Assert.Equal(150000, player.Cash);
+				Assert.Equal(49, player.Spins);
+			}
+		}
+
+		[Fact]
+		public void SpinsWonFillTheSpinBarFromTheServersCount()
+		{
+			using (var game = GameRun.Player(p => { }, out var player))
+			{
+				Cheat(game, 3);
+				game.Tap("WheelButton");
+				Assert.True(game.WaitFor("Spin bar: 59/50 spins", 15f));
+				Assert.Equal(59, GameManager.Instance.Spins);
+			}
+		}
+
+		[Fact]
+		public void ATapOnTheHiddenAttackButtonMissesIt()
+		{
+			using (var game = GameRun.Player(p => { }, out var player))
+			{
+				Input.Tap(EngineHost.FindByName("ShipAttackButton"));
+				EngineHost.RunFor(2f);
+				game.Tap("WheelButton");
+				Assert.True(game.WaitFor("Spin Type: Regular", 15f));
 				Assert.Equal(49, player.Spins);
 			}
 		}
@@ -74,6 +111,8 @@ namespace Game.Tests
 			{
 				Cheat(game, 1);
 				SpinToAttack(game);
+				Assert.True(TopMenu.Instance.IsVisible);
+				Assert.Equal(AttackMenu.Instance.CurrentTarget.Name, TopMenu.Instance.Title.text);
 				game.Tap("ShipAttackButton");
 				Assert.True(game.WaitFor("Attack complete:    gained gold: ", 10f));
 				var line = game.Log.First(l => l.Contains("Attack complete:"));
@@ -81,6 +120,28 @@ namespace Game.Tests
 				Assert.Equal(50000 + gold, player.Cash);
 				Assert.True(game.WaitFor("Action popup: ", 10f));
 				Assert.True(game.WaitFor("View transition from: Attack to: Wheel", 10f));
+				Assert.False(game.Logged("'TopMenu' is inactive"));
+				OpenStatistics(game);
+			}
+		}
+
+		[Fact]
+		public void LiveAttackAlertGoesAwayBeforeTheAttacksResult()
+		{
+			using (var game = GameRun.Player(p => { }, out var player))
+			{
+				Cheat(game, 1);
+				SpinToAttack(game);
+				// The target attacks the player meanwhile: the attack's reply carries it as live news.
+				var news = new GameServer.NewsEntry { Type = GameServer.NewsType.Attack, ByKey = player.Pending.TargetKey, Item = "Ships", Result = GameServer.AttackResult.DamagedItem };
+				player.News.Add(news);
+				player.Unsent.Add(news);
+				game.Tap("ShipAttackButton");
+				Assert.True(game.WaitFor("just attacked you", 10f));
+				Assert.True(game.WaitFor("View transition from: Attack to: Wheel", 20f));
+				EngineHost.RunFor(3f);
+				game.Tap("WheelButton");
+				Assert.True(game.WaitFor("Spins: 48", 15f));
 			}
 		}
 
@@ -102,6 +163,9 @@ namespace Game.Tests
 				Assert.True(game.WaitFor("StealIsland StealIsland3: ", 10f));
 				Assert.True(game.WaitFor("StealIsland StealIsland2: ", 10f));
 				Assert.True(game.WaitFor("Action popup: ", 10f));
+				Assert.True(game.WaitFor("View transition from: Steal to: Wheel", 10f));
+				Assert.Equal("Spin bar: 49/50 spins", game.Log.Last(l => l.StartsWith("Spin bar: ")));
+				OpenStatistics(game);
 			}
 		}
 

@@ -73,6 +73,7 @@ namespace Game.Tests
 		{
 			var target = EngineHost.FindByName(name);
 			Assert.True(target != null, "no object " + name);
+			Assert.False(Input.IsHidden(target), name + " is hidden");
 			Input.Tap(target);
 			EngineHost.RunUntil(() => Input.Idle, 5f);
 		}

@@ -307,6 +307,11 @@ public class GameManager : JellySingleton<GameManager, GameManager>
         {
             return;
         }
+        if (baseServerResponse.PlayerState != null)
+        {
+            Spins = baseServerResponse.PlayerState.Spins;
+            GUIManager.Instance.UpdateSpins(Spins);
+        }
         // Only a positive value resets the spin timer. Responses carrying zero leave the current
         // countdown and stored images unchanged.
         bool updateNextSpinClaimTimeNeeded = baseServerResponse.NextSpinClaimSeconds > 0;
@@ -645,7 +650,7 @@ public class GameManager : JellySingleton<GameManager, GameManager>
                 break;
         }
 
-        ActionPopupManager.Instance.ShowAttackedBy(attacker.Name, attackData, 0, ActionPopupManager.ActionQueue.ActionQueueType.AttackedBy);
+        ActionPopupManager.Instance.ShowAttackedBy(attacker.Name, attackData, 3f, ActionPopupManager.ActionQueue.ActionQueueType.AttackedBy);
         IslandManager.Instance.PlayerIsland.PlayAttackAnimation(attackData.Result, Vector3.zero, attackData.AttackedItem);
 
         CameraShake.Instance.Shake();
@@ -669,7 +674,7 @@ public class GameManager : JellySingleton<GameManager, GameManager>
     private void ProcessLiveStealNews(SimplePlayer thief, StealNewsData stealData)
     {
         AudioManager.Instance.PlayFX(AudioManager.SoundFXType.WheelWinSteal);
-        ActionPopupManager.Instance.ShowRobbedBy(thief.Name, stealData.StolenAmount, 0);
+        ActionPopupManager.Instance.ShowRobbedBy(thief.Name, stealData.StolenAmount, 3f);
 
         // Stop updating cash if during an attack, we would be updating it when the attack ends
         bool isCurrentlyAttacking = (TransitionManager.Instance.CurrentState == TransitionManager.TransitionState.Attack ||

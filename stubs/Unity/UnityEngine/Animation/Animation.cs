@@ -108,7 +108,7 @@ namespace UnityEngine
 				if (other != state && other.layer == state.layer)
 					other.Stop();
 			state.Start();
-			if (state.clip.events.Count > 0 && state.speed >= 0f)
+			if (state.clip.events.Count > 0)
 				ClipEvents.Watch(this, state);
 			return true;
 		}
@@ -130,7 +130,8 @@ namespace UnityEngine
 		public void Rewind(string name) => this[name].time = 0f;
 	}
 
-	// Fires the events of legacy clips that are playing, once each per play, in time order.
+	// Fires the events of legacy clips that are playing, once each per play, in time order (a reversed
+	// clip meets them from its end).
 	static class ClipEvents
 	{
 		sealed class Watched
@@ -160,9 +161,11 @@ namespace UnityEngine
 			foreach (var w in _watched.ToArray())
 			{
 				var events = w.state.clip.events;
-				while (w.animation != null && w.state.playing && w.next < events.Count && events[w.next].time <= w.state.time)
+				bool reversed = w.state.speed < 0f;
+				while (w.animation != null && w.state.playing && w.next < events.Count
+					&& (reversed ? events[events.Count - 1 - w.next].time >= w.state.time : events[w.next].time <= w.state.time))
 				{
-					var evt = events[w.next++];
+					var evt = events[reversed ? events.Count - 1 - w.next++ : w.next++];
 					w.animation.gameObject.SendMessage(evt.functionName, evt.stringParameter, SendMessageOptions.DontRequireReceiver);
 				}
 				if (w.animation == null || !w.state.playing || w.next >= events.Count)

@@ -77,6 +77,13 @@ namespace UnityEngine
 			_mouseDown = _mouseUp = _mouseHeld = _keyDown = _keyUp = false;
 		}
 
+		// Host side: an object a finger can't hit, inactive or scaled to zero (itself or a parent).
+		public static bool IsHidden(GameObject target)
+		{
+			var scale = target.transform.lossyScale;
+			return !target.activeInHierarchy || scale.x == 0f || scale.y == 0f || scale.z == 0f;
+		}
+
 		// The target of the tap under way, for Physics.Raycast.
 		internal static GameObject TapTarget => _mouseDown || _mouseHeld || _mouseUp ? _current?.target : null;
 
@@ -179,7 +186,7 @@ namespace UnityEngine
 	}
 
 	// No geometry: a ray hits only the object being tapped (host Input.Tap), while its tap is under way,
-	// if it has an enabled collider and its layer is in the mask.
+	// if it is not hidden, has an enabled collider and its layer is in the mask.
 	public static class Physics
 	{
 		public const int DefaultRaycastLayers = ~(1 << 2);
@@ -191,7 +198,7 @@ namespace UnityEngine
 		{
 			hitInfo = default;
 			var target = Input.TapTarget;
-			if (target == null || !target.activeInHierarchy || (layerMask & (1 << target.layer)) == 0)
+			if (target == null || Input.IsHidden(target) || (layerMask & (1 << target.layer)) == 0)
 				return false;
 			var collider = target.GetComponent<Collider>();
 			if (collider == null || !collider.enabled)
