@@ -73,8 +73,8 @@ public static partial class GameScenes
 				Child(handlers.gameObject, name).AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => handlers.SendMessage(method));
 		CoreLoopAttack();
 		CoreLoopRaid();
-		// The camera's clips to and from the attack and raid screens call its handlers (their animation events, at a
-		// fraction of the clip); a clip played reversed meets them from its end.
+		// The camera's clips call its handlers (their animation events, at a fraction of the clip): to and from the attack
+		// and raid screens, the island view and the slot machine; a clip played reversed meets them from its end.
 		var camera = (Component)UnityEngine.Object.FindObjectOfType(GameType("CameraManager"));
 		var cameraAnimation = camera.GetComponent<Animation>() ?? camera.gameObject.AddComponent<Animation>();
 		foreach (var (clip, at, handler) in new[] {
@@ -82,7 +82,12 @@ public static partial class GameScenes
 			("WheelToAttack (Return)", 1f, "BeginHideCannon"), ("WheelToAttack (Return)", 0f, "ShowSideMenu"), ("WheelToAttack (Return)", 0f, "ShowTopRightMenu"),
 			("WheelToIslandsPoint", 0f, "HideSideMenu"), ("WheelToIslandsPoint", 0f, "HideTopRightMenu"), ("WheelToIslandsPoint", 0f, "HideStealAnimation"),
 			("WheelToIslandsPoint", 0.5f, "ShowTalviVoAvatar"), ("WheelToIslandsPoint", 0.9f, "MoveTalviVoAvatar"), ("WheelToIslandsPoint", 0.9f, "ShowTopWoodGUI"),
-			("PointToWheel", 0f, "HideTopWoodGUI"), ("PointToWheel", 1f, "ShowSideMenu"), ("PointToWheel", 1f, "ShowTopRightMenu") })
+			("PointToWheel", 0f, "HideTopWoodGUI"), ("PointToWheel", 1f, "ShowSideMenu"), ("PointToWheel", 1f, "ShowTopRightMenu"),
+			("WheelToMyIsland", 0.5f, "AnimateWheelVisibility"), ("WheelToMyIsland", 0.9f, "BeginAnimateIslandShop"),
+			("MyIslandToWheel", 1f, "BeginAnimateIslandShop"), ("MyIslandToWheel", 0.5f, "AnimateWheelVisibility"),
+			("WheelToSlot", 0.5f, "AnimateWheelVisibility"), ("WheelToSlot", 0.5f, "BeginAnimateDailyVisibility"),
+			("SlotToWheel", 0.5f, "BeginAnimateDailyVisibility"), ("SlotToWheel", 0.5f, "AnimateWheelVisibility"),
+			("MyIslandToSlot", 0.1f, "BeginAnimateIslandShop"), ("MyIslandToSlot", 0.5f, "BeginAnimateDailyVisibility") })
 			cameraAnimation[clip].clip.AddEvent(new AnimationEvent { time = at * cameraAnimation[clip].length, functionName = handler });
 		// The result popups (attack, raid, news) show their message.
 		var popups = (Component)UnityEngine.Object.FindObjectOfType(GameType("ActionPopupManager"));
