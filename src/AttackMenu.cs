@@ -93,14 +93,6 @@ public class AttackMenu : JellySingleton<AttackMenu, AttackMenu>, ITopMenuConten
 		return -1;
 	}
 
-	public void ChooseRandomTarget()
-	{
-		if (RandomTarget != null)
-		{
-			ChooseTarget(RandomTarget, -1, Services.OtherPlayerIslandManager.RandomIsland);
-		}
-	}
-
 	public void ChooseRevengeTarget(int revengeIndex)
 	{
 		if (revengeIndex >= 0 && revengeIndex < _revengeList.Length)
@@ -108,16 +100,6 @@ public class AttackMenu : JellySingleton<AttackMenu, AttackMenu>, ITopMenuConten
 			SimplePlayer target = _revengeList[revengeIndex];
 			target.PlayerType = SimplePlayer.SimplePlayerType.Revenge;
 			ChooseTarget(target, revengeIndex, null);
-		}
-	}
-
-	public void ChooseFriendTarget(int friendIndex)
-	{
-		if (friendIndex >= 0 && friendIndex < _friends.Count)
-		{
-			SimplePlayer target = _friends[friendIndex];
-			target.PlayerType = SimplePlayer.SimplePlayerType.Friend;
-			ChooseTarget(target, -1, null);
 		}
 	}
 

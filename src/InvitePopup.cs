@@ -132,19 +132,6 @@ public class InvitePopup : JellySingletonHolder<InvitePopup>
 		});
 	}
 
-	public void SelectAll(bool marked)
-	{
-		foreach (var friend in _friends)
-		{
-			friend.isMarked = marked;
-		}
-		foreach (var item in _items)
-		{
-			item.Populate(_items.IndexOf(item), _friends[_items.IndexOf(item)]);
-		}
-		UpdateSelectedCount();
-	}
-
 	/// <summary>Button handler of the close button.</summary>
 	public void Close()
 	{

@@ -9,15 +9,6 @@ public class Profile : MonoBehaviour
 
 	public bool EditorWasOpened { get; private set; }
 
-	public void OpenEditor()
-	{
-		EditorWasOpened = true;
-		if (Editor != null)
-		{
-			Editor.SetActive(true);
-		}
-	}
-
 	public void CancelEditor()
 	{
 		EditorWasOpened = false;

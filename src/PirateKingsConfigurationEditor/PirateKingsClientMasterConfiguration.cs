@@ -19,14 +19,6 @@ namespace PirateKingsConfigurationEditor
 			get { return _instance ?? (_instance = new PirateKingsClientMasterConfiguration()); }
 		}
 
-		/// <summary>
-		/// Drops the loaded settings, so the next Instance reads them again.
-		/// </summary>
-		public static void Reload()
-		{
-			_instance = null;
-		}
-
 		private PirateKingsClientMasterConfiguration()
 		{
 			string address = (Environment.GetEnvironmentVariable("GAME_SERVER_ADDRESS") ?? string.Empty).TrimEnd('/');

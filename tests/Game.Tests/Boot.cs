@@ -18,6 +18,12 @@ namespace Game.Tests
 
 	internal static class Boot
 	{
+		// The game reads its server settings once; a test's own server needs them read again.
+		public static void ReloadConfiguration()
+		{
+			typeof(PirateKingsClientMasterConfiguration).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+		}
+
 		// Resets the engine, points the game's server setting at serverAddress, then wakes the bootstrap
 		// object (scene 0), which loads scene 1: the prelogin context view.
 		public static void Contexts(string serverAddress = "http://127.0.0.1:9")
@@ -26,7 +32,7 @@ namespace Game.Tests
 			// A main scene built by an earlier test leaves its context with the locator, which asks it first.
 			JellyServiceLocator.SetGameplayContext(null);
 			Environment.SetEnvironmentVariable("GAME_SERVER_ADDRESS", serverAddress);
-			PirateKingsClientMasterConfiguration.Reload();
+			ReloadConfiguration();
 			EngineHost.RegisterScene(1, () => new GameObject("PreloginContextView").AddComponent<PreloginContextView>());
 			EngineHost.Build(() =>
 			{

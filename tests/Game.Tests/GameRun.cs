@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using PirateKingsConfigurationEditor;
 using UnityEngine;
 using Xunit;
 
@@ -23,7 +22,7 @@ namespace Game.Tests
 			if (_ownsServer)
 				Server.Start(0);
 			Environment.SetEnvironmentVariable("GAME_SERVER_ADDRESS", Server.BaseAddress.TrimEnd('/'));
-			PirateKingsClientMasterConfiguration.Reload();
+			Boot.ReloadConfiguration();
 			Application.platform = RuntimePlatform.Android;
 			Application.persistentDataPath = dataDir ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 			Application.logMessageReceived += (text, stack, type) => Log.Add(text);

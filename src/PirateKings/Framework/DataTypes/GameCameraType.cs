@@ -1,13 +1,12 @@
 namespace PirateKings.Framework.DataTypes
 {
 	/// <summary>
-	/// The four cameras of the main scene: the world, the UI, the tk2d UI and the effects.
+	/// The cameras of the main scene that callers name: the world, the UI and the tk2d UI.
 	/// </summary>
 	public enum GameCameraType
 	{
 		World,
 		Gui,
-		TkGui,
-		Fx
+		TkGui
 	}
 }

@@ -6,8 +6,6 @@ namespace Assets.Scripts.Managers.Analytics
 	public enum GiftSendScreenState
 	{
 		None,
-		WithFriends,
 		NoFriends,
-		AllSent,
 	}
 }

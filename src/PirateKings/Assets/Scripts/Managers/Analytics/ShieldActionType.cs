@@ -7,6 +7,5 @@ namespace PirateKings.Assets.Scripts.Managers.Analytics
 	{
 		Sent,
 		Closed,
-		TimedOut,
 	}
 }

@@ -111,15 +111,6 @@ namespace PirateKings.Assets.Scripts.Framework.Views.Gifting
 			GiftSelected.SafeInvoke(giftIndex);
 		}
 
-		/// <summary>Button handler of a friend row: toggles its selection.</summary>
-		public void OnFriendClicked(int friendIndex)
-		{
-			if (friendIndex >= 0 && friendIndex < _friends.Count)
-			{
-				_friends[friendIndex].IsSelected = !_friends[friendIndex].IsSelected;
-			}
-		}
-
 		public void OnSelectAllClicked()
 		{
 			foreach (var friend in _friends)
