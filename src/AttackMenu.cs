@@ -9,103 +9,103 @@ using UnityEngine;
 /// </summary>
 public class AttackMenu : JellySingleton<AttackMenu, AttackMenu>, ITopMenuContentLegacy
 {
-	private readonly List<SimplePlayer> _friends = new List<SimplePlayer>();
-	private SimplePlayer[] _revengeList = new SimplePlayer[0];
+    private readonly List<SimplePlayer> _friends = new List<SimplePlayer>();
+    private SimplePlayer[] _revengeList = new SimplePlayer[0];
 
-	public SimplePlayer RandomTarget { get; private set; }
-	public SimplePlayer CurrentTarget { get; private set; }
-	public bool IsOpen { get; private set; }
+    public SimplePlayer RandomTarget { get; private set; }
+    public SimplePlayer CurrentTarget { get; private set; }
+    public bool IsOpen { get; private set; }
 
-	public IList<SimplePlayer> RevengeList
-	{
-		get { return _revengeList; }
-	}
+    public IList<SimplePlayer> RevengeList
+    {
+        get { return _revengeList; }
+    }
 
-	public IList<SimplePlayer> Friends
-	{
-		get { return _friends; }
-	}
+    public IList<SimplePlayer> Friends
+    {
+        get { return _friends; }
+    }
 
-	public IEnumerator Show()
-	{
-		IsOpen = true;
-		string title = CurrentTarget != null ? CurrentTarget.Name : null;
-		yield return StartCoroutine(TopMenu.Instance.Show(this, null, false, title, true));
-	}
+    public IEnumerator Show()
+    {
+        IsOpen = true;
+        string title = CurrentTarget != null ? CurrentTarget.Name : null;
+        yield return StartCoroutine(TopMenu.Instance.Show(this, null, false, title, true));
+    }
 
-	public void Hide()
-	{
-		IsOpen = false;
-	}
+    public void Hide()
+    {
+        IsOpen = false;
+    }
 
-	public void Reset()
-	{
-		IsOpen = false;
-	}
+    public void Reset()
+    {
+        IsOpen = false;
+    }
 
-	public void ShowTarget(SimplePlayer target)
-	{
-		CurrentTarget = target;
-		if (target != null)
-		{
-			Debugger.Log("Attack target: " + target.Name + " (" + target.PlayerType + ")");
-		}
-	}
+    public void ShowTarget(SimplePlayer target)
+    {
+        CurrentTarget = target;
+        if (target != null)
+        {
+            Debugger.Log("Attack target: " + target.Name + " (" + target.PlayerType + ")");
+        }
+    }
 
-	public void UpdateRevengeList(SimplePlayer randomTarget, SimplePlayer[] revengeList)
-	{
-		RandomTarget = randomTarget;
-		_revengeList = revengeList ?? new SimplePlayer[0];
-		for (int i = 0; i < _revengeList.Length; i++)
-		{
-			Debugger.Log("Revenge target " + i + ": " + _revengeList[i].Name);
-		}
-	}
+    public void UpdateRevengeList(SimplePlayer randomTarget, SimplePlayer[] revengeList)
+    {
+        RandomTarget = randomTarget;
+        _revengeList = revengeList ?? new SimplePlayer[0];
+        for (int i = 0; i < _revengeList.Length; i++)
+        {
+            Debugger.Log("Revenge target " + i + ": " + _revengeList[i].Name);
+        }
+    }
 
-	public void UpdateFriendsList(SimplePlayer[] friends, bool clear)
-	{
-		if (clear)
-		{
-			_friends.Clear();
-		}
-		if (friends != null)
-		{
-			_friends.AddRange(friends);
-		}
-	}
+    public void UpdateFriendsList(SimplePlayer[] friends, bool clear)
+    {
+        if (clear)
+        {
+            _friends.Clear();
+        }
+        if (friends != null)
+        {
+            _friends.AddRange(friends);
+        }
+    }
 
-	/// <summary>
-	/// Index of a player in the revenge list (matched by secret key), or -1.
-	/// </summary>
-	public int GetRevengeIndex(SimplePlayer player)
-	{
-		if (player == null)
-		{
-			return -1;
-		}
-		for (int i = 0; i < _revengeList.Length; i++)
-		{
-			if (_revengeList[i] != null && _revengeList[i].SecretKey == player.SecretKey)
-			{
-				return i;
-			}
-		}
-		return -1;
-	}
+    /// <summary>
+    /// Index of a player in the revenge list (matched by secret key), or -1.
+    /// </summary>
+    public int GetRevengeIndex(SimplePlayer player)
+    {
+        if (player == null)
+        {
+            return -1;
+        }
+        for (int i = 0; i < _revengeList.Length; i++)
+        {
+            if (_revengeList[i] != null && _revengeList[i].SecretKey == player.SecretKey)
+            {
+                return i;
+            }
+        }
+        return -1;
+    }
 
-	public void ChooseRevengeTarget(int revengeIndex)
-	{
-		if (revengeIndex >= 0 && revengeIndex < _revengeList.Length)
-		{
-			SimplePlayer target = _revengeList[revengeIndex];
-			target.PlayerType = SimplePlayer.SimplePlayerType.Revenge;
-			ChooseTarget(target, revengeIndex, null);
-		}
-	}
+    public void ChooseRevengeTarget(int revengeIndex)
+    {
+        if (revengeIndex >= 0 && revengeIndex < _revengeList.Length)
+        {
+            SimplePlayer target = _revengeList[revengeIndex];
+            target.PlayerType = SimplePlayer.SimplePlayerType.Revenge;
+            ChooseTarget(target, revengeIndex, null);
+        }
+    }
 
-	private void ChooseTarget(SimplePlayer target, int revengeIndex, PlayerIsland island)
-	{
-		StartCoroutine(JellySingletonHolder<AttackButtons, AttackButtons>.Instance.SetAttackButtonsVisibility(false));
-		StartCoroutine(Services.OtherPlayerIslandManager.ChooseNewTargetCoroutine(target, revengeIndex, true, island));
-	}
+    private void ChooseTarget(SimplePlayer target, int revengeIndex, PlayerIsland island)
+    {
+        StartCoroutine(JellySingletonHolder<AttackButtons, AttackButtons>.Instance.SetAttackButtonsVisibility(false));
+        StartCoroutine(Services.OtherPlayerIslandManager.ChooseNewTargetCoroutine(target, revengeIndex, true, island));
+    }
 }

@@ -3,7 +3,7 @@
 /// </summary>
 public enum AttackResult
 {
-	Shield,
-	DamagedItem,
-	DestroyedItem,
+    Shield,
+    DamagedItem,
+    DestroyedItem,
 }

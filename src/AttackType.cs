@@ -3,7 +3,7 @@
 /// </summary>
 public enum AttackType
 {
-	Random,
-	Friend,
-	Revenge,
+    Random,
+    Friend,
+    Revenge,
 }

@@ -5,35 +5,35 @@ using UnityEngine;
 /// </summary>
 public class AvatarMaterialContainer : MonoBehaviour, IAvatarMaterialContainer
 {
-	[SerializeField]
-	private Material _regularMaterial;
+    [SerializeField]
+    private Material _regularMaterial;
 
-	[SerializeField]
-	private Material _nonFriendFacebookMaterial;
+    [SerializeField]
+    private Material _nonFriendFacebookMaterial;
 
-	[SerializeField]
-	private Material _adminMaterial;
+    [SerializeField]
+    private Material _adminMaterial;
 
-	[SerializeField]
-	private Material _adminFlagMaterial;
+    [SerializeField]
+    private Material _adminFlagMaterial;
 
-	public Material RegularMaterial
-	{
-		get { return _regularMaterial; }
-	}
+    public Material RegularMaterial
+    {
+        get { return _regularMaterial; }
+    }
 
-	public Material NonFriendFacebookMaterial
-	{
-		get { return _nonFriendFacebookMaterial; }
-	}
+    public Material NonFriendFacebookMaterial
+    {
+        get { return _nonFriendFacebookMaterial; }
+    }
 
-	public Material AdminMaterial
-	{
-		get { return _adminMaterial; }
-	}
+    public Material AdminMaterial
+    {
+        get { return _adminMaterial; }
+    }
 
-	public Material AdminFlagMaterial
-	{
-		get { return _adminFlagMaterial; }
-	}
+    public Material AdminFlagMaterial
+    {
+        get { return _adminFlagMaterial; }
+    }
 }

@@ -3,6 +3,6 @@
 /// </summary>
 public enum ChestType
 {
-	Avatar,
-	Wooden,
+    Avatar,
+    Wooden,
 }

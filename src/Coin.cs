@@ -7,50 +7,50 @@ using UnityEngine;
 /// </summary>
 public class Coin : MonoBehaviour
 {
-	public string InsertAnimationName = "Insert Coin";
-	public float InsertTime = 0.5f;
+    public string InsertAnimationName = "Insert Coin";
+    public float InsertTime = 0.5f;
 
-	private Vector3 _restPosition;
-	private bool _didStoreRest;
+    private Vector3 _restPosition;
+    private bool _didStoreRest;
 
-	public bool IsInserted { get; private set; }
+    public bool IsInserted { get; private set; }
 
-	public float GetAnimationLength()
-	{
-		return InsertTime;
-	}
+    public float GetAnimationLength()
+    {
+        return InsertTime;
+    }
 
-	/// <summary>
-	/// Coroutine: the coin drops into the slot and hides.
-	/// </summary>
-	public IEnumerator InsertCoin()
-	{
-		_restPosition = transform.localPosition;
-		_didStoreRest = true;
-		var animation = GetComponent<Animation>();
-		if (animation != null)
-		{
-			animation.Play(InsertAnimationName);
-		}
-		SlotMachine.Instance.PlayInsertCoinSound();
-		yield return new WaitForSeconds(GetAnimationLength());
-		IsInserted = true;
-		if (this)
-		{
-			gameObject.SetActive(false);
-		}
-	}
+    /// <summary>
+    /// Coroutine: the coin drops into the slot and hides.
+    /// </summary>
+    public IEnumerator InsertCoin()
+    {
+        _restPosition = transform.localPosition;
+        _didStoreRest = true;
+        var animation = GetComponent<Animation>();
+        if (animation != null)
+        {
+            animation.Play(InsertAnimationName);
+        }
+        SlotMachine.Instance.PlayInsertCoinSound();
+        yield return new WaitForSeconds(GetAnimationLength());
+        IsInserted = true;
+        if (this)
+        {
+            gameObject.SetActive(false);
+        }
+    }
 
-	/// <summary>
-	/// Puts a coin left in the slot back where it was, ready to insert again.
-	/// </summary>
-	public void ResetState()
-	{
-		IsInserted = false;
-		if (_didStoreRest)
-		{
-			transform.localPosition = _restPosition;
-		}
-		gameObject.SetActive(true);
-	}
+    /// <summary>
+    /// Puts a coin left in the slot back where it was, ready to insert again.
+    /// </summary>
+    public void ResetState()
+    {
+        IsInserted = false;
+        if (_didStoreRest)
+        {
+            transform.localPosition = _restPosition;
+        }
+        gameObject.SetActive(true);
+    }
 }

@@ -6,22 +6,22 @@ using UnityEngine;
 /// </summary>
 public class DailySpin : JellySingleton<DailySpin, DailySpin>
 {
-	public GameObject Dust;
+    public GameObject Dust;
 
-	public bool IsDustVisible { get; private set; }
-	public bool IsVisible { get; private set; }
+    public bool IsDustVisible { get; private set; }
+    public bool IsVisible { get; private set; }
 
-	public void SetDustVisibility(bool visible)
-	{
-		IsDustVisible = visible;
-		if (Dust != null)
-		{
-			Dust.SetActive(visible);
-		}
-	}
+    public void SetDustVisibility(bool visible)
+    {
+        IsDustVisible = visible;
+        if (Dust != null)
+        {
+            Dust.SetActive(visible);
+        }
+    }
 
-	public void AnimateVisibility(bool visible)
-	{
-		IsVisible = visible;
-	}
+    public void AnimateVisibility(bool visible)
+    {
+        IsVisible = visible;
+    }
 }

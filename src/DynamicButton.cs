@@ -5,13 +5,13 @@ using UnityEngine;
 /// </summary>
 public class DynamicButton : UIButton
 {
-	public exSpriteFont Label;
+    public exSpriteFont Label;
 
-	public void SetText(string text)
-	{
-		if (Label != null)
-		{
-			Label.text = text;
-		}
-	}
+    public void SetText(string text)
+    {
+        if (Label != null)
+        {
+            Label.text = text;
+        }
+    }
 }

@@ -3,19 +3,19 @@
 /// </summary>
 public enum ErrorCodeType
 {
-	/// <summary>No code received, e.g. a reply built locally after a connection failure; it is not OK.</summary>
-	None = 0,
-	OK,
-	SessionExpired,
-	InvalidRequest,
-	OutOfSpins,
-	Backoff,
-	PurchaseCancelled,
-	PlayerNotEnoughCash,
-	NameContainsSwearWord,
-	NameAlreadyInUse,
-	OldGameClient,
-	OldGameServer,
-	FBTokenInvalid,
-	AttemptToFBConnectOnNewUser,
+    /// <summary>No code received, e.g. a reply built locally after a connection failure; it is not OK.</summary>
+    None = 0,
+    OK,
+    SessionExpired,
+    InvalidRequest,
+    OutOfSpins,
+    Backoff,
+    PurchaseCancelled,
+    PlayerNotEnoughCash,
+    NameContainsSwearWord,
+    NameAlreadyInUse,
+    OldGameClient,
+    OldGameServer,
+    FBTokenInvalid,
+    AttemptToFBConnectOnNewUser,
 }

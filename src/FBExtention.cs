@@ -3,10 +3,10 @@
 /// </summary>
 public static class FBExtention
 {
-	public static bool IsFastSwitchEnabled { get; private set; }
+    public static bool IsFastSwitchEnabled { get; private set; }
 
-	public static void SetFastSwitch(bool isEnabled)
-	{
-		IsFastSwitchEnabled = isEnabled;
-	}
+    public static void SetFastSwitch(bool isEnabled)
+    {
+        IsFastSwitchEnabled = isEnabled;
+    }
 }

@@ -6,30 +6,30 @@ using UnityEngine;
 /// </summary>
 public class FireworksAudioManager : JellySingleton<FireworksAudioManager, FireworksAudioManager>
 {
-	public float FullVolume = 1f;
-	public float LowVolume = 0.3f;
+    public float FullVolume = 1f;
+    public float LowVolume = 0.3f;
 
-	public bool IsPlaying { get; private set; }
-	public float Volume { get; private set; }
+    public bool IsPlaying { get; private set; }
+    public float Volume { get; private set; }
 
-	public void Play(bool fullVolume = true)
-	{
-		Volume = fullVolume ? FullVolume : LowVolume;
-		if (!IsPlaying)
-		{
-			Debug.Log("Fireworks over the finished island");
-		}
-		IsPlaying = true;
-	}
+    public void Play(bool fullVolume = true)
+    {
+        Volume = fullVolume ? FullVolume : LowVolume;
+        if (!IsPlaying)
+        {
+            Debug.Log("Fireworks over the finished island");
+        }
+        IsPlaying = true;
+    }
 
-	public void LowerVolume()
-	{
-		Volume = LowVolume;
-	}
+    public void LowerVolume()
+    {
+        Volume = LowVolume;
+    }
 
-	public void Stop()
-	{
-		IsPlaying = false;
-		Volume = 0f;
-	}
+    public void Stop()
+    {
+        IsPlaying = false;
+        Volume = 0f;
+    }
 }

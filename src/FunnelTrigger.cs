@@ -3,6 +3,6 @@
 /// </summary>
 public enum FunnelTrigger
 {
-	Click,
-	AutoSpin,
+    Click,
+    AutoSpin,
 }

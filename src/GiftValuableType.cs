@@ -3,9 +3,9 @@
 /// </summary>
 public enum GiftValuableType
 {
-	Unknown = 0,
-	Cash,
-	Shield,
-	SlotCoin,
-	Spins,
+    Unknown = 0,
+    Cash,
+    Shield,
+    SlotCoin,
+    Spins,
 }

@@ -5,15 +5,15 @@ using UnityEngine;
 /// </summary>
 public class HandleGlow : MonoBehaviour
 {
-	public bool IsVisible { get; private set; }
+    public bool IsVisible { get; private set; }
 
-	public void SetHandleGlowVisibility(bool visible)
-	{
-		IsVisible = visible;
-		var glow = GetComponent<Renderer>();
-		if (glow != null)
-		{
-			glow.enabled = visible;
-		}
-	}
+    public void SetHandleGlowVisibility(bool visible)
+    {
+        IsVisible = visible;
+        var glow = GetComponent<Renderer>();
+        if (glow != null)
+        {
+            glow.enabled = visible;
+        }
+    }
 }

@@ -6,5 +6,5 @@ using System;
 [Flags]
 public enum HiddenStarsType
 {
-	None = 0,
+    None = 0,
 }

@@ -5,8 +5,8 @@ using UnityEngine;
 /// </summary>
 public interface IAvatarMaterialContainer
 {
-	Material RegularMaterial { get; }
-	Material NonFriendFacebookMaterial { get; }
-	Material AdminMaterial { get; }
-	Material AdminFlagMaterial { get; }
+    Material RegularMaterial { get; }
+    Material NonFriendFacebookMaterial { get; }
+    Material AdminMaterial { get; }
+    Material AdminFlagMaterial { get; }
 }

@@ -6,11 +6,11 @@ using System;
 /// </summary>
 public interface IClientSideNotifications
 {
-	bool IsEnabled { get; set; }
+    bool IsEnabled { get; set; }
 
-	void RecalculateLocalNotifications();
+    void RecalculateLocalNotifications();
 
-	void ClearNotifications();
+    void ClearNotifications();
 
-	void RegisterNotification(string message, string pushId, DateTime when, bool isDisableRecalculation = false);
+    void RegisterNotification(string message, string pushId, DateTime when, bool isDisableRecalculation = false);
 }

@@ -3,8 +3,8 @@
 /// </summary>
 public interface ICommunicationBus
 {
-	bool IsDone { get; }
-	string Text { get; }
-	string Error { get; }
-	string Url { get; }
+    bool IsDone { get; }
+    string Text { get; }
+    string Error { get; }
+    string Url { get; }
 }

@@ -3,5 +3,5 @@
 /// </summary>
 public interface IFilterable
 {
-	bool IncludedInFilter(string filter);
+    bool IncludedInFilter(string filter);
 }

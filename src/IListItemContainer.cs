@@ -3,8 +3,8 @@
 /// </summary>
 public interface IListItemContainer
 {
-	/// <summary>Moves the list by a screen-space delta; clamped keeps it within its items.</summary>
-	void UpdateScroll(float deltaY, bool clamped);
+    /// <summary>Moves the list by a screen-space delta; clamped keeps it within its items.</summary>
+    void UpdateScroll(float deltaY, bool clamped);
 
-	void ScrollRelease();
+    void ScrollRelease();
 }

@@ -8,48 +8,48 @@ using PirateKings.GUI.MainMenu;
 /// </summary>
 public interface IMainMenuInteractionInterface
 {
-	event Action<float> SideMenuSlideValueChanged;
-	event Action<MainMenuStateType> SideMenuCloseStart;
-	event Action<MainMenuStateType> SideMenuOpenStart;
-	event Action<MainMenuStateType> SideMenuOpened;
-	event Action<MainMenuStateType> SideMenuClosed;
-	event Action HideSideMenuTabStart;
-	event Action HideSideMenuTabEnd;
-	event Action ShowSideMenuTabStart;
-	event Action ShowSideMenuTabEnd;
+    event Action<float> SideMenuSlideValueChanged;
+    event Action<MainMenuStateType> SideMenuCloseStart;
+    event Action<MainMenuStateType> SideMenuOpenStart;
+    event Action<MainMenuStateType> SideMenuOpened;
+    event Action<MainMenuStateType> SideMenuClosed;
+    event Action HideSideMenuTabStart;
+    event Action HideSideMenuTabEnd;
+    event Action ShowSideMenuTabStart;
+    event Action ShowSideMenuTabEnd;
 
-	string SelectedAvatarId { get; }
-	MainMenuStateType CurrentState { get; }
-	bool IsDraggableUiOpen { get; }
-	bool IsMenuOpened { get; }
-	bool IsSideMenuOpen { get; }
-	bool IsLeftMenuOpen { get; }
-	float CurrentDraggableSlideProgress { get; }
-	float DragSlideTime { get; }
-	bool IsTabVisible { get; }
-	bool IsProfileActive { get; }
-	bool IsActiveSelf { get; }
+    string SelectedAvatarId { get; }
+    MainMenuStateType CurrentState { get; }
+    bool IsDraggableUiOpen { get; }
+    bool IsMenuOpened { get; }
+    bool IsSideMenuOpen { get; }
+    bool IsLeftMenuOpen { get; }
+    float CurrentDraggableSlideProgress { get; }
+    float DragSlideTime { get; }
+    bool IsTabVisible { get; }
+    bool IsProfileActive { get; }
+    bool IsActiveSelf { get; }
 
-	void ShowSideMenuTab();
-	void HideSideMenuTab(bool animate);
-	void OpenSideMenu(Action openEndCallback = null);
-	void CloseSideMenu(bool onTransition = false, Action closeEndCallback = null);
-	void OpenSettingsMenu();
-	void OpenMyPiratesMenu();
-	void ReturnToSideMenuFromSecondPage();
-	void AddLockedIslandsNotification();
-	void EnableOpenButtonColliders(bool isEnabled, float delay = 0);
-	void DraggableSlide(bool isOpen);
-	IEnumerator WaitDraggableSlideOpen();
-	IEnumerator WaitDraggableSlideClose();
-	void UpdateSpinsAmount(int spinsAmount);
-	void SetActive(bool isActive);
-	void SwitchToEditProfile();
-	void SwitchToSettings();
-	void SetPlayerName(string playerName);
-	void UpdateStarsAmount(int starsAmount);
-	void UpdatePlayerCash(int cashAmount);
-	void SetPlayerProfile(SimplePlayer player, bool displayCrown, bool ribbonEnabled = true, bool showName = true);
-	void EnableProfileShield(int shieldsIndex, bool isEnabled);
-	void Close();
+    void ShowSideMenuTab();
+    void HideSideMenuTab(bool animate);
+    void OpenSideMenu(Action openEndCallback = null);
+    void CloseSideMenu(bool onTransition = false, Action closeEndCallback = null);
+    void OpenSettingsMenu();
+    void OpenMyPiratesMenu();
+    void ReturnToSideMenuFromSecondPage();
+    void AddLockedIslandsNotification();
+    void EnableOpenButtonColliders(bool isEnabled, float delay = 0);
+    void DraggableSlide(bool isOpen);
+    IEnumerator WaitDraggableSlideOpen();
+    IEnumerator WaitDraggableSlideClose();
+    void UpdateSpinsAmount(int spinsAmount);
+    void SetActive(bool isActive);
+    void SwitchToEditProfile();
+    void SwitchToSettings();
+    void SetPlayerName(string playerName);
+    void UpdateStarsAmount(int starsAmount);
+    void UpdatePlayerCash(int cashAmount);
+    void SetPlayerProfile(SimplePlayer player, bool displayCrown, bool ribbonEnabled = true, bool showName = true);
+    void EnableProfileShield(int shieldsIndex, bool isEnabled);
+    void Close();
 }

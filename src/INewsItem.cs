@@ -5,9 +5,9 @@ using System;
 /// </summary>
 public interface INewsItem : IComparable<INewsItem>
 {
-	NewsType Type { get; }
-	SimplePlayer ByWhom { get; }
-	AttackNewsData AttackData { get; }
-	StealNewsData StealData { get; }
-	int SecondsAgo { get; }
+    NewsType Type { get; }
+    SimplePlayer ByWhom { get; }
+    AttackNewsData AttackData { get; }
+    StealNewsData StealData { get; }
+    int SecondsAgo { get; }
 }

@@ -4,6 +4,6 @@
 /// </summary>
 public interface ITopMenuContentLegacy
 {
-	void Reset();
-	void Hide();
+    void Reset();
+    void Hide();
 }

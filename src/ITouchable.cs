@@ -4,7 +4,7 @@
 /// </summary>
 public interface ITouchable
 {
-	void OnTouch();
+    void OnTouch();
 
-	void OnRelease();
+    void OnRelease();
 }

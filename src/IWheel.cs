@@ -7,23 +7,23 @@ using UnityEngine;
 /// </summary>
 public interface IWheel
 {
-	event Action<WheelSegmentEconomy> OnFinishSpin;
-	event Action<bool> OnSpinStarterd;
+    event Action<WheelSegmentEconomy> OnFinishSpin;
+    event Action<bool> OnSpinStarterd;
 
-	bool AddedShield { get; }
-	bool IsSpinning { get; }
-	bool IsPlayingSwitchAnimation { get; }
-	bool HasQueuedWheelSwitch { get; }
-	Transform AnimationContainer { get; }
-	Transform WheelMesh { get; }
-	SpinBar SpinBar { get; }
-	Button WheelButton { get; set; }
+    bool AddedShield { get; }
+    bool IsSpinning { get; }
+    bool IsPlayingSwitchAnimation { get; }
+    bool HasQueuedWheelSwitch { get; }
+    Transform AnimationContainer { get; }
+    Transform WheelMesh { get; }
+    SpinBar SpinBar { get; }
+    Button WheelButton { get; set; }
 
-	void AdjustToIsland(PlayerIsland island, WheelEconomy economy, bool immediate);
-	Promise PlayQueuedWheelSwitchAnimation();
-	void ShowWheel();
-	void HideWheel();
-	void SetButtonVisibility(bool isVisible, Action callback = null);
-	void SetWheelAndButtonVisibility(bool isVisible);
-	void WheelValueTweenHandler();
+    void AdjustToIsland(PlayerIsland island, WheelEconomy economy, bool immediate);
+    Promise PlayQueuedWheelSwitchAnimation();
+    void ShowWheel();
+    void HideWheel();
+    void SetButtonVisibility(bool isVisible, Action callback = null);
+    void SetWheelAndButtonVisibility(bool isVisible);
+    void WheelValueTweenHandler();
 }

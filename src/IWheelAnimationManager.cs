@@ -3,10 +3,10 @@
 /// </summary>
 public interface IWheelAnimationManager
 {
-	ShieldAnimation Shield { get; }
-	void ShowWheelAnimation(WheelAnimationType wheelAnimationType);
-	void HideWheelAnimation(WheelAnimationType wheelAnimationType);
-	bool IsPlaying();
-	bool IsPlaying(WheelAnimationType wheelAnimationType);
-	float GetAnimationLength(WheelAnimationType wheelAnimationType);
+    ShieldAnimation Shield { get; }
+    void ShowWheelAnimation(WheelAnimationType wheelAnimationType);
+    void HideWheelAnimation(WheelAnimationType wheelAnimationType);
+    bool IsPlaying();
+    bool IsPlaying(WheelAnimationType wheelAnimationType);
+    float GetAnimationLength(WheelAnimationType wheelAnimationType);
 }

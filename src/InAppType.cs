@@ -3,9 +3,9 @@
 /// </summary>
 public enum InAppType
 {
-	Cash,
-	Spins,
-	SlotSpins,
-	Powerup,
-	SpecialOfferBundle,
+    Cash,
+    Spins,
+    SlotSpins,
+    Powerup,
+    SpecialOfferBundle,
 }

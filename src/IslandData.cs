@@ -8,25 +8,25 @@ using System.Collections.Generic;
 [Serializable]
 public class IslandData
 {
-	public int Level;
-	public List<IslandItemPosition> ItemPositions = new List<IslandItemPosition>();
+    public int Level;
+    public List<IslandItemPosition> ItemPositions = new List<IslandItemPosition>();
 
-	/// <summary>
-	/// The placement of the item at the level, or null when the layout has none.
-	/// </summary>
-	public IslandItemPosition GetItemPosition(IslandItemType type, int level)
-	{
-		if (ItemPositions == null)
-		{
-			return null;
-		}
-		foreach (var position in ItemPositions)
-		{
-			if (position != null && position.Type == type && position.Level == level)
-			{
-				return position;
-			}
-		}
-		return null;
-	}
+    /// <summary>
+    /// The placement of the item at the level, or null when the layout has none.
+    /// </summary>
+    public IslandItemPosition GetItemPosition(IslandItemType type, int level)
+    {
+        if (ItemPositions == null)
+        {
+            return null;
+        }
+        foreach (var position in ItemPositions)
+        {
+            if (position != null && position.Type == type && position.Level == level)
+            {
+                return position;
+            }
+        }
+        return null;
+    }
 }

@@ -8,20 +8,20 @@ using UnityEngine;
 [Serializable]
 public class IslandItemPosition
 {
-	public IslandItemType Type;
-	public int Level;
-	public float X;
-	public float Y;
-	public float Z;
-	public float Scale = 1f;
+    public IslandItemType Type;
+    public int Level;
+    public float X;
+    public float Y;
+    public float Z;
+    public float Scale = 1f;
 
-	public Vector3 Position
-	{
-		get { return new Vector3(X, Y, Z); }
-	}
+    public Vector3 Position
+    {
+        get { return new Vector3(X, Y, Z); }
+    }
 
-	public override string ToString()
-	{
-		return string.Format("{0} level {1} at ({2}, {3}, {4}) scale {5}", Type, Level, X, Y, Z, Scale);
-	}
+    public override string ToString()
+    {
+        return string.Format("{0} level {1} at ({2}, {3}, {4}) scale {5}", Type, Level, X, Y, Z, Scale);
+    }
 }

@@ -4,9 +4,9 @@
 /// </summary>
 public enum IslandItemType
 {
-	Animals = 0,
-	Artifacts = 1,
-	Building = 2,
-	Nature = 3,
-	Ships = 4,
+    Animals = 0,
+    Artifacts = 1,
+    Building = 2,
+    Nature = 3,
+    Ships = 4,
 }

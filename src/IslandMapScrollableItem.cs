@@ -6,46 +6,46 @@ using UnityEngine;
 /// </summary>
 public class IslandMapScrollableItem : MonoBehaviour, ITouchable
 {
-	public exSpriteFont NameText;
-	public exSpriteFont RateText;
+    public exSpriteFont NameText;
+    public exSpriteFont RateText;
 
-	public IslandMap Map { get; set; }
-	public int IslandLevel { get; private set; }
-	public int PirateAmount { get; private set; }
-	public int DailyGoldRate { get; private set; }
-	public string IslandName { get; private set; }
+    public IslandMap Map { get; set; }
+    public int IslandLevel { get; private set; }
+    public int PirateAmount { get; private set; }
+    public int DailyGoldRate { get; private set; }
+    public string IslandName { get; private set; }
 
-	public void Set(int islandLevel, string islandName, int pirateAmount, int dailyGoldRate)
-	{
-		IslandLevel = islandLevel;
-		IslandName = islandName;
-		PirateAmount = pirateAmount;
-		DailyGoldRate = dailyGoldRate;
-		gameObject.name = "Island " + islandLevel;
-		if (NameText != null)
-		{
-			NameText.text = islandName;
-		}
-		if (RateText != null)
-		{
-			RateText.text = string.Format("${0:N0}", dailyGoldRate);
-		}
-	}
+    public void Set(int islandLevel, string islandName, int pirateAmount, int dailyGoldRate)
+    {
+        IslandLevel = islandLevel;
+        IslandName = islandName;
+        PirateAmount = pirateAmount;
+        DailyGoldRate = dailyGoldRate;
+        gameObject.name = "Island " + islandLevel;
+        if (NameText != null)
+        {
+            NameText.text = islandName;
+        }
+        if (RateText != null)
+        {
+            RateText.text = string.Format("${0:N0}", dailyGoldRate);
+        }
+    }
 
-	public void OnTouch()
-	{
-	}
+    public void OnTouch()
+    {
+    }
 
-	public void OnRelease()
-	{
-		OnPressed();
-	}
+    public void OnRelease()
+    {
+        OnPressed();
+    }
 
-	public void OnPressed()
-	{
-		if (Map != null)
-		{
-			Map.SelectIsland(IslandLevel);
-		}
-	}
+    public void OnPressed()
+    {
+        if (Map != null)
+        {
+            Map.SelectIsland(IslandLevel);
+        }
+    }
 }

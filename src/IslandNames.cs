@@ -6,5 +6,5 @@ using System;
 [Serializable]
 public class IslandNames
 {
-	public string[] Names = new string[0];
+    public string[] Names = new string[0];
 }

@@ -5,6 +5,6 @@ using UnityEngine;
 /// JellySingletonHolder&lt;T, T&gt;.
 /// </summary>
 public abstract class JellySingletonHolder<T> : JellySingletonHolder<T, T>
-	where T : MonoBehaviour
+    where T : MonoBehaviour
 {
 }

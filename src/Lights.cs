@@ -5,18 +5,18 @@ using UnityEngine;
 /// </summary>
 public class Lights : MonoBehaviour
 {
-	public enum AnimationType
-	{
-		WalkingAnts2,
-		WalkingAnts3,
-		WalkingAnts3Rev,
-		Blink
-	}
+    public enum AnimationType
+    {
+        WalkingAnts2,
+        WalkingAnts3,
+        WalkingAnts3Rev,
+        Blink
+    }
 
-	public AnimationType CurrentAnimation { get; private set; }
+    public AnimationType CurrentAnimation { get; private set; }
 
-	public void Animate(AnimationType animationType)
-	{
-		CurrentAnimation = animationType;
-	}
+    public void Animate(AnimationType animationType)
+    {
+        CurrentAnimation = animationType;
+    }
 }

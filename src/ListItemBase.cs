@@ -5,21 +5,21 @@ using UnityEngine;
 /// </summary>
 public abstract class ListItemBase : MonoBehaviour
 {
-	protected Bounds _bounds;
+    protected Bounds _bounds;
 
-	public virtual float Height
-	{
-		get { return _bounds.size.y; }
-	}
+    public virtual float Height
+    {
+        get { return _bounds.size.y; }
+    }
 
-	protected virtual void Awake()
-	{
-		Init();
-	}
+    protected virtual void Awake()
+    {
+        Init();
+    }
 
-	protected virtual void Init()
-	{
-	}
+    protected virtual void Init()
+    {
+    }
 
-	public abstract void Populate(int index, object toPopulate);
+    public abstract void Populate(int index, object toPopulate);
 }

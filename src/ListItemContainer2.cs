@@ -4,5 +4,5 @@
 /// </summary>
 public class ListItemContainer2 : ListItemContainer
 {
-	public const float MinPointerDeltaToScroll = 10f;
+    public const float MinPointerDeltaToScroll = 10f;
 }

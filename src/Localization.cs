@@ -3,8 +3,8 @@
 /// </summary>
 public static class Localization
 {
-	public static string FixRightToLeft(string text)
-	{
-		return text ?? string.Empty;
-	}
+    public static string FixRightToLeft(string text)
+    {
+        return text ?? string.Empty;
+    }
 }

@@ -5,20 +5,20 @@ using UnityEngine;
 /// </summary>
 public class MoveTween : Vector3JellyTween
 {
-	protected override Vector3 GetValue(bool local)
-	{
-		return local ? transform.localPosition : transform.position;
-	}
+    protected override Vector3 GetValue(bool local)
+    {
+        return local ? transform.localPosition : transform.position;
+    }
 
-	protected override void SetValue(Vector3 value, bool local)
-	{
-		if (local)
-		{
-			transform.localPosition = value;
-		}
-		else
-		{
-			transform.position = value;
-		}
-	}
+    protected override void SetValue(Vector3 value, bool local)
+    {
+        if (local)
+        {
+            transform.localPosition = value;
+        }
+        else
+        {
+            transform.position = value;
+        }
+    }
 }

@@ -6,50 +6,50 @@ using UnityEngine;
 /// </summary>
 public class NavigationButton : UIButton
 {
-	public enum Directions
-	{
-		Up,
-		Down,
-		Left,
-		Right,
-	}
+    public enum Directions
+    {
+        Up,
+        Down,
+        Left,
+        Right,
+    }
 
-	/// <summary>
-	/// Kept for the listeners the GUI registers; the engine's null rule already clears destroyed
-	/// references.
-	/// </summary>
-	public event System.Action OnDestroy;
+    /// <summary>
+    /// Kept for the listeners the GUI registers; the engine's null rule already clears destroyed
+    /// references.
+    /// </summary>
+    public event System.Action OnDestroy;
 
-	public Directions Direction { get; private set; }
+    public Directions Direction { get; private set; }
 
-	public GUIScaler GuiScaler
-	{
-		get { return GetComponent<GUIScaler>(); }
-	}
+    public GUIScaler GuiScaler
+    {
+        get { return GetComponent<GUIScaler>(); }
+    }
 
-	public void Show(Directions direction, Vector3 position)
-	{
-		Direction = direction;
-		transform.position = position;
-		gameObject.SetActive(true);
-		Debug.Log("Navigation button shown: " + name + " (" + direction + ")");
-		var scaler = GuiScaler;
-		if (scaler != null && !scaler.IsVisible)
-		{
-			StartCoroutine(scaler.Show());
-		}
-	}
+    public void Show(Directions direction, Vector3 position)
+    {
+        Direction = direction;
+        transform.position = position;
+        gameObject.SetActive(true);
+        Debug.Log("Navigation button shown: " + name + " (" + direction + ")");
+        var scaler = GuiScaler;
+        if (scaler != null && !scaler.IsVisible)
+        {
+            StartCoroutine(scaler.Show());
+        }
+    }
 
-	public void Hide()
-	{
-		var scaler = GuiScaler;
-		if (scaler != null && scaler.IsVisible)
-		{
-			scaler.Hide();
-		}
-		else
-		{
-			gameObject.SetActive(false);
-		}
-	}
+    public void Hide()
+    {
+        var scaler = GuiScaler;
+        if (scaler != null && scaler.IsVisible)
+        {
+            scaler.Hide();
+        }
+        else
+        {
+            gameObject.SetActive(false);
+        }
+    }
 }

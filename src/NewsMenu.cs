@@ -8,101 +8,101 @@ using UnityEngine;
 /// </summary>
 public class NewsMenu : JellySingleton<NewsMenu, NewsMenu>, ITopMenuContentLegacy
 {
-	public GameObject Content;
+    public GameObject Content;
 
-	private readonly List<INewsItem> _news = new List<INewsItem>();
+    private readonly List<INewsItem> _news = new List<INewsItem>();
 
-	public bool IsOpen { get; private set; }
+    public bool IsOpen { get; private set; }
 
-	public IList<INewsItem> News
-	{
-		get { return _news; }
-	}
+    public IList<INewsItem> News
+    {
+        get { return _news; }
+    }
 
-	private void Start()
-	{
-		NewsManager.Instance.OnProcessNews += OnProcessNews;
-	}
+    private void Start()
+    {
+        NewsManager.Instance.OnProcessNews += OnProcessNews;
+    }
 
-	protected override void OnDestroy()
-	{
-		if (NewsManager.Instance != null)
-		{
-			NewsManager.Instance.OnProcessNews -= OnProcessNews;
-		}
-		base.OnDestroy();
-	}
+    protected override void OnDestroy()
+    {
+        if (NewsManager.Instance != null)
+        {
+            NewsManager.Instance.OnProcessNews -= OnProcessNews;
+        }
+        base.OnDestroy();
+    }
 
-	private void OnProcessNews(INewsItem[] news, int newCount, bool receivedWhilePlaying, double secondsSinceLastRead)
-	{
-		// The newest items go first; items already listed (the same item sent again) are kept once.
-		for (int i = news.Length - 1; i >= 0; i--)
-		{
-			if (news[i] != null && !_news.Contains(news[i]))
-			{
-				_news.Insert(0, news[i]);
-			}
-		}
-	}
+    private void OnProcessNews(INewsItem[] news, int newCount, bool receivedWhilePlaying, double secondsSinceLastRead)
+    {
+        // The newest items go first; items already listed (the same item sent again) are kept once.
+        for (int i = news.Length - 1; i >= 0; i--)
+        {
+            if (news[i] != null && !_news.Contains(news[i]))
+            {
+                _news.Insert(0, news[i]);
+            }
+        }
+    }
 
-	public IEnumerator Show()
-	{
-		IsOpen = true;
-		NewsManager.Instance.MarkAllNewsAsRead();
-		MideRel.JellyServiceLocator.GameplayEventBus.ReportNewsAmountChanged(0);
-		for (int i = 0; i < _news.Count; i++)
-		{
-			Debugger.Log("News " + i + ": " + Describe(_news[i]));
-		}
-		yield return StartCoroutine(TopMenu.Instance.Show(this, Content != null ? Content : gameObject, true, "News"));
-	}
+    public IEnumerator Show()
+    {
+        IsOpen = true;
+        NewsManager.Instance.MarkAllNewsAsRead();
+        MideRel.JellyServiceLocator.GameplayEventBus.ReportNewsAmountChanged(0);
+        for (int i = 0; i < _news.Count; i++)
+        {
+            Debugger.Log("News " + i + ": " + Describe(_news[i]));
+        }
+        yield return StartCoroutine(TopMenu.Instance.Show(this, Content != null ? Content : gameObject, true, "News"));
+    }
 
-	public void Hide()
-	{
-		IsOpen = false;
-	}
+    public void Hide()
+    {
+        IsOpen = false;
+    }
 
-	public void Reset()
-	{
-		IsOpen = false;
-	}
+    public void Reset()
+    {
+        IsOpen = false;
+    }
 
-	public static string Describe(INewsItem item)
-	{
-		string who = item.ByWhom != null ? item.ByWhom.Name : "Someone";
-		switch (item.Type)
-		{
-			case NewsType.Attack:
-				return item.AttackData != null
-					? who + " attacked your " + item.AttackData.AttackedItem + " (" + item.AttackData.Result + ")"
-					: who + " attacked you";
-			case NewsType.Steal:
-				return who + " raided " + (item.StealData != null ? item.StealData.StolenAmount.ToString("N0") : "0") + " coins";
-			default:
-				return who + ": " + item.Type;
-		}
-	}
+    public static string Describe(INewsItem item)
+    {
+        string who = item.ByWhom != null ? item.ByWhom.Name : "Someone";
+        switch (item.Type)
+        {
+            case NewsType.Attack:
+                return item.AttackData != null
+                    ? who + " attacked your " + item.AttackData.AttackedItem + " (" + item.AttackData.Result + ")"
+                    : who + " attacked you";
+            case NewsType.Steal:
+                return who + " raided " + (item.StealData != null ? item.StealData.StolenAmount.ToString("N0") : "0") + " coins";
+            default:
+                return who + ": " + item.Type;
+        }
+    }
 
-	/// <summary>
-	/// Takes revenge on the player of a news item: during an attack, that player (found in the
-	/// spin's revenge list) becomes the target, and the next shot is a revenge attack.
-	/// </summary>
-	public void Revenge(int newsIndex)
-	{
-		if (newsIndex < 0 || newsIndex >= _news.Count || _news[newsIndex].ByWhom == null)
-		{
-			return;
-		}
-		SimplePlayer player = _news[newsIndex].ByWhom;
-		bool isAttacking = TransitionManager.Instance.CurrentState == TransitionManager.TransitionState.Attack;
-		int revengeIndex = AttackMenu.Instance.GetRevengeIndex(player);
-		if (!isAttacking || revengeIndex < 0)
-		{
-			Debugger.Log("Revenge on " + player.Name + " is possible when the wheel lands on an attack");
-			return;
-		}
-		Debugger.Log("Revenge on " + player.Name);
-		StartCoroutine(TopMenu.Instance.CloseContent(true));
-		AttackMenu.Instance.ChooseRevengeTarget(revengeIndex);
-	}
+    /// <summary>
+    /// Takes revenge on the player of a news item: during an attack, that player (found in the
+    /// spin's revenge list) becomes the target, and the next shot is a revenge attack.
+    /// </summary>
+    public void Revenge(int newsIndex)
+    {
+        if (newsIndex < 0 || newsIndex >= _news.Count || _news[newsIndex].ByWhom == null)
+        {
+            return;
+        }
+        SimplePlayer player = _news[newsIndex].ByWhom;
+        bool isAttacking = TransitionManager.Instance.CurrentState == TransitionManager.TransitionState.Attack;
+        int revengeIndex = AttackMenu.Instance.GetRevengeIndex(player);
+        if (!isAttacking || revengeIndex < 0)
+        {
+            Debugger.Log("Revenge on " + player.Name + " is possible when the wheel lands on an attack");
+            return;
+        }
+        Debugger.Log("Revenge on " + player.Name);
+        StartCoroutine(TopMenu.Instance.CloseContent(true));
+        AttackMenu.Instance.ChooseRevengeTarget(revengeIndex);
+    }
 }

@@ -3,8 +3,8 @@
 /// </summary>
 public enum NewsType
 {
-	Attack,
-	Steal,
-	PromoUse,
-	InviteFBFriend,
+    Attack,
+    Steal,
+    PromoUse,
+    InviteFBFriend,
 }

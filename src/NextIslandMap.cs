@@ -6,39 +6,39 @@ using UnityEngine;
 /// </summary>
 public class NextIslandMap : MonoBehaviour
 {
-	public float FoldingTime = 1f;
-	public float ShipAnimationDelay = 0.5f;
-	public Animation Ship;
-	public string LoadingFormat = "Loading {0}%";
+    public float FoldingTime = 1f;
+    public float ShipAnimationDelay = 0.5f;
+    public Animation Ship;
+    public string LoadingFormat = "Loading {0}%";
 
-	public string LoadingText { get; private set; }
+    public string LoadingText { get; private set; }
 
-	private void Awake()
-	{
-		if (Ship == null)
-		{
-			Ship = gameObject.AddComponent<Animation>();
-		}
-	}
+    private void Awake()
+    {
+        if (Ship == null)
+        {
+            Ship = gameObject.AddComponent<Animation>();
+        }
+    }
 
-	public void Unfold()
-	{
-		gameObject.SetActive(true);
-		Invoke("SailShip", ShipAnimationDelay);
-	}
+    public void Unfold()
+    {
+        gameObject.SetActive(true);
+        Invoke("SailShip", ShipAnimationDelay);
+    }
 
-	private void SailShip()
-	{
-		Ship.Play();
-		Debug.Log("The ship sails to the next island");
-	}
+    private void SailShip()
+    {
+        Ship.Play();
+        Debug.Log("The ship sails to the next island");
+    }
 
-	public void SetLoadingText(float progress)
-	{
-		var text = string.Format(LoadingFormat, Mathf.FloorToInt(Mathf.Clamp01(progress) * 100));
-		if (text != LoadingText)
-		{
-			LoadingText = text;
-		}
-	}
+    public void SetLoadingText(float progress)
+    {
+        var text = string.Format(LoadingFormat, Mathf.FloorToInt(Mathf.Clamp01(progress) * 100));
+        if (text != LoadingText)
+        {
+            LoadingText = text;
+        }
+    }
 }

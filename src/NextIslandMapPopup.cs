@@ -7,45 +7,45 @@ using UnityEngine;
 /// </summary>
 public class NextIslandMapPopup : MonoBehaviour
 {
-	public NextIslandMap NextIslandMap;
-	public float ShowTime = 0.3f;
-	public float CloseTime = 0.5f;
+    public NextIslandMap NextIslandMap;
+    public float ShowTime = 0.3f;
+    public float CloseTime = 0.5f;
 
-	public bool IsLowered { get; private set; }
+    public bool IsLowered { get; private set; }
 
-	private void Awake()
-	{
-		FindMap();
-	}
+    private void Awake()
+    {
+        FindMap();
+    }
 
-	private void FindMap()
-	{
-		if (NextIslandMap == null)
-		{
-			NextIslandMap = GetComponentInChildren<NextIslandMap>(true) ?? gameObject.AddComponent<NextIslandMap>();
-		}
-	}
+    private void FindMap()
+    {
+        if (NextIslandMap == null)
+        {
+            NextIslandMap = GetComponentInChildren<NextIslandMap>(true) ?? gameObject.AddComponent<NextIslandMap>();
+        }
+    }
 
-	/// <summary>
-	/// Coroutine: ends once the popup is up and the map starts unfolding.
-	/// </summary>
-	public IEnumerator Show()
-	{
-		FindMap();
-		gameObject.SetActive(true);
-		Debug.Log("Sailing to the next island");
-		yield return new WaitForSeconds(ShowTime);
-		NextIslandMap.Unfold();
-	}
+    /// <summary>
+    /// Coroutine: ends once the popup is up and the map starts unfolding.
+    /// </summary>
+    public IEnumerator Show()
+    {
+        FindMap();
+        gameObject.SetActive(true);
+        Debug.Log("Sailing to the next island");
+        yield return new WaitForSeconds(ShowTime);
+        NextIslandMap.Unfold();
+    }
 
-	public void Lower()
-	{
-		IsLowered = true;
-	}
+    public void Lower()
+    {
+        IsLowered = true;
+    }
 
-	public void Close()
-	{
-		Debug.Log("Arrived at the new island");
-		Destroy(gameObject, CloseTime);
-	}
+    public void Close()
+    {
+        Debug.Log("Arrived at the new island");
+        Destroy(gameObject, CloseTime);
+    }
 }

@@ -3,5 +3,5 @@
 /// </summary>
 public class OutOfSpinsFunnelComponentDataResponse
 {
-	public string PremiumItemID;
+    public string PremiumItemID;
 }

@@ -3,5 +3,5 @@
 /// </summary>
 public static class PhysicsLayers
 {
-	public const int Island = 8;
+    public const int Island = 8;
 }

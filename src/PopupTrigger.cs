@@ -3,15 +3,15 @@
 /// </summary>
 public enum PopupTrigger
 {
-	None = 0,
-	OutOfSpins,
-	OOSInvite,
-	Chest,
-	AvatarChest,
-	Bottle,
-	WorkerPirate,
-	PromoPopup,
-	LoginQueue,
-	Leaderboard,
-	Island2Reached,
+    None = 0,
+    OutOfSpins,
+    OOSInvite,
+    Chest,
+    AvatarChest,
+    Bottle,
+    WorkerPirate,
+    PromoPopup,
+    LoginQueue,
+    Leaderboard,
+    Island2Reached,
 }

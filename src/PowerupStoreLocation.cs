@@ -3,5 +3,5 @@
 /// </summary>
 public enum PowerupStoreLocation
 {
-	None = 0,
+    None = 0,
 }

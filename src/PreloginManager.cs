@@ -11,29 +11,29 @@ using PirateKingsConfigurationEditor;
 /// </summary>
 public class PreloginManager
 {
-	public PreloginManager()
-	{
-		PushNotificationDeepLinkHandler = new PushNotificationDeepLinkHandler();
-	}
+    public PreloginManager()
+    {
+        PushNotificationDeepLinkHandler = new PushNotificationDeepLinkHandler();
+    }
 
-	public PreloginData Data { get; private set; }
+    public PreloginData Data { get; private set; }
 
-	public PushNotificationDeepLinkHandler PushNotificationDeepLinkHandler { get; private set; }
+    public PushNotificationDeepLinkHandler PushNotificationDeepLinkHandler { get; private set; }
 
-	public void LoadDeepLinkData()
-	{
-		PushNotificationDeepLinkHandler.InitializeAndExtractDeepLinkData();
-	}
+    public void LoadDeepLinkData()
+    {
+        PushNotificationDeepLinkHandler.InitializeAndExtractDeepLinkData();
+    }
 
-	public IEnumerator LoadPreloginData(Action<bool, PreloginData> callback)
-	{
-		Data = new PreloginData
-		{
-			IsDefaultValues = true,
-			LogURL = PirateKingsClientMasterConfiguration.Instance.PirateKingsServerBaseAddress + "/log",
-			CloudAnalyticsOn = true
-		};
-		yield return null;
-		callback(true, Data);
-	}
+    public IEnumerator LoadPreloginData(Action<bool, PreloginData> callback)
+    {
+        Data = new PreloginData
+        {
+            IsDefaultValues = true,
+            LogURL = PirateKingsClientMasterConfiguration.Instance.PirateKingsServerBaseAddress + "/log",
+            CloudAnalyticsOn = true
+        };
+        yield return null;
+        callback(true, Data);
+    }
 }

@@ -3,8 +3,8 @@
 /// </summary>
 public enum PremiumStoreSaleType
 {
-	None = 0,
-	Cash,
-	Spins,
-	CashSpins,
+    None = 0,
+    Cash,
+    Spins,
+    CashSpins,
 }

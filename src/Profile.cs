@@ -5,16 +5,16 @@ using UnityEngine;
 /// </summary>
 public class Profile : MonoBehaviour
 {
-	public GameObject Editor;
+    public GameObject Editor;
 
-	public bool EditorWasOpened { get; private set; }
+    public bool EditorWasOpened { get; private set; }
 
-	public void CancelEditor()
-	{
-		EditorWasOpened = false;
-		if (Editor != null)
-		{
-			Editor.SetActive(false);
-		}
-	}
+    public void CancelEditor()
+    {
+        EditorWasOpened = false;
+        if (Editor != null)
+        {
+            Editor.SetActive(false);
+        }
+    }
 }

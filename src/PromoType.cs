@@ -3,7 +3,7 @@
 /// </summary>
 public enum PromoType
 {
-	None = 0,
-	Cash = 1,
-	Spins = 2,
+    None = 0,
+    Cash = 1,
+    Spins = 2,
 }

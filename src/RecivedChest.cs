@@ -4,15 +4,15 @@
 /// </summary>
 public class RecivedChest
 {
-	public AnalyticsManager.PrizeType PrizeType;
-	public int? PrizeAmount;
-	public int ChestID;
-	public string ChestType;
-	public int? ChestPrice;
-	public AnalyticsManager.ChestTrigger ChestTrigger;
-	public string AvatarName;
-	public bool IsAvatarDuplicate;
-	public int AvatarCreditsGained;
-	public int AvatarCreditsClaimed;
-	public int TotalAvatarCredits;
+    public AnalyticsManager.PrizeType PrizeType;
+    public int? PrizeAmount;
+    public int ChestID;
+    public string ChestType;
+    public int? ChestPrice;
+    public AnalyticsManager.ChestTrigger ChestTrigger;
+    public string AvatarName;
+    public bool IsAvatarDuplicate;
+    public int AvatarCreditsGained;
+    public int AvatarCreditsClaimed;
+    public int TotalAvatarCredits;
 }

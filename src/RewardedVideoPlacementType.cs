@@ -3,11 +3,11 @@
 /// </summary>
 public enum RewardedVideoPlacementType
 {
-	None = 0,
-	Default,
-	MainscreenRV,
-	DailyBonusRV,
-	OutOfSpinsRV,
-	StealRV,
-	BottleRV,
+    None = 0,
+    Default,
+    MainscreenRV,
+    DailyBonusRV,
+    OutOfSpinsRV,
+    StealRV,
+    BottleRV,
 }

@@ -5,13 +5,13 @@ using UnityEngine;
 /// </summary>
 public class RotateTween : Vector3JellyTween
 {
-	protected override Vector3 GetValue(bool local)
-	{
-		return transform.localEulerAngles;
-	}
+    protected override Vector3 GetValue(bool local)
+    {
+        return transform.localEulerAngles;
+    }
 
-	protected override void SetValue(Vector3 value, bool local)
-	{
-		transform.localEulerAngles = value;
-	}
+    protected override void SetValue(Vector3 value, bool local)
+    {
+        transform.localEulerAngles = value;
+    }
 }

@@ -5,13 +5,13 @@ using UnityEngine;
 /// </summary>
 public class ScaleTween : Vector3JellyTween
 {
-	protected override Vector3 GetValue(bool local)
-	{
-		return transform.localScale;
-	}
+    protected override Vector3 GetValue(bool local)
+    {
+        return transform.localScale;
+    }
 
-	protected override void SetValue(Vector3 value, bool local)
-	{
-		transform.localScale = value;
-	}
+    protected override void SetValue(Vector3 value, bool local)
+    {
+        transform.localScale = value;
+    }
 }

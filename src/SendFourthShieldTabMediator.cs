@@ -12,120 +12,120 @@ using UnityEngine;
 /// </summary>
 public class SendFourthShieldTabMediator : Mediator
 {
-	private const float TAB_DURATION_SECONDS = 5f;
+    private const float TAB_DURATION_SECONDS = 5f;
 
-	[Inject]
-	public SendFourthShieldTabView View { get; set; }
+    [Inject]
+    public SendFourthShieldTabView View { get; set; }
 
-	[Inject]
-	public IPopupManager PopupManager { get; set; }
+    [Inject]
+    public IPopupManager PopupManager { get; set; }
 
-	private Coroutine _countdown;
-	private bool _isOpen;
-	private bool _waitingForPopup;
+    private Coroutine _countdown;
+    private bool _isOpen;
+    private bool _waitingForPopup;
 
-	public override void OnRegister()
-	{
-		base.OnRegister();
-		View.ButtonClicked += OnButtonClicked;
-		View.BackgroundClicked += OnBackgroundClicked;
-		JellyServiceLocator.GameplayEventBus.SendForthShieldFlowFinished += OnFlowFinished;
-	}
+    public override void OnRegister()
+    {
+        base.OnRegister();
+        View.ButtonClicked += OnButtonClicked;
+        View.BackgroundClicked += OnBackgroundClicked;
+        JellyServiceLocator.GameplayEventBus.SendForthShieldFlowFinished += OnFlowFinished;
+    }
 
-	public override void OnRemove()
-	{
-		base.OnRemove();
-		View.ButtonClicked -= OnButtonClicked;
-		View.BackgroundClicked -= OnBackgroundClicked;
-		JellyServiceLocator.GameplayEventBus.SendForthShieldFlowFinished -= OnFlowFinished;
-	}
+    public override void OnRemove()
+    {
+        base.OnRemove();
+        View.ButtonClicked -= OnButtonClicked;
+        View.BackgroundClicked -= OnBackgroundClicked;
+        JellyServiceLocator.GameplayEventBus.SendForthShieldFlowFinished -= OnFlowFinished;
+    }
 
-	public override void OnEnabled()
-	{
-		base.OnEnabled();
-		// Offered only when the won shield was not added (the shields are full), as the wheel waits for it.
-		if (!SaveManager.GetFourthShieldActiveUserCtrl() || JellySingletonHolder<IWheel, Wheel>.Instance.AddedShield)
-		{
-			return;
-		}
+    public override void OnEnabled()
+    {
+        base.OnEnabled();
+        // Offered only when the won shield was not added (the shields are full), as the wheel waits for it.
+        if (!SaveManager.GetFourthShieldActiveUserCtrl() || JellySingletonHolder<IWheel, Wheel>.Instance.AddedShield)
+        {
+            return;
+        }
 
-		_isOpen = true;
-		_waitingForPopup = false;
-		View.ResetFourthShield();
-		View.SetBackgroundClickHandler(true);
-		JellyServiceLocator.GameplayEventBus.ReportForthShieldTabOpenStateChanged(true);
-		Debugger.Log("[Shield] Your shields are full - send this shield to a matey?");
-		_countdown = StartCoroutine(Countdown());
-	}
+        _isOpen = true;
+        _waitingForPopup = false;
+        View.ResetFourthShield();
+        View.SetBackgroundClickHandler(true);
+        JellyServiceLocator.GameplayEventBus.ReportForthShieldTabOpenStateChanged(true);
+        Debugger.Log("[Shield] Your shields are full - send this shield to a matey?");
+        _countdown = StartCoroutine(Countdown());
+    }
 
-	public override void OnDisabled()
-	{
-		base.OnDisabled();
-		StopCountdown();
-	}
+    public override void OnDisabled()
+    {
+        base.OnDisabled();
+        StopCountdown();
+    }
 
-	private IEnumerator Countdown()
-	{
-		var elapsed = 0f;
-		while (elapsed < TAB_DURATION_SECONDS)
-		{
-			View.SetTimerPecentage(elapsed / TAB_DURATION_SECONDS);
-			yield return null;
-			elapsed += Time.deltaTime;
-		}
-		View.SetTimerPecentage(1f);
-		_countdown = null;
-		Finish(false);
-	}
+    private IEnumerator Countdown()
+    {
+        var elapsed = 0f;
+        while (elapsed < TAB_DURATION_SECONDS)
+        {
+            View.SetTimerPecentage(elapsed / TAB_DURATION_SECONDS);
+            yield return null;
+            elapsed += Time.deltaTime;
+        }
+        View.SetTimerPecentage(1f);
+        _countdown = null;
+        Finish(false);
+    }
 
-	private void StopCountdown()
-	{
-		if (_countdown != null)
-		{
-			StopCoroutine(_countdown);
-			_countdown = null;
-		}
-	}
+    private void StopCountdown()
+    {
+        if (_countdown != null)
+        {
+            StopCoroutine(_countdown);
+            _countdown = null;
+        }
+    }
 
-	private void OnButtonClicked()
-	{
-		if (!_isOpen)
-		{
-			return;
-		}
-		StopCountdown();
-		View.SetBackgroundClickHandler(false);
-		_waitingForPopup = true;
-		PopupManager.ShowPopup(PopupNamesType.SendFourthShield);
-	}
+    private void OnButtonClicked()
+    {
+        if (!_isOpen)
+        {
+            return;
+        }
+        StopCountdown();
+        View.SetBackgroundClickHandler(false);
+        _waitingForPopup = true;
+        PopupManager.ShowPopup(PopupNamesType.SendFourthShield);
+    }
 
-	private void OnBackgroundClicked()
-	{
-		if (_isOpen && !_waitingForPopup)
-		{
-			StopCountdown();
-			Finish(false);
-		}
-	}
+    private void OnBackgroundClicked()
+    {
+        if (_isOpen && !_waitingForPopup)
+        {
+            StopCountdown();
+            Finish(false);
+        }
+    }
 
-	/// <summary>Reports the end of the flow; the send-shield popup reports its own end.</summary>
-	private void Finish(bool wasSent)
-	{
-		JellyServiceLocator.GameplayEventBus.ReportSendFourthShieldFlowFinished(wasSent);
-	}
+    /// <summary>Reports the end of the flow; the send-shield popup reports its own end.</summary>
+    private void Finish(bool wasSent)
+    {
+        JellyServiceLocator.GameplayEventBus.ReportSendFourthShieldFlowFinished(wasSent);
+    }
 
-	private void OnFlowFinished(bool wasSent)
-	{
-		if (!_isOpen)
-		{
-			return;
-		}
-		_isOpen = false;
-		_waitingForPopup = false;
-		StopCountdown();
-		View.SetBackgroundClickHandler(false);
-		JellyServiceLocator.GameplayEventBus.ReportForthShieldTabOpenStateChanged(false);
-		Debugger.Log(wasSent ? "[Shield] Shield sent to your matey" : "[Shield] The extra shield was not sent");
-		WheelAnimationManager.Instance.HideWheelAnimation(WheelAnimationType.Shield);
-	}
+    private void OnFlowFinished(bool wasSent)
+    {
+        if (!_isOpen)
+        {
+            return;
+        }
+        _isOpen = false;
+        _waitingForPopup = false;
+        StopCountdown();
+        View.SetBackgroundClickHandler(false);
+        JellyServiceLocator.GameplayEventBus.ReportForthShieldTabOpenStateChanged(false);
+        Debugger.Log(wasSent ? "[Shield] Shield sent to your matey" : "[Shield] The extra shield was not sent");
+        WheelAnimationManager.Instance.HideWheelAnimation(WheelAnimationType.Shield);
+    }
 }

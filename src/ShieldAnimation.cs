@@ -6,15 +6,15 @@ using UnityEngine;
 /// </summary>
 public class ShieldAnimation : WheelAnimation
 {
-	/// <summary>
-	/// A shield came from a wooden chest or a gift: the animation plays and the shield count shown
-	/// is updated from the server's latest player state.
-	/// </summary>
-	public void OnRecivedFromWoodenChest()
-	{
-		StartCoroutine(Play());
-		int shields = JellyServiceLocator.CkmClient.LatestPlayerImage.Shields;
-		GameManager.Instance.Shields = shields;
-		GUIManager.Instance.UpdateShields(shields);
-	}
+    /// <summary>
+    /// A shield came from a wooden chest or a gift: the animation plays and the shield count shown
+    /// is updated from the server's latest player state.
+    /// </summary>
+    public void OnRecivedFromWoodenChest()
+    {
+        StartCoroutine(Play());
+        int shields = JellyServiceLocator.CkmClient.LatestPlayerImage.Shields;
+        GameManager.Instance.Shields = shields;
+        GUIManager.Instance.UpdateShields(shields);
+    }
 }

@@ -3,8 +3,8 @@
 /// </summary>
 public class ShopProduct
 {
-	public string ID;
-	public string FormattedPrice;
-	public string CurrencyCode;
-	public InAppType Type;
+    public string ID;
+    public string FormattedPrice;
+    public string CurrencyCode;
+    public InAppType Type;
 }

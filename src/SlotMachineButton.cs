@@ -6,64 +6,64 @@ using UnityEngine;
 /// </summary>
 public class SlotMachineButton : JellySingleton<SlotMachineButton, SlotMachineButton>, ITouchable
 {
-	public enum ButtonState
-	{
-		Spin,
-		NoTokens,
-		RVFreeSpin
-	}
+    public enum ButtonState
+    {
+        Spin,
+        NoTokens,
+        RVFreeSpin
+    }
 
-	public exSpriteFont CountText;
-	public float ShakeTime = 0.4f;
+    public exSpriteFont CountText;
+    public float ShakeTime = 0.4f;
 
-	public ButtonState State { get; private set; }
-	public int CoinCount { get; private set; }
-	public bool IsShaking { get; private set; }
+    public ButtonState State { get; private set; }
+    public int CoinCount { get; private set; }
+    public bool IsShaking { get; private set; }
 
-	public void ShowAndUpdateButton(int coinCount)
-	{
-		gameObject.SetActive(true);
-		var changed = coinCount != CoinCount;
-		CoinCount = coinCount;
-		State = coinCount > 0 ? ButtonState.Spin : ButtonState.NoTokens;
-		if (CountText != null)
-		{
-			CountText.text = coinCount.ToString();
-		}
-		if (changed)
-		{
-			Debug.Log(string.Format("Slot machine tokens: {0}", coinCount));
-		}
-	}
+    public void ShowAndUpdateButton(int coinCount)
+    {
+        gameObject.SetActive(true);
+        var changed = coinCount != CoinCount;
+        CoinCount = coinCount;
+        State = coinCount > 0 ? ButtonState.Spin : ButtonState.NoTokens;
+        if (CountText != null)
+        {
+            CountText.text = coinCount.ToString();
+        }
+        if (changed)
+        {
+            Debug.Log(string.Format("Slot machine tokens: {0}", coinCount));
+        }
+    }
 
-	public void Shake()
-	{
-		IsShaking = true;
-		Debug.Log("No slot tokens left");
-		Invoke("StopShaking", ShakeTime);
-	}
+    public void Shake()
+    {
+        IsShaking = true;
+        Debug.Log("No slot tokens left");
+        Invoke("StopShaking", ShakeTime);
+    }
 
-	private void StopShaking()
-	{
-		IsShaking = false;
-	}
+    private void StopShaking()
+    {
+        IsShaking = false;
+    }
 
-	public void OnTouch()
-	{
-	}
+    public void OnTouch()
+    {
+    }
 
-	public void OnRelease()
-	{
-		OnClick();
-	}
+    public void OnRelease()
+    {
+        OnClick();
+    }
 
-	public void OnClick()
-	{
-		var slotMachine = SlotMachine.Instance;
-		if (slotMachine.IsSpinning)
-		{
-			return;
-		}
-		slotMachine.TapSpin(true, State);
-	}
+    public void OnClick()
+    {
+        var slotMachine = SlotMachine.Instance;
+        if (slotMachine.IsSpinning)
+        {
+            return;
+        }
+        slotMachine.TapSpin(true, State);
+    }
 }

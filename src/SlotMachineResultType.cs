@@ -3,13 +3,13 @@
 /// </summary>
 public enum SlotMachineResultType
 {
-	None = 0,
-	Win1,
-	Win2,
-	Win3,
-	Win4,
-	Win5,
-	Win6,
-	Win7,
-	Win8,
+    None = 0,
+    Win1,
+    Win2,
+    Win3,
+    Win4,
+    Win5,
+    Win6,
+    Win7,
+    Win8,
 }

@@ -6,27 +6,27 @@ using UnityEngine;
 /// </summary>
 public class SpecialWinEffect : MonoBehaviour
 {
-	public ParticleSystem[] Particles;
+    public ParticleSystem[] Particles;
 
-	public void PlayEffect()
-	{
-		gameObject.SetActive(true);
-		if (Particles != null)
-		{
-			foreach (ParticleSystem particles in Particles)
-			{
-				if (particles != null)
-				{
-					particles.Stop();
-					particles.Play();
-				}
-			}
-		}
-		Animation animation = GetComponent<Animation>();
-		if (animation != null)
-		{
-			animation.Stop();
-			animation.Play();
-		}
-	}
+    public void PlayEffect()
+    {
+        gameObject.SetActive(true);
+        if (Particles != null)
+        {
+            foreach (ParticleSystem particles in Particles)
+            {
+                if (particles != null)
+                {
+                    particles.Stop();
+                    particles.Play();
+                }
+            }
+        }
+        Animation animation = GetComponent<Animation>();
+        if (animation != null)
+        {
+            animation.Stop();
+            animation.Play();
+        }
+    }
 }

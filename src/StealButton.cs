@@ -6,50 +6,50 @@ using UnityEngine;
 /// </summary>
 public class StealButton : MonoBehaviour
 {
-	public byte IslandIndex;
+    public byte IslandIndex;
 
-	private bool _isPressed;
-	private bool _wasChosen;
+    private bool _isPressed;
+    private bool _wasChosen;
 
-	public event Action<byte> OnButtonPressed;
+    public event Action<byte> OnButtonPressed;
 
-	public void OnTouch()
-	{
-		_isPressed = true;
-	}
+    public void OnTouch()
+    {
+        _isPressed = true;
+    }
 
-	public void OnRelease()
-	{
-		if (!_isPressed || _wasChosen)
-		{
-			return;
-		}
-		_isPressed = false;
-		_wasChosen = true;
-		Debugger.Log("Raid: island " + (IslandIndex + 1) + " chosen");
-		if (OnButtonPressed != null)
-		{
-			OnButtonPressed(IslandIndex);
-		}
-	}
+    public void OnRelease()
+    {
+        if (!_isPressed || _wasChosen)
+        {
+            return;
+        }
+        _isPressed = false;
+        _wasChosen = true;
+        Debugger.Log("Raid: island " + (IslandIndex + 1) + " chosen");
+        if (OnButtonPressed != null)
+        {
+            OnButtonPressed(IslandIndex);
+        }
+    }
 
-	/// <summary>
-	/// Pops the button in when it appears.
-	/// </summary>
-	public void Bump()
-	{
-		transform.localScale = Vector3.one;
-	}
+    /// <summary>
+    /// Pops the button in when it appears.
+    /// </summary>
+    public void Bump()
+    {
+        transform.localScale = Vector3.one;
+    }
 
-	public void Shrink()
-	{
-		transform.localScale = Vector3.zero;
-	}
+    public void Shrink()
+    {
+        transform.localScale = Vector3.zero;
+    }
 
-	public void Reset()
-	{
-		_isPressed = false;
-		_wasChosen = false;
-		transform.localScale = Vector3.one;
-	}
+    public void Reset()
+    {
+        _isPressed = false;
+        _wasChosen = false;
+        transform.localScale = Vector3.one;
+    }
 }

@@ -6,31 +6,31 @@ using UnityEngine;
 /// </summary>
 public class StealTalviVoAvatar : JellySingleton<StealTalviVoAvatar, StealTalviVoAvatar>
 {
-	public Vector3 TopBarPosition;
+    public Vector3 TopBarPosition;
 
-	public bool IsOnTopBar { get; private set; }
-	public bool IsPinned { get; private set; }
+    public bool IsOnTopBar { get; private set; }
+    public bool IsPinned { get; private set; }
 
-	public void Show()
-	{
-		gameObject.SetActive(true);
-		IsOnTopBar = false;
-		IsPinned = false;
-	}
+    public void Show()
+    {
+        gameObject.SetActive(true);
+        IsOnTopBar = false;
+        IsPinned = false;
+    }
 
-	/// <summary>
-	/// Places the avatar on the top bar (at once: no movement is played here).
-	/// </summary>
-	public void MoveToTopBar(bool animate)
-	{
-		gameObject.SetActive(true);
-		transform.localPosition = TopBarPosition;
-		IsOnTopBar = true;
-		IsPinned = false;
-	}
+    /// <summary>
+    /// Places the avatar on the top bar (at once: no movement is played here).
+    /// </summary>
+    public void MoveToTopBar(bool animate)
+    {
+        gameObject.SetActive(true);
+        transform.localPosition = TopBarPosition;
+        IsOnTopBar = true;
+        IsPinned = false;
+    }
 
-	public void PinToTopMenu()
-	{
-		IsPinned = true;
-	}
+    public void PinToTopMenu()
+    {
+        IsPinned = true;
+    }
 }

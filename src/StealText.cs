@@ -8,20 +8,20 @@ using UnityEngine;
 [RequireComponent(typeof(ScaleTween))]
 public class StealText : MonoBehaviour
 {
-	public exSpriteFont Text;
-	public string Format = "+${0}";
+    public exSpriteFont Text;
+    public string Format = "+${0}";
 
-	public string Value { get; private set; }
+    public string Value { get; private set; }
 
-	public void UpdateText(string text)
-	{
-		gameObject.SetActive(true);
-		Value = string.Format(Format, text);
-		if (Text != null)
-		{
-			Text.text = Value;
-			Text.Commit();
-		}
-		Debug.Log("Treasure chest: " + Value);
-	}
+    public void UpdateText(string text)
+    {
+        gameObject.SetActive(true);
+        Value = string.Format(Format, text);
+        if (Text != null)
+        {
+            Text.text = Value;
+            Text.Commit();
+        }
+        Debug.Log("Treasure chest: " + Value);
+    }
 }

@@ -8,68 +8,68 @@ using UnityEngine;
 /// </summary>
 public class StopWatch : MonoBehaviour
 {
-	[SerializeField] protected TextMeshProUGUI _text;
+    [SerializeField] protected TextMeshProUGUI _text;
 
-	public event Action End;
+    public event Action End;
 
-	private float _remainingSeconds;
-	private bool _isRunning;
-	private int _shownSeconds = -1;
+    private float _remainingSeconds;
+    private bool _isRunning;
+    private int _shownSeconds = -1;
 
-	public void StartTimer(int seconds)
-	{
-		_remainingSeconds = Mathf.Max(0, seconds);
-		_isRunning = true;
-		_shownSeconds = -1;
-		Refresh();
-	}
+    public void StartTimer(int seconds)
+    {
+        _remainingSeconds = Mathf.Max(0, seconds);
+        _isRunning = true;
+        _shownSeconds = -1;
+        Refresh();
+    }
 
-	/// <summary>
-	/// Stops counting and leaves the text as it is, without raising End.
-	/// </summary>
-	public void Stop()
-	{
-		_isRunning = false;
-	}
+    /// <summary>
+    /// Stops counting and leaves the text as it is, without raising End.
+    /// </summary>
+    public void Stop()
+    {
+        _isRunning = false;
+    }
 
-	protected void Update()
-	{
-		if (!_isRunning)
-		{
-			return;
-		}
-		_remainingSeconds -= Time.deltaTime;
-		if (_remainingSeconds <= 0f)
-		{
-			_remainingSeconds = 0f;
-			_isRunning = false;
-			Refresh();
-			var handler = End;
-			if (handler != null)
-			{
-				handler();
-			}
-			return;
-		}
-		Refresh();
-	}
+    protected void Update()
+    {
+        if (!_isRunning)
+        {
+            return;
+        }
+        _remainingSeconds -= Time.deltaTime;
+        if (_remainingSeconds <= 0f)
+        {
+            _remainingSeconds = 0f;
+            _isRunning = false;
+            Refresh();
+            var handler = End;
+            if (handler != null)
+            {
+                handler();
+            }
+            return;
+        }
+        Refresh();
+    }
 
-	protected virtual string FormatTime(TimeSpan remaining)
-	{
-		return string.Format("{0:00}:{1:00}:{2:00}", (int)remaining.TotalHours, remaining.Minutes, remaining.Seconds);
-	}
+    protected virtual string FormatTime(TimeSpan remaining)
+    {
+        return string.Format("{0:00}:{1:00}:{2:00}", (int)remaining.TotalHours, remaining.Minutes, remaining.Seconds);
+    }
 
-	private void Refresh()
-	{
-		int seconds = Mathf.CeilToInt(_remainingSeconds);
-		if (seconds == _shownSeconds)
-		{
-			return;
-		}
-		_shownSeconds = seconds;
-		if (_text != null)
-		{
-			_text.text = FormatTime(TimeSpan.FromSeconds(seconds));
-		}
-	}
+    private void Refresh()
+    {
+        int seconds = Mathf.CeilToInt(_remainingSeconds);
+        if (seconds == _shownSeconds)
+        {
+            return;
+        }
+        _shownSeconds = seconds;
+        if (_text != null)
+        {
+            _text.text = FormatTime(TimeSpan.FromSeconds(seconds));
+        }
+    }
 }

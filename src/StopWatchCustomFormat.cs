@@ -7,10 +7,10 @@ using UnityEngine;
 /// </summary>
 public class StopWatchCustomFormat : StopWatch
 {
-	[SerializeField] private string _format = "{4:00}:{2:00}:{3:00}";
+    [SerializeField] private string _format = "{4:00}:{2:00}:{3:00}";
 
-	protected override string FormatTime(TimeSpan remaining)
-	{
-		return string.Format(_format, remaining.Days, remaining.Hours, remaining.Minutes, remaining.Seconds, (int)remaining.TotalHours);
-	}
+    protected override string FormatTime(TimeSpan remaining)
+    {
+        return string.Format(_format, remaining.Days, remaining.Hours, remaining.Minutes, remaining.Seconds, (int)remaining.TotalHours);
+    }
 }

@@ -5,11 +5,11 @@ using PirateKings.Framework.DataTypes.Store;
 /// </summary>
 public class TalviVoDuple
 {
-	public PlayerResourceType Type;
-	public int Amount;
+    public PlayerResourceType Type;
+    public int Amount;
 
-	public override string ToString()
-	{
-		return string.Format("TalviVoDuple({0}: {1})", Type, Amount);
-	}
+    public override string ToString()
+    {
+        return string.Format("TalviVoDuple({0}: {1})", Type, Amount);
+    }
 }

@@ -7,25 +7,25 @@ using UnityEngine;
 /// </summary>
 public class TemplatePopupManager : MonoBehaviour
 {
-	public enum PopupTemplateType
-	{
-		LoginControls,
-		GameSaveConflict,
-		GameCenterError,
-		UpdateClient,
-		RetryConnectionMobile,
-		FbConnectFailMobile,
-		FbPermissionFailMobile
-	}
+    public enum PopupTemplateType
+    {
+        LoginControls,
+        GameSaveConflict,
+        GameCenterError,
+        UpdateClient,
+        RetryConnectionMobile,
+        FbConnectFailMobile,
+        FbPermissionFailMobile
+    }
 
-	public TemplatePopupTemplate LoadPopupTemplate(PopupTemplateType popupType, Transform parent = null)
-	{
-		var prefab = Resources.Load<GameObject>("TemplatePopups/" + popupType);
-		var popup = (GameObject)Instantiate(prefab);
-		popup.name = popupType.ToString();
-		popup.transform.SetParent(parent ?? transform, false);
-		popup.SetActive(true);
-		Debugger.Log("Template popup opened: " + popupType);
-		return popup.GetComponent<TemplatePopupTemplate>();
-	}
+    public TemplatePopupTemplate LoadPopupTemplate(PopupTemplateType popupType, Transform parent = null)
+    {
+        var prefab = Resources.Load<GameObject>("TemplatePopups/" + popupType);
+        var popup = (GameObject)Instantiate(prefab);
+        popup.name = popupType.ToString();
+        popup.transform.SetParent(parent ?? transform, false);
+        popup.SetActive(true);
+        Debugger.Log("Template popup opened: " + popupType);
+        return popup.GetComponent<TemplatePopupTemplate>();
+    }
 }

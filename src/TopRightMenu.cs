@@ -5,23 +5,23 @@ using UnityEngine;
 /// </summary>
 public class TopRightMenu : MonoBehaviour
 {
-	public GameObject BuyButton;
+    public GameObject BuyButton;
 
-	private bool _isBuyButtonActive = true;
+    private bool _isBuyButtonActive = true;
 
-	public void SetBuyButtonActive(bool isActive)
-	{
-		_isBuyButtonActive = isActive;
-		UpdateVisual();
-	}
+    public void SetBuyButtonActive(bool isActive)
+    {
+        _isBuyButtonActive = isActive;
+        UpdateVisual();
+    }
 
-	/// <summary>Shows the menu with the buy button as last set.</summary>
-	public void UpdateVisual()
-	{
-		gameObject.SetActive(true);
-		if (BuyButton != null)
-		{
-			BuyButton.SetActive(_isBuyButtonActive);
-		}
-	}
+    /// <summary>Shows the menu with the buy button as last set.</summary>
+    public void UpdateVisual()
+    {
+        gameObject.SetActive(true);
+        if (BuyButton != null)
+        {
+            BuyButton.SetActive(_isBuyButtonActive);
+        }
+    }
 }

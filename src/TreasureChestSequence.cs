@@ -6,46 +6,46 @@ using UnityEngine;
 /// </summary>
 public class TreasureChestSequence : JellySingleton<TreasureChestSequence, TreasureChestSequence>
 {
-	/// <summary>
-	/// A timeline that runs from 0 to Duration seconds once played.
-	/// </summary>
-	public class ChestSequence
-	{
-		private float _startedAt;
-		private float _runningTime;
+    /// <summary>
+    /// A timeline that runs from 0 to Duration seconds once played.
+    /// </summary>
+    public class ChestSequence
+    {
+        private float _startedAt;
+        private float _runningTime;
 
-		public float Duration = 3f;
-		public bool IsPlaying { get; private set; }
+        public float Duration = 3f;
+        public bool IsPlaying { get; private set; }
 
-		public float RunningTime
-		{
-			get { return IsPlaying ? Mathf.Min(_runningTime + Time.time - _startedAt, Duration) : _runningTime; }
-			set
-			{
-				_runningTime = value;
-				_startedAt = Time.time;
-			}
-		}
+        public float RunningTime
+        {
+            get { return IsPlaying ? Mathf.Min(_runningTime + Time.time - _startedAt, Duration) : _runningTime; }
+            set
+            {
+                _runningTime = value;
+                _startedAt = Time.time;
+            }
+        }
 
-		public void Play()
-		{
-			_startedAt = Time.time;
-			IsPlaying = true;
-			Debug.Log("The treasure chest opens");
-		}
+        public void Play()
+        {
+            _startedAt = Time.time;
+            IsPlaying = true;
+            Debug.Log("The treasure chest opens");
+        }
 
-		public void Stop()
-		{
-			_runningTime = RunningTime;
-			IsPlaying = false;
-		}
-	}
+        public void Stop()
+        {
+            _runningTime = RunningTime;
+            IsPlaying = false;
+        }
+    }
 
-	public float SequenceDuration = 3f;
-	public ChestSequence Sequence = new ChestSequence();
+    public float SequenceDuration = 3f;
+    public ChestSequence Sequence = new ChestSequence();
 
-	public override void Init()
-	{
-		Sequence.Duration = SequenceDuration;
-	}
+    public override void Init()
+    {
+        Sequence.Duration = SequenceDuration;
+    }
 }

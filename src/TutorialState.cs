@@ -4,6 +4,6 @@
 /// </summary>
 public enum TutorialState
 {
-	Start_SpinningSlotMachine = 1,
-	Start_ViewingAttackingComplete = 4
+    Start_SpinningSlotMachine = 1,
+    Start_ViewingAttackingComplete = 4
 }

@@ -7,60 +7,60 @@ using UnityEngine;
 /// </summary>
 public class UIButton : MonoBehaviour, ITouchable
 {
-	public GameObject Target;
-	public string MethodName;
-	/// <summary>When set, sent as MethodName's argument (a scene's string argument).</summary>
-	public string MethodParameter;
-	public bool IsEnabled = true;
+    public GameObject Target;
+    public string MethodName;
+    /// <summary>When set, sent as MethodName's argument (a scene's string argument).</summary>
+    public string MethodParameter;
+    public bool IsEnabled = true;
 
-	private Vector3 _normalScale = Vector3.one;
-	private bool _isPressed;
+    private Vector3 _normalScale = Vector3.one;
+    private bool _isPressed;
 
-	public event Action Clicked;
+    public event Action Clicked;
 
-	public bool IsInitialized { get; private set; }
+    public bool IsInitialized { get; private set; }
 
-	/// <summary>Records the resting scale that a press shrinks from.</summary>
-	public virtual void Initialize()
-	{
-		_normalScale = transform.localScale;
-		IsInitialized = true;
-	}
+    /// <summary>Records the resting scale that a press shrinks from.</summary>
+    public virtual void Initialize()
+    {
+        _normalScale = transform.localScale;
+        IsInitialized = true;
+    }
 
-	public void OnTouch()
-	{
-		if (!IsEnabled)
-		{
-			return;
-		}
+    public void OnTouch()
+    {
+        if (!IsEnabled)
+        {
+            return;
+        }
 
-		if (!IsInitialized)
-		{
-			Initialize();
-		}
+        if (!IsInitialized)
+        {
+            Initialize();
+        }
 
-		_isPressed = true;
-		transform.localScale = _normalScale * 0.9f;
-	}
+        _isPressed = true;
+        transform.localScale = _normalScale * 0.9f;
+    }
 
-	public void OnRelease()
-	{
-		if (!_isPressed)
-		{
-			return;
-		}
+    public void OnRelease()
+    {
+        if (!_isPressed)
+        {
+            return;
+        }
 
-		_isPressed = false;
-		transform.localScale = _normalScale;
-		Debug.Log("Button pressed: " + name);
-		if (Clicked != null)
-		{
-			Clicked();
-		}
+        _isPressed = false;
+        transform.localScale = _normalScale;
+        Debug.Log("Button pressed: " + name);
+        if (Clicked != null)
+        {
+            Clicked();
+        }
 
-		if (Target != null && !string.IsNullOrEmpty(MethodName))
-		{
-			Target.SendMessage(MethodName, string.IsNullOrEmpty(MethodParameter) ? null : MethodParameter, SendMessageOptions.DontRequireReceiver);
-		}
-	}
+        if (Target != null && !string.IsNullOrEmpty(MethodName))
+        {
+            Target.SendMessage(MethodName, string.IsNullOrEmpty(MethodParameter) ? null : MethodParameter, SendMessageOptions.DontRequireReceiver);
+        }
+    }
 }

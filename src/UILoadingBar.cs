@@ -6,23 +6,23 @@ using UnityEngine.UI;
 /// </summary>
 public class UILoadingBar : MonoBehaviour
 {
-	[SerializeField] private Image _fill;
-	[SerializeField] private Text _text;
+    [SerializeField] private Image _fill;
+    [SerializeField] private Text _text;
 
-	public float Progress { get; private set; }
+    public float Progress { get; private set; }
 
-	public void UpdateProgress(float progress, bool animate)
-	{
-		Progress = Mathf.Clamp01(progress);
-		if (_fill != null)
-			_fill.fillAmount = Progress;
-		Debugger.Log(string.Format("Loading {0:0}%", Progress * 100f));
-	}
+    public void UpdateProgress(float progress, bool animate)
+    {
+        Progress = Mathf.Clamp01(progress);
+        if (_fill != null)
+            _fill.fillAmount = Progress;
+        Debugger.Log(string.Format("Loading {0:0}%", Progress * 100f));
+    }
 
-	public void UpdateText(string text)
-	{
-		if (_text != null)
-			_text.text = text;
-		Debugger.Log("Loading: " + text);
-	}
+    public void UpdateText(string text)
+    {
+        if (_text != null)
+            _text.text = text;
+        Debugger.Log("Loading: " + text);
+    }
 }

@@ -7,8 +7,8 @@ using System;
 [Serializable]
 public struct VectorTweenData
 {
-	public UnityEngine.Vector3 Target;
-	public float Time;
-	public Easing.EaseType EaseType;
-	public float Delay;
+    public UnityEngine.Vector3 Target;
+    public float Time;
+    public Easing.EaseType EaseType;
+    public float Delay;
 }

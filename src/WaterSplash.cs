@@ -5,15 +5,15 @@ using UnityEngine;
 /// </summary>
 public class WaterSplash : JellySingleton<WaterSplash, WaterSplash>
 {
-	public ParticleSystem Splash;
+    public ParticleSystem Splash;
 
-	public void Play(Vector3 position)
-	{
-		transform.position = position;
-		gameObject.SetActive(true);
-		if (Splash != null)
-		{
-			Splash.Play();
-		}
-	}
+    public void Play(Vector3 position)
+    {
+        transform.position = position;
+        gameObject.SetActive(true);
+        if (Splash != null)
+        {
+            Splash.Play();
+        }
+    }
 }

@@ -3,7 +3,7 @@
 /// </summary>
 public enum WheelAnimationType
 {
-	Steal,
-	Spins,
-	Shield
+    Steal,
+    Spins,
+    Shield
 }

@@ -4,9 +4,9 @@
 /// </summary>
 public enum WheelEconomyType
 {
-	Attack,
-	Spins,
-	Shield,
-	Steal,
-	Cash,
+    Attack,
+    Spins,
+    Shield,
+    Steal,
+    Cash,
 }

@@ -3,11 +3,11 @@
 /// </summary>
 public enum WheelIconType
 {
-	Coin,
-	Compass,
-	Diamond,
-	Barrel,
-	Skull,
-	Flag,
-	Chest,
+    Coin,
+    Compass,
+    Diamond,
+    Barrel,
+    Skull,
+    Flag,
+    Chest,
 }

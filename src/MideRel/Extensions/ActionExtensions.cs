@@ -2,49 +2,49 @@ using System;
 
 namespace MideRel.Extensions
 {
-	/// <summary>
-	/// Null-safe invocation of delegates and events: a null delegate is simply not called.
-	/// </summary>
-	public static class ActionExtensions
-	{
-		public static void SafeInvoke(this Action action)
-		{
-			if (action != null)
-			{
-				action();
-			}
-		}
+    /// <summary>
+    /// Null-safe invocation of delegates and events: a null delegate is simply not called.
+    /// </summary>
+    public static class ActionExtensions
+    {
+        public static void SafeInvoke(this Action action)
+        {
+            if (action != null)
+            {
+                action();
+            }
+        }
 
-		public static void SafeInvoke<T>(this Action<T> action, T arg)
-		{
-			if (action != null)
-			{
-				action(arg);
-			}
-		}
+        public static void SafeInvoke<T>(this Action<T> action, T arg)
+        {
+            if (action != null)
+            {
+                action(arg);
+            }
+        }
 
-		public static void SafeInvoke<T1, T2>(this Action<T1, T2> action, T1 arg1, T2 arg2)
-		{
-			if (action != null)
-			{
-				action(arg1, arg2);
-			}
-		}
+        public static void SafeInvoke<T1, T2>(this Action<T1, T2> action, T1 arg1, T2 arg2)
+        {
+            if (action != null)
+            {
+                action(arg1, arg2);
+            }
+        }
 
-		public static void SafeInvoke<T1, T2, T3>(this Action<T1, T2, T3> action, T1 arg1, T2 arg2, T3 arg3)
-		{
-			if (action != null)
-			{
-				action(arg1, arg2, arg3);
-			}
-		}
+        public static void SafeInvoke<T1, T2, T3>(this Action<T1, T2, T3> action, T1 arg1, T2 arg2, T3 arg3)
+        {
+            if (action != null)
+            {
+                action(arg1, arg2, arg3);
+            }
+        }
 
-		public static void SafeInvoke<T1, T2, T3, T4>(this Action<T1, T2, T3, T4> action, T1 arg1, T2 arg2, T3 arg3, T4 arg4)
-		{
-			if (action != null)
-			{
-				action(arg1, arg2, arg3, arg4);
-			}
-		}
-	}
+        public static void SafeInvoke<T1, T2, T3, T4>(this Action<T1, T2, T3, T4> action, T1 arg1, T2 arg2, T3 arg3, T4 arg4)
+        {
+            if (action != null)
+            {
+                action(arg1, arg2, arg3, arg4);
+            }
+        }
+    }
 }

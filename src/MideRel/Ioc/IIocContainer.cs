@@ -2,19 +2,19 @@ using System;
 
 namespace MideRel.Ioc
 {
-	/// <summary>
-	/// Container that maps source types to concrete types or instances.
-	/// </summary>
-	public interface IIocContainer
-	{
-		void Register<T, TConcrete>() where TConcrete : class, T;
+    /// <summary>
+    /// Container that maps source types to concrete types or instances.
+    /// </summary>
+    public interface IIocContainer
+    {
+        void Register<T, TConcrete>() where TConcrete : class, T;
 
-		void Register(Type sourceType, Type concreteType);
+        void Register(Type sourceType, Type concreteType);
 
-		void Register<T, TConcrete>(TConcrete concreteInstance) where TConcrete : class, T;
+        void Register<T, TConcrete>(TConcrete concreteInstance) where TConcrete : class, T;
 
-		T Get<T>();
+        T Get<T>();
 
-		void RegisterPropertyInjector(IPropertyInjector injector);
-	}
+        void RegisterPropertyInjector(IPropertyInjector injector);
+    }
 }

@@ -1,12 +1,12 @@
 namespace PirateKings.GUI.MainMenu
 {
-	/// <summary>
-	/// The page shown on the side menu's second panel.
-	/// </summary>
-	public enum MainMenuSecondPageType
-	{
-		Closed,
-		Settings,
-		MyPirateAvatars,
-	}
+    /// <summary>
+    /// The page shown on the side menu's second panel.
+    /// </summary>
+    public enum MainMenuSecondPageType
+    {
+        Closed,
+        Settings,
+        MyPirateAvatars,
+    }
 }

@@ -4,16 +4,16 @@ using PirateKings.Framework.DataTypes;
 
 namespace PirateKings.Game.Events
 {
-	/// <summary>
-	/// Relays popup requests by name to whoever listens (the popup manager of the gameplay context).
-	/// </summary>
-	public class PirateKingsesStrangeEventBus : IPirateKingsStrangeEventBus
-	{
-		public event Action<PopupNamesType> StrangePopupRequested;
+    /// <summary>
+    /// Relays popup requests by name to whoever listens (the popup manager of the gameplay context).
+    /// </summary>
+    public class PirateKingsesStrangeEventBus : IPirateKingsStrangeEventBus
+    {
+        public event Action<PopupNamesType> StrangePopupRequested;
 
-		public void RequestPopup(PopupNamesType popupName)
-		{
-			StrangePopupRequested.SafeInvoke(popupName);
-		}
-	}
+        public void RequestPopup(PopupNamesType popupName)
+        {
+            StrangePopupRequested.SafeInvoke(popupName);
+        }
+    }
 }

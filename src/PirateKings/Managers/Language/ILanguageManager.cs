@@ -5,26 +5,26 @@ using PirateKings.Framework.DataTypes;
 
 namespace PirateKings.Managers.Language
 {
-	/// <summary>
-	/// The game's language: which one is shown, switching it, and the localized texts the server
-	/// sends with it (share-game text, wooden chest).
-	/// </summary>
-	public interface ILanguageManager
-	{
-		bool IsLanguageFeatureOn { get; }
+    /// <summary>
+    /// The game's language: which one is shown, switching it, and the localized texts the server
+    /// sends with it (share-game text, wooden chest).
+    /// </summary>
+    public interface ILanguageManager
+    {
+        bool IsLanguageFeatureOn { get; }
 
-		ChestClientData WoodenChestData { get; }
+        ChestClientData WoodenChestData { get; }
 
-		string CurrentLanguageName { get; }
+        string CurrentLanguageName { get; }
 
-		string CurrentLanguageCode { get; }
+        string CurrentLanguageCode { get; }
 
-		ShareGameLocalizedData ShareGameLocalizedData { get; }
+        ShareGameLocalizedData ShareGameLocalizedData { get; }
 
-		void SetNextLanguage();
+        void SetNextLanguage();
 
-		void GetLanguage(Action<GetLanguageResponse> callback);
+        void GetLanguage(Action<GetLanguageResponse> callback);
 
-		void SetDeviceLanguageByFeatureFlag(bool isFeatureOn, bool isFirstTime);
-	}
+        void SetDeviceLanguageByFeatureFlag(bool isFeatureOn, bool isFirstTime);
+    }
 }

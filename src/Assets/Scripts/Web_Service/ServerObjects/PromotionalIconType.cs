@@ -1,14 +1,14 @@
 namespace Assets.Scripts.Web_Service.ServerObjects
 {
-	/// <summary>
-	/// The icon a promotional navigation button shows.
-	/// </summary>
-	public enum PromotionalIconType
-	{
-		Empty,
-		Image,
-		SpecialOffer,
-		CashStore,
-		SpinStore,
-	}
+    /// <summary>
+    /// The icon a promotional navigation button shows.
+    /// </summary>
+    public enum PromotionalIconType
+    {
+        Empty,
+        Image,
+        SpecialOffer,
+        CashStore,
+        SpinStore,
+    }
 }

@@ -1,10 +1,10 @@
 namespace Assets.Scripts.Web_Service.ServerObjects
 {
-	/// <summary>
-	/// The gift a promotional popup grants. The server may send other numeric values.
-	/// </summary>
-	public enum PromotionalPopupGiftType
-	{
-		None = 0,
-	}
+    /// <summary>
+    /// The gift a promotional popup grants. The server may send other numeric values.
+    /// </summary>
+    public enum PromotionalPopupGiftType
+    {
+        None = 0,
+    }
 }

@@ -3,15 +3,15 @@ using Newtonsoft.Json;
 
 namespace MideRel.Facebook.DataTypes.Json
 {
-	/// <summary>
-	/// One entry of /me/permissions: {"permission": "email", "status": "granted"}.
-	/// </summary>
-	public class FacebookPermission
-	{
-		[JsonProperty("permission")]
-		public FacebookPermissionName PermissionName { get; set; }
+    /// <summary>
+    /// One entry of /me/permissions: {"permission": "email", "status": "granted"}.
+    /// </summary>
+    public class FacebookPermission
+    {
+        [JsonProperty("permission")]
+        public FacebookPermissionName PermissionName { get; set; }
 
-		[JsonProperty("status")]
-		public FacebookPermissionStatus Status { get; set; }
-	}
+        [JsonProperty("status")]
+        public FacebookPermissionStatus Status { get; set; }
+    }
 }

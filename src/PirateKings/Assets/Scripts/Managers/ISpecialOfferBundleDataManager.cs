@@ -5,49 +5,49 @@ using UnityEngine;
 
 namespace PirateKings.Assets.Scripts.Managers
 {
-	/// <summary>
-	/// The current special offer bundle: its items, timing, art and reminder push.
-	/// </summary>
-	public interface ISpecialOfferBundleDataManager
-	{
-		bool IsBanner { get; }
+    /// <summary>
+    /// The current special offer bundle: its items, timing, art and reminder push.
+    /// </summary>
+    public interface ISpecialOfferBundleDataManager
+    {
+        bool IsBanner { get; }
 
-		List<BundleItem> BundleItems { get; }
+        List<BundleItem> BundleItems { get; }
 
-		bool IsOneTimeOffer { get; }
+        bool IsOneTimeOffer { get; }
 
-		bool HasSpecialOffer { get; }
+        bool HasSpecialOffer { get; }
 
-		bool IsImageLoaded { get; }
+        bool IsImageLoaded { get; }
 
-		Sprite ImageSprite { get; }
+        Sprite ImageSprite { get; }
 
-		bool IsBundleDataValid { get; }
+        bool IsBundleDataValid { get; }
 
-		Color? LightestButtonColor { get; }
+        Color? LightestButtonColor { get; }
 
-		Color? DarkestButtonColor { get; }
+        Color? DarkestButtonColor { get; }
 
-		bool IsTimeLimited { get; }
+        bool IsTimeLimited { get; }
 
-		string PackageId { get; }
+        string PackageId { get; }
 
-		bool IsOneTimeOfferBought { get; }
+        bool IsOneTimeOfferBought { get; }
 
-		string BundleAnalyticsJson { get; }
+        string BundleAnalyticsJson { get; }
 
-		DateTime SendRemainderPushAt { get; }
+        DateTime SendRemainderPushAt { get; }
 
-		bool ShouldSendRemainder { get; }
+        bool ShouldSendRemainder { get; }
 
-		string RemainderPushMessage { get; }
+        string RemainderPushMessage { get; }
 
-		void SetupNoSpecialOffer();
+        void SetupNoSpecialOffer();
 
-		void MarkOneTimeOfferBought();
+        void MarkOneTimeOfferBought();
 
-		void SetupSpecialOffer(SpecialOfferPremiumPackage data);
+        void SetupSpecialOffer(SpecialOfferPremiumPackage data);
 
-		int CalculateRemainingTimeSeconds();
-	}
+        int CalculateRemainingTimeSeconds();
+    }
 }

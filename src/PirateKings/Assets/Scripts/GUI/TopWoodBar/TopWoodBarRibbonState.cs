@@ -1,11 +1,11 @@
 namespace PirateKings.Assets.Scripts.GUI.TopWoodBar
 {
-	/// <summary>
-	/// Which icon the wood bar's ribbon button shows.
-	/// </summary>
-	public enum TopWoodBarRibbonState
-	{
-		Close,
-		Down,
-	}
+    /// <summary>
+    /// Which icon the wood bar's ribbon button shows.
+    /// </summary>
+    public enum TopWoodBarRibbonState
+    {
+        Close,
+        Down,
+    }
 }

@@ -1,11 +1,11 @@
 namespace PirateKings.Assets.Scripts.Managers.Analytics
 {
-	/// <summary>
-	/// How the shield screen was left, as reported to analytics.
-	/// </summary>
-	public enum ShieldActionType
-	{
-		Sent,
-		Closed,
-	}
+    /// <summary>
+    /// How the shield screen was left, as reported to analytics.
+    /// </summary>
+    public enum ShieldActionType
+    {
+        Sent,
+        Closed,
+    }
 }

@@ -1,13 +1,13 @@
 namespace PirateKings.Assets.Scripts.Framework.DataTypes.Powerups
 {
-	/// <summary>
-	/// The power-ups the store sells.
-	/// </summary>
-	public enum PowerupType
-	{
-		CashMultiplier,
-		MinersSpeed,
-		SpinCap,
-		SpinRegeneration,
-	}
+    /// <summary>
+    /// The power-ups the store sells.
+    /// </summary>
+    public enum PowerupType
+    {
+        CashMultiplier,
+        MinersSpeed,
+        SpinCap,
+        SpinRegeneration,
+    }
 }

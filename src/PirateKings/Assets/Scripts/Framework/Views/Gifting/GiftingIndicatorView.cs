@@ -5,30 +5,30 @@ using UnityEngine;
 
 namespace PirateKings.Assets.Scripts.Framework.Views.Gifting
 {
-	/// <summary>
-	/// The gifts navigation icon: animates while new gifts wait and reports clicks.
-	/// </summary>
-	public class GiftingIndicatorView : View
-	{
-		private const string NEW_GIFTS = "NewGifts";
-		private const string NO_NEW_GIFTS = "NoNewGifts";
+    /// <summary>
+    /// The gifts navigation icon: animates while new gifts wait and reports clicks.
+    /// </summary>
+    public class GiftingIndicatorView : View
+    {
+        private const string NEW_GIFTS = "NewGifts";
+        private const string NO_NEW_GIFTS = "NoNewGifts";
 
-		[SerializeField]
-		private Animator _indicatorAnimator;
+        [SerializeField]
+        private Animator _indicatorAnimator;
 
-		public event Action Clicked;
+        public event Action Clicked;
 
-		public bool HasNewGifts { get; private set; }
+        public bool HasNewGifts { get; private set; }
 
-		public void SetNewGiftsNotification(bool hasNewGifts)
-		{
-			HasNewGifts = hasNewGifts;
-			_indicatorAnimator.SetTrigger(hasNewGifts ? NEW_GIFTS : NO_NEW_GIFTS);
-		}
+        public void SetNewGiftsNotification(bool hasNewGifts)
+        {
+            HasNewGifts = hasNewGifts;
+            _indicatorAnimator.SetTrigger(hasNewGifts ? NEW_GIFTS : NO_NEW_GIFTS);
+        }
 
-		public void HandleIndicatorClicked()
-		{
-			Clicked.SafeInvoke();
-		}
-	}
+        public void HandleIndicatorClicked()
+        {
+            Clicked.SafeInvoke();
+        }
+    }
 }
