@@ -57,8 +57,10 @@ namespace Game.Tests
 				};
 				game.Start();
 				Open(game, "ShopButton");
-				// Tapped before the island is done, the hidden button sends nothing.
-				game.Tap("NextIslandButton");
+				// Before the island is done the button is hidden: a tap misses it and sends nothing.
+				var next = EngineHost.FindByName("NextIslandButton");
+				Assert.True(Input.IsHidden(next));
+				Input.Tap(next);
 				EngineHost.RunFor(2f);
 				Assert.False(game.Logged("v3.3/island/finish"));
 				game.Tap("ShopShips5");
