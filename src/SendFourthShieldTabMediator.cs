@@ -43,8 +43,10 @@ public class SendFourthShieldTabMediator : Mediator
     public override void OnEnabled()
     {
         base.OnEnabled();
-        // Offered only when the won shield was not added (the shields are full), as the wheel waits for it.
-        if (!SaveManager.GetFourthShieldActiveUserCtrl() || JellySingletonHolder<IWheel, Wheel>.Instance.AddedShield)
+        // Offered only when the won shield was not added (the shields are full), as the wheel waits for it; a chest's
+        // or a gift's shield is in the player's state before the count shown follows it.
+        if (!SaveManager.GetFourthShieldActiveUserCtrl() || JellySingletonHolder<IWheel, Wheel>.Instance.AddedShield ||
+            JellyServiceLocator.CkmClient.LatestPlayerImage.Shields > GameManager.Instance.Shields)
         {
             return;
         }

@@ -12,6 +12,8 @@ public class ShieldAnimation : WheelAnimation
     /// </summary>
     public void OnRecivedFromWoodenChest()
     {
+        // The animation is hidden between plays; a coroutine starts only on an active object.
+        gameObject.SetActive(true);
         StartCoroutine(Play());
         int shields = JellyServiceLocator.CkmClient.LatestPlayerImage.Shields;
         GameManager.Instance.Shields = shields;

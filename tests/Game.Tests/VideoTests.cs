@@ -24,6 +24,27 @@ namespace Game.Tests
 			}
 		}
 
+		// A video's shield is added at once: the won-shield animation plays and no fourth-shield offer opens.
+		[Fact]
+		public void ShieldVideoPrizePlaysTheShieldWithoutTheFourthShieldOffer()
+		{
+			var game = new GameRun();
+			using (game)
+			{
+				game.Server.Game.NewPlayerMade = p => p.VideosWatched = 2;
+				game.Start();
+				game.Tap("NavFreeChestVideoButtonView");
+				Assert.True(game.WaitFor("Popup opened: IncentiveChestPopup", 15f));
+				Assert.True(game.Logged("prizeType: Shields, prize amount: 1"));
+				EngineHost.RunFor(6f);
+				game.Tap("ClaimButton");
+				Assert.True(game.WaitFor("Popup closed: IncentiveChestPopup", 10f));
+				EngineHost.RunFor(2f);
+				Assert.False(game.Logged("Coroutine couldn't be started"));
+				Assert.False(game.Logged("[Shield] Your shields are full"));
+			}
+		}
+
 		// The spin bottle (shown when the wooden chest is off, after 25 spins, at no more than the offer's spins).
 		[Fact]
 		public void SpinBottleVideoGivesTheOffersSpins()
