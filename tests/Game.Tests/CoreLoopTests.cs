@@ -77,6 +77,7 @@ namespace Game.Tests
 		{
 			using (var game = GameRun.Player(p => { }, out var player))
 			{
+				Cheat(game, 11);
 				Input.Tap(EngineHost.FindByName("ShipAttackButton"));
 				EngineHost.RunFor(2f);
 				game.Tap("WheelButton");
