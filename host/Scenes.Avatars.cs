@@ -180,9 +180,7 @@ public static partial class GameScenes
 			var slider = (Slider)Get(sound, "_" + kind.ToLower() + "VolumeSlider");
 			slider.name = kind + "Slider";
 			slider.onValueChanged.AddListener(value => sound.SendMessage(changed, value));
-			var release = slider.gameObject.AddComponent<SceneCall>();
-			release.Target = sound;
-			release.Method = "On" + kind + "SliderReleased";
+			SceneCallOn(slider.gameObject, sound, "On" + kind + "SliderReleased");
 		}
 	}
 

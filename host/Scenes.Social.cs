@@ -37,11 +37,17 @@ public static partial class GameScenes
 	static GameObject Tappable(GameObject parent, string name, Component target, string method, int argument = 0)
 	{
 		var go = parent == null ? new GameObject(name) : Child(parent, name);
+		SceneCallOn(go, target, method, argument);
+		return go;
+	}
+
+	// A scene object's own click event: a tap on go calls target.method.
+	static void SceneCallOn(GameObject go, Component target, string method, int argument = 0)
+	{
 		var call = go.AddComponent<SceneCall>();
 		call.Target = target;
 		call.Method = method;
 		call.Argument = argument;
-		return go;
 	}
 
 	// A prefab holding the named game component (plus an Animator for wood bar contents), filled as a scene asset would be.
@@ -219,9 +225,7 @@ public static partial class GameScenes
 		var shareButton = (Component)Get(actionPopup, "_shareGameButton");
 		shareButton.transform.SetParent(((GameObject)Get(actionPopup, "_shareGameView")).transform, false);
 		shareButton.name = "ShareGameActionButton";
-		var share = shareButton.gameObject.AddComponent<SceneCall>();
-		share.Target = actionPopup;
-		share.Method = "OnShareGameButtonClick";
+		SceneCallOn(shareButton.gameObject, actionPopup, "OnShareGameButtonClick");
 	}
 
 	// A leaderboard list: a row for each pirate the board shows (LeaderboardItem<index>), a tap calling the view's OnItemClicked(index).
@@ -306,9 +310,7 @@ public static partial class GameScenes
 		{
 			disconnect.name = "FacebookDisconnectButton";
 			disconnect.transform.SetParent(((GameObject)Get(settings, "_fbConnectedContainer")).transform, false);
-			var call = disconnect.AddComponent<SceneCall>();
-			call.Target = gui;
-			call.Method = "ShowFacebookDisconnectPopup";
+			SceneCallOn(disconnect, gui, "ShowFacebookDisconnectPopup");
 		}
 	}
 }

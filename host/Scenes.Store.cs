@@ -123,9 +123,7 @@ public static partial class GameScenes
 		{
 			offerBuy.transform.SetParent(((GameObject)Get(offerStore, "_specialOfferBundleGameObject")).transform, false);
 			offerBuy.name = "SpecialOfferBuyButton";
-			var call = offerBuy.gameObject.AddComponent<SceneCall>();
-			call.Target = offerStore;
-			call.Method = "OnPurchaseSpecialOfferButtonClick";
+			SceneCallOn(offerBuy.gameObject, offerStore, "OnPurchaseSpecialOfferButtonClick");
 		}
 	}
 
@@ -166,9 +164,6 @@ public static partial class GameScenes
 	// A button inside a prefab: its persistent call (kept by Instantiate) calls the method on the view.
 	static GameObject PrefabCall(GameObject parent, string name, Component view, string method)
 	{
-		var call = Child(parent, name).AddComponent<SceneCall>();
-		call.Target = view;
-		call.Method = method;
-		return call.gameObject;
+		return Tappable(parent, name, view, method);
 	}
 }

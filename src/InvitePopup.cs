@@ -122,8 +122,7 @@ public class InvitePopup : JellySingletonHolder<InvitePopup>
                     if (response.IsValid)
                     {
                         Debugger.Log("[Invite] Full invite bonus received");
-                        // The reply's state carries the bonus spins.
-                        JellySingletonHolder<GameManager, GameManager>.Instance.Spins = response.PlayerState.Spins;
+                        // The reply's state carries the bonus spins (the game's count follows every reply).
                         JellySingletonHolder<SpinBar, SpinBar>.Instance.UpdateSpinsBarVisual(response.PlayerState.Spins);
                     }
                 });
