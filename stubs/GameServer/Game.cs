@@ -175,8 +175,11 @@ namespace GameServer
 				return new JObject { ["ErrorCode"] = ErrorCode.SessionExpired.ToString() };
 			}
 			Tick(p);
+			int cash = p.Cash;
 			var res = new JObject();
 			res["ErrorCode"] = route(p, req, res).ToString();
+			// Total cash in the statistics: all the cash the player has gained.
+			p.Stats.GlobalCashSum += Math.Max(0, p.Cash - cash);
 			AddCommon(p, res, false);
 			return res;
 		}
@@ -202,6 +205,7 @@ namespace GameServer
 					// First Facebook sign-in of a device player: the account is connected.
 					p.Fbid = fbid;
 					p.Cash += _data.Var("fb_connect_cash_bonus");
+					p.Stats.GlobalCashSum += _data.Var("fb_connect_cash_bonus");
 					p.Spins += _data.Var("fb_connect_spin_bonus");
 					fbBonus = true;
 				}
@@ -369,7 +373,7 @@ namespace GameServer
 					p.Shields = Math.Min(_data.MaxShields, p.Shields + 1);
 					break;
 				case "attack":
-					var target = RandomTarget(p, null);
+					var target = RandomTarget(p, null, true);
 					p.Pending = new Pending { TargetKey = target.Key };
 					res["RandomAttackTarget"] = J(Simple(target, PlayerType.Random));
 					res["RandomAttackIsland"] = J(target.Island);
@@ -381,7 +385,7 @@ namespace GameServer
 					var taken = new List<Player> { TalviVo(p) };
 					while (taken.Count < 3)
 					{
-						taken.Add(RandomTarget(p, taken));
+						taken.Add(RandomTarget(p, taken, false));
 					}
 					(taken[0], taken[pending.TalviVoIndex]) = (taken[pending.TalviVoIndex], taken[0]);
 					for (int i = 0; i < 3; i++)
@@ -498,10 +502,11 @@ namespace GameServer
 			return ErrorCode.OK;
 		}
 
-		/// <summary>Another real player if there is one (not in except), else one of a few bots.</summary>
-		private Player RandomTarget(Player p, List<Player> except)
+		/// <summary>Another real player if there is one (not in except; for an attack, one with an item to attack), else one of a few bots.</summary>
+		private Player RandomTarget(Player p, List<Player> except, bool attack)
 		{
-			var others = _players.Values.Where(q => !q.IsBot && q != p && (except == null || !except.Contains(q))).ToList();
+			var others = _players.Values.Where(q => !q.IsBot && q != p && (except == null || !except.Contains(q))
+				&& (!attack || q.Island.Items().Any(i => i.Level > 0))).ToList();
 			if (others.Count > 0)
 			{
 				return others[_rnd.Next(others.Count)];
@@ -1110,7 +1115,7 @@ namespace GameServer
 				Cash = _data.StartCash,
 				Spins = _data.Var("new_player_starting_spins"),
 				SlotTokens = _data.StartSlotTokens,
-				VideoBonuses = _data.VideoBonuses,
+				VideoBonuses = _data.Var("rewarded_videos_limit"),
 				StealHints = _data.StealHints
 			};
 			p.Avatars.AddRange(_data.StartAvatars);

@@ -179,7 +179,7 @@ namespace GameServer
 		public int MinGameVersion, StartCash, StartSlotTokens, MaxShields, FreeSlotSpinSeconds, SlotChestPrize;
 		public int[] SlotPrizes, CompletedUpgradePrices, CompletedDailyIncome;
 		public int AttackDamageGold, AttackDestroyGold, AttackShieldGold, BotStealMin, BotStealMax, BotTalviVoCash;
-		public int VideoBonuses, StealHints, OfferSpinValue, CompletedROIDays, BucketCapDays, AvatarChestPrice, DuplicateCredits, GiftExpiresInSecs;
+		public int StealHints, OfferSpinValue, CompletedROIDays, BucketCapDays, AvatarChestPrice, DuplicateCredits, GiftExpiresInSecs;
 		public List<VideoPrize> VideoPrizes;
 		public Dictionary<string, string> DynamicParameters;
 		public List<AvatarInfo> Avatars;

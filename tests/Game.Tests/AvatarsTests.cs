@@ -1,4 +1,5 @@
 // Avatars, the first-time name, statistics, settings, achievements, rating and the back button (jobs 14, 15, 23, 27-30) from the start, through the side menu's buttons.
+using System.Linq;
 using Xunit;
 
 namespace Game.Tests
@@ -138,7 +139,11 @@ namespace Game.Tests
 				OpenPage(game, "MyPiratesButton");
 				game.Tap("StatisticsButton");
 				Assert.True(game.WaitFor("Statistics: ", 5f));
-				Assert.Contains(game.Log, l => l.StartsWith("Statistics: ") && l.Contains("; Slot spins 1;"));
+				var shown = game.Log.First(l => l.StartsWith("Statistics: "));
+				Assert.Contains("; Slot spins 1;", shown);
+				// The slot's cash is all the cash gained: Total cash shows it.
+				var slotCash = shown.Split("Cash from slot ")[1].Split(';')[0];
+				Assert.Contains("; Total cash " + slotCash + ";", shown);
 			}
 		}
 

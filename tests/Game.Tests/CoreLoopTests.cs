@@ -178,22 +178,30 @@ namespace Game.Tests
 			var anneDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 			try
 			{
-				// Anne: a shield and a ship, then she leaves.
+				// Anne: a shield and nothing built yet, then she leaves.
 				GameServer.Player anne;
-				using (GameRun.Player(p => { p.Name = "Anne"; p.Shields = 1; p.Island.Ship.Level = 2; }, out anne, server, anneDir))
+				using (GameRun.Player(p => { p.Name = "Anne"; p.Shields = 1; }, out anne, server, anneDir))
 				{
 				}
-				// Bart attacks her (the only other player) twice: the shield blocks the first shot.
 				using (var bart = GameRun.Player(p => { p.Name = "Bart"; p.Island.Ship.Level = 1; }, out var b, server))
 				{
+					// Her empty island has nothing to attack: Bart's attack goes to a bot.
 					Cheat(bart, 1);
 					SpinToAttack(bart);
+					Assert.False(bart.Logged("Attack target: Anne"));
 					bart.Tap("ShipAttackButton");
-					Assert.True(bart.WaitFor("Action popup: Anne blocked your attack!", 15f));
-					Assert.Equal(0, anne.Shields);
-					Assert.True(bart.WaitFor("View transition from: Attack to: Wheel", 10f));
+					Assert.True(bart.WaitFor("View transition from: Attack to: Wheel", 20f));
 					EngineHost.RunFor(2f);
+					// With a ship she is the only other player to attack, twice: the shield blocks the first shot.
+					anne.Island.Ship.Level = 2;
 					var from = bart.Log.Count;
+					SpinToAttack(bart);
+					bart.Tap("ShipAttackButton");
+					Assert.True(LoggedAfter(bart, from, "Action popup: Anne blocked your attack!", 15f));
+					Assert.Equal(0, anne.Shields);
+					Assert.True(LoggedAfter(bart, from, "View transition from: Attack to: Wheel", 10f));
+					EngineHost.RunFor(2f);
+					from = bart.Log.Count;
 					SpinToAttack(bart);
 					bart.Tap("ShipAttackButton");
 					Assert.True(LoggedAfter(bart, from, "Action popup: You damaged Anne's ship", 15f));

@@ -8,16 +8,19 @@ namespace Game.Tests
 	[Collection("Engine")]
 	public class VideoTests
 	{
-		// The wheel screen's free chest button: the video plays, the server's prize is applied, one video fewer is left.
+		// The wheel screen's free chest button: the video plays, the server's prize is applied, one video fewer of the limit is left.
 		[Fact]
 		public void FreeChestVideoGivesTheServersPrize()
 		{
-			using (var game = new GameRun().Start())
+			var game = new GameRun();
+			using (game)
 			{
+				game.Server.Game.Data.Variables["rewarded_videos_limit"] = 2;
+				game.Start();
 				game.Tap("NavFreeChestVideoButtonView");
 				Assert.True(game.WaitFor("Popup opened: IncentiveChestPopup", 15f));
 				Assert.True(game.Logged("prizeType: Cash, prize amount: 50000, updated amount 100000"));
-				Assert.True(game.Logged("remainingVideoBonuses=4"));
+				Assert.True(game.Logged("remainingVideoBonuses=1"));
 				EngineHost.RunFor(6f);
 				game.Tap("ClaimButton");
 				Assert.True(game.WaitFor("Popup closed: IncentiveChestPopup", 10f));
