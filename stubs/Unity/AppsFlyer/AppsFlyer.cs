@@ -1,14 +1,12 @@
-// Stand-in for the AppsFlyer SDK facade: records what it is given.
+// Stand-in for the AppsFlyer SDK facade: logs what it is given.
 using System.Collections.Generic;
 using UnityEngine;
 
 public static class AppsFlyer
 {
-	public static readonly List<string> Calls = new List<string>();
 
 	static void Record(string call)
 	{
-		Calls.Add(call);
 		Debug.Log("[AppsFlyer stand-in] " + call);
 	}
 
@@ -30,7 +28,7 @@ public static class AppsFlyer
 		Record("trackRichEvent " + eventName + " " + string.Join(",", values));
 	}
 
-	/// <summary>Recorded only: no conversion data is sent back.</summary>
+	/// <summary>Logged only: no conversion data is sent back.</summary>
 	public static void loadConversionData(string callbackObject, string callbackMethod, string callbackFailedMethod)
 	{
 		Record("loadConversionData " + callbackObject + " " + callbackMethod + " " + callbackFailedMethod);

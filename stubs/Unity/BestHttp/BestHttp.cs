@@ -78,7 +78,7 @@ namespace BestHTTP
 					using (var reply = await HTTPManager.Client.SendAsync(message, cts.Token))
 					{
 						byte[] data = await reply.Content.ReadAsByteArrayAsync(cts.Token);
-						Response = new HTTPResponse((int)reply.StatusCode, reply.ReasonPhrase, data);
+						Response = new HTTPResponse(data);
 					}
 				}
 				catch (Exception e)
@@ -102,15 +102,11 @@ namespace BestHTTP
 	{
 		string _text;
 
-		public HTTPResponse(int statusCode, string message, byte[] data)
+		public HTTPResponse(byte[] data)
 		{
-			StatusCode = statusCode;
-			Message = message;
 			Data = data ?? new byte[0];
 		}
 
-		public int StatusCode { get; private set; }
-		public string Message { get; private set; }
 		public byte[] Data { get; private set; }
 
 		public string DataAsText => _text ?? (_text = Encoding.UTF8.GetString(Data));

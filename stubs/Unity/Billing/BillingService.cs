@@ -18,7 +18,6 @@ namespace Billing
 	/// <summary>The store's answer to a purchase; Paid false means cancelled.</summary>
 	public class BillingPurchase
 	{
-		public string ProductId;
 		public bool Paid;
 		public string Receipt;
 		public string Signature;
@@ -46,7 +45,7 @@ namespace Billing
 
 		public static void Purchase(string productId, Action<BillingPurchase> callback)
 		{
-			var purchase = new BillingPurchase { ProductId = productId };
+			var purchase = new BillingPurchase();
 			if (_paidProductId != null && _paidProductId == productId)
 			{
 				// The test's purchase is used once, like a consumed item.

@@ -1,15 +1,12 @@
-// Stand-in for ELAN (local Android notifications): records what it is given.
-using System.Collections.Generic;
+// Stand-in for ELAN (local Android notifications): logs what it is given.
 using UnityEngine;
 
 public static class ELANManager
 {
-	public static readonly List<string> Calls = new List<string>();
 	static int _nextId;
 
 	static void Record(string call)
 	{
-		Calls.Add(call);
 		Debug.Log("[ELAN stand-in] " + call);
 	}
 

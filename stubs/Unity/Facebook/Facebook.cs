@@ -3,51 +3,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Facebook.MiniJSON;
-using Newtonsoft.Json.Linq;
 using UnityEngine;
 
 namespace Facebook.MiniJSON
 {
-	/// <summary>MiniJSON's shape on top of Newtonsoft: objects become Dictionary&lt;string, object&gt;, arrays List&lt;object&gt;, integers long.</summary>
+	/// <summary>MiniJSON's Serialize on top of Newtonsoft.</summary>
 	public static class Json
 	{
-		public static object Deserialize(string json)
-		{
-			if (string.IsNullOrEmpty(json))
-			{
-				return null;
-			}
-			try
-			{
-				return Convert(JToken.Parse(json));
-			}
-			catch (Newtonsoft.Json.JsonException)
-			{
-				return null;
-			}
-		}
-
 		public static string Serialize(object obj) => Newtonsoft.Json.JsonConvert.SerializeObject(obj);
-
-		static object Convert(JToken token)
-		{
-			switch (token.Type)
-			{
-				case JTokenType.Object:
-					return ((JObject)token).Properties().ToDictionary(p => p.Name, p => Convert(p.Value));
-				case JTokenType.Array:
-					return token.Select(Convert).ToList();
-				case JTokenType.Integer:
-					return token.Value<long>();
-				case JTokenType.Float:
-					return token.Value<double>();
-				case JTokenType.Null:
-				case JTokenType.Undefined:
-					return null;
-				default:
-					return ((JValue)token).Value is bool b ? (object)b : token.ToString();
-			}
-		}
 	}
 }
 
@@ -144,12 +107,6 @@ namespace Facebook.Unity
 			RawResult = Json.Serialize(dictionary);
 		}
 
-		public ResultContainer(string rawResult)
-		{
-			RawResult = rawResult;
-			ResultDictionary = Json.Deserialize(rawResult) as IDictionary<string, object>;
-		}
-
 		public string RawResult { get; private set; }
 		public IDictionary<string, object> ResultDictionary { get; private set; }
 	}
@@ -210,10 +167,9 @@ namespace Facebook.Unity
 		public long ErrorCode => Get("error_code") == null ? 0 : Convert.ToInt64(Get("error_code"));
 	}
 
-	/// <summary>Callbacks arrive on a later frame, as from the real SDK. Every call is recorded in Calls.</summary>
+	/// <summary>Callbacks arrive on a later frame, as from the real SDK. Every call is logged.</summary>
 	public static class FB
 	{
-		public static readonly List<string> Calls = new List<string>();
 		static int _nextId;
 
 		static FB()
@@ -222,7 +178,6 @@ namespace Facebook.Unity
 			{
 				IsInitialized = false;
 				AccessToken.CurrentAccessToken = null;
-				Calls.Clear();
 			};
 		}
 
@@ -231,7 +186,6 @@ namespace Facebook.Unity
 
 		static void Record(string call)
 		{
-			Calls.Add(call);
 			Debug.Log("[FB stand-in] " + call);
 		}
 

@@ -1,4 +1,4 @@
-// Stand-in for the Mixpanel SDK facade: records what it is given.
+// Stand-in for the Mixpanel SDK facade: logs what it is given.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -14,13 +14,11 @@ public static class Mixpanel
 		union
 	}
 
-	public static readonly List<string> Calls = new List<string>();
 
 	public static string Token { get; set; }
 
 	static void Record(string call)
 	{
-		Calls.Add(call);
 		Debug.Log("[Mixpanel stand-in] " + call);
 	}
 

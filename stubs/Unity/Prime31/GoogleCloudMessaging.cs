@@ -14,14 +14,12 @@ public static class GoogleCloudMessagingManager
 
 public static class GoogleCloudMessaging
 {
-	public static readonly List<string> Calls = new List<string>();
 
 	/// <summary>The id handed back by register.</summary>
 	public static string RegistrationId { get; set; } = "local-gcm-" + Guid.NewGuid().ToString("N");
 
 	static void Record(string call)
 	{
-		Calls.Add(call);
 		Debug.Log("[GCM stand-in] " + call);
 	}
 

@@ -65,14 +65,13 @@ namespace Smackware.TWeener
 		public Vector3 From { get; set; }
 		public Vector3 To { get; set; }
 
-		Promise _promise;
 		Action _tick;
 		float _elapsed;
 
 		public Promise Play()
 		{
 			Stop();
-			var promise = _promise = new Promise();
+			var promise = new Promise();
 			_elapsed = 0f;
 			Apply(From);
 			_tick = () =>

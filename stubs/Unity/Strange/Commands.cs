@@ -18,7 +18,6 @@ namespace strange.extensions.command.api
 	public interface ICommandBinder
 	{
 		ICommandBinding Bind<T>();
-		ICommandBinding Bind(object key);
 	}
 }
 

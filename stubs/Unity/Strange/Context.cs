@@ -51,8 +51,6 @@ namespace strange.extensions.context.impl
 		bool started;
 		readonly List<object> pendingViews = new List<object>();
 
-		public object contextView { get; set; }
-
 		public Context(object view) : this(view, true, true) { }
 
 		public Context(object view, bool autoLaunch) : this(view, autoLaunch, false) { }
@@ -63,7 +61,6 @@ namespace strange.extensions.context.impl
 			{
 				firstContext = this;
 			}
-			contextView = view;
 			this.autoLaunch = autoLaunch;
 			addCoreComponents();
 			if (autoStart)

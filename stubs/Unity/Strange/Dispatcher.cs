@@ -15,7 +15,6 @@ namespace strange.extensions.dispatcher.eventdispatcher.api
 {
 	public interface IEvent
 	{
-		object type { get; }
 	}
 
 	public delegate void EventCallback(IEvent payload);
@@ -23,7 +22,6 @@ namespace strange.extensions.dispatcher.eventdispatcher.api
 	public interface IEventDispatcher : IDispatcher
 	{
 		void AddListener(object eventType, EventCallback callback);
-		void RemoveListener(object eventType, EventCallback callback);
 	}
 }
 
@@ -31,7 +29,6 @@ namespace strange.extensions.dispatcher.eventdispatcher.impl
 {
 	public class TmEvent : IEvent
 	{
-		public object type { get; set; }
 	}
 
 	public class EventDispatcher : IEventDispatcher
@@ -51,15 +48,6 @@ namespace strange.extensions.dispatcher.eventdispatcher.impl
 			}
 		}
 
-		public void RemoveListener(object eventType, EventCallback callback)
-		{
-			List<EventCallback> list;
-			if (listeners.TryGetValue(eventType, out list))
-			{
-				list.Remove(callback);
-			}
-		}
-
 		public void Dispatch(object eventType)
 		{
 			List<EventCallback> list;
@@ -67,7 +55,7 @@ namespace strange.extensions.dispatcher.eventdispatcher.impl
 			{
 				return;
 			}
-			var evt = new TmEvent { type = eventType };
+			var evt = new TmEvent();
 			foreach (var callback in list.ToArray())
 			{
 				callback(evt);

@@ -11,7 +11,6 @@ using strange.extensions.injector.impl;
 public class InjectAttribute : Attribute
 {
 	public InjectAttribute() { }
-	public InjectAttribute(object name) { this.name = name; }
 	public object name { get; set; }
 }
 

@@ -21,14 +21,7 @@ public class SupersonicPlacement
 
 public class SupersonicError
 {
-	readonly string _description;
-
-	public SupersonicError(int errorCode, string errorDescription)
-	{
-		_description = errorDescription;
-	}
-
-	public string getDescription() => _description;
+	public string getDescription() => null;
 }
 
 public static class SupersonicEvents
@@ -53,19 +46,16 @@ public interface SupersonicIAgent
 	void validateIntegration();
 	void initRewardedVideo(string appKey, string userId);
 	void showRewardedVideo();
-	void showRewardedVideo(string placementName);
 }
 
 public class Supersonic
 {
-	public static readonly List<string> Calls = new List<string>();
 	static readonly SupersonicIAgent _agent = new StandInAgent();
 
 	public static SupersonicIAgent Agent => _agent;
 
 	static void Record(string call)
 	{
-		Calls.Add(call);
 		Debug.Log("[Supersonic stand-in] " + call);
 	}
 

@@ -64,23 +64,16 @@ public class tk2dBaseSprite : MonoBehaviour
 	public Color color { get; set; } = Color.white;
 	public Vector3 scale { get; set; } = Vector3.one;
 	public int SortingOrder { get; set; }
-	public tk2dSpriteCollectionData Collection { get; set; }
 
 	public bool SetSprite(string spriteName)
 	{
 		return true;
 	}
 
-	public void SetSprite(int newSpriteId) { }
-
-	public void SetSprite(tk2dSpriteCollectionData collection, int newSpriteId)
-	{
-		Collection = collection;
-	}
+	public void SetSprite(tk2dSpriteCollectionData collection, int newSpriteId) { }
 
 	public bool SetSprite(tk2dSpriteCollectionData collection, string spriteName)
 	{
-		Collection = collection;
 		return SetSprite(spriteName);
 	}
 
@@ -97,16 +90,10 @@ public class tk2dSprite : tk2dBaseSprite { }
 
 public class tk2dSlicedSprite : tk2dBaseSprite { }
 
-public class tk2dSpriteAnimationClip
-{
-	public string name;
-	public int id;
-}
+public class tk2dSpriteAnimationClip { }
 
 public class tk2dSpriteAnimator : MonoBehaviour
 {
-	public bool Playing { get; private set; }
-
 	public tk2dBaseSprite Sprite
 	{
 		get
@@ -116,12 +103,9 @@ public class tk2dSpriteAnimator : MonoBehaviour
 		}
 	}
 
-	public tk2dSpriteAnimationClip GetClipById(int id) => new tk2dSpriteAnimationClip { id = id, name = "clip" + id };
+	public tk2dSpriteAnimationClip GetClipById(int id) => new tk2dSpriteAnimationClip();
 
-	public void Play(tk2dSpriteAnimationClip clip)
-	{
-		Playing = true;
-	}
+	public void Play(tk2dSpriteAnimationClip clip) { }
 
-	public void Stop() => Playing = false;
+	public void Stop() { }
 }

@@ -27,9 +27,8 @@ namespace UnityEngine
 	{
 		float _startTime, _startedAt;
 
-		internal AnimationState(string name, AnimationClip clip) { this.name = name; this.clip = clip; }
+		internal AnimationState(AnimationClip clip) { this.clip = clip; }
 
-		public string name { get; set; }
 		public AnimationClip clip { get; }
 		public float length => clip.length;
 		public float speed { get; set; } = 1f;
@@ -44,8 +43,6 @@ namespace UnityEngine
 			get => playing && enabled ? _startTime + (Time.time - _startedAt) * speed : _startTime;
 			set { _startTime = value; _startedAt = Time.time; }
 		}
-
-		public float normalizedTime { get => length > 0f ? time / length : 0f; set => time = value * length; }
 
 		internal bool IsRunning
 		{
@@ -91,7 +88,7 @@ namespace UnityEngine
 			get
 			{
 				if (!_states.TryGetValue(name, out var state))
-					_states[name] = state = new AnimationState(name, name == clip.name ? clip : new AnimationClip { name = name });
+					_states[name] = state = new AnimationState(name == clip.name ? clip : new AnimationClip { name = name });
 				return state;
 			}
 		}
@@ -180,7 +177,6 @@ namespace UnityEngine
 		internal float startedAt, startNormalized, speed;
 
 		public float length { get; internal set; }
-		public float speedMultiplier => speed;
 		public float normalizedTime => name == null ? 0f : startNormalized + (Time.time - startedAt) * speed / Math.Max(length, 1e-4f);
 	}
 

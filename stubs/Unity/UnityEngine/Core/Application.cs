@@ -44,18 +44,15 @@ namespace UnityEngine
 		static LogCallback s_LogCallback;
 		static string s_PersistentDataPath;
 		static string s_TemporaryCachePath;
-		static string s_DataPath;
 
 		// Settable by the host.
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
 		public static string unityVersion { get { return "5.6.0f3"; } }
-		public static string version { get; set; } = "1.0";
 		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
 		public static int targetFrameRate { get; set; } = -1;
 		public static int loadedLevel { get; internal set; }
-		public static string dataPath { get { return Dir(ref s_DataPath, "data"); } }
 
 		// Defaults to a folder under the system temp dir; the host sets its own.
 		public static string persistentDataPath
@@ -98,11 +95,6 @@ namespace UnityEngine
 			Debug.Log("Application.OpenURL: " + url);
 		}
 
-		public static void ExternalCall(string functionName, params object[] args)
-		{
-			Debug.Log("Application.ExternalCall: " + functionName + "(" + string.Join(", ", args) + ")");
-		}
-
 		// Sets a flag the host reads; the host then sends OnApplicationQuit.
 		public static void Quit() { EngineHost.QuitRequested = true; }
 
@@ -120,9 +112,7 @@ namespace UnityEngine
 		static readonly object s_Lock = new object();
 
 		public static void Log(object message) { Write(message, LogType.Log, null); }
-		public static void Log(object message, Object context) { Write(message, LogType.Log, null); }
 		public static void LogWarning(object message) { Write(message, LogType.Warning, null); }
-		public static void LogWarning(object message, Object context) { Write(message, LogType.Warning, null); }
 		public static void LogError(object message) { Write(message, LogType.Error, null); }
 		public static void LogError(object message, Object context) { Write(message, LogType.Error, null); }
 		public static void LogException(Exception exception)
@@ -131,8 +121,6 @@ namespace UnityEngine
 			var kept = Array.FindAll(trace, l => !l.Contains("System.Reflection.") && !l.Contains("InvokeStub_"));
 			Write(exception.GetType().Name + ": " + exception.Message, LogType.Exception, string.Join("\n", kept));
 		}
-
-		public static void LogException(Exception exception, Object context) { LogException(exception); }
 
 		static void Write(object message, LogType type, string stackTrace)
 		{

@@ -13,8 +13,6 @@ namespace UnityEngine
 		volatile bool m_Done;
 
 		public bool isDone { get { return m_Done; } }
-		public float progress { get { return m_Done ? 1f : 0f; } }
-		public int priority { get; set; }
 
 		internal void Complete() { m_Done = true; }
 	}
@@ -41,7 +39,6 @@ namespace UnityEngine
 		}
 
 		public string text { get; set; }
-		public byte[] bytes { get { return Encoding.UTF8.GetBytes(text ?? ""); } }
 		public override string ToString() { return text; }
 	}
 
@@ -116,8 +113,6 @@ namespace UnityEngine
 			return r;
 		}
 
-		public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
-
 		public static AsyncOperation UnloadUnusedAssets()
 		{
 			var op = new AsyncOperation();
@@ -183,7 +178,6 @@ namespace UnityEngine
 
 		public string url { get; private set; }
 		public bool isDone { get { return m_Done; } }
-		public float progress { get { return m_Done ? 1f : 0f; } }
 		public string error { get { return m_Done ? m_Error : null; } }
 		public byte[] bytes { get { return m_Done ? m_Bytes : new byte[0]; } }
 		public string text { get { return m_Done ? Encoding.UTF8.GetString(m_Bytes) : ""; } }

@@ -29,7 +29,6 @@ namespace UnityEngine
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour m_Owner;
-		internal IEnumerator m_Root;
 		internal string m_Method;
 		internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
 		internal object m_Wait;
@@ -288,7 +287,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
 				return null;
 			}
-			var co = new Coroutine { m_Owner = mb, m_Root = routine, m_Method = method };
+			var co = new Coroutine { m_Owner = mb, m_Method = method };
 			co.m_Stack.Push(routine);
 			s_Coroutines.Add(co);
 			Step(co);

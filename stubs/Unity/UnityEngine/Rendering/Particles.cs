@@ -5,15 +5,12 @@ namespace UnityEngine
 	{
 		float _playStart;
 		bool _playing;
-		ParticleSystem.Particle[] _particles = new Particle[0];
-		int _count;
 
 		public float duration { get; set; } = 1f;
 		public bool loop { get; set; }
 		public Color startColor { get; set; } = Color.white;
 		public float startSize { get; set; } = 1f;
 		public float startLifetime { get; set; } = 1f;
-		public int maxParticles { get; set; } = 1000;
 		public EmissionModule emission => new EmissionModule(this);
 
 		internal bool emissionEnabled = true;
@@ -21,51 +18,29 @@ namespace UnityEngine
 
 		// A non-looping system plays for its duration plus the last particles' lifetime.
 		public bool isPlaying => _playing && (loop || Time.time - _playStart < duration + startLifetime);
-		public bool isPaused { get; private set; }
+		public bool isPaused => false;
 
 		public void Play() => Play(true);
 		public void Play(bool withChildren)
 		{
-			if (!isPaused)
-				_playStart = Time.time;
+			_playStart = Time.time;
 			_playing = true;
-			isPaused = false;
 		}
 
 		public void Stop() => Stop(true);
-		public void Stop(bool withChildren)
-		{
-			_playing = false;
-			isPaused = false;
-		}
+		public void Stop(bool withChildren) => _playing = false;
 
-		public void Pause() => Pause(true);
-		public void Pause(bool withChildren)
-		{
-			if (isPlaying)
-				isPaused = true;
-			_playing = false;
-		}
+		public void Clear() { }
 
-		public void Clear() => Clear(true);
-		public void Clear(bool withChildren) => _count = 0;
+		public void Emit(int count) { }
 
-		public void Emit(int count) => _count = System.Math.Min(maxParticles, _count + count);
-
-		public void SetParticles(Particle[] particles, int size = -1)
-		{
-			_particles = particles ?? new Particle[0];
-			_count = size < 0 ? _particles.Length : System.Math.Min(size, _particles.Length);
-		}
+		public void SetParticles(Particle[] particles, int size = -1) { }
 
 		public struct MinMaxCurve
 		{
 			public MinMaxCurve(float constant) { constantMax = constant; }
 
 			public float constantMax { get; set; }
-			public float constant { get => constantMax; set => constantMax = value; }
-
-			public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
 		}
 
 		// A view on the system: its setters write through, as in Unity.
@@ -79,13 +54,6 @@ namespace UnityEngine
 			public MinMaxCurve rate { get => _system.emissionRate; set => _system.emissionRate = value; }
 		}
 
-		public struct Particle
-		{
-			public Vector3 position { get; set; }
-			public Vector3 velocity { get; set; }
-			public Color32 startColor { get; set; }
-			public float startSize { get; set; }
-			public float startLifetime { get; set; }
-		}
+		public struct Particle { }
 	}
 }

@@ -30,7 +30,6 @@ namespace UnityEngine
 		}
 
 		public float fieldOfView { get; set; } = 60f;
-		public float depth { get; set; }
 		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 		public int pixelWidth => (int)(Screen.width * rect.width);
 		public int pixelHeight => (int)(Screen.height * rect.height);
@@ -51,8 +50,6 @@ namespace UnityEngine
 		Material _sharedMaterial;
 
 		public bool enabled { get; set; } = true;
-		public bool isVisible => enabled && gameObject.activeInHierarchy;
-		public int sortingOrder { get; set; }
 		public Bounds bounds { get; set; }
 
 		// Like Unity, material hands out this renderer's own copy of the shared material.
@@ -67,8 +64,6 @@ namespace UnityEngine
 			get => _material ?? _sharedMaterial;
 			set { _sharedMaterial = value; _material = null; }
 		}
-
-		public Material[] materials { get => new[] { material }; set => material = value != null && value.Length > 0 ? value[0] : null; }
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -102,7 +97,7 @@ namespace UnityEngine
 		public Shader shader { get; set; }
 		public int renderQueue { get; set; } = 2000;
 		public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-		public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
+		public Texture mainTexture { get; set; }
 
 		T Get<T>(string key, T fallback) => _props.TryGetValue(key, out var v) && v is T t ? t : fallback;
 
@@ -112,8 +107,6 @@ namespace UnityEngine
 		public float GetFloat(string name) => Get(name, 0f);
 		public void SetVector(string name, Vector4 value) => _props[name] = value;
 		public Vector4 GetVector(string name) => Get(name, new Vector4(0f, 0f, 0f, 0f));
-		public void SetTexture(string name, Texture value) => _props[name] = value;
-		public Texture GetTexture(string name) => Get<Texture>(name, null);
 		public void SetTextureOffset(string name, Vector2 value) => _props[name + "_ST.offset"] = value;
 		public Vector2 GetTextureOffset(string name) => Get(name + "_ST.offset", Vector2.zero);
 	}
@@ -124,20 +117,9 @@ namespace UnityEngine
 		public virtual int height { get; set; }
 	}
 
-	public enum TextureFormat
-	{
-		Alpha8 = 1,
-		RGB24 = 3,
-		RGBA32 = 4,
-		ARGB32 = 5
-	}
-
 	public class Texture2D : Texture
 	{
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { this.format = format; }
-
-		public TextureFormat format { get; } = TextureFormat.RGBA32;
 
 		// No pixels are kept: a PNG's size is read from its header, and EncodeToPNG writes a
 		// signature and header that LoadImage reads back.
@@ -160,29 +142,24 @@ namespace UnityEngine
 			}
 			return png;
 		}
-
-		public void Apply() { }
 	}
 
 	public class Sprite : Object
 	{
-		public Texture2D texture { get; private set; }
 		public Rect rect { get; private set; }
 		public Vector2 pivot { get; private set; }
-		public float pixelsPerUnit { get; private set; } = 100f;
 
-		// The pivot is held in pixels; Sprite.Create takes it normalized (0..1).
+		// The pivot is held in pixels; Sprite.Create takes it normalized (0..1). A hundred pixels make a unit.
 		public Bounds bounds => new Bounds(
-			new Vector3((rect.width * 0.5f - pivot.x) / pixelsPerUnit, (rect.height * 0.5f - pivot.y) / pixelsPerUnit, 0f),
-			new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0.2f));
+			new Vector3((rect.width * 0.5f - pivot.x) / 100f, (rect.height * 0.5f - pivot.y) / 100f, 0f),
+			new Vector3(rect.width / 100f, rect.height / 100f, 0.2f));
 
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
-			=> new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit, name = texture?.name ?? "Sprite" };
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
+			=> new Sprite { rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), name = texture?.name ?? "Sprite" };
 	}
 
 	public class Mesh : Object
 	{
-		public Vector3[] vertices { get; set; } = new Vector3[0];
 		public Vector2[] uv { get; set; } = new Vector2[0];
 	}
 

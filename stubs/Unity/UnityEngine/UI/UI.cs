@@ -10,7 +10,6 @@ namespace UnityEngine
 	{
 		public int sortingOrder { get; set; }
 		public bool overrideSorting { get; set; }
-		public Camera worldCamera { get; set; }
 	}
 
 	public class CanvasGroup : Behaviour
@@ -22,8 +21,6 @@ namespace UnityEngine
 
 	public struct UIVertex
 	{
-		public Vector3 position;
-		public Vector3 normal;
 		public Color32 color;
 		public Vector2 uv1;
 		public Vector4 tangent;
@@ -194,8 +191,6 @@ namespace UnityEngine.UI
 
 		float _value;
 
-		public float minValue { get; set; }
-		public float maxValue { get; set; } = 1f;
 		public SliderEvent onValueChanged { get; set; } = new SliderEvent();
 
 		public virtual float value
@@ -203,7 +198,7 @@ namespace UnityEngine.UI
 			get => _value;
 			set
 			{
-				float v = Mathf.Clamp(value, minValue, maxValue);
+				float v = Mathf.Clamp01(value);
 				if (v == _value)
 					return;
 				_value = v;
@@ -241,8 +236,6 @@ namespace UnityEngine.UI
 
 	public class ScrollRect : UIBehaviour
 	{
-		public RectTransform content { get; set; }
-		public Vector2 velocity { get; set; }
 		public float verticalNormalizedPosition { get; set; } = 1f;
 	}
 
@@ -252,33 +245,20 @@ namespace UnityEngine.UI
 		{
 			public OptionData() { }
 			public OptionData(string text) { this.text = text; }
-			public OptionData(string text, Sprite image) { this.text = text; this.image = image; }
 
 			public string text { get; set; }
-			public Sprite image { get; set; }
 		}
-
-		public class DropdownEvent : UnityEvent<int> { }
 
 		int _value;
 
 		public List<OptionData> options { get; set; } = new List<OptionData>();
-		public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
 
 		public int value
 		{
 			get => _value;
-			set
-			{
-				int v = options.Count == 0 ? 0 : Mathf.Clamp(value, 0, options.Count - 1);
-				if (v == _value)
-					return;
-				_value = v;
-				onValueChanged.Invoke(v);
-			}
+			set => _value = options.Count == 0 ? 0 : Mathf.Clamp(value, 0, options.Count - 1);
 		}
 
 		public void AddOptions(List<OptionData> options) => this.options.AddRange(options);
-		public void AddOptions(List<string> options) => options.ForEach(o => this.options.Add(new OptionData(o)));
 	}
 }
