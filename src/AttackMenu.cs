@@ -3,27 +3,19 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The attack screen's top menu: the current target, and the targets that can be chosen instead
-/// (the spin's random target, its revenge list of players who attacked or raided the player, and
-/// friends).
+/// The attack screen's top menu: the current target, and the revenge list of players who attacked
+/// or raided the player, who can be chosen instead.
 /// </summary>
 public class AttackMenu : JellySingleton<AttackMenu, AttackMenu>, ITopMenuContentLegacy
 {
-    private readonly List<SimplePlayer> _friends = new List<SimplePlayer>();
     private SimplePlayer[] _revengeList = new SimplePlayer[0];
 
-    public SimplePlayer RandomTarget { get; private set; }
     public SimplePlayer CurrentTarget { get; private set; }
     public bool IsOpen { get; private set; }
 
     public IList<SimplePlayer> RevengeList
     {
         get { return _revengeList; }
-    }
-
-    public IList<SimplePlayer> Friends
-    {
-        get { return _friends; }
     }
 
     public IEnumerator Show()
@@ -54,7 +46,6 @@ public class AttackMenu : JellySingleton<AttackMenu, AttackMenu>, ITopMenuConten
 
     public void UpdateRevengeList(SimplePlayer randomTarget, SimplePlayer[] revengeList)
     {
-        RandomTarget = randomTarget;
         _revengeList = revengeList ?? new SimplePlayer[0];
         for (int i = 0; i < _revengeList.Length; i++)
         {
@@ -64,14 +55,6 @@ public class AttackMenu : JellySingleton<AttackMenu, AttackMenu>, ITopMenuConten
 
     public void UpdateFriendsList(SimplePlayer[] friends, bool clear)
     {
-        if (clear)
-        {
-            _friends.Clear();
-        }
-        if (friends != null)
-        {
-            _friends.AddRange(friends);
-        }
     }
 
     /// <summary>
@@ -99,13 +82,13 @@ public class AttackMenu : JellySingleton<AttackMenu, AttackMenu>, ITopMenuConten
         {
             SimplePlayer target = _revengeList[revengeIndex];
             target.PlayerType = SimplePlayer.SimplePlayerType.Revenge;
-            ChooseTarget(target, revengeIndex, null);
+            ChooseTarget(target, revengeIndex);
         }
     }
 
-    private void ChooseTarget(SimplePlayer target, int revengeIndex, PlayerIsland island)
+    private void ChooseTarget(SimplePlayer target, int revengeIndex)
     {
         StartCoroutine(JellySingletonHolder<AttackButtons, AttackButtons>.Instance.SetAttackButtonsVisibility(false));
-        StartCoroutine(Services.OtherPlayerIslandManager.ChooseNewTargetCoroutine(target, revengeIndex, true, island));
+        StartCoroutine(Services.OtherPlayerIslandManager.ChooseNewTargetCoroutine(target, revengeIndex, true, null));
     }
 }

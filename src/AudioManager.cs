@@ -132,13 +132,6 @@ public class AudioManager : JellySingleton<AudioManager, AudioManager>
         private set { LoadVolumes(); _musicVolume = value; }
     }
 
-    /// <summary>
-    /// The looping effect now playing, if any.
-    /// </summary>
-    public SoundFXType? CurrentLoop { get; private set; }
-
-    public SoundFXType? LastPlayedFX { get; private set; }
-
     public override void Init()
     {
         LoadVolumes();
@@ -160,11 +153,6 @@ public class AudioManager : JellySingleton<AudioManager, AudioManager>
     /// </summary>
     public void PlayFX(SoundFXType type, bool loop = false, float pitch = 1f, float volume = 1f)
     {
-        LastPlayedFX = type;
-        if (loop)
-        {
-            CurrentLoop = type;
-        }
         if (AudioVolume <= 0f)
         {
             return;
@@ -175,7 +163,6 @@ public class AudioManager : JellySingleton<AudioManager, AudioManager>
 
     public void StopFXLoop()
     {
-        CurrentLoop = null;
     }
 
     public float GetFXLength(SoundFXType type)

@@ -35,7 +35,7 @@ public class IslandMap : MonoBehaviour
         {
             var item = GetItem(level - 1);
             var pirates = collector.GetPirateAmount(level);
-            item.Set(level, JellyServiceLocator.ResourceManager.GetIslandName(level), pirates, collector.GetIslandDailyGoldRate(level, pirates));
+            item.Set(level, JellyServiceLocator.ResourceManager.GetIslandName(level), collector.GetIslandDailyGoldRate(level, pirates));
             item.gameObject.SetActive(true);
             Debug.Log(string.Format("My islands: {0}, {1} of 5 pirates, ${2:N0} a day", item.IslandName, pirates, item.DailyGoldRate));
         }

@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// One completed island on the islands map: its name, its worker pirates and the gold it mines a
-/// day. Tapping it opens the pirate shop for that island.
+/// One completed island on the islands map: its name and the gold it mines a day. Tapping it opens the pirate shop for that island.
 /// </summary>
 public class IslandMapScrollableItem : MonoBehaviour, ITouchable
 {
@@ -11,15 +10,13 @@ public class IslandMapScrollableItem : MonoBehaviour, ITouchable
 
     public IslandMap Map { get; set; }
     public int IslandLevel { get; private set; }
-    public int PirateAmount { get; private set; }
     public int DailyGoldRate { get; private set; }
     public string IslandName { get; private set; }
 
-    public void Set(int islandLevel, string islandName, int pirateAmount, int dailyGoldRate)
+    public void Set(int islandLevel, string islandName, int dailyGoldRate)
     {
         IslandLevel = islandLevel;
         IslandName = islandName;
-        PirateAmount = pirateAmount;
         DailyGoldRate = dailyGoldRate;
         gameObject.name = "Island " + islandLevel;
         if (NameText != null)

@@ -13,10 +13,7 @@ public class Lights : MonoBehaviour
         Blink
     }
 
-    public AnimationType CurrentAnimation { get; private set; }
-
     public void Animate(AnimationType animationType)
     {
-        CurrentAnimation = animationType;
     }
 }

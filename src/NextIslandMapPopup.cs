@@ -11,8 +11,6 @@ public class NextIslandMapPopup : MonoBehaviour
     public float ShowTime = 0.3f;
     public float CloseTime = 0.5f;
 
-    public bool IsLowered { get; private set; }
-
     private void Awake()
     {
         FindMap();
@@ -40,7 +38,6 @@ public class NextIslandMapPopup : MonoBehaviour
 
     public void Lower()
     {
-        IsLowered = true;
     }
 
     public void Close()

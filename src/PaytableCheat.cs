@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Debug buttons on the prize table: each one makes the next spin land on its slot (through
-/// Wheel.Cheat, sent only when the game allows cheats). Cleared by DisableCheat.
+/// Wheel.Cheat, sent only when the game allows cheats).
 /// </summary>
 public class PaytableCheat : MonoBehaviour
 {
@@ -37,14 +37,5 @@ public class PaytableCheat : MonoBehaviour
         }
         wheel.Cheat = slotId;
         Debugger.Log("Paytable cheat: next spin lands on slot " + slotId);
-    }
-
-    public void DisableCheat()
-    {
-        Wheel wheel = Wheel.Instance as Wheel;
-        if (wheel != null)
-        {
-            wheel.Cheat = Wheel.WHEEL_CHEAT_DISABLED;
-        }
     }
 }

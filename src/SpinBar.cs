@@ -17,9 +17,6 @@ public class SpinBar : JellySingleton<SpinBar, SpinBar>
     public int MaxSpins { get; private set; } = 50;
     public int ExtraSpinsAmount { get; private set; } = 5;
     public int NextSpinSeconds { get; private set; } = 3600;
-    public int Spins { get; private set; }
-    public bool IsSpinsCapTexture { get; private set; }
-    public bool IsNextSpinTimerVisible { get; private set; }
 
     /// <summary>
     /// The capacity shown: a spin-cap power-up's cap while one runs, otherwise MaxSpins.
@@ -27,14 +24,6 @@ public class SpinBar : JellySingleton<SpinBar, SpinBar>
     public int Capacity
     {
         get { return _powerupCapacity > 0 ? _powerupCapacity : MaxSpins; }
-    }
-
-    /// <summary>
-    /// Fill of the bar, 0 to 1.
-    /// </summary>
-    public float Fill
-    {
-        get { return Capacity > 0 ? Mathf.Clamp01((float)Spins / Capacity) : 0f; }
     }
 
     public void Initialize(LoginResponse loginResponse)
@@ -51,8 +40,6 @@ public class SpinBar : JellySingleton<SpinBar, SpinBar>
 
     public void UpdateSpinsBarVisual(int spins)
     {
-        Spins = spins;
-        IsNextSpinTimerVisible = spins < MaxSpins;
         Debug.Log("Spin bar: " + spins + "/" + Capacity + " spins");
     }
 
@@ -134,12 +121,10 @@ public class SpinBar : JellySingleton<SpinBar, SpinBar>
 
     public void SwitchToSpinsCapTexture()
     {
-        IsSpinsCapTexture = true;
     }
 
     public void SwitchToRegularTexture()
     {
-        IsSpinsCapTexture = false;
     }
 
     public void SetPowerupCapacity(int capacity)
