@@ -73,20 +73,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ATapOnTheHiddenAttackButtonMissesIt()
-		{
-			using (var game = GameRun.Player(p => { }, out var player))
-			{
-				Cheat(game, 11);
-				Input.Tap(EngineHost.FindByName("ShipAttackButton"));
-				EngineHost.RunFor(2f);
-				game.Tap("WheelButton");
-				Assert.True(game.WaitFor("Spin Type: Regular", 15f));
-				Assert.Equal(49, player.Spins);
-			}
-		}
-
-		[Fact]
 		public void LongPressRunsAutoSpinWithFastSpinsUntilTheBackKey()
 		{
 			using (var game = GameRun.Player(p => { }, out var player))

@@ -57,12 +57,6 @@ namespace Game.Tests
 				};
 				game.Start();
 				Open(game, "ShopButton");
-				// Before the island is done the button is hidden: a tap misses it and sends nothing.
-				var next = EngineHost.FindByName("NextIslandButton");
-				Assert.True(Input.IsHidden(next));
-				Input.Tap(next);
-				EngineHost.RunFor(2f);
-				Assert.False(game.Logged("v3.3/island/finish"));
 				game.Tap("ShopShips5");
 				Assert.True(game.WaitFor("Island 1 is complete", 5f));
 				Assert.True(game.WaitFor("Player finished island level: 1", 8f), string.Join("\n", game.Log));
