@@ -96,6 +96,7 @@ public static partial class GameScenes
 			var view = Complete(go.AddComponent(GameType("CreditsPopupView")), 1);
 			AvatarsButton(go, "CreditsStudioLinkButton", view, "OnJaldeLiaLinkClick");
 			AvatarsButton(go, "CreditsSecretKeyButton", view, "OnPlayerSecretKeyClick");
+			AvatarsButton(go, "CreditsCloseButton", view, "OnCloseClick");
 		});
 		// The back button's "leave the game?" popup.
 		EngineHost.CreatePrefab("Popups/ExitApplication", go =>
@@ -104,6 +105,7 @@ public static partial class GameScenes
 			var view = Complete(go.AddComponent(GameType("ExitApplicationPopupView")), 1);
 			AvatarsButton(go, "ExitPlayButton", view, "OnPlayClick");
 			AvatarsButton(go, "ExitButton", view, "OnExitClick");
+			AvatarsButton(go, "ExitCloseButton", view, "OnCloseClick");
 		});
 	}
 
@@ -211,6 +213,10 @@ public static partial class GameScenes
 			Set(stars, "_stars", buttons);
 			AvatarsButton((GameObject)Get(rating, "BadRatingScreen"), "RatingSupportButton", rating, "Support");
 			AvatarsButton((GameObject)Get(rating, "GoodRatingScreen"), "RatingStoreButton", rating, "AppStore");
+			// Its close button closes the message popup that holds it, as the popup's own close does.
+			var close = (GameObject)Get(rating, "_closePopupButton");
+			close.name = "RatingCloseButton";
+			CoreLoopButton(close, message.gameObject, "CloseClicked");
 		}
 		// The player's pirate in its bucket beside the wheel: it sends the avatar chosen on the My Pirates page when the menu closes.
 		if (Object.FindObjectOfType(GameType("PlayerPirateCharacterBucketAppearanceController")) == null)

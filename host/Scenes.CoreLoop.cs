@@ -71,6 +71,11 @@ public static partial class GameScenes
 		if (handlers != null)
 			foreach (var (name, method) in new[] { ("SideMenuWheelButton", "OnPlayButtonClick"), ("NewsButton", "OnNewsButtonClick") })
 				Child(handlers.gameObject, name).AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => handlers.SendMessage(method));
+		// The top menu's footer close button (news and attack menus) sits on its close tab, which rides on the scroll.
+		var top = EngineHost.FindByName("TopMenu").GetComponent(GameType("TopMenu"));
+		var closeTab = (Transform)Get(top, "CloseTab");
+		closeTab.SetParent((Transform)Get(top, "Scroll"), false);
+		CoreLoopButton(Child(closeTab.gameObject, "TopMenuCloseButton"), top.gameObject, "OnCloseButton");
 		CoreLoopAttack();
 		CoreLoopRaid();
 		// The camera's clips call its handlers (their animation events, at a fraction of the clip): to and from the attack

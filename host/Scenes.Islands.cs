@@ -106,6 +106,11 @@ public static partial class GameScenes
 			CoreLoopButton(go, go, "OnPressed");
 			shop.Buttons.Add((PirateShopItem)Complete(go.AddComponent<PirateShopItem>(), 1));
 		}
+		// Its close button, which the shop shows as it opens and hides as it closes.
+		var close = Child(shop.gameObject, "PirateShopCloseButton");
+		close.AddComponent<BoxCollider>();
+		shop.CloseButtons.Add(close.AddComponent<PirateShopCloseButton>());
+		close.SetActive(false);
 		// What the shop shows after a hire (it closes on the server's answer).
 		shop.ItemPurchased += () =>
 		{

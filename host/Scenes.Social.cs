@@ -127,6 +127,7 @@ public static partial class GameScenes
 			var addMaties = Child(v.gameObject, "AddMaties").AddComponent(GameType("AddMatiesView"));
 			Set(v, "_addMatiesObject", addMaties.gameObject);
 			Tappable(addMaties.gameObject, "LeaderboardAddMatiesButton", addMaties, "AddMatiesButtonClicked");
+			Tappable(v.gameObject, "LeaderboardCloseButton", v, "OnCloseButton");
 		});
 
 		// The invite maties popup (Resources Popups/<name>): share my code, type a matey's code, invite Facebook friends.
@@ -137,6 +138,7 @@ public static partial class GameScenes
 			Set(insert, "_codeInputField", Child(insert.gameObject, "FriendCodeInput").AddComponent<InputField>());
 			Set(insert, "_sendRequestButton", Tappable(insert.gameObject, "SendFriendRequestButton", insert, "OnSendRequestButton").AddComponent<UnityEngine.UI.Button>());
 			Tappable(insert.gameObject, "SearchCodeButton", insert, "OnSearchButton");
+			Tappable(insert.gameObject, "InsertFriendCodeCloseButton", insert, "OnCloseButton");
 			Set(view, "_insertFriendCodeView", insert);
 			Set(view, "_facebookInviteButton", Tappable(go, "FacebookInviteButton", view, "OnFacebookInviteButton"));
 			Tappable(go, "ShareCodeButton", view, "OnShareCodeButton");
@@ -262,7 +264,19 @@ public static partial class GameScenes
 		}
 	}
 
-	// The send-a-shield popup (Resources Popups/SendFourthShield): a row a matey, send and close; with no maties, the invite.
+	// An input field's value-changed event as the scene sets it: the text typed goes to Target.Method (kept by Instantiate, as SceneCall).
+	public class SceneTextCall : MonoBehaviour
+	{
+		public Component Target;
+		public string Method;
+
+		void Awake()
+		{
+			GetComponent<InputField>().onValueChanged.AddListener(text => Target.SendMessage(Method, text));
+		}
+	}
+
+	// The send-a-shield popup (Resources Popups/SendFourthShield): a row a matey, a name filter, send and close; with no maties, the invite.
 	// The Facebook disconnect popup (Popups/FacebookDisconnect): disconnect and cancel.
 	static void PrefabsFourthShieldAndDisconnect()
 	{
@@ -276,6 +290,11 @@ public static partial class GameScenes
 			Set(view, "_friendsList", list);
 			Set(view, "_friendsListObject", friends);
 			Set(view, "_sendButton", Tappable(friends, "SendShieldButton", view, "OnSendButton").AddComponent<UnityEngine.UI.Button>());
+			var filter = Child(friends, "ShieldMateyFilter");
+			filter.AddComponent<InputField>();
+			var typed = filter.AddComponent<SceneTextCall>();
+			typed.Target = view;
+			typed.Method = "OnFilterChanged";
 			var noFriends = Complete(Child(go, "ShieldNoMaties").AddComponent(GameType("FacebookNoFriendsFourthShield")), 0);
 			Set(view, "_addMatiesObject", noFriends.gameObject);
 			Set(view, "_noFriends", noFriends);

@@ -47,7 +47,7 @@ public static partial class GameScenes
 		// The wheel screen's free chest button and the side menu's, each a UI button calling its view.
 		UiButton(SceneView(contextView, "NavFreeChestVideoButtonView"), "ButtonClickedHandler", "_button");
 		UiButton(SceneView(contextView, "MenuFreeChestVideoButtonView"), "ButtonClickedHandler", null);
-		// The spin bottle (an ITouchable the input's raycast finds) and its offer popup's confirm button (the game's UIButton).
+		// The spin bottle (an ITouchable the input's raycast finds) and its offer popup's confirm and close buttons (the game's UIButton).
 		var bottle = EngineHost.FindByName("FloatingSpinBottle");
 		if (bottle != null && bottle.GetComponent<Collider>() == null)
 			bottle.AddComponent<BoxCollider>();
@@ -59,6 +59,9 @@ public static partial class GameScenes
 			var button = confirm.AddComponent(GameType("UIButton"));
 			Set(button, "Target", offer.gameObject);
 			Set(button, "MethodName", "OnConfirmButton");
+			var close = (GameObject)Get(offer, "CloseButton");
+			close.name = "SpinPromotionCloseButton";
+			CoreLoopButton(close, offer.gameObject, "CloseClicked");
 		}
 		// The raid's offer of a video hint (the islands' colliders, which each camera transition sets, are the islands' wiring).
 		var actionPopups = EngineHost.FindByName("ActionPopupManager")?.GetComponent(GameType("ActionPopupManager"));

@@ -270,7 +270,8 @@ namespace Game.Tests
 			}
 		}
 
-		// A shield won with the shields full is offered to a matey through the tab shown with it; the matey gets it and the wheel goes on.
+		// A shield won with the shields full is offered to a matey through the tab shown with it (the name filter lists the maties
+		// whose names hold the typed text); the matey gets it and the wheel goes on.
 		[Fact]
 		public void TheFourthShieldIsSentToAMateyAndTheWheelGoesOn()
 		{
@@ -278,7 +279,7 @@ namespace Game.Tests
 			server.Start(0);
 			try
 			{
-				GameRun.Player(p => { }, out var matey, server).Dispose();
+				GameRun.Player(p => p.Name = "Anne Bonny", out var matey, server).Dispose();
 				using (var game = GameRun.Player(p =>
 				{
 					p.Shields = 3;
@@ -291,6 +292,10 @@ namespace Game.Tests
 					Expect(game, "[Shield] Your shields are full - send this shield to a matey?", 15f);
 					game.Tap("SendShieldTabButton");
 					Expect(game, "SendShieldFriendsList lists 1 items", 5f);
+					Type("ShieldMateyFilter", "kate");
+					Expect(game, "SendShieldFriendsList lists 0 items", 1f);
+					Type("ShieldMateyFilter", "bON");
+					Assert.Equal(2, game.Log.Count(l => l.Contains("SendShieldFriendsList lists 1 items")));
 					game.Tap("ShieldMateyButton");
 					game.Tap("SendShieldButton");
 					Expect(game, "[Shield] Shield sent to your matey", 10f);

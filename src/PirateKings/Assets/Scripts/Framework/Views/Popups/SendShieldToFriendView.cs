@@ -49,9 +49,6 @@ namespace PirateKings.Assets.Scripts.Framework.Views.Popups
 
         public string AppliedFilter { get; private set; }
 
-        /// <summary>The friends shown, after the filter, sorted by name.</summary>
-        public IList<ShieldGiftFriend> ShownFriends { get; private set; }
-
         /// <summary>The no-maties part's invite button asks, as the popup's own invite button does.</summary>
         protected override void Awake()
         {
@@ -89,15 +86,6 @@ namespace PirateKings.Assets.Scripts.Framework.Views.Popups
             _sendButton.interactable = interactable;
         }
 
-        /// <summary>Selects the friend shown at the given row, as a tap on the row would.</summary>
-        public void SelectFriend(int index)
-        {
-            if (ShownFriends != null && index >= 0 && index < ShownFriends.Count)
-            {
-                ShownFriends[index].TrySelect();
-            }
-        }
-
         public void OnFilterChanged(string filter)
         {
             ApplyFilter(filter);
@@ -130,7 +118,6 @@ namespace PirateKings.Assets.Scripts.Framework.Views.Popups
                 }
             }
             shown.Sort(new ShieldGiftFriend.ShieldGiftFriendComparer());
-            ShownFriends = shown;
             _friendsList.Init(shown);
         }
 
