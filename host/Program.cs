@@ -1,4 +1,4 @@
-// The start: runs the game with its server stand-in and plays typed lines from standard input (touch NAME, hold NAME SECONDS, key KEYCODE, type NAME TEXT, wait SECONDS, quit).
+// The start: runs the game with its server stand-in and plays typed lines from standard input (touch NAME, hold NAME SECONDS, swipe left|right|up|down, key KEYCODE, type NAME TEXT, wait SECONDS, quit).
 using System;
 using System.Collections.Concurrent;
 using System.Globalization;
@@ -65,7 +65,7 @@ public static class Program
 		switch (verb)
 		{
 			case "touch":
-				var target = EngineHost.FindByName(arg);
+				var target = EngineHost.FindTouchable(arg);
 				if (target == null)
 					Debug.Log("touch: no object " + arg);
 				else if (Input.IsHidden(target))
@@ -80,6 +80,21 @@ public static class Program
 					Debug.Log("hold: no object or seconds in " + arg + " (hold NAME SECONDS)");
 				else
 					Input.Hold(held, holdSeconds);
+				break;
+			case "swipe":
+				// A finger across the screen from the side it leaves: a press and, the next frame, a release 60% of the screen away.
+				var ends = arg switch
+				{
+					"left" => (0.8f, 0.5f, 0.2f, 0.5f),
+					"right" => (0.2f, 0.5f, 0.8f, 0.5f),
+					"up" => (0.5f, 0.2f, 0.5f, 0.8f),
+					"down" => (0.5f, 0.8f, 0.5f, 0.2f),
+					_ => default
+				};
+				if (ends == default)
+					Debug.Log("swipe: no direction " + arg + " (swipe left|right|up|down)");
+				else
+					Input.Swipe(new Vector3(ends.Item1 * Screen.width, ends.Item2 * Screen.height), new Vector3(ends.Item3 * Screen.width, ends.Item4 * Screen.height));
 				break;
 			case "key":
 				if (Enum.TryParse(arg, out KeyCode key))
@@ -108,7 +123,7 @@ public static class Program
 			case "":
 				break;
 			default:
-				Debug.Log("unknown command: " + line + " (touch NAME, hold NAME SECONDS, key KEYCODE, type NAME TEXT, wait SECONDS, quit)");
+				Debug.Log("unknown command: " + line + " (touch NAME, hold NAME SECONDS, swipe left|right|up|down, key KEYCODE, type NAME TEXT, wait SECONDS, quit)");
 				break;
 		}
 	}

@@ -81,8 +81,11 @@ public static partial class GameScenes
 		});
 		var request = SocialPrefab("MatiesRequestsItem", "MatiesRequestsItemView", v =>
 		{
-			Tappable(v.gameObject, "AyeButton", v, "OnAyeButton");
-			Tappable(v.gameObject, "NayButton", v, "OnNayButton");
+			// Under the row's normal state, which an answer hides.
+			var normal = Child(v.gameObject, "_normalState");
+			Set(v, "_normalState", normal);
+			Tappable(normal, "AyeButton", v, "OnAyeButton");
+			Tappable(normal, "NayButton", v, "OnNayButton");
 		});
 		var requests = SocialPrefab("MatiesRequests", "MatiesRequestsView", v =>
 		{

@@ -89,15 +89,19 @@ public static partial class GameScenes
 		// Out of spins / out of cash: the message popup's offers, each with its buy and close buttons.
 		foreach (var (field, name) in new[] { ("_outOfSpinsMessagePopup", "OutOfSpins"), ("_outOfCashMessagePopup", "OutOfCash") })
 		{
-			if (gui.MessagePopup != null && Get(gui.MessagePopup, field) is AbstractMessagePopup offer)
+			// They sit under the popup's fading object, which its close hides (the popup's own object stays active).
+			if (gui.MessagePopup != null && Get(gui.MessagePopup, field) is AbstractMessagePopup offer && Get(offer, "_fadingObject") is Component shown)
 			{
-				StoreButton(name + "BuyButton", offer.ConfirmAction, offer.gameObject);
-				StoreButton(name + "CloseButton", offer.CloseClicked, offer.gameObject);
+				StoreButton(name + "BuyButton", offer.ConfirmAction, shown.gameObject);
+				StoreButton(name + "CloseButton", offer.CloseClicked, shown.gameObject);
 			}
 		}
-		// The funnel's later steps: the Facebook connect offer and the invite popup, each with its close button.
+		// The funnel's later steps: the Facebook connect offer (inactive until its Show turns it on) and the invite popup, each with its close button.
 		if (gui.FacebookConnectPopup != null && EngineHost.FindByName("FacebookConnectCloseButton") == null)
+		{
 			StoreButton("FacebookConnectCloseButton", gui.FacebookConnectPopup.CloseClicked, gui.FacebookConnectPopup.gameObject);
+			gui.FacebookConnectPopup.gameObject.SetActive(false);
+		}
 		var invite = Object.FindObjectOfType<InvitePopup>();
 		if (invite != null && EngineHost.FindByName("InviteCloseButton") == null)
 			StoreButton("InviteCloseButton", invite.Close, invite.gameObject);

@@ -51,7 +51,8 @@ namespace Game.Tests
 		public GameRun Start()
 		{
 			EngineHost.LoadScene(0);
-			if (EngineHost.RunUntil(() => EngineHost.FindByName("PlayButton") != null || Logged("Total loading time"), 20f) && !Logged("Total loading time"))
+			// The login's play button once shown (scene 2's Facebook connect popup holds a hidden one of that name).
+			if (EngineHost.RunUntil(() => EngineHost.FindTouchable("PlayButton") is GameObject play && !Input.IsHidden(play) || Logged("Total loading time"), 20f) && !Logged("Total loading time"))
 				Tap("PlayButton");
 			Assert.True(WaitFor("Total loading time", 30f), "the main game was not reached");
 			return this;
@@ -67,10 +68,10 @@ namespace Game.Tests
 			return EngineHost.RunUntil(() => Logged(text), seconds);
 		}
 
-		/// <summary>A player's tap on the named object, delivered through the engine's input.</summary>
+		/// <summary>A player's tap on the named object (the first a finger can hit, as the host's touch), delivered through the engine's input.</summary>
 		public void Tap(string name)
 		{
-			var target = EngineHost.FindByName(name);
+			var target = EngineHost.FindTouchable(name);
 			Assert.True(target != null, "no object " + name);
 			Assert.False(Input.IsHidden(target), name + " is hidden");
 			Input.Tap(target);

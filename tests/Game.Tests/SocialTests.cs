@@ -112,13 +112,13 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AGiftGoesToAMateyWhoClaimsItAndTheLeaderboardListsBoth()
+		public void GiftsFromTwoMatiesAreBothClaimedAndTheLeaderboardListsThem()
 		{
 			var server = new GameServer.Server();
 			server.Start(0);
 			var receiverDir = NewDir();
 			GameServer.Player receiver = null, sender = null;
-			// The two are maties already (the maties test makes them so through the game).
+			// The receiver's maties are the two senders already (the maties test makes them so through the game).
 			server.Game.NewPlayerMade = p =>
 			{
 				if (receiver == null)
@@ -127,7 +127,7 @@ namespace Game.Tests
 					p.Name = "Anne Bonny";
 					return;
 				}
-				sender = p;
+				sender = sender ?? p;
 				p.Friends.Add(receiver.Key);
 				receiver.Friends.Add(p.Key);
 			};
@@ -160,16 +160,29 @@ namespace Game.Tests
 				}
 				// A matey gets one gift a day from a player.
 				Assert.Equal(new[] { receiver.Key }, sender.SentGiftTo.ToArray());
+				using (var game = new GameRun(server).Start())
+				{
+					game.Tap("GiftingIndicator");
+					game.Tap("GiftBox0");
+					game.Tap("SelectAllMatiesButton");
+					game.Tap("SendGiftsButton");
+					Expect(game, "[Gifts] Gifts sent to 1 maties", 5f);
+				}
 				var spins = receiver.Spins;
+				var cash = receiver.Cash;
 				using (var game = new GameRun(server, receiverDir).Start())
 				{
 					game.Tap("GiftingIndicator");
 					game.Tap("WoodBarRightButton");
-					Expect(game, "[Gifts] 1 gifts to claim", 5f);
+					Expect(game, "[Gifts] 2 gifts to claim", 5f);
+					// Each claim button is tapped in turn: a claimed row's button no longer answers.
 					game.Tap("ClaimGiftButton");
 					Expect(game, "[Gifts] Claimed", 5f);
+					game.Tap("ClaimGiftButton");
+					Assert.True(EngineHost.RunUntil(() => game.Log.Count(l => l.StartsWith("[Gifts] Claimed")) == 2, 5f), "the second gift was not claimed");
 				}
 				Assert.Equal(spins + 5, receiver.Spins);
+				Assert.Equal(cash + 25000, receiver.Cash);
 			}
 			finally
 			{

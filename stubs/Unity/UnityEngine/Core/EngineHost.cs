@@ -85,6 +85,14 @@ namespace UnityEngine
 		// First live scene object with this name, active or not.
 		public static GameObject FindByName(string name) { return Engine.Objects.Find(go => go.m_Name == name); }
 
+		// The object of this name a finger can hit: the first shown one whose UI Button, where it has one, is
+		// interactable; else the first shown, else the first of that name (a list's rows share their buttons' names).
+		public static GameObject FindTouchable(string name)
+		{
+			var shown = Engine.Objects.FindAll(go => go.m_Name == name && !Input.IsHidden(go));
+			return shown.Find(go => go.GetComponent<UI.Button>()?.IsInteractable() != false) ?? shown.Find(go => true) ?? FindByName(name);
+		}
+
 		// Destroys everything and clears all engine state (scenes, resources, clock, prefs cache, log callbacks).
 		public static void Reset()
 		{

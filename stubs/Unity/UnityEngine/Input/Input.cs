@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): Input driven by the host's simulated taps and key presses, and Physics
+// Stand-in for the Unity engine (UnityEngine): Input driven by the host's simulated taps, swipes and key presses, and Physics
 // raycasts that hit the tapped object's collider while its tap is in progress.
 using System;
 using System.Collections.Generic;
@@ -8,11 +8,12 @@ namespace UnityEngine
 {
 	public static class Input
 	{
-		// One queued press: a tap on a target or a key. Each takes two frames: down, then up.
+		// One queued press: a tap on a target, a swipe or a key. Each takes two frames: down, then up.
 		sealed class Press
 		{
 			public GameObject target;
-			public bool tap;
+			public bool tap, swipe;
+			public Vector3 from, to;
 			public KeyCode key;
 			public bool down;
 			public float hold, upAt;
@@ -53,6 +54,13 @@ namespace UnityEngine
 				throw new ArgumentNullException(nameof(target));
 			lock (_queue)
 				_queue.Enqueue(new Press { target = target, tap = true, hold = seconds });
+		}
+
+		// Host side: a swipe, down at one screen position and up at the other the next frame, over no object.
+		public static void Swipe(Vector3 from, Vector3 to)
+		{
+			lock (_queue)
+				_queue.Enqueue(new Press { tap = true, swipe = true, from = from, to = to });
 		}
 
 		// Host side: one frame down, the next frame up. The Android back button is KeyCode.Escape.
@@ -97,6 +105,8 @@ namespace UnityEngine
 					_keyUp = true;
 				else
 				{
+					if (_current.swipe)
+						mousePosition = _current.to;
 					_mouseUp = true;
 					SendPointer(_current.target, false);
 				}
@@ -114,7 +124,9 @@ namespace UnityEngine
 				return;
 			}
 			// A destroyed target still yields its press, at the last position.
-			if (_current.target != null)
+			if (_current.swipe)
+				mousePosition = _current.from;
+			else if (_current.target != null)
 				mousePosition = _current.target.transform.position;
 			_mouseDown = true;
 			SendPointer(_current.target, true);
