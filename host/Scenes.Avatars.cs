@@ -166,9 +166,22 @@ public static partial class GameScenes
 		var push = (Toggle)Get(notifications, "_attackStealNotificationsToggle");
 		push.gameObject.name = "PushToggle";
 		push.onValueChanged.AddListener(on => notifications.GetType().GetMethod("OnAttackStealToggle").Invoke(notifications, new object[] { on }));
-		// Auto spin's info button beside its switch, help, back, and the sound buttons and sliders (a tap on a slider releases it).
+		var local = (Toggle)Get(notifications, "_generalNotificationsToggle");
+		local.gameObject.name = "LocalNotificationsToggle";
+		local.onValueChanged.AddListener(on => notifications.SendMessage("OnGeneralNotificationsToggle", on));
+		// Auto spin's switch and its info button beside it, help, back, and the sound buttons and sliders (a tap on a slider releases it).
 		var autoSpin = Complete(Child(settings.gameObject, "AutoSpin").AddComponent(GameType("AutoSpinGuiController")), 0);
+		var autoSpinSwitch = (PirateKings.UGUi.ToggleOnOff)Get(autoSpin, "_autoSpinToggleButton");
+		autoSpinSwitch.name = "AutoSpinSwitch";
+		autoSpinSwitch.onValueChanged.AddListener(on => autoSpin.SendMessage("OnSwitchToggle", on));
 		AvatarsButton(autoSpin.gameObject, "AutoSpinInfoButton", autoSpin, "ShowAutoSpinInfo");
+		// The fan-page button of the Facebook-connected part (hidden until the page shows that part, for a connected player).
+		var connected = (GameObject)Get(settings, "_fbConnectedContainer");
+		connected.SetActive(false);
+		var like = (GameObject)Get(settings, "_likeButton");
+		like.name = "FacebookLikeButton";
+		like.transform.SetParent(connected.transform, false);
+		SceneCallOn(like, settings, "OnFacebookLike");
 		AvatarsButton(settings.gameObject, "HelpButton", settings, "OnHelpButtonClick");
 		AvatarsButton(settings.gameObject, "SettingsBackButton", settings, "OnSettingsPageBackButtonClick");
 		var sound = Complete(Child(settings.gameObject, "Sound").AddComponent(GameType("MainMenuSoundController")), 0);

@@ -71,6 +71,12 @@ public static partial class GameScenes
 		if (handlers != null)
 			foreach (var (name, method) in new[] { ("SideMenuWheelButton", "OnPlayButtonClick"), ("NewsButton", "OnNewsButtonClick") })
 				Child(handlers.gameObject, name).AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => handlers.SendMessage(method));
+		// Auto spin's vignette over the screen, shown while auto spin runs: a tap on it stops auto spin.
+		var darkBackgrounds = (Component)UnityEngine.Object.FindObjectOfType(GameType("UguiDarkBackgrounds"));
+		var vignette = (GameObject)Get(darkBackgrounds, "_autoSpinVignette");
+		vignette.name = "AutoSpinVignette";
+		vignette.SetActive(false);
+		SceneCallOn(vignette, darkBackgrounds, "OnBackgroundClicked");
 		CoreLoopAttack();
 		CoreLoopRaid();
 		// The camera's clips call its handlers (their animation events, at a fraction of the clip): to and from the attack

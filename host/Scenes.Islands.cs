@@ -79,6 +79,13 @@ public static partial class GameScenes
 		var chest = EngineHost.FindByName("TreasureChest");
 		if (chest != null && chest.GetComponent<Animation>() == null)
 			chest.AddComponent<Animation>();
+		// The chest's open clip bursts the broken lock, then its lid's opening shakes the camera (its animation events).
+		if (chest != null)
+		{
+			var open = chest.GetComponent<Animation>()["Chest Open"].clip;
+			open.AddEvent(new AnimationEvent { time = 0f, functionName = "DestroyLock" });
+			open.AddEvent(new AnimationEvent { time = 0.5f * open.length, functionName = "OnLidOpen" });
+		}
 		WireIslandObjects();
 		WireSlotMachine();
 		WireCompletedIslands();

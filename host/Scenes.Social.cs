@@ -50,6 +50,18 @@ public static partial class GameScenes
 		call.Argument = argument;
 	}
 
+	// An input field's value-changed event as the scene sets it (kept by Instantiate): the typed text goes to Target's Method.
+	public class SceneTextCall : MonoBehaviour
+	{
+		public Component Target;
+		public string Method;
+
+		void Awake()
+		{
+			GetComponent<InputField>().onValueChanged.AddListener(text => Target.SendMessage(Method, text));
+		}
+	}
+
 	// A prefab holding the named game component (plus an Animator for wood bar contents), filled as a scene asset would be.
 	static Component SocialPrefab(string path, string type, Action<Component> wire = null)
 	{
@@ -78,6 +90,12 @@ public static partial class GameScenes
 			Set(list, "_itemPrefab", matey);
 			Set(v, "_myMatiesListView", list);
 			Tappable(v.gameObject, "AddMatiesButton", v, "OnAddNewBtn");
+			// The search field: typing filters the list.
+			var search = Child(v.gameObject, "MatiesSearchField").AddComponent<InputField>();
+			Set(v, "_inputField", search);
+			var call = search.gameObject.AddComponent<SceneTextCall>();
+			call.Target = v;
+			call.Method = "OnSearchFriendsTextChange";
 		});
 		var request = SocialPrefab("MatiesRequestsItem", "MatiesRequestsItemView", v =>
 		{
@@ -160,6 +178,19 @@ public static partial class GameScenes
 			var popups = Complete(Child(context, "PopupManagerView").AddComponent(GameType("PopupManagerView")), 0);
 			var holder = GameType("PopupPrefabsHolder");
 			Set(popups, "_popupPrefabsHolder", popups.GetComponent(holder) ?? popups.gameObject.AddComponent(holder));
+			// Its dark backgrounds behind the popups (the popup layer's and the FX layer's), each shown only with its popup; a tap on
+			// one tells the popup manager (BackgroundClickedSignal).
+			foreach (var (layer, prefix) in new[] { ("_backgrounds", ""), ("_fxBackgrounds", "Fx") })
+			{
+				var backgrounds = (Component)Get(popups, layer);
+				foreach (var kind in new[] { "Popup", "Black", "HalfBlack", "Transparent", "PromoPopup" })
+				{
+					var background = (GameObject)Get(backgrounds, "_" + char.ToLowerInvariant(kind[0]) + kind.Substring(1) + "Background");
+					background.name = prefix + kind + "Background";
+					background.SetActive(false);
+					SceneCallOn(background, backgrounds, "OnBackgroundClicked");
+				}
+			}
 		}
 
 		// The top wood bar hosts its panels under the context view, so their views reach the gameplay context.
@@ -216,6 +247,12 @@ public static partial class GameScenes
 		// Facebook invites: the popup's send and close buttons.
 		var invite = (Component)UnityEngine.Object.FindObjectOfType(GameType("InvitePopup"));
 		Tappable(invite.gameObject, "SendInvitesButton", invite, "SendInvites");
+		// Its friends' rows, under its root (hidden with it), each named after its friend: a tap marks or unmarks the friend.
+		((Transform)Get(invite, "_listContainer")).SetParent(((GameObject)Get(invite, "_root")).transform, false);
+		var inviteRow = (Component)Get(UnityEngine.Object.FindObjectOfType(GameType("GUIManager")), "InviteListPrefab");
+		if (inviteRow.GetComponent<Collider>() == null)
+			inviteRow.gameObject.AddComponent<BoxCollider>();
+		inviteRow.gameObject.AddComponent<InviteRowName>();
 		// The funnel's Facebook connect popup: its connect button and the friends-permission screen's button.
 		var connect = (Component)Get(UnityEngine.Object.FindObjectOfType(GameType("GUIManager")), "FacebookConnectPopup");
 		Tappable((GameObject)Get(connect, "FacebookButton"), "FacebookConnectPopupButton", connect, "ConnectClicked");
@@ -241,6 +278,15 @@ public static partial class GameScenes
 				_rows.Add(Tappable(gameObject, "LeaderboardItem" + i, view, "OnItemClicked", i));
 			for (; _rows.Count > shown; _rows.RemoveAt(shown))
 				Destroy(_rows[shown]);
+		}
+	}
+
+	// An invite row takes its friend's name once filled: "InviteFriend NAME".
+	public class InviteRowName : MonoBehaviour
+	{
+		void Start()
+		{
+			name = "InviteFriend " + GetComponent<InviteItem>().FBUser.Name;
 		}
 	}
 
@@ -302,6 +348,10 @@ public static partial class GameScenes
 			shield.transform.SetParent(context.transform, false);
 			var tab = Child(shield.gameObject, "SendFourthShieldTab").AddComponent(GameType("SendFourthShieldTabView"));
 			Set(tab, "_button", Tappable(tab.gameObject, "SendShieldTabButton", tab, "ButtonClickedHandler").AddComponent<UnityEngine.UI.Button>());
+			// The screen around the tab, shown while the tab waits: a tap there declines it.
+			var outside = Tappable(tab.gameObject, "SendShieldTabBackground", tab, "BackgroundClickedHandler");
+			outside.SetActive(false);
+			Set(tab, "_backgroundClickHandler", outside);
 			Complete(tab, 0);
 		}
 		var settings = (Component)UnityEngine.Object.FindObjectOfType(GameType("MainMenuSettingsPage"));

@@ -105,6 +105,32 @@ namespace Game.Tests
 			}
 		}
 
+		// The settings' auto spin switch turns auto spin off: a long press then spins once, as a tap does (from the island
+		// after the server's autospin_min_island; on that island each reply turns the setting on again).
+		[Fact]
+		public void TheSettingsSwitchTurnsAutoSpinOff()
+		{
+			using (var game = GameRun.Player(p => p.Island.Level = 2, out var player))
+			{
+				Cheat(game, 7);
+				game.Tap("SideMenuButton");
+				EngineHost.RunFor(2f);
+				game.Tap("SettingsButton");
+				EngineHost.RunFor(2f);
+				game.Tap("AutoSpinSwitch");
+				Assert.True(game.WaitFor("Auto Spin Setting: False", 2f));
+				game.Tap("SettingsBackButton");
+				EngineHost.RunFor(1f);
+				game.Tap("SideMenuButton");
+				EngineHost.RunFor(2f);
+				Input.Hold(EngineHost.FindByName("WheelButton"), 3f);
+				Assert.True(game.WaitFor("Spin Type: Regular", 15f));
+				EngineHost.RunFor(8f);
+				Assert.False(game.Logged("AutoSpin_Start"));
+				Assert.Equal(49, player.Spins);
+			}
+		}
+
 		[Fact]
 		public void AttackOnARandomTargetPaysItsGold()
 		{

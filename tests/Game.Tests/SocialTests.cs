@@ -74,7 +74,7 @@ namespace Game.Tests
 			{
 				using (var game = new GameRun(server, first).Start())
 					code = LoginResponseContainer.LoginResponse.ShortCode;
-				using (var game = new GameRun(server).Start())
+				using (var game = GameRun.Player(p => p.Name = "Captain Bob", out _, server))
 				{
 					game.Tap("FriendsConnectorIndicator");
 					game.Tap("AddMatiesButton");
@@ -99,6 +99,12 @@ namespace Game.Tests
 					Expect(game, "is now your matey", 5f);
 					game.Tap("WoodBarLeftButton");
 					Expect(game, "[Maties] Matey:", 5f);
+					// Typing in the search field filters the list by name, once the typing pauses.
+					Type("MatiesSearchField", "kate");
+					Expect(game, "MyMatiesList lists 0 items", 2f);
+					var listed = game.Log.Count(l => l.Contains("MyMatiesList lists 1 items"));
+					Type("MatiesSearchField", "BOB");
+					Assert.True(EngineHost.RunUntil(() => game.Log.Count(l => l.Contains("MyMatiesList lists 1 items")) > listed, 2f));
 					game.Tap("RemoveMateyButton");
 					game.Tap("RemoveMateyYesButton");
 					Expect(game, "[SQS] Event Maties_Remove", 5f);
