@@ -76,6 +76,12 @@ public static partial class GameScenes
 		var closeTab = (Transform)Get(top, "CloseTab");
 		closeTab.SetParent((Transform)Get(top, "Scroll"), false);
 		CoreLoopButton(Child(closeTab.gameObject, "TopMenuCloseButton"), top.gameObject, "OnCloseButton");
+		// Auto spin's vignette over the screen, shown while auto spin runs: a tap on it stops auto spin.
+		var darkBackgrounds = (Component)UnityEngine.Object.FindObjectOfType(GameType("UguiDarkBackgrounds"));
+		var vignette = (GameObject)Get(darkBackgrounds, "_autoSpinVignette");
+		vignette.name = "AutoSpinVignette";
+		vignette.SetActive(false);
+		SceneCallOn(vignette, darkBackgrounds, "OnBackgroundClicked");
 		CoreLoopAttack();
 		CoreLoopRaid();
 		// The camera's clips call its handlers (their animation events, at a fraction of the clip): to and from the attack
