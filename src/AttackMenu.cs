@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -11,28 +10,19 @@ public class AttackMenu : JellySingleton<AttackMenu, AttackMenu>, ITopMenuConten
     private SimplePlayer[] _revengeList = new SimplePlayer[0];
 
     public SimplePlayer CurrentTarget { get; private set; }
-    public bool IsOpen { get; private set; }
-
-    public IList<SimplePlayer> RevengeList
-    {
-        get { return _revengeList; }
-    }
 
     public IEnumerator Show()
     {
-        IsOpen = true;
         string title = CurrentTarget != null ? CurrentTarget.Name : null;
         yield return StartCoroutine(TopMenu.Instance.Show(this, null, false, title, true));
     }
 
     public void Hide()
     {
-        IsOpen = false;
     }
 
     public void Reset()
     {
-        IsOpen = false;
     }
 
     public void ShowTarget(SimplePlayer target)
@@ -55,25 +45,6 @@ public class AttackMenu : JellySingleton<AttackMenu, AttackMenu>, ITopMenuConten
 
     public void UpdateFriendsList(SimplePlayer[] friends, bool clear)
     {
-    }
-
-    /// <summary>
-    /// Index of a player in the revenge list (matched by secret key), or -1.
-    /// </summary>
-    public int GetRevengeIndex(SimplePlayer player)
-    {
-        if (player == null)
-        {
-            return -1;
-        }
-        for (int i = 0; i < _revengeList.Length; i++)
-        {
-            if (_revengeList[i] != null && _revengeList[i].SecretKey == player.SecretKey)
-            {
-                return i;
-            }
-        }
-        return -1;
     }
 
     public void ChooseRevengeTarget(int revengeIndex)

@@ -13,8 +13,6 @@ public class Coin : MonoBehaviour
     private Vector3 _restPosition;
     private bool _didStoreRest;
 
-    public bool IsInserted { get; private set; }
-
     public float GetAnimationLength()
     {
         return InsertTime;
@@ -34,7 +32,6 @@ public class Coin : MonoBehaviour
         }
         SlotMachine.Instance.PlayInsertCoinSound();
         yield return new WaitForSeconds(GetAnimationLength());
-        IsInserted = true;
         if (this)
         {
             gameObject.SetActive(false);
@@ -46,7 +43,6 @@ public class Coin : MonoBehaviour
     /// </summary>
     public void ResetState()
     {
-        IsInserted = false;
         if (_didStoreRest)
         {
             transform.localPosition = _restPosition;

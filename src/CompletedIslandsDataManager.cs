@@ -20,13 +20,10 @@ public static class CompletedIslandsDataManager
     private static int _serverBucketAmount;
     private static DateTime _serverBucketTime = DateTime.UtcNow;
 
-    public static int ROIDays { get; private set; }
-
     public static void Init(List<CompletedIslandEconomy> economies, int roiDays, List<CompletedIslandData> islands, int currentBucketCashAmount)
     {
         _economies.Clear();
         _upgradeLevels.Clear();
-        ROIDays = roiDays;
         if (economies != null)
         {
             for (var i = 0; i < economies.Count; i++)

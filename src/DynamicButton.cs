@@ -5,13 +5,4 @@ using UnityEngine;
 /// </summary>
 public class DynamicButton : UIButton
 {
-    public exSpriteFont Label;
-
-    public void SetText(string text)
-    {
-        if (Label != null)
-        {
-            Label.text = text;
-        }
-    }
 }

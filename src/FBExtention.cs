@@ -3,10 +3,7 @@
 /// </summary>
 public static class FBExtention
 {
-    public static bool IsFastSwitchEnabled { get; private set; }
-
     public static void SetFastSwitch(bool isEnabled)
     {
-        IsFastSwitchEnabled = isEnabled;
     }
 }

@@ -5,11 +5,8 @@ using UnityEngine;
 /// </summary>
 public class HandleGlow : MonoBehaviour
 {
-    public bool IsVisible { get; private set; }
-
     public void SetHandleGlowVisibility(bool visible)
     {
-        IsVisible = visible;
         var glow = GetComponent<Renderer>();
         if (glow != null)
         {

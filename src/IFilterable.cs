@@ -3,5 +3,4 @@
 /// </summary>
 public interface IFilterable
 {
-    bool IncludedInFilter(string filter);
 }

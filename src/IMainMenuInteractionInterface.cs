@@ -19,7 +19,6 @@ public interface IMainMenuInteractionInterface
     event Action ShowSideMenuTabEnd;
 
     string SelectedAvatarId { get; }
-    MainMenuStateType CurrentState { get; }
     bool IsDraggableUiOpen { get; }
     bool IsMenuOpened { get; }
     bool IsSideMenuOpen { get; }
@@ -27,20 +26,13 @@ public interface IMainMenuInteractionInterface
     float CurrentDraggableSlideProgress { get; }
     float DragSlideTime { get; }
     bool IsTabVisible { get; }
-    bool IsProfileActive { get; }
     bool IsActiveSelf { get; }
 
     void ShowSideMenuTab();
     void HideSideMenuTab(bool animate);
-    void OpenSideMenu(Action openEndCallback = null);
-    void CloseSideMenu(bool onTransition = false, Action closeEndCallback = null);
-    void OpenSettingsMenu();
-    void OpenMyPiratesMenu();
-    void ReturnToSideMenuFromSecondPage();
     void AddLockedIslandsNotification();
     void EnableOpenButtonColliders(bool isEnabled, float delay = 0);
     void DraggableSlide(bool isOpen);
-    IEnumerator WaitDraggableSlideOpen();
     IEnumerator WaitDraggableSlideClose();
     void UpdateSpinsAmount(int spinsAmount);
     void SetActive(bool isActive);

@@ -78,11 +78,6 @@ public class Island : MonoBehaviour
     public IslandData IslandData { get; private set; }
 
     /// <summary>
-    /// The items' sprites for the shown level, for the item slots.
-    /// </summary>
-    public tk2dSpriteCollectionData ItemsSprites { get; private set; }
-
-    /// <summary>
     /// The shown level; 0 before any island was set.
     /// </summary>
     public int CurrentLevel
@@ -186,7 +181,6 @@ public class Island : MonoBehaviour
             yield return resourceManager.GetIslandData<IslandBundlePackage>(island.Level, p => package = p);
             IslandData = package == null || package.IslandData == null ? new IslandData() : package.IslandData;
             IslandData.Level = island.Level;
-            ItemsSprites = package == null ? null : package.IslandItemsSprites;
             if (Ground != null && package != null && package.IslandSkin != null)
             {
                 Ground.material.mainTexture = package.IslandSkin;
@@ -252,7 +246,6 @@ public class Island : MonoBehaviour
     public void ClearTextures()
     {
         IslandData = null;
-        ItemsSprites = null;
         if (Ground != null)
         {
             Ground.material.mainTexture = null;

@@ -18,11 +18,6 @@ public class IslandMap : MonoBehaviour
 
     public bool IsOpen { get; private set; }
 
-    public IList<IslandMapScrollableItem> Items
-    {
-        get { return _items; }
-    }
-
     /// <summary>
     /// Unfolds the map with every island before the current one.
     /// </summary>

@@ -22,7 +22,6 @@ public class ItemContainerBase : MonoBehaviour
 
     public int Level { get; private set; }
     public ItemState CurrentState { get; private set; }
-    public Island.IslandType IslandType { get; private set; }
 
     /// <summary>
     /// The middle of the item's sprite in world space (attack buttons are placed over it).
@@ -43,7 +42,6 @@ public class ItemContainerBase : MonoBehaviour
     public void SetItem(IslandItem item, Island.IslandType islandType, IslandItemPosition position)
     {
         Level = item.Level;
-        IslandType = islandType;
         if (item.Level > 0)
         {
             CurrentState = item.IsDamaged ? ItemState.Damaged : ItemState.Built;

@@ -17,11 +17,6 @@ public abstract class JellyTween : MonoBehaviour
     private bool _ignoreTimeScale;
     private bool _isPlaying;
 
-    public bool IsPlaying
-    {
-        get { return _isPlaying; }
-    }
-
     /// <summary>
     /// Stops where it is, without calling OnTweenComplete.
     /// </summary>

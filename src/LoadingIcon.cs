@@ -20,11 +20,8 @@ public class LoadingIcon : MonoBehaviour
         }
     }
 
-    public bool IsShown { get; private set; }
-
     public void Show()
     {
-        IsShown = true;
         if (_icon != null)
             _icon.SetActive(true);
     }
@@ -48,7 +45,6 @@ public class LoadingIcon : MonoBehaviour
 
     public void Hide()
     {
-        IsShown = false;
         if (_icon != null)
             _icon.SetActive(false);
     }

@@ -20,8 +20,6 @@ public class NavigationButton : UIButton
     /// </summary>
     public event System.Action OnDestroy;
 
-    public Directions Direction { get; private set; }
-
     public GUIScaler GuiScaler
     {
         get { return GetComponent<GUIScaler>(); }
@@ -29,7 +27,6 @@ public class NavigationButton : UIButton
 
     public void Show(Directions direction, Vector3 position)
     {
-        Direction = direction;
         transform.position = position;
         gameObject.SetActive(true);
         Debug.Log("Navigation button shown: " + name + " (" + direction + ")");

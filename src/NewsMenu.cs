@@ -3,8 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The news list in the top menu: who attacked or raided the player, newest first. A player in it
-/// can be chosen for revenge while the player is attacking (the spin's revenge list holds them).
+/// The news list in the top menu: who attacked or raided the player, newest first.
 /// </summary>
 public class NewsMenu : JellySingleton<NewsMenu, NewsMenu>, ITopMenuContentLegacy
 {
@@ -13,11 +12,6 @@ public class NewsMenu : JellySingleton<NewsMenu, NewsMenu>, ITopMenuContentLegac
     private readonly List<INewsItem> _news = new List<INewsItem>();
 
     public bool IsOpen { get; private set; }
-
-    public IList<INewsItem> News
-    {
-        get { return _news; }
-    }
 
     private void Start()
     {
@@ -81,28 +75,5 @@ public class NewsMenu : JellySingleton<NewsMenu, NewsMenu>, ITopMenuContentLegac
             default:
                 return who + ": " + item.Type;
         }
-    }
-
-    /// <summary>
-    /// Takes revenge on the player of a news item: during an attack, that player (found in the
-    /// spin's revenge list) becomes the target, and the next shot is a revenge attack.
-    /// </summary>
-    public void Revenge(int newsIndex)
-    {
-        if (newsIndex < 0 || newsIndex >= _news.Count || _news[newsIndex].ByWhom == null)
-        {
-            return;
-        }
-        SimplePlayer player = _news[newsIndex].ByWhom;
-        bool isAttacking = TransitionManager.Instance.CurrentState == TransitionManager.TransitionState.Attack;
-        int revengeIndex = AttackMenu.Instance.GetRevengeIndex(player);
-        if (!isAttacking || revengeIndex < 0)
-        {
-            Debugger.Log("Revenge on " + player.Name + " is possible when the wheel lands on an attack");
-            return;
-        }
-        Debugger.Log("Revenge on " + player.Name);
-        StartCoroutine(TopMenu.Instance.CloseContent(true));
-        AttackMenu.Instance.ChooseRevengeTarget(revengeIndex);
     }
 }

@@ -6,5 +6,4 @@ public class ShopProduct
     public string ID;
     public string FormattedPrice;
     public string CurrencyCode;
-    public InAppType Type;
 }

@@ -14,11 +14,9 @@ public class SlotMachineButton : JellySingleton<SlotMachineButton, SlotMachineBu
     }
 
     public exSpriteFont CountText;
-    public float ShakeTime = 0.4f;
 
     public ButtonState State { get; private set; }
     public int CoinCount { get; private set; }
-    public bool IsShaking { get; private set; }
 
     public void ShowAndUpdateButton(int coinCount)
     {
@@ -38,14 +36,7 @@ public class SlotMachineButton : JellySingleton<SlotMachineButton, SlotMachineBu
 
     public void Shake()
     {
-        IsShaking = true;
         Debug.Log("No slot tokens left");
-        Invoke("StopShaking", ShakeTime);
-    }
-
-    private void StopShaking()
-    {
-        IsShaking = false;
     }
 
     public void OnTouch()

@@ -5,21 +5,16 @@ using System.Collections;
 /// </summary>
 public class StealMenu : JellySingleton<StealMenu, StealMenu>, ITopMenuContentLegacy
 {
-    public bool IsOpen { get; private set; }
-
     public IEnumerator Show()
     {
-        IsOpen = true;
         yield return StartCoroutine(TopMenu.Instance.Show(this, null, false, null, true));
     }
 
     public void Hide()
     {
-        IsOpen = false;
     }
 
     public void Reset()
     {
-        IsOpen = false;
     }
 }

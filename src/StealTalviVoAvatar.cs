@@ -1,21 +1,15 @@
 using UnityEngine;
 
 /// <summary>
-/// The Cash King's avatar on the raid screen: shown over the islands, then moved up to the top
-/// bar, and pinned there once an island is chosen.
+/// The Cash King's avatar on the raid screen: shown over the islands, then moved up to the top bar.
 /// </summary>
 public class StealTalviVoAvatar : JellySingleton<StealTalviVoAvatar, StealTalviVoAvatar>
 {
     public Vector3 TopBarPosition;
 
-    public bool IsOnTopBar { get; private set; }
-    public bool IsPinned { get; private set; }
-
     public void Show()
     {
         gameObject.SetActive(true);
-        IsOnTopBar = false;
-        IsPinned = false;
     }
 
     /// <summary>
@@ -25,12 +19,9 @@ public class StealTalviVoAvatar : JellySingleton<StealTalviVoAvatar, StealTalviV
     {
         gameObject.SetActive(true);
         transform.localPosition = TopBarPosition;
-        IsOnTopBar = true;
-        IsPinned = false;
     }
 
     public void PinToTopMenu()
     {
-        IsPinned = true;
     }
 }

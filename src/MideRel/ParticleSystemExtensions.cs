@@ -21,13 +21,5 @@ namespace MideRel
                 particleSystem.Stop();
             }
         }
-
-        /// <summary>
-        /// Replaces the live particles with the whole array.
-        /// </summary>
-        public static void SetParticles(this ParticleSystem particleSystem, ParticleSystem.Particle[] particles)
-        {
-            particleSystem.SetParticles(particles, particles == null ? 0 : particles.Length);
-        }
     }
 }

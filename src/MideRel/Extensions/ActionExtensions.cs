@@ -38,13 +38,5 @@ namespace MideRel.Extensions
                 action(arg1, arg2, arg3);
             }
         }
-
-        public static void SafeInvoke<T1, T2, T3, T4>(this Action<T1, T2, T3, T4> action, T1 arg1, T2 arg2, T3 arg3, T4 arg4)
-        {
-            if (action != null)
-            {
-                action(arg1, arg2, arg3, arg4);
-            }
-        }
     }
 }

@@ -13,8 +13,6 @@ namespace MideRel.Facebook
     /// </summary>
     public interface IFacebookManager
     {
-        event Action<bool> UnityVisibilityChanged;
-
         IFacebookWebInterface Web { get; }
 
         bool IsInitialized { get; }
@@ -51,14 +49,10 @@ namespace MideRel.Facebook
 
         void PostOpenGraph(FacebookPostOpenGraphRequest request, Action<FacebookSdkApiCallResult> resultCallback, Action<FacebookSdkCallFailReason, string> apiCallFailedCallback);
 
-        void SendAppInvite(FacebookAppInviteRequest request, Action<FacebookSdkAppRequestResult> resultCallback, Action<FacebookSdkCallFailReason, string> apiCallFailedCallback);
-
         void SendOGActionInvite(FacebookOGActionInviteRequest request, Action<FacebookSdkAppRequestResult> resultCallback, Action<FacebookSdkCallFailReason, string> apiCallFailedCallback);
 
         void LogAppEvent(string eventName, float? value, IDictionary<string, object> parameters, Action<FacebookSdkCallFailReason, string> apiCallFailedCallback);
 
         void LogPurchaseEvent(float value, string currency, Dictionary<string, object> parameters = null, Action<FacebookSdkCallFailReason, string> failedCallback = null);
-
-        FacebookSdkLoginResult GetLoginResultForCurrentState();
     }
 }

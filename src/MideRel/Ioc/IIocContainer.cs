@@ -1,5 +1,3 @@
-using System;
-
 namespace MideRel.Ioc
 {
     /// <summary>
@@ -7,14 +5,8 @@ namespace MideRel.Ioc
     /// </summary>
     public interface IIocContainer
     {
-        void Register<T, TConcrete>() where TConcrete : class, T;
-
-        void Register(Type sourceType, Type concreteType);
-
         void Register<T, TConcrete>(TConcrete concreteInstance) where TConcrete : class, T;
 
         T Get<T>();
-
-        void RegisterPropertyInjector(IPropertyInjector injector);
     }
 }

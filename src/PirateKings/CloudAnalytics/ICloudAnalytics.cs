@@ -7,10 +7,6 @@ namespace PirateKings.CloudAnalytics
 	{
 		bool IsFeatureOn { get; set; }
 
-		void Initialize(string baseServerAddress);
-
-		void ChangeAnalyticsServerAddress(string newAddress);
-
 		void SendEvent(AbstractCloudAnalyticsEvent eventToLog);
 
 		void AddUpdateSuperProperty(string propertyKey, string propertyValue);

@@ -1,7 +1,7 @@
 namespace PirateKings.CloudAnalytics
 {
 	/// <summary>
-	/// The outcome of an analytics request: status code, how it ended, body and error text.
+	/// The outcome of an analytics request: status code, how it ended and error text.
 	/// </summary>
 	public class ServerResponse
 	{
@@ -9,13 +9,11 @@ namespace PirateKings.CloudAnalytics
 		{
 			StatusCode = statusCode;
 			Status = status;
-			Text = text;
 			ErrorMessage = errorMessage;
 		}
 
 		public int StatusCode { get; private set; }
 		public ResponseStatusType Status { get; private set; }
-		public string Text { get; private set; }
 		public string ErrorMessage { get; private set; }
 
 		public override string ToString()

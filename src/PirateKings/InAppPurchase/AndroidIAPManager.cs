@@ -22,8 +22,7 @@ namespace PirateKings.InAppPurchase
                 {
                     ID = product.ProductId,
                     FormattedPrice = product.FormattedPrice,
-                    CurrencyCode = product.CurrencyCode,
-                    Type = _premiumItems[product.ProductId].Type
+                    CurrencyCode = product.CurrencyCode
                 };
             }
             IsInit = BillingService.IsAvailable;

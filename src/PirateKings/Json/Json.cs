@@ -26,11 +26,6 @@ namespace PirateKings.Json
             }
         }
 
-        public static string Serialize(object obj)
-        {
-            return JsonConvert.SerializeObject(obj);
-        }
-
         private static object ToPlain(JToken token)
         {
             switch (token.Type)

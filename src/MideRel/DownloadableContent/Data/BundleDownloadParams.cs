@@ -15,7 +15,6 @@ namespace MideRel.DownloadableContent.Data
             BundleName = bundleName;
             BundleVersion = bundleVersion;
             TimeoutSeconds = timeoutSeconds;
-            Crc = crc;
             Url = serverAddress + bundleName;
         }
 
@@ -23,7 +22,6 @@ namespace MideRel.DownloadableContent.Data
         public string BundleName { get; private set; }
         public int BundleVersion { get; private set; }
         public int TimeoutSeconds { get; private set; }
-        public uint Crc { get; private set; }
         public string Url { get; set; }
     }
 }

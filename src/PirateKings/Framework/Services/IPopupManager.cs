@@ -9,10 +9,6 @@ namespace PirateKings.Framework.Services
 	/// </summary>
 	public interface IPopupManager
 	{
-		bool IsPopupOpened { get; }
-
-		PopupNamesType LastOpenedPopup { get; }
-
 		void ShowPopup<T>(PopupNamesType popupName, T popupData) where T : PopupData;
 
 		void ShowPopup(PopupNamesType popupName);

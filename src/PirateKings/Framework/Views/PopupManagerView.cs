@@ -31,8 +31,6 @@ namespace PirateKings.Framework.Views
 
         public bool IsTextMessageVisible { get; private set; }
 
-        public BackgroundType CurrentBackground { get; private set; }
-
         protected override void Awake()
         {
             base.Awake();
@@ -76,7 +74,6 @@ namespace PirateKings.Framework.Views
 
         public void DisplayBackground(BackgroundType backgroundType, bool dontWaitForPreviousBackgroundHide, bool isFxBackground, bool resetBackgroundOrder)
         {
-            CurrentBackground = backgroundType;
             var backgrounds = isFxBackground && _fxBackgrounds != null ? _fxBackgrounds : _backgrounds;
             if (backgrounds != null && backgrounds.gameObject.activeInHierarchy)
             {

@@ -49,14 +49,11 @@ namespace MideRel.Facebook.DataTypes.Json
         [JsonProperty("invitable_friends")]
         public FacebookFriendsCollection InvitableFriends { get; set; }
 
-        private bool _isFriendsPermissionGranted;
-
         /// <summary>
         /// Records whether user_friends was granted when this snapshot was taken.
         /// </summary>
         public void SetFriendsPermissionGranted(bool isGranted)
         {
-            _isFriendsPermissionGranted = isGranted;
         }
     }
 }

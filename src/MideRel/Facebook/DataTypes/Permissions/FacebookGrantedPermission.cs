@@ -8,10 +8,8 @@ namespace MideRel.Facebook.DataTypes.Permissions
         public FacebookGrantedPermission(FacebookPermissionName name, FacebookPermissionAction action)
         {
             Name = name;
-            Action = action;
         }
 
         public FacebookPermissionName Name { get; private set; }
-        public FacebookPermissionAction Action { get; private set; }
     }
 }

@@ -15,11 +15,6 @@ namespace MideRel.Facebook.DataTypes.Permissions
 
         private readonly List<FacebookGrantedPermission> _permissions = new List<FacebookGrantedPermission>();
 
-        public IList<FacebookGrantedPermission> Permissions
-        {
-            get { return _permissions; }
-        }
-
         public bool IsPermissionGranted(FacebookPermissionName permission)
         {
             foreach (var granted in _permissions)

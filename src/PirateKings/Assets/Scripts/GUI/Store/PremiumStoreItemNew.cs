@@ -22,8 +22,6 @@ namespace PirateKings.Assets.Scripts.GUI.Store
 
         private PremiumItem _item;
 
-        public PremiumItem Item { get { return _item; } }
-
         public void Init(PremiumItem item, int index)
         {
             _item = item;

@@ -17,11 +17,8 @@ namespace PirateKings.Assets.Scripts.GUI.VirtualItemList
         private readonly List<VirtualListItemRowView<T>> _rows = new List<VirtualListItemRowView<T>>();
         private readonly List<VirtualListItemView<T>> _items = new List<VirtualListItemView<T>>();
 
-        public IList<T> Data { get; private set; }
-
         public void Init(IList<T> data)
         {
-            Data = data;
             var parent = _content != null ? _content : transform;
             if (_itemPrefab == null && _rowPrefab == null)
             {

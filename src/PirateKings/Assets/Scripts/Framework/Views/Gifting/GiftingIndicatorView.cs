@@ -18,11 +18,8 @@ namespace PirateKings.Assets.Scripts.Framework.Views.Gifting
 
         public event Action Clicked;
 
-        public bool HasNewGifts { get; private set; }
-
         public void SetNewGiftsNotification(bool hasNewGifts)
         {
-            HasNewGifts = hasNewGifts;
             _indicatorAnimator.SetTrigger(hasNewGifts ? NEW_GIFTS : NO_NEW_GIFTS);
         }
 

@@ -46,8 +46,6 @@ namespace PirateKings.Assets.Scripts.Framework.Views.Gifting
 
         public SendGiftsViewState State { get; private set; }
 
-        public IList<GiftFriend> Friends { get { return _friends; } }
-
         public void SetGiftBoxes(List<GiftBoxData> giftBoxes)
         {
             _giftBoxes = giftBoxes ?? new List<GiftBoxData>();

@@ -25,8 +25,6 @@ namespace PirateKings.Assets.Scripts.Framework.Views.Popups
         public event Action InsertCodeClicked;
         public event Action FacebookInviteClicked;
 
-        public string ShareCode { get { return _shareCodeText.text; } }
-
         public void Initialize(string shareCode, bool canInviteFacebookFriends)
         {
             _shareCodeText.text = shareCode;
