@@ -249,11 +249,13 @@ public static partial class GameScenes
 		Tappable(remove.gameObject, "RemoveMateyYesButton", remove, "OnYesButton");
 		Tappable(remove.gameObject, "RemoveMateyCancelButton", remove, "OnCancelButton");
 
-		// Facebook invites: the popup's send and close buttons.
+		// Facebook invites: the popup's send and close buttons, under its root (closed at first).
 		var invite = (Component)UnityEngine.Object.FindObjectOfType(GameType("InvitePopup"));
-		Tappable(invite.gameObject, "SendInvitesButton", invite, "SendInvites");
+		var inviteRoot = (GameObject)Get(invite, "_root");
+		inviteRoot.SetActive(false);
+		Tappable(inviteRoot, "SendInvitesButton", invite, "SendInvites");
 		// Its friends' rows, under its root (hidden with it), each named after its friend: a tap marks or unmarks the friend.
-		((Transform)Get(invite, "_listContainer")).SetParent(((GameObject)Get(invite, "_root")).transform, false);
+		((Transform)Get(invite, "_listContainer")).SetParent(inviteRoot.transform, false);
 		var inviteRow = (Component)Get(UnityEngine.Object.FindObjectOfType(GameType("GUIManager")), "InviteListPrefab");
 		if (inviteRow.GetComponent<Collider>() == null)
 			inviteRow.gameObject.AddComponent<BoxCollider>();

@@ -104,7 +104,7 @@ public static partial class GameScenes
 		}
 		var invite = Object.FindObjectOfType<InvitePopup>();
 		if (invite != null && EngineHost.FindByName("InviteCloseButton") == null)
-			StoreButton("InviteCloseButton", invite.Close, invite.gameObject);
+			StoreButton("InviteCloseButton", invite.Close, (GameObject)Get(invite, "_root"));
 		// The dark backgrounds start hidden; the old ones fade their sprites, the new ones fade through their animators.
 		var dark = Object.FindObjectOfType<DarkBackgrounds>();
 		if (dark != null)
