@@ -355,6 +355,9 @@ public class TopMenu : JellySingleton<TopMenu, TopMenu>, ITouchable
 
             IsVisible = false;
 
+            // The close-content lock is released here: deactivating ends CloseContent before its unlock.
+            MideRel.JellyServiceLocator.InputManager.UnlockInput(_inputLockCloseContent);
+
             // Deactivating ends any coroutine started on this object. Nothing that must still run
             // may be scheduled after this line.
             gameObject.SetActive(false);
@@ -406,13 +409,13 @@ public class TopMenu : JellySingleton<TopMenu, TopMenu>, ITouchable
             JellySingletonHolder<GUIManager, GUIManager>.Instance.HideBuyTokensButton();
         }
 
+        gameObject.SetActive(true);
+
         if (JellySingletonHolder<TransitionManager, TransitionManager>.Instance.CurrentState ==
             TransitionManager.TransitionState.MyIslandView)
         {
             StartCoroutine(JellySingletonHolder<IslandShop, IslandShop>.Instance.SetIslandShopVisibility(false));
         }
-
-        gameObject.SetActive(true);
 
         // Snaps the panel to the current closed position, which depends on IconBackground being
         // set just above, before tweening it open.

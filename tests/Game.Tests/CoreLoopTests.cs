@@ -219,15 +219,31 @@ namespace Game.Tests
 					Assert.True(LoggedAfter(bart, from, "Action popup: You damaged Anne's ship", 15f));
 					Assert.True(anne.Island.Ship.IsDamaged);
 				}
-				// Anne comes back: the news lists both attacks; her attack spin offers Bart for revenge.
+				// Anne comes back: the news queued at login open over her island's shop once its out-of-cash
+				// offer closes, and list both attacks; closed, they leave her to play on; her attack spin offers
+				// Bart for revenge.
+				anne.Cash = 1000;
 				using (var game = new GameRun(server, anneDir).Start())
 				{
 					Assert.True(game.Logged("[Unread] NewsItem(Attack: by Bart Attacked item: Ships, Result is: Shield"));
 					game.Tap("SideMenuButton");
 					EngineHost.RunFor(2f);
-					game.Tap("NewsButton");
+					game.Tap("ShopButton");
+					EngineHost.RunFor(4f);
+					game.Tap("ShopShips2");
+					Assert.True(game.WaitFor("Opening message popup of type: OutOfCash", 5f));
+					EngineHost.RunFor(1f);
+					game.Tap("OutOfCashCloseButton");
 					Assert.True(game.WaitFor("News 0: Bart attacked your Ships (DamagedItem)", 10f));
 					Assert.True(game.WaitFor("News 1: Bart attacked your Ships (Shield)", 10f));
+					Assert.False(game.Logged("Coroutine couldn't be started"));
+					EngineHost.RunFor(3f);
+					game.Tap("TopMenuCloseButton");
+					EngineHost.RunFor(3f);
+					game.Tap("SideMenuButton");
+					EngineHost.RunFor(2f);
+					game.Tap("SideMenuWheelButton");
+					Assert.True(game.WaitFor("View transition from: MyIslandView to: Wheel", 10f));
 					EngineHost.RunFor(3f);
 					Cheat(game, 1);
 					SpinToAttack(game);
