@@ -108,6 +108,12 @@ public static partial class GameScenes
 		var brag = (GameObject)Get(Get(popups, "_buttonActionPopupPrefab"), "_bragButton");
 		brag.name = "BragButton";
 		CoreLoopButton(brag, popups.gameObject, "Brag");
+		// Its OK button, in the brag/OK region (the one button when there is nothing to brag), closes it.
+		var buttonPopup = (Component)Get(popups, "_buttonActionPopupPrefab");
+		var ok = (GameObject)Get(buttonPopup, "_okButton");
+		ok.transform.SetParent(((GameObject)Get(buttonPopup, "_noShareGameView")).transform, false);
+		ok.name = "ActionPopupOkButton";
+		SceneCallOn(ok, buttonPopup, "Close");
 		// The cannon's clips call back at their frames: loading lights the fuse, firing puts it out and bangs.
 		var cannon = EngineHost.FindByName("CannonAnimations");
 		var cannonClips = cannon.GetComponent<Animation>() ?? cannon.AddComponent<Animation>();

@@ -120,21 +120,34 @@ namespace Game.Tests
 		[Fact]
 		public void AttackOnARandomTargetPaysItsGold()
 		{
-			using (var game = GameRun.Player(p => { }, out var player))
+			// With share mode off and a target who is no Facebook friend, the result popup's one button is OK.
+			var server = new GameServer.Server();
+			server.Start(0);
+			server.Game.Data.Variables["share_game_enabled"] = false;
+			try
 			{
-				Cheat(game, 1);
-				SpinToAttack(game);
-				Assert.True(TopMenu.Instance.IsVisible);
-				Assert.Equal(AttackMenu.Instance.CurrentTarget.Name, TopMenu.Instance.Title.text);
-				game.Tap("ShipAttackButton");
-				Assert.True(game.WaitFor("Attack complete:    gained gold: ", 10f));
-				var line = game.Log.First(l => l.Contains("Attack complete:"));
-				var gold = int.Parse(line.Split("gained gold: ")[1].Split(',')[0]);
-				Assert.Equal(50000 + gold, player.Cash);
-				Assert.True(game.WaitFor("Action popup: ", 10f));
-				Assert.True(game.WaitFor("View transition from: Attack to: Wheel", 10f));
-				Assert.False(game.Logged("'TopMenu' is inactive"));
-				OpenStatistics(game);
+				using (var game = GameRun.Player(p => { }, out var player, server))
+				{
+					Cheat(game, 1);
+					SpinToAttack(game);
+					Assert.True(TopMenu.Instance.IsVisible);
+					Assert.Equal(AttackMenu.Instance.CurrentTarget.Name, TopMenu.Instance.Title.text);
+					game.Tap("ShipAttackButton");
+					Assert.True(game.WaitFor("Attack complete:    gained gold: ", 10f));
+					var line = game.Log.First(l => l.Contains("Attack complete:"));
+					var gold = int.Parse(line.Split("gained gold: ")[1].Split(',')[0]);
+					Assert.Equal(50000 + gold, player.Cash);
+					Assert.True(game.WaitFor("Action popup: ", 10f));
+					EngineHost.RunFor(1f);
+					game.Tap("ActionPopupOkButton");
+					Assert.True(game.WaitFor("View transition from: Attack to: Wheel", 10f));
+					Assert.False(game.Logged("'TopMenu' is inactive"));
+					OpenStatistics(game);
+				}
+			}
+			finally
+			{
+				server.Stop();
 			}
 		}
 
