@@ -87,7 +87,7 @@ public class RatingPopup : MonoBehaviour
     /// </summary>
     private bool AndroidInputOnOnClosePopup()
     {
-        GUIManager.Instance.MessagePopup.Close();
+        GUIManager.Instance.MessagePopup.Close(AnalyticsManager.ExtraData.Empty);
         return true;
     }
 
@@ -133,12 +133,12 @@ public class RatingPopup : MonoBehaviour
     public void Support() // when user tries to contact support but enters a bad rating, opening support page
     {
         Application.OpenURL("https://support.example/Support.aspx");
-        GUIManager.Instance.MessagePopup.Close();
+        GUIManager.Instance.MessagePopup.Close(AnalyticsManager.ExtraData.Empty);
     }
 
     public void AppStore() // when the user chose good rating take him to the appsotre
     {
         ExternalLinkManager.OpenAppInStore();
-        GUIManager.Instance.MessagePopup.Close();
+        GUIManager.Instance.MessagePopup.Close(AnalyticsManager.ExtraData.Empty);
     }
 }

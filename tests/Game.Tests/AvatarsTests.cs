@@ -1,5 +1,6 @@
 // Avatars, the first-time name, statistics, settings, achievements, rating and the back button (jobs 14, 15, 23, 27-30) from the start, through the side menu's buttons.
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -84,11 +85,22 @@ namespace Game.Tests
 				game.Tap("RatingStar3");
 				game.Tap("RatingSupportButton");
 				Assert.True(game.WaitFor("Application.OpenURL: https://support", 5f));
+				// Each button and the back key close the rating popup, and the back key then acts again (on the island it goes to the wheel).
+				Assert.True(game.WaitFor("Popup_Closed {PopupActionTaken=Empty,PopupType=Rating", 5f));
+				Assert.True(Input.IsHidden(EngineHost.FindTouchable("RatingSupportButton")));
 				GUIManager.Instance.ShowMessagePopup(MessagePopup.PopupType.Rating, false);
 				game.WaitFor("never", 2f);
 				game.Tap("RatingStar5");
 				game.Tap("RatingStoreButton");
 				Assert.True(game.WaitFor("Application.OpenURL: market://details", 5f));
+				Assert.True(EngineHost.RunUntil(() => game.Log.FindAll(l => l.Contains("Popup_Closed {PopupActionTaken=Empty,PopupType=Rating")).Count == 2, 5f));
+				GUIManager.Instance.ShowMessagePopup(MessagePopup.PopupType.Rating, false);
+				game.WaitFor("never", 2f);
+				Input.PressKey(KeyCode.Escape);
+				Assert.True(EngineHost.RunUntil(() => game.Log.FindAll(l => l.Contains("Popup_Closed {PopupActionTaken=Empty,PopupType=Rating")).Count == 3, 5f));
+				game.WaitFor("never", 2f);
+				Input.PressKey(KeyCode.Escape);
+				Assert.True(game.WaitFor("View transition from: MyIslandView to: Wheel", 5f));
 			}
 		}
 
@@ -103,7 +115,7 @@ namespace Game.Tests
 				Assert.True(game.WaitFor("Template popup opened: LoginControls", 10f));
 				game.Tap("PlayButton");
 				Assert.True(game.WaitFor("Game center Id = local-player", 15f));
-				Assert.True(UnityEngine.EngineHost.RunUntil(() => game.Log.FindAll(l => l.Contains("Total loading time")).Count == 2, 20f));
+				Assert.True(EngineHost.RunUntil(() => game.Log.FindAll(l => l.Contains("Total loading time")).Count == 2, 20f));
 				OpenPage(game, "SettingsButton");
 				game.Tap("CreditsButton");
 				Assert.True(game.WaitFor("[PlayGames stand-in] ReportProgress ACHIEVEMENT_ID_THANKS_GIVER_DEV", 5f));
@@ -185,7 +197,7 @@ namespace Game.Tests
 			using (var game = new GameRun().Start())
 			{
 				UnityEngine.Input.PressKey(UnityEngine.KeyCode.Escape);
-				Assert.True(game.WaitFor("Exit popup: leave the game?", 5f));
+				Assert.True(game.WaitFor("View transition from: MyIslandView to: Wheel", 5f));
 				game.Tap("ExitButton");
 				Assert.True(game.WaitFor("Quit Application", 5f));
 			}
