@@ -35,10 +35,6 @@ public class InvitePopup : JellySingletonHolder<InvitePopup>
 
     public Collider MiddleCollider { get { return _middleCollider; } }
 
-    public bool IsOpen { get { return _isOpen; } }
-
-    public IList<InviteDataObject> Friends { get { return _friends; } }
-
     public IEnumerator Show(AnalyticsManager.ExtraData extraData, bool isFunnel = false, PopupTrigger trigger = PopupTrigger.None)
     {
         var facebook = JellyServiceLocator.PirateKingsFacebook;

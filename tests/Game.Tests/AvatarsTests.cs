@@ -197,7 +197,7 @@ namespace Game.Tests
 			using (var game = new GameRun().Start())
 			{
 				UnityEngine.Input.PressKey(UnityEngine.KeyCode.Escape);
-				Assert.True(game.WaitFor("View transition from: MyIslandView to: Wheel", 5f));
+				Assert.True(game.WaitFor("Exit popup: leave the game?", 5f));
 				game.Tap("ExitButton");
 				Assert.True(game.WaitFor("Quit Application", 5f));
 			}

@@ -20,7 +20,6 @@ namespace UnityEngine
 	{
 		public float time { get; set; }
 		public string functionName { get; set; }
-		public string stringParameter { get; set; }
 	}
 
 	public class AnimationState
@@ -163,7 +162,7 @@ namespace UnityEngine
 					&& (reversed ? events[events.Count - 1 - w.next].time >= w.state.time : events[w.next].time <= w.state.time))
 				{
 					var evt = events[reversed ? events.Count - 1 - w.next++ : w.next++];
-					w.animation.gameObject.SendMessage(evt.functionName, evt.stringParameter, SendMessageOptions.DontRequireReceiver);
+					w.animation.gameObject.SendMessage(evt.functionName, SendMessageOptions.DontRequireReceiver);
 				}
 				if (w.animation == null || !w.state.playing || w.next >= events.Count)
 					_watched.Remove(w);

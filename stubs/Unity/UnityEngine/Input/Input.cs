@@ -108,7 +108,7 @@ namespace UnityEngine
 					if (_current.swipe)
 						mousePosition = _current.to;
 					_mouseUp = true;
-					SendPointer(_current.target, false);
+					SendClick(_current.target);
 				}
 				return;
 			}
@@ -129,11 +129,10 @@ namespace UnityEngine
 			else if (_current.target != null)
 				mousePosition = _current.target.transform.position;
 			_mouseDown = true;
-			SendPointer(_current.target, true);
 		}
 
-		// Pointer events go to the target's own components when no event system is switched off.
-		static void SendPointer(GameObject target, bool down)
+		// The click goes to the target's own components when no event system is switched off.
+		static void SendClick(GameObject target)
 		{
 			if (target == null || !target.activeInHierarchy)
 				return;
@@ -141,20 +140,9 @@ namespace UnityEngine
 			if (system != null && !system.isActiveAndEnabled)
 				return;
 			var data = new PointerEventData(system) { position = mousePosition, pressPosition = mousePosition };
-			var components = target.GetComponents<Component>();
-			foreach (var c in components)
-			{
-				if (c == null || (c is Behaviour b && !b.isActiveAndEnabled))
-					continue;
-				if (down)
-					(c as IPointerDownHandler)?.OnPointerDown(data);
-				else
-					(c as IPointerUpHandler)?.OnPointerUp(data);
-			}
-			if (!down)
-				foreach (var c in components)
-					if (c != null && !(c is Behaviour b && !b.isActiveAndEnabled))
-						(c as IPointerClickHandler)?.OnPointerClick(data);
+			foreach (var c in target.GetComponents<Component>())
+				if (c != null && !(c is Behaviour b && !b.isActiveAndEnabled))
+					(c as IPointerClickHandler)?.OnPointerClick(data);
 		}
 	}
 
@@ -174,9 +162,7 @@ namespace UnityEngine
 	{
 		public Vector3 point { get; set; }
 		public Vector3 normal { get; set; }
-		public float distance { get; set; }
 		public Collider collider { get; internal set; }
-		public Transform transform => collider != null ? collider.transform : null;
 	}
 
 	public class Collider : Component
@@ -211,7 +197,7 @@ namespace UnityEngine
 			if (collider == null || !collider.enabled)
 				return false;
 			var point = target.transform.position;
-			hitInfo = new RaycastHit { collider = collider, point = point, normal = -direction.normalized, distance = Vector3.Distance(origin, point) };
+			hitInfo = new RaycastHit { collider = collider, point = point, normal = -direction.normalized };
 			return true;
 		}
 	}

@@ -74,11 +74,9 @@ namespace UnityEngine.UI
 		Image _image;
 
 		public bool interactable { get; set; } = true;
-		public Graphic targetGraphic { get; set; }
-		public Image image { get => _image ?? targetGraphic as Image ?? GetComponent<Image>(); set => _image = value; }
+		public Image image { get => _image ?? GetComponent<Image>(); set => _image = value; }
 
 		public virtual bool IsInteractable() => interactable;
-		public virtual void Select() { }
 	}
 
 	public class Button : Selectable, IPointerClickHandler
@@ -123,7 +121,7 @@ namespace UnityEngine.UI
 			{
 				if (_isOn == value)
 					return;
-				if (!value && _group != null && !_group.allowSwitchOff && _group.IsOnlyOn(this))
+				if (!value && _group != null && _group.IsOnlyOn(this))
 					return;
 				_isOn = value;
 				if (value)
@@ -164,8 +162,6 @@ namespace UnityEngine.UI
 	{
 		// Toggles register while enabled.
 		[NonSerialized] readonly List<Toggle> _toggles = new List<Toggle>();
-
-		public bool allowSwitchOff { get; set; }
 
 		internal void Register(Toggle t) { if (!_toggles.Contains(t)) _toggles.Add(t); }
 		internal void Unregister(Toggle t) => _toggles.Remove(t);
@@ -214,7 +210,6 @@ namespace UnityEngine.UI
 
 		string _text = "";
 
-		public int characterLimit { get; set; }
 		public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
 		public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
 
@@ -224,8 +219,6 @@ namespace UnityEngine.UI
 			set
 			{
 				string v = value ?? "";
-				if (characterLimit > 0 && v.Length > characterLimit)
-					v = v.Substring(0, characterLimit);
 				if (v == _text)
 					return;
 				_text = v;
