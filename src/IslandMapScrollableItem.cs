@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// One completed island on the islands map: its name and the gold it mines a day. Tapping it opens the pirate shop for that island.
+/// One completed island on the islands map: its name and the gold it mines a day.
+/// Tapping it opens the pirate shop for that island.
 /// </summary>
 public class IslandMapScrollableItem : MonoBehaviour, ITouchable
 {

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// A legacy scrollable list: scrolls Content by the top menu's drag.
+/// A legacy list in the top menu. The menu's drag always comes clamped (its content has no height),
+/// so Content is held at the top.
 /// </summary>
 public class ListItemContainer : MonoBehaviour, IListItemContainer
 {

@@ -292,7 +292,7 @@ namespace GameServer
 			return res;
 		}
 
-		/// <summary>The fields every reply carries: state, island, spin timer and news not yet delivered.</summary>
+		/// <summary>The fields every reply carries: state, the island when it changed, spin timer and news not yet delivered.</summary>
 		private void AddCommon(Player p, JObject res, bool allNews)
 		{
 			var king = TalviVo(p);
@@ -310,9 +310,12 @@ namespace GameServer
 				["HasNewGifts"] = p.HasNewGifts,
 				["HasNewFriendRequest"] = p.HasNewRequest
 			};
-			if (res["Island"] == null)
+			// The island goes out at login and whenever it differs from the one this player's client was last sent.
+			string island = J(p.Island).ToString();
+			if (allNews || island != p.SentIsland)
 			{
 				res["Island"] = J(p.Island);
+				p.SentIsland = island;
 			}
 			int tick = _data.Var("spin_tick_duration_seconds");
 			res["NextSpinClaimSeconds"] = Math.Max(1, tick - (int)(DateTime.UtcNow - p.SpinTick).TotalSeconds);
@@ -377,7 +380,7 @@ namespace GameServer
 					p.Pending = new Pending { TargetKey = target.Key };
 					res["RandomAttackTarget"] = J(Simple(target, PlayerType.Random));
 					res["RandomAttackIsland"] = J(target.Island);
-					p.RevengeKeys = NewestFirst(p).Select(n => n.ByKey).Where(k => Find(k) != null).Distinct().Take(5).ToList();
+					p.RevengeKeys = NewestFirst(p).Select(n => n.ByKey).Where(k => Find(k) != null && HasItemToAttack(Find(k))).Distinct().Take(5).ToList();
 					res["RevengeList"] = new JArray(p.RevengeKeys.Select(k => J(Simple(Find(k), PlayerType.Revenge))));
 					break;
 				case "steal":
@@ -506,7 +509,7 @@ namespace GameServer
 		private Player RandomTarget(Player p, List<Player> except, bool attack)
 		{
 			var others = _players.Values.Where(q => !q.IsBot && q != p && (except == null || !except.Contains(q))
-				&& (!attack || q.Island.Items().Any(i => i.Level > 0))).ToList();
+				&& (!attack || HasItemToAttack(q))).ToList();
 			if (others.Count > 0)
 			{
 				return others[_rnd.Next(others.Count)];
@@ -519,6 +522,11 @@ namespace GameServer
 			var bot = NewBot(p.Island.Level, _rnd.Next(_data.BotStealMin, _data.BotStealMax) * 4);
 			_bots.Add(bot);
 			return bot;
+		}
+
+		private static bool HasItemToAttack(Player q)
+		{
+			return q.Island.Items().Any(i => i.Level > 0);
 		}
 
 		/// <summary>The cash king shown in the top bar: the richest other player, or a rich bot.</summary>

@@ -141,6 +141,7 @@ namespace GameServer
 		public List<NewsEntry> News = new List<NewsEntry>();
 		public List<NewsEntry> Unsent = new List<NewsEntry>();
 		public List<string> RevengeKeys = new List<string>();
+		public string SentIsland;
 		public Pending Pending;
 		public Stats Stats = new Stats();
 	}

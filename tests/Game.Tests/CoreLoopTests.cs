@@ -96,7 +96,8 @@ namespace Game.Tests
 		[Fact]
 		public void TheSettingsSwitchTurnsAutoSpinOff()
 		{
-			using (var game = GameRun.Player(p => p.Island.Level = 2, out var player))
+			// On a new player's island, the minimum island for auto spin: the server resends no island it has not changed.
+			using (var game = GameRun.Player(p => { }, out var player))
 			{
 				Cheat(game, 7);
 				game.Tap("SideMenuButton");
@@ -204,11 +205,11 @@ namespace Game.Tests
 			try
 			{
 				// Anne: a shield and nothing built yet, then she leaves.
-				GameServer.Player anne;
+				GameServer.Player anne, b;
 				using (GameRun.Player(p => { p.Name = "Anne"; p.Shields = 1; }, out anne, server, anneDir))
 				{
 				}
-				using (var bart = GameRun.Player(p => { p.Name = "Bart"; p.Island.Ship.Level = 1; }, out var b, server))
+				using (var bart = GameRun.Player(p => { p.Name = "Bart"; p.Island.Ship.Level = 1; }, out b, server))
 				{
 					// Her empty island has nothing to attack: Bart's attack goes to a bot.
 					Cheat(bart, 1);
@@ -234,7 +235,7 @@ namespace Game.Tests
 				}
 				// Anne comes back: the news queued at login open over her island's shop once its out-of-cash
 				// offer closes, and list both attacks; closed, they leave her to play on; her attack spin offers
-				// Bart for revenge.
+				// Bart for revenge only while his island has an item to attack.
 				anne.Cash = 1000;
 				using (var game = new GameRun(server, anneDir).Start())
 				{
@@ -259,6 +260,14 @@ namespace Game.Tests
 					Assert.True(game.WaitFor("View transition from: MyIslandView to: Wheel", 10f));
 					EngineHost.RunFor(3f);
 					Cheat(game, 1);
+					b.Island.Ship.Level = 0;
+					var from = game.Log.Count;
+					SpinToAttack(game);
+					Assert.False(game.Logged("Revenge target 0: Bart"));
+					game.Tap("ShipAttackButton");
+					Assert.True(LoggedAfter(game, from, "View transition from: Attack to: Wheel", 20f));
+					EngineHost.RunFor(3f);
+					b.Island.Ship.Level = 1;
 					SpinToAttack(game);
 					Assert.True(game.Logged("Revenge target 0: Bart"));
 					game.Tap("RevengeTarget0");

@@ -1,5 +1,6 @@
-// The store and offers (jobs 11, 12, 13, 25): the premium store, the out-of-spins funnel and out-of-cash offer,
-// power-ups and promotions, each played from the start as the host plays them; then the rules they rest on.
+// The store and offers (jobs 11, 12, 13, 25): the premium store and its special offer, the out-of-spins funnel
+// and out-of-cash offer, power-ups and promotions, each played from the start as the host plays them; then the
+// rules they rest on.
 using System.Linq;
 using Assets.Scripts.Web_Service.ServerObjects;
 using Billing;
@@ -41,6 +42,20 @@ namespace Game.Tests
 				BillingService.SetPaidForTest("spins_pack_1");
 				Step(game, "spins_pack_1", "Store: server validation of spins_pack_1: PurchaseCancelled");
 				Assert.Equal(50, JellyServiceLocator.CkmClient.LatestPlayerImage.Spins);
+			}
+		}
+
+		[Fact]
+		public void SpecialOfferLoadsItsImageAndItsBuyEndsUnpaid()
+		{
+			var run = new GameRun();
+			run.Server.Game.Promotion = "special_offer";
+			using (var game = run.Start())
+			{
+				Assert.True(game.WaitFor("images/special_offer.png loaded from remote source", 5f));
+				Step(game, "TopBarStoreButton", "Store_Open {StoreOpenTrigger=TopBar,SpecialOfferID=bundle_1");
+				Step(game, "SpecialOfferBuyButton", "IAP invalid response from server: cancelled");
+				Assert.True(game.Logged("Store: purchase of bundle_1 cancelled"));
 			}
 		}
 

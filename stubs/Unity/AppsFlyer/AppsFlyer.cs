@@ -4,7 +4,6 @@ using UnityEngine;
 
 public static class AppsFlyer
 {
-
 	static void Record(string call)
 	{
 		Debug.Log("[AppsFlyer stand-in] " + call);

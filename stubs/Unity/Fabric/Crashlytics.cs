@@ -5,7 +5,6 @@ namespace Fabric.Crashlytics
 {
 	public static class Crashlytics
 	{
-
 		static void Record(string call)
 		{
 			Debug.Log("[Crashlytics stand-in] " + call);

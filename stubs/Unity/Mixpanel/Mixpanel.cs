@@ -14,7 +14,6 @@ public static class Mixpanel
 		union
 	}
 
-
 	public static string Token { get; set; }
 
 	static void Record(string call)

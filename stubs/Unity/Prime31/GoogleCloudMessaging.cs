@@ -14,7 +14,6 @@ public static class GoogleCloudMessagingManager
 
 public static class GoogleCloudMessaging
 {
-
 	/// <summary>The id handed back by register.</summary>
 	public static string RegistrationId { get; set; } = "local-gcm-" + Guid.NewGuid().ToString("N");
 

@@ -1,6 +1,5 @@
 // Stand-in for the Supersonic (ironSource) ads SDK: a rewarded video is always available and, shown, plays to its reward.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 public class SupersonicPlacement

@@ -121,7 +121,6 @@ namespace UnityEngine
 			}
 		}
 
-
 		public void SetActive(bool value)
 		{
 			if (m_ActiveSelf == value)

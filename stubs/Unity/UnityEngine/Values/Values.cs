@@ -94,13 +94,11 @@ namespace UnityEngine
 			Vector3 lo = min, hi = max, blo = b.min, bhi = b.max;
 			return lo.x <= bhi.x && hi.x >= blo.x && lo.y <= bhi.y && hi.y >= blo.y && lo.z <= bhi.z && hi.z >= blo.z;
 		}
-
 	}
 
 	public static class Random
 	{
 		static System.Random _rng = new System.Random();
-
 
 		// Unity: the float max is inclusive, the int max exclusive (and min when max <= min).
 		public static float Range(float min, float max) => min + (float)_rng.NextDouble() * (max - min);
