@@ -56,6 +56,7 @@ public static class AchievementManager
 
     #endregion
     private static readonly Dictionary<AchievementType, Achievement> _achievements;
+    private static readonly Dictionary<string, AchievementType> _achievementTypesById;
 
     static AchievementManager()
     {
@@ -74,6 +75,20 @@ public static class AchievementManager
             {AchievementType.WatchCredits, new Achievement(isAchievementDev ? THANKS_GIVER_DEV : THANKS_GIVER_PROD)},
             {AchievementType.Attacker_50, new IncrementalAchievement(isAchievementDev ? MENACE_DEV : MENACE_PROD, 50)},
             {AchievementType.FindTalviVo_20, new IncrementalAchievement(isAchievementDev ? DETECTIVE_DEV : DETECTIVE_PROD, 20)},
+        };
+
+        _achievementTypesById = new Dictionary<string, AchievementType>
+        {
+            {isAchievementDev ? PRINCE_OF_THIEVES_DEV : PRINCE_OF_THIEVES_PROD, AchievementType.Steal_1B},
+            {isAchievementDev ? MASTER_THIEF_DEV : MASTER_THIEF_PROD, AchievementType.Steal_100M},
+            {isAchievementDev ? THIEF_DEV : THIEF_PROD, AchievementType.Steal_50M},
+            {isAchievementDev ? JOLLY_DOUBLE_DEV : JOLLY_DOUBLE_PROD, AchievementType.SameFlagAttack},
+            {isAchievementDev ? OCEAN_TWINS_DEV : OCEAN_TWINS_PROD, AchievementType.SameAvatarAttack},
+            {isAchievementDev ? DOPPELGANGER_DEV : DOPPELGANGER_PROD, AchievementType.SameFlagAvatarAttack},
+            {isAchievementDev ? JOLLY_ROGER_DEV : JOLLY_ROGER_PROD, AchievementType.ChangeAvatar},
+            {isAchievementDev ? THANKS_GIVER_DEV : THANKS_GIVER_PROD, AchievementType.WatchCredits},
+            {isAchievementDev ? MENACE_DEV : MENACE_PROD, AchievementType.Attacker_50},
+            {isAchievementDev ? DETECTIVE_DEV : DETECTIVE_PROD, AchievementType.FindTalviVo_20},
         };
 
     }
@@ -144,15 +159,15 @@ public static class AchievementManager
     }
 
     /// <summary>
-    /// Only ids whose text matches an AchievementType name update local data.
+    /// Only ids registered for an AchievementType update local data.
     /// </summary>
     private static void OnLoadAchievementsComplete(IAchievement[] achievements)
     {
         foreach (IAchievement achievement in achievements)
         {
-            if (Enum.IsDefined(typeof(AchievementType), achievement.id))
+            AchievementType achievementType;
+            if (achievement.id != null && _achievementTypesById.TryGetValue(achievement.id, out achievementType))
             {
-                var achievementType = (AchievementType)Enum.Parse(typeof(AchievementType), achievement.id);
                 if (_achievements.ContainsKey(achievementType))
                 {
                     _achievements[achievementType].RefreshData(achievement);
