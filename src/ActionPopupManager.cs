@@ -130,8 +130,9 @@ public class ActionPopupManager : JellySingleton<ActionPopupManager, ActionPopup
         _isFinishedIslandVisible = false;
         if (_onPopupClosed != null)
         {
-            _onPopupClosed();
+            var onClosed = _onPopupClosed;
             _onPopupClosed = null;
+            onClosed();
         }
 
         JellyServiceLocator.InputManager.ClearModal();
@@ -540,6 +541,8 @@ public class ActionPopupManager : JellySingleton<ActionPopupManager, ActionPopup
     /// </summary>
     public void Hide()
     {
+        // A pending auto-hide is cancelled, so it cannot hide a later popup.
+        CancelInvoke("Hide");
         if (_currPopup != null)
         {
             _currPopup.Hide();
