@@ -677,8 +677,8 @@ public static class AnalyticsManager
         _referralData = referralData;
         _isOrganic = _referralData == null || (_referralData.ContainsKey(REFERRAL_ORGANIC_KEY) && _referralData[REFERRAL_ORGANIC_KEY].Equals(REFERRAL_ORGANIC_VALUE));
  
-        // The set-once request is sent here only if Init has already run. Init itself does not
-        // build this request.
+        // The set-once request is sent here if Init has already run. Otherwise the first Init
+        // sends it.
         if (_isInitialized)
         {
             IAnalyticsSyncRequest request = CreatePlayerTrackingDataSetRequest(_isOrganic, _referralData);
@@ -846,6 +846,12 @@ public static class AnalyticsManager
 
         // This key is added only after the four sync requests have been sent.
         SuperProperties.Add(PlayerData.AndroidDevice.ToString(), SystemInfo.deviceModel);
+
+        if (_didSetUserTrackingProperties && !_isInitialized)
+        {
+            IAnalyticsSyncRequest trackingRequest = CreatePlayerTrackingDataSetRequest(_isOrganic, _referralData);
+            SyncAnalyticsData(trackingRequest);
+        }
 
         _isInitialized = true;
 
@@ -1159,7 +1165,7 @@ public static class AnalyticsManager
             SuperProperties[PlayerData.SpinBarPU.ToString()] = _spinCap.RemainingSeconds;
         }
 
-        if(_minersSpeed != null && _minersSpeed.IsActive)
+        if(_minersSpeed != null)
         {
             SuperProperties[PlayerData.MinersPU.ToString()] = _minersSpeed.IsActive;
         }
