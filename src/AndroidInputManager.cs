@@ -165,10 +165,11 @@ public class AndroidInputManager : IDisposable
     }
 
     /// <summary>
-    /// Clears the handlers but keeps the Update subscription on HelperGameObject.
+    /// Clears the handlers and removes the Update subscription on HelperGameObject.
     /// </summary>
     public void Dispose()
     {
+        HelperGameObject.OnUpdateFrame-=Update;
         OnClosePopup=null;
         OnCloseMenu=null;
     }
