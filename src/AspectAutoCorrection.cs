@@ -29,9 +29,9 @@ public class AspectAutoCorrection : MonoBehaviour
         float neededWidth = neededHeight * CameraResolutionManager.Instance.TargetAspectRatio;
 
         float fullHeight = 2f * dist.magnitude * Mathf.Tan(mainCamera.fieldOfView * 0.5f * Mathf.Deg2Rad);
-        // Uses neededHeight rather than fullHeight, so xDelta reduces to camera aspect divided by
-        // target aspect, for example (16/9)/(4/3) ≈ 1.33.
-        float fullWidth = neededHeight * mainCamera.aspect;
+        // Uses fullHeight, so xDelta combines the field-of-view ratio with camera aspect divided by
+        // target aspect, for example (16/9)/(4/3) ≈ 1.33 when both fields of view match.
+        float fullWidth = fullHeight * mainCamera.aspect;
 
         // These ratios scale coordinates relative to the origin of the chosen space, not relative
         // to the camera.
