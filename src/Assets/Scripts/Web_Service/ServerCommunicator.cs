@@ -93,9 +93,8 @@ namespace Assets.Scripts.Web_Service
         }
 
         /// <summary>
-        /// Waits for any call in flight, then runs the command starting at retry number retryCount
-        /// rather than zero. If retryCount already reaches the allowed count, the call fails at
-        /// once.
+        /// Waits for any call in flight, then runs the command from attempt 0 with retryCount as its
+        /// attempt limit, as WebServiceCall does, and customTimeout as its timeout.
         /// </summary>
         public IEnumerator WebServiceCallWithCustomTimeout<T>(
             string functionName, byte[] postData, List<Action<T>> callbacks,
@@ -111,7 +110,7 @@ namespace Assets.Scripts.Web_Service
             }
 
             _currentCommand = new WebCommand<T>(functionName, postData, parameters, callbacks, retryCount, customTimeout);
-            yield return CoroutineService.StartCoroutine(WebServiceCall<T>(retryCount));
+            yield return CoroutineService.StartCoroutine(WebServiceCall<T>(0));
         }
 
         /// <summary>
