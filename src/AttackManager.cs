@@ -271,7 +271,7 @@ public class AttackManager : JellySingleton<AttackManager, AttackManager>
                 // DamagedItem keeps the item's level and marks it damaged. Any other hit resets
                 // the item to level 0, which is shown at the position for that new level.
                 itemContainer.SetItem(_attackResponse.Result == AttackResult.DamagedItem ? new IslandItem(true, itemContainer.Level) : new IslandItem(true, 0),
-                    Island.IslandType.AttackIsland, IslandManager.Instance.AttackIsland.GetItemPosition(targetItem, itemContainer.Level));
+                    Island.IslandType.AttackIsland, IslandManager.Instance.AttackIsland.GetItemPosition(targetItem, _attackResponse.Result == AttackResult.DamagedItem ? itemContainer.Level : 0));
                 cannon.ResetCannonBall();
             }
             else
