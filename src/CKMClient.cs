@@ -559,12 +559,13 @@ public class CKMClient : IDisposable
 
 
 	/// <summary>
-	/// The object is serialized with Json.NET and encoded as ASCII bytes, which become the request
-	/// body. Only the type name is logged, never the content with the tokens.
+	/// The object is serialized with Json.NET, non-ASCII characters escaped as \uXXXX, and encoded as
+	/// ASCII bytes, which become the request body. Only the type name is logged, never the content
+	/// with the tokens.
 	/// </summary>
 	private static byte[] SerializeRequest(object request)
 	{
-		string requestJson = JsonConvert.SerializeObject(request);
+		string requestJson = JsonConvert.SerializeObject(request, new JsonSerializerSettings { StringEscapeHandling = StringEscapeHandling.EscapeNonAscii });
 		Debugger.Log("Sending request: " + (request != null ? request.GetType().Name : "null"));
 		return Encoding.ASCII.GetBytes(requestJson);
 	}
