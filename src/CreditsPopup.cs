@@ -95,7 +95,8 @@ public class CreditsPopup : FadingPopup
         IsOpen = true;
         if (_disableInput)
         {
-            _inputLock = JellyServiceLocator.InputManager.LockInput(new PirateKings.Input.InputLockRequest(PirateKings.Input.InputMode.None, name, "Show popup", false));
+            // Kept apart from the uGUI lock in _inputLock; Popup.Close releases it.
+            _lockObject = JellyServiceLocator.InputManager.LockInput(new PirateKings.Input.InputLockRequest(PirateKings.Input.InputMode.None, name, "Show popup", false));
         }
 
         if (AffectsGUIBackground)
@@ -116,6 +117,8 @@ public class CreditsPopup : FadingPopup
 
     private void WebPlayerClose()
     {
+        // A bare Close() here would bind to FadingPopup.Close(Action), not to this class's override.
+        base.Close(null);
         IsOpen = false;
         if (AffectsGUIBackground)
         {
@@ -123,10 +126,7 @@ public class CreditsPopup : FadingPopup
         }
 
         JellyServiceLocator.InputManager.ClearModal();
-        if (_disableInput)
-        {
-            JellyServiceLocator.InputManager.UnlockInput(_inputLock);
-        }
+        JellyServiceLocator.InputManager.UnlockInput(_inputLock);
     }
 
     public override IEnumerator Show(bool disableInput, float showTime = -1, Action callback = null)
