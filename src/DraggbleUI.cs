@@ -170,7 +170,7 @@ public class DraggbleUI : MonoBehaviour, ITouchable
             else
             {
                 // report dragging while the islandsscrollview is closed.
-                UpdateSlide((currentPos - _clickStartPos)/(_maxExpansionTarget - _clickStartPos), false);
+                UpdateSlide((currentPos - _clickStartPos)/_maxExpansionTarget, false);
             }
         }
     }
