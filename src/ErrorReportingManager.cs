@@ -251,6 +251,7 @@ public class ErrorReportingManager
         {
             if (!ShouldSendErrorReport(condition, stacktrace, type))
             {
+                OnLogTraceLogCallback(condition, stacktrace, type);
                 return;
             }
 
