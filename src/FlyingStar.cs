@@ -26,9 +26,11 @@ public class FlyingStar : MonoBehaviour
 
     private ValueToTween _valueTween;
     private ScaleTween _scaleTween;
+    private Vector3 _originalScale;
 
     private void Awake()
     {
+        _originalScale = transform.localScale;
         _scaleTween = gameObject.AddComponent<ScaleTween>();
         _valueTween = GetComponent<ValueToTween>();
         _valueTween.OnValueChanged = UpdatePos;
@@ -96,7 +98,7 @@ public class FlyingStar : MonoBehaviour
         {
             // A GUI star grows from zero over GUIDelay, and the flight and its sound start only
             // after that delay.
-            Vector3 originalScale = transform.localScale;
+            Vector3 originalScale = _originalScale;
             transform.localScale = Vector3.zero;
             _scaleTween.Play(originalScale, GUIDelay, GUIScaleEase);
 
