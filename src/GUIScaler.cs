@@ -75,11 +75,11 @@ public class GUIScaler : MonoBehaviour
 		
 		// An inactive object cannot run a tween, so the hide is applied at once and OnHide still
 		// fires.
-		if (!gameObject.activeSelf)
+		if (!gameObject.activeInHierarchy)
 		{
-			// This scales the own transform, not _target, which differs when TargetTransform is
+			// This scales _target, which is TargetTransform when that is
 			// set.
-			transform.localScale = Vector3.zero;
+			_target.localScale = Vector3.zero;
 			OnHideComplete();
 			return;
 		}
