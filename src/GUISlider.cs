@@ -35,9 +35,8 @@ public class GUISlider : MonoBehaviour
 		if (IsHiddenOnStart)
 		{
 			IsVisible = false;
-			// This sets the world position of this object to a value built from _target's local
-			// position.
-			transform.position = _outPos;
+			// This sets the local position of _target to its hidden position.
+			_target.transform.localPosition = _outPos;
 		}
 		else
 		{
