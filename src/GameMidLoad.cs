@@ -43,6 +43,7 @@ public class GameMidLoad : MonoBehaviour
     //related to showing login buttons
     private PirateKings.Input.InputLockObject _inputLock;
     private TemplatePopupTemplate _loginBtnsPopup;
+    private bool _gameInitiated;
 
     /// <summary>
     /// Static, so it outlives this object and stays readable after the preloader is destroyed.
@@ -351,7 +352,8 @@ public class GameMidLoad : MonoBehaviour
 
     private void CleanUpSelf()
     {
-        // Destroying this object also runs OnDestroy, which removes the static event handlers.
+        // Destroying this object also runs OnDestroy, which removes the static event handlers that
+        // are not meant to outlive the preloader.
         Destroy(gameObject);
     }
 
@@ -378,6 +380,7 @@ public class GameMidLoad : MonoBehaviour
         //Clear out any old listeners and setup new ones
         CkmClient.OnServerResponse -= SaveLoginState;
         CkmClient.OnServerResponse += SaveLoginState;
+        _gameInitiated = true;
         
         bool startedTutorial = false;
         // A tutorial state in this range is treated as a tutorial in progress, so the island view
@@ -447,7 +450,10 @@ public class GameMidLoad : MonoBehaviour
 
     protected void OnDestroy()
     {
-        CkmClient.OnServerResponse -= SaveLoginState;
+        if (!_gameInitiated)
+        {
+            CkmClient.OnServerResponse -= SaveLoginState;
+        }
         GameCenterManager.OnFinishedAuthentication -= GameCenterCallback;
     }
 
