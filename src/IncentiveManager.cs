@@ -107,7 +107,8 @@ public class IncentiveManager : IIncentiveManager
             OnServerResponse(LoginResponseContainer.LoginResponse);
         }
 
-        // Each call adds another handler, so calling it twice shows every reward popup twice.
+        // Removed before adding, so repeated calls keep a single handler.
+        JellyServiceLocator.CkmClient.OnServerResponse -= OnServerResponse;
         JellyServiceLocator.CkmClient.OnServerResponse += OnServerResponse;
     }
 
