@@ -119,10 +119,10 @@ public class IslandManager : JellySingleton<IslandManager, IslandManager>
     {
         get
         {
-            return TutorialManager.Instance.CurrentState != TutorialManager.TutorialState.None ||
-                TutorialManager.Instance.CurrentState != TutorialManager.TutorialState.BasicGame ||
-                TutorialManager.Instance.CurrentState != TutorialManager.TutorialState.Ended ||
-                TutorialManager.Instance.CurrentState != TutorialManager.TutorialState.ReturnToWheel;
+            return TutorialManager.Instance.CurrentState == TutorialManager.TutorialState.None ||
+                TutorialManager.Instance.CurrentState == TutorialManager.TutorialState.BasicGame ||
+                TutorialManager.Instance.CurrentState == TutorialManager.TutorialState.Ended ||
+                TutorialManager.Instance.CurrentState == TutorialManager.TutorialState.ReturnToWheel;
         }
     }
 
@@ -628,10 +628,11 @@ public class IslandManager : JellySingleton<IslandManager, IslandManager>
             return;
         }
 
-        // An invalid response returns without releasing the InitiateSteal input lock.
+        // An invalid response releases the InitiateSteal input lock and returns.
         if (!stealResponse.IsValid)
         {
             Debugger.Log("Invalid steal request", Debugger.LogLevelType.Error);
+            JellyServiceLocator.InputManager.UnlockInput(_inputLock);
             return; 
         }
 
