@@ -31,11 +31,13 @@ public class IslandNameView : JellySingleton<IslandNameView, IslandNameView>
     }
 
     /// <summary>
-    /// Does nothing when the game is not initialized, leaving _scaleTween unset for later Show or
-    /// Hide calls.
+    /// Only caches _scaleTween when the game is not initialized, so later Show or Hide calls can
+    /// still tween.
     /// </summary>
     public override void Init()
     {
+        _scaleTween = GetComponent<ScaleTween>();
+
         if (!GameManager.Instance.IsInit)
         {
             return;
