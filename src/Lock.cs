@@ -31,6 +31,7 @@ public class Lock : MonoBehaviour, ITouchable
     private int _daysLeft;
     private Vector2 _materialOffset;
     private Renderer _thisRenderer;
+    private Color? _initialCracksColor;
     private int _currentFreeSlotSpinCount;    
 
     public int DaysLeft
@@ -64,10 +65,15 @@ public class Lock : MonoBehaviour, ITouchable
         GetComponent<Collider>().enabled = true;
         LockCracksRenderer.enabled = true;
         _tapCount = 0;
-        // Reset returns the cracks texture to the undamaged frame and the lock to black, and
-        // cancels any burn in progress.
+        // Reset returns the cracks texture to the undamaged frame and its original colour, the
+        // lock to black, and cancels any burn in progress.
         _materialOffset = new Vector2(0f, UNDAMAGED_MATERIAL_OFFSET);
         LockCracksRenderer.material.SetTextureOffset("_MainTex", _materialOffset);
+        if (!_initialCracksColor.HasValue)
+        {
+            _initialCracksColor = LockCracksRenderer.material.color;
+        }
+        LockCracksRenderer.material.color = _initialCracksColor.Value;
         _thisRenderer.material.color = Color.black;
         StopAllCoroutines();
     }
