@@ -285,11 +285,11 @@ namespace MideRel.Facebook
 
         public void LogAppEvent(string eventName, float? value, IDictionary<string, object> parameters, Action<FacebookSdkCallFailReason, string> apiCallFailedCallback)
         {
-            // Only the event name is forwarded to the SDK. Exceptions are turned into
+            // The event name, value and parameters are forwarded to the SDK. Exceptions are turned into
             // ApiCallException through the callback instead of propagating.
             try
             {
-                FB.LogAppEvent(eventName);
+                FB.LogAppEvent(eventName, value, parameters == null ? null : new Dictionary<string, object>(parameters));
             }
             catch (Exception e)
             {
