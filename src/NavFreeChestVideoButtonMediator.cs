@@ -540,6 +540,8 @@ public class NavFreeChestVideoButtonMediator : Mediator
 
     void UnsubscribeFromMainMenuEvents()
     {
+        JellyServiceLocator.MainMenuInterface.HideSideMenuTabStart -= OnHideSideMenuTabStart;
+        JellyServiceLocator.MainMenuInterface.ShowSideMenuTabStart -= OnShowSideMenuTabStart;
         SideMenuOpenStartSignal.RemoveListener(OnSideMenuOpened);
         SideMenuClosedSignal.RemoveListener(OnSideMenuClosed);
     }
