@@ -128,6 +128,11 @@ namespace PirateKings.Assets.Game.MyPirateAvatar.AnimationSequences
         private bool _isChestClicked;
 
         /// <summary>
+        /// Running chest open timeout, if any
+        /// </summary>
+        private Coroutine _chestOpenTimeoutCoroutine;
+
+        /// <summary>
         /// Sprite that is used to show the duplicate avatar
         /// </summary>
         private Sprite _duplicateSprite;
@@ -263,11 +268,14 @@ namespace PirateKings.Assets.Game.MyPirateAvatar.AnimationSequences
         /// </summary>
         private void ResetAllTriggers()
         {
-            // Only the pearl appear, pearl open and hide triggers are reset; the wooden and avatar
-            // triggers are left as they are.
+            // Every chest, avatar and hide trigger is reset.
             _magicChestAnimator.ResetTrigger(PEARL_CHEST_APPEAR_TRIGGER_NAME);
             _magicChestAnimator.ResetTrigger(PEARL_CHEST_OPEN_TRIGGER_NAME);
+            _magicChestAnimator.ResetTrigger(WOODEN_CHEST_APPEAR_TRIGGER_NAME);
+            _magicChestAnimator.ResetTrigger(WOODEN_CHEST_OPEN_TRIGGER_NAME);
+            _magicChestAnimator.ResetTrigger(AVATAR_TRIGGER_NAME);
             _magicChestAnimator.ResetTrigger(HIDE_TRIGGER_NAME);
+            _magicChestAnimator.ResetTrigger(HIDE_FOR_DUPLICATE_TRIGGER_NAME);
             // Must be false before SetReadyToOpen starts the timeout, or the chest would open on
             // the first frame.
             _isChestClicked = false;
@@ -284,7 +292,8 @@ namespace PirateKings.Assets.Game.MyPirateAvatar.AnimationSequences
             SetAvatar(standPoseSprite, flagTexture);
 
             // Start a timeout that whether player has not clicked and chest has to open automatically
-            StartCoroutine(ChestOpenTimeout());
+            StopChestOpenTimeout();
+            _chestOpenTimeoutCoroutine = StartCoroutine(ChestOpenTimeout());
         }
 
         /// <summary>
@@ -341,6 +350,7 @@ namespace PirateKings.Assets.Game.MyPirateAvatar.AnimationSequences
         /// </summary>
         public void CancelSequence()
         {
+            StopChestOpenTimeout();
             ResetAllTriggers();
             // Play jumps straight to the initial state and skips transitions; the state name must
             // match the animator controller.
@@ -372,6 +382,18 @@ namespace PirateKings.Assets.Game.MyPirateAvatar.AnimationSequences
             }
 
             OpenChest();
+        }
+
+        /// <summary>
+        /// Stops the running chest open timeout, if any
+        /// </summary>
+        private void StopChestOpenTimeout()
+        {
+            if (_chestOpenTimeoutCoroutine != null)
+            {
+                StopCoroutine(_chestOpenTimeoutCoroutine);
+                _chestOpenTimeoutCoroutine = null;
+            }
         }
 
         /// <summary>
