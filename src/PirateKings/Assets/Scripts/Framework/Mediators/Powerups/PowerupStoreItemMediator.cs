@@ -93,6 +93,18 @@ namespace PirateKings.Assets.Scripts.Framework.Mediators.Powerups
             UnsubscribeFromEvents();
         }
 
+        public override void OnEnabled()
+        {
+            base.OnEnabled();
+            if (_powerup == null)
+            {
+                return;
+            }
+            UnsubscribeFromEvents();
+            SubscribeToEvents();
+            SetView();
+        }
+
         void UnsubscribeFromEvents()
         {
             _powerup.Stopped -= OnPowerupStopped;
