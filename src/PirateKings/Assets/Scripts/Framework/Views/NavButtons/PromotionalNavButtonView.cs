@@ -112,7 +112,10 @@ namespace PirateKings.Assets.Scripts.Framework.Views.NavButtons
                 _timer.Stop();
             }
 
-            _buttonTimer.gameObject.SetActive(false);
+            if (_buttonTimer != null)
+            {
+                _buttonTimer.gameObject.SetActive(false);
+            }
         }
 
         public void TurnOff()
