@@ -89,8 +89,8 @@ namespace PirateKings.Assets.Scripts.Framework.Views.PremiumStore
         #region Properties
 
         /// <summary>
-        /// Never assigned in this class, so it stays false and TargetScrollRect always returns the
-        /// plain scroll rect, even after SetWithBundleMode.
+        /// Set by SetWithBundleMode and SetNoBundleMode, so TargetScrollRect returns the visible
+        /// scroll rect.
         /// </summary>
         private bool ShowBundle { get; set; }
 
@@ -322,6 +322,7 @@ namespace PirateKings.Assets.Scripts.Framework.Views.PremiumStore
 
         public void SetWithBundleMode()
         {
+            ShowBundle = true;
             _specialOfferBundleGameObject.SetActive(true);
             _scrollRectBundleLayout.gameObject.SetActive(true);
             _scrollRect.gameObject.SetActive(false);
@@ -396,6 +397,7 @@ namespace PirateKings.Assets.Scripts.Framework.Views.PremiumStore
 
         public void SetNoBundleMode()
         {
+            ShowBundle = false;
             _specialOfferBundleGameObject.SetActive(false);
             _scrollRectBundleLayout.gameObject.SetActive(false);
             _scrollRect.gameObject.SetActive(true);
