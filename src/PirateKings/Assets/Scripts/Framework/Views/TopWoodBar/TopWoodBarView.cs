@@ -116,9 +116,12 @@ namespace PirateKings.Assets.Scripts.Framework.Views.TopWoodBar
 
             yield return new WaitForSeconds (clipLength);
 
-            // _content is assigned only for the four panel types, so closing after an Attack or
-            // Steal show with no earlier panel would hit a null reference.
-            _content.gameObject.SetActive(false);
+            // _content is assigned only for the four panel types, so after an Attack or
+            // Steal show with no earlier panel there is nothing to deactivate.
+            if (_content != null)
+            {
+                _content.gameObject.SetActive(false);
+            }
 
             _isOpen = false;
         }
