@@ -112,7 +112,10 @@ namespace PirateKings.Components.UI
 			UnsubscribeFromSettingsChange();
 			Settings = newSettings;
 			SubscribeToSettingsChange();
-			SetSettings();
+			if (Settings != null)
+			{
+				SetSettings();
+			}
 		}
 
 		/// <summary>
