@@ -215,8 +215,8 @@ namespace PirateKings.Framework.Commands.IncentiveReward
 
             JellyServiceLocator.TraceLogManager.WriteEntry("IncentiveManager: Timeout video: Watched entire video");
 
-            // With wooden chests disabled, nothing here releases the command, so it stays retained
-            // with input locked until the video-closed handler runs.
+            // With wooden chests disabled, there is no reward request, so the command is released
+            // here and input is unlocked.
             bool isWoodChestsEnabled = LoginResponseContainer.LoginResponse.Variables.is_wooden_chest_enabled_v277;
 
             if (isWoodChestsEnabled)
@@ -247,6 +247,10 @@ namespace PirateKings.Framework.Commands.IncentiveReward
                             break;
                     }
                 }
+            }
+            else
+            {
+                this.Release();
             }
         }
 
