@@ -182,13 +182,13 @@ namespace PirateKings.Framework.Commands.IncentiveReward
 		#region Mediator Callbaks
 		
 		/// <summary>
-		/// Show failure releases rather than fails, so the background is left as it is and the
-		/// daily bonus button is not restored here.
+		/// Show failure fails the command, so the background is hidden and the daily bonus
+		/// button is restored.
 		/// </summary>
 		private void OnRewardedVideoShowFailEvent(SupersonicError obj)
 		{
 			GuiManager.ShowSimpleTextPopup(SimpleTextPopup.MessageTextType.ConnectionFailure, false, MESSAGE_SHOW_TIME);
-			Release();
+			Fail();
 		}
 		
 		// this means tell us a video was closed, it doesn't mean we saw all of it.
