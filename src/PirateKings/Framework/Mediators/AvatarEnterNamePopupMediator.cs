@@ -45,9 +45,9 @@ namespace PirateKings.Framework.Mediators
             View.SetSaveButton(false);
             
             SetupSelectPirateAvatarButtons();
-            // Avatar buttons stay non-interactive for the life of this popup; the left avatar is
+            // Avatar buttons are interactive for the life of this popup; the left avatar is
             // preselected just below, so SelectedAvatarId is never null when saving.
-            View.SelectAvatarButtons.SetInteractable(false);
+            View.SelectAvatarButtons.SetInteractable(true);
             OnLeftPirateButtonClick(View.LeftPirateAvatarId);
 
             // Show name selection panel until a name has been set. Else show valid username.
