@@ -23,6 +23,7 @@ namespace PirateKings.Framework.Mediators.Indicators
         /// transitions that end before the menu reports the tab visible use it.
         /// </summary>
         private bool _mainMenuTabIsBeingOpen;
+        private bool _indicatorsCreated;
 
         private float InitialViewXPosition
         {
@@ -85,7 +86,7 @@ namespace PirateKings.Framework.Mediators.Indicators
             _viewInitialXPosition = View.AnchoredPosition.x;
             
             // Each Playing-or-later change repeats all of this; the remove-then-add pattern avoids
-            // double handlers, but CreateIndicators runs again each time.
+            // double handlers, and CreateIndicators only builds the icons the first time.
             SubscribeToWheelEvents();
             SubscribeToShowHideTriggers();
             CreateIndicators();
@@ -286,6 +287,12 @@ namespace PirateKings.Framework.Mediators.Indicators
 
         private void CreateIndicators()
         {
+            if (_indicatorsCreated)
+            {
+                return;
+            }
+            _indicatorsCreated = true;
+
             // Each server flag decides whether its slot gets an icon or its placeholder is hidden.
             bool powerupsEnabled = LoginResponseContainer.LoginResponse.Variables.powerups_enabled;
             bool giftingEnabled = LoginResponseContainer.LoginResponse.Variables.gifting_enabled;
