@@ -88,6 +88,11 @@ public class PowerupsIndicatorMediator : Mediator
         foreach (PowerupBase powerup in PowerupsManager.Powerups)
         {
             powerup.Activated -= OnPowerupsActivated;
+            var timedPowerup = powerup as TimedPowerup;
+            if (timedPowerup != null)
+            {
+                timedPowerup.Stopped -= OnPowerupStopped;
+            }
         }
     }
 
