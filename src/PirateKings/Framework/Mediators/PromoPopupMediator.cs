@@ -5,6 +5,8 @@ using PirateKings.Framework.Views;
 using PirateKings.Framework.Signals.Popups;
 using PirateKings.Input;
 using PirateKings.Managers.Analytics;
+using System.Globalization;
+using System.Text.RegularExpressions;
 using UnityEngine;
 
 namespace PirateKings.Framework.Mediators
@@ -210,9 +212,9 @@ namespace PirateKings.Framework.Mediators
                     if (PopupData.ShowDiscountAmount && discountAmountInt > 0)
                     {
                         float priceForServer = 0;
-                        // A formatted price with a currency symbol or grouping fails to parse, and
-                        // priceForServer then stays 0, so the old price shows as 0.00.
-                        float.TryParse(formattedPrice, out priceForServer);
+                        // The currency symbol and grouping are stripped from the formatted price
+                        // before it is parsed.
+                        priceForServer = ParseFormattedPrice(formattedPrice);
                         // A discount of 25 becomes 0.25; if that undoes a plain percentage cut, a
                         // 7.50 price shows an old price of 10.00.
                         float discountPercentage = (premiumItem.ItemDiscountAmount / 100f);
@@ -221,6 +223,23 @@ namespace PirateKings.Framework.Mediators
                     }
                 }
             }
+        }
+
+        private static float ParseFormattedPrice(string formattedPrice)
+        {
+            string number = Regex.Replace(formattedPrice ?? string.Empty, @"[^\d.,]", string.Empty).Trim('.', ',');
+            int separator = number.LastIndexOfAny(new[] { '.', ',' });
+            if (separator >= 0 && number.Length - separator - 1 != 3)
+            {
+                number = number.Substring(0, separator).Replace(".", string.Empty).Replace(",", string.Empty) + "." + number.Substring(separator + 1);
+            }
+            else
+            {
+                number = number.Replace(".", string.Empty).Replace(",", string.Empty);
+            }
+            float price;
+            float.TryParse(number, NumberStyles.Float, CultureInfo.InvariantCulture, out price);
+            return price;
         }
 
         private void DisplayCustomImageButton()
