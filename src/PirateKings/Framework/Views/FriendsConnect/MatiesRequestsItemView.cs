@@ -140,11 +140,15 @@ namespace PirateKings.Framework.Views.FriendsConnect
 
 
         /// <summary>
-        /// The scope id is ignored, so a late reply for a row already reused for another request
-        /// can still overwrite its sprite.
+        /// A reply whose scope id no longer matches this row's request is ignored, since the row
+        /// may already be reused for another request.
         /// </summary>
         private void OnFacebookImageReceived(Sprite sprite, string scopeId)
         {
+            if (scopeId != Data.FriendRequest.Friend.FBID.ToString())
+            {
+                return;
+            }
             _profileImage.sprite = sprite;
             _disabledProfileImage.sprite = sprite;
         }
