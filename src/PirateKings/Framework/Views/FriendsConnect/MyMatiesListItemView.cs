@@ -83,10 +83,15 @@ namespace PirateKings.Framework.Views.FriendsConnect
 
 
         /// <summary>
-        /// The scope id is ignored, so a late reply may set the picture on a row already reused.
+        /// Replies whose scope id does not match the friend currently shown by this row are ignored.
         /// </summary>
         private void OnFacebookImageReceived(Sprite sprite, string scopeId)
         {
+            if (Data == null || scopeId != Data.SimplePlayer.FBID.ToString())
+            {
+                return;
+            }
+
             _profileImage.sprite = sprite;
         }
     }
