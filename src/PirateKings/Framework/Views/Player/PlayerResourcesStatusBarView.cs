@@ -207,6 +207,7 @@ namespace PirateKings.Framework.Views.Player
 
         public void PlaySpinsClaimed(int claimedSpins)
         {
+            IsPlayingSpinsAanimation = true;
 			// The claimed spins are shown without thousands separators, unlike cash.
 			_spinsAmountClaimText.text = string.Format("+{0}", claimedSpins);
 
@@ -307,6 +308,7 @@ namespace PirateKings.Framework.Views.Player
         /// </summary>
         public void PlayDailyCoinClaimed(int claimedCoins)
         {
+            IsPlayingDailyCoinAnimation = true;
             _dailyCoinsAmountClaimText.text = string.Format("+{0}", claimedCoins);
 
             _animator.SetTrigger(PLAY_DAILY_COIN_CLAIMED_EFFECT_TEIGGER_NAME);
