@@ -108,10 +108,12 @@ namespace PirateKings.Framework.Views
         {
             _layeredPopupsStack.Pop();
 
-            // The back-button handler is dropped here and re-added only when another popup is
-            // shown, so after any close the back button no longer closes popups still on the
-            // stack.
-            AndroidInputManager.OnClosePopup -= AndroidInputManagerOnClosePopup;
+            // The back-button handler is dropped once no popup remains and re-added when another
+            // popup is shown.
+            if (_layeredPopupsStack.Count == 0)
+            {
+                AndroidInputManager.OnClosePopup -= AndroidInputManagerOnClosePopup;
+            }
                 
             if (_layeredPopupsStack.Count > 0)
             {
