@@ -51,6 +51,7 @@ namespace PirateKings.GUI.Darkbackground
         /// </summary>
         private BackgroundType _currBackgroundType;
         private bool _isInTransition;
+        private bool _isHidingToNone;
 
         #region Public Events
 
@@ -116,7 +117,9 @@ namespace PirateKings.GUI.Darkbackground
                 // Stops every coroutine started on this component, including a hide still running
                 // from isWaitForHide. Coroutines hosted by other objects keep running.
                 StopAllCoroutines();
+                _isHidingToNone = true;
                 yield return StartCoroutine(HideBackground(_currBackgroundType));
+                _isHidingToNone = false;
 
                 _currBackgroundType = BackgroundType.None;
                 _isInTransition = false;
@@ -160,9 +163,11 @@ namespace PirateKings.GUI.Darkbackground
 
             var backgroundAnimator = _backgrounds[type];
             backgroundAnimator.gameObject.SetActive(false);
-            // Runs after every non-None hide, including during a switch. So after switching from a
-            // shown background this ends up first, even though SetBackground placed it last.
-            transform.SetAsFirstSibling();
+            // Runs only when None was requested, so a switch keeps the order SetBackground set.
+            if (_isHidingToNone)
+            {
+                transform.SetAsFirstSibling();
+            }
         }
 
         private IEnumerator ShowBackground(BackgroundType bgType)
