@@ -281,7 +281,7 @@ namespace PirateKings.GUI.MainMenu
 
         public void OnEndDrag()
         {
-            if (JellySingletonHolder<TransitionManager,TransitionManager>.Instance.IsTransitioning)
+            if (!_isDragging)
                 return;
 
             _firstMenuAnimator.enabled = true;
@@ -652,13 +652,21 @@ namespace PirateKings.GUI.MainMenu
 
         public IEnumerator WaitDraggableSlideClose()
         {
-            // During an animation or a drag, this waits for the running slide to settle closed
-            // instead of starting a second close.
+            // During an animation or a drag, this waits for the running slide to settle, and
+            // closes only if it settled open.
             if (_isAnimating || _isDragging)
             {
-                while (IsDraggableUiOpen)
+                while (_isAnimating || _isDragging)
                 {
                     yield return null;
+                }
+
+                // Lets a slide that just finished commit its state first.
+                yield return null;
+
+                if (IsDraggableUiOpen)
+                {
+                    yield return StartCoroutine(CloseSideMenuInternal());
                 }
             }
             else
