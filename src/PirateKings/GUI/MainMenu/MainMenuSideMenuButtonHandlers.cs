@@ -271,6 +271,7 @@ namespace PirateKings.GUI.MainMenu
             if (_mainMenuController.IsMenuOpened)
             {
                 _mainMenuController.CloseSideMenu(onTransition, closeEndCallback);
+                AndroidInput.OnCloseMenu -= OnEscape;
             }
         }
 
