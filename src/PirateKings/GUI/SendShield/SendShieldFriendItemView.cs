@@ -74,6 +74,12 @@ namespace PirateKings.GUI.SendShield
 
         private void OnFacebookImageReceived(Sprite sprite, string scopeId)
         {
+            // A late reply for a friend this row no longer shows is ignored.
+            if (Data == null || scopeId != Data.FBID)
+            {
+                return;
+            }
+
             _friendProfileRawImage.sprite = sprite;
         }
 
@@ -82,9 +88,7 @@ namespace PirateKings.GUI.SendShield
             if (Data != null)
             {
                 Data.Selected -= MarkSelected;
-                Data.Selected += MarkSelected;
                 Data.Deselected -= MarkUnselected;
-                Data.Deselected += MarkUnselected;
             }
         }
 
