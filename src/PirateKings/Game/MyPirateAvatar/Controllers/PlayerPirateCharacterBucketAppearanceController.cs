@@ -181,11 +181,21 @@ namespace PirateKings.Game.MyPirateAvatar.Controllers
 
         private void OnFinishIslandSequenceStarted()
         {
+            if (_bucketAnimator == null)
+            {
+                return;
+            }
+
             FinishIslandSequencePlays = true;
         }
 
         private void OnFinishIslandSequenceEnd()
         {
+            if (_bucketAnimator == null)
+            {
+                return;
+            }
+
             FinishIslandSequencePlays = false;
         }
 
@@ -228,6 +238,13 @@ namespace PirateKings.Game.MyPirateAvatar.Controllers
         {
             if (JellyServiceLocator.MainMenuInterface.SelectedAvatarId.Equals(_playerAvatarIdBeforeMenuOpened))
             {
+                return;
+            }
+
+            if (_bucketAnimator == null)
+            {
+                // No bucket to swap yet: the choice is still made current and sent to the server.
+                Inventory.SetCurrentPlayerAvatar(JellyServiceLocator.MainMenuInterface.SelectedAvatarId, true, false);
                 return;
             }
 
