@@ -89,6 +89,8 @@ namespace PirateKings.Game.MyPirateAvatar.VisualBehaviours
                 }
                 else
                 {
+                    JellyServiceLocator.InputManager.UnlockInput(_lockBackButtonInput);
+                    JellyServiceLocator.AnimationsEventBus.AvatarRevealAnimationFinished -= OnAvatarRevealAnimationFinished;
                     HandleErroneousAvatarLoad();
                 }
             });
