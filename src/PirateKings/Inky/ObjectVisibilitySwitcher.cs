@@ -25,7 +25,7 @@ namespace PirateKings.Inky
 
         [SerializeField] private float _joystickFactor = 1;
 
-        private float _lastIndex;
+        private float _lastIndex = float.NaN;
 
         public enum Axis
         {
