@@ -26,7 +26,7 @@ namespace PirateKings.Input
         private float _clickTime;
         private GameObject _clickedObject;
 
-        private bool _inputEnabled;
+        private bool _inputEnabled = true;
 
         private bool _guiInputEnabled = true;
 
