@@ -274,9 +274,10 @@ namespace PirateKings.Managers.Caching
             {
                 resultTexture = t;
                 wasTextureLoaded = l;
-                // Whatever texture the loader hands back is stored, so a fallback texture can also
-                // be written under this path.
-                StoreTextureInLocalCache(resultTexture, localFilePath);
+                // Only a texture that actually loaded is stored; the fallback texture is never
+                // written under this path.
+                if (wasTextureLoaded)
+                    StoreTextureInLocalCache(resultTexture, localFilePath);
                 LogTrace(string.Format("MobileFileCacheManager:: Texture {0} loaded from remote source", textureRemoteUrl));
             }, timeoutSeconds, fallbackTexture));
 
