@@ -113,10 +113,10 @@ namespace PirateKings.Managers.Gifting
                 sentTo.Add(new GiftPlayer {PlayerId = secretKey});
 
 
-            // Only friends from the last GetAllFriends call are updated; this loop needs that call
-            // to have run first.
+            // Only friends from the last GetAllFriends call are updated; before that call, none
+            // are.
             foreach (var secretKey in friendSecretKeys)
-                foreach (var giftFriend in _giftFriends)
+                foreach (var giftFriend in _giftFriends ?? new List<GiftFriend>())
                 {
                     if (secretKey.Equals(giftFriend.SecretKey, StringComparison.Ordinal))
                         giftFriend.IsAlreadySentTo = true;
