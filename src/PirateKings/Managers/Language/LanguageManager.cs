@@ -81,6 +81,7 @@ namespace PirateKings.Managers.Language
 
         public void SetNextLanguage()
         {
+            SetupLanguageIndex();
             _currentLangIndex++;
             var cultureInfo = _allLanguages[_currentLangIndex % _allLanguages.Count];
             SetLanguage(cultureInfo, true);
