@@ -63,9 +63,9 @@ namespace PirateKings.World
             {
                 var animName = GetRandomAnimName();
                 // The comparison ignores case, and the first pick always passes because
-                // _currentAnimName starts null; at least two distinct names are needed or this
-                // never exits.
-                while (animName.Equals(_currentAnimName, System.StringComparison.OrdinalIgnoreCase))
+                // _currentAnimName starts null; without a second distinct name the clip repeats.
+                while (animName.Equals(_currentAnimName, System.StringComparison.OrdinalIgnoreCase)
+                       && System.Array.Exists(_animationNames, n => !string.Equals(n, _currentAnimName, System.StringComparison.OrdinalIgnoreCase)))
                 {
                     animName = GetRandomAnimName();
                 }
