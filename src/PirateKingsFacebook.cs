@@ -720,7 +720,7 @@ public class PirateKingsFacebook
                                              FacebookSdkCallFailReason failReason, Action<bool, string, FacebookSdkCallFailReason> callback)
     {
         var additionalErrorMessage = loginResult == null ? string.Empty : loginResult.ErrorMessage;
-        var additionalRawResult = loginResult == null ? string.Empty : loginResult.RawResult;
+        var additionalRawResult = loginResult == null ? string.Empty : "[hidden]";
 
         var systemErrorMessage = string.Format(ERROR_STRING_FACEBOOK_LOGIN_FAILED_TEMPLATE, failReason, additionalErrorMessage, additionalRawResult);
         this.LogFail(systemErrorMessage);
@@ -1334,12 +1334,12 @@ public class PirateKingsFacebook
 
     private bool IsPlayingFriendsDataValid()
     {
-        return (this._lastFullUserData.PlayingFriends != null && this._lastFullUserData.PlayingFriends.Friends != null);
+        return (this._lastFullUserData != null && this._lastFullUserData.PlayingFriends != null && this._lastFullUserData.PlayingFriends.Friends != null);
     }
 
      private bool IsInvitableFriendsDataValid()
     {
-        return (this._lastFullUserData.InvitableFriends != null && this._lastFullUserData.InvitableFriends.Friends != null);
+        return (this._lastFullUserData != null && this._lastFullUserData.InvitableFriends != null && this._lastFullUserData.InvitableFriends.Friends != null);
     }
 
     private string[] GetPlayingFriendsIds()
