@@ -120,8 +120,10 @@ public class PlayerAvatar : MonoBehaviour
 		if (JellySingletonHolder<GameManager, GameManager>.Instance.IsInit == false)
 			return;
 
-		// Start pose for the intro animation: OnEnable bails out before Initialize has run only
-		// when the GameManager is not ready, so _transform is set by now.
+		// Start pose for the intro animation: Initialize runs here first, so _transform is set
+		// even when Awake skipped it.
+		Initialize();
+
 		if (Rotates == true)
 		{
 			var localAngles = _transform.localEulerAngles;
@@ -410,8 +412,15 @@ public class PlayerAvatar : MonoBehaviour
 		{
 			// Clears a completion callback left by Hide, which would otherwise deactivate the
 			// portrait after it grows back.
-			_scaleTween.OnTweenComplete = null;
-			_scaleTween.Play(_targetScale, 0.5f, Easing.EaseType.BackEaseOut);
+			if (_scaleTween == null)
+			{
+				_transform.localScale = _targetScale;
+			}
+			else
+			{
+				_scaleTween.OnTweenComplete = null;
+				_scaleTween.Play(_targetScale, 0.5f, Easing.EaseType.BackEaseOut);
+			}
 		}
 	}
 
@@ -424,6 +433,7 @@ public class PlayerAvatar : MonoBehaviour
 
 		// Position is set before Show, and Hide puts it back to the initial position once the
 		// portrait has shrunk.
+		Initialize();
 		_transform.position = position;
 		
 		Show(player, showCrown, ribbonEnabled, showName);
@@ -448,6 +458,10 @@ public class PlayerAvatar : MonoBehaviour
 			
 			this._scaleTween.OnTweenComplete = OnScaleTweenComplete;
 			this._scaleTween.Play(Vector3.zero, 0.10f, Easing.EaseType.BackEaseOut);
+		}
+		else
+		{
+			OnScaleTweenComplete();
 		}
 	}
 
