@@ -82,6 +82,7 @@ public abstract class Popup : MonoBehaviour
     public virtual void Close()
     {
         IsOpen = false;
+        CancelInvoke("Close");
 
         if (AffectsGUIBackground)
             JellySingletonHolder<DarkBackgrounds, DarkBackgrounds>.Instance.Close(BackgroundType);
