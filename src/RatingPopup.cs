@@ -124,9 +124,9 @@ public class RatingPopup : MonoBehaviour
             GoodRatingScreen.SetActive(true);
             StarRatingText.text = rating.ToString(); // setting the rating the user chose
             RateUsButtonText.text = PirateKingStrings.SimpleTextPopup.GooglePlayUpperCase;
-            // Appends rather than replaces, so each good rating adds the suffix to the title
-            // again.
-            TitleText.text += PirateKingStrings.SimpleTextPopup.GooglePlay;
+            // Appends the suffix only when the title does not already end with it.
+            if (!TitleText.text.EndsWith(PirateKingStrings.SimpleTextPopup.GooglePlay))
+                TitleText.text += PirateKingStrings.SimpleTextPopup.GooglePlay;
         }
     }
 
