@@ -50,10 +50,19 @@ public class ShopTimer : MonoBehaviour {
 
 	public void Initialize(float saleTimeSeconds, bool shortMode = false)
 	{
-		// Subscribes without unsubscribing first, so each extra call to Initialize adds another
-		// handler.
+		// Removed before adding, so repeated calls keep a single handler each.
+		_timer.OnTimerTick -= SetText;
 		_timer.OnTimerTick += SetText;
+		_timer.OnTimerDone -= TimerDone;
 		_timer.OnTimerDone += TimerDone;
+		if (_timerDone)
+		{
+			// A new countdown ends the pulse of the finished one.
+			_tween.OnTweenComplete = null;
+			_tween.Stop();
+			transform.localScale = Vector3.one * SmallScale;
+		}
+		_timerDone = false;
 		_isShortMode = shortMode;
 		// IsInit comes from the timer's Init result; Show and Hide do nothing while it is false.
 		IsInit = _timer.Init(saleTimeSeconds);
