@@ -848,8 +848,8 @@ public class SlotMachine : JellySingleton<SlotMachine, SlotMachine>
 
     public void TapSpin(bool clickedSpinButton, SlotMachineButton.ButtonState state)
     {
-        // This lock is released either when Spin replaces it or by OnNoSpin. The free and stack
-        // paths do not release it if TryInsertCoin fails.
+        // This lock is released when Spin replaces it, by OnNoSpin, or by the free and stack
+        // paths if TryInsertCoin fails.
         _inputLock = MideRel.JellyServiceLocator.InputManager.LockInput(new InputLockRequest(InputMode.None, this.name, "Tab slot machine spin"));
 
         // All three checks must hold. The free coin must exist, be visible, and HasFreeCoin must
@@ -889,6 +889,10 @@ public class SlotMachine : JellySingleton<SlotMachine, SlotMachine>
 
             OnSpinTapSpinEnd(isFreeCoin: true, clickedSpinButton: clickedSpinButton);
         }
+        else
+        {
+            MideRel.JellyServiceLocator.InputManager.UnlockInput(_inputLock);
+        }
     }
 
     private IEnumerator OnHasCoinInStack(bool clickedSpinButton)
@@ -903,6 +907,10 @@ public class SlotMachine : JellySingleton<SlotMachine, SlotMachine>
             yield return new WaitForSeconds(CoinStack.GetTopCoinAnimationLength()+0.5f);
 
             OnSpinTapSpinEnd(isFreeCoin: false, clickedSpinButton: clickedSpinButton);
+        }
+        else
+        {
+            MideRel.JellyServiceLocator.InputManager.UnlockInput(_inputLock);
         }
     }
 
