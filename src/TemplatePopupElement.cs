@@ -27,9 +27,10 @@ public class TemplatePopupElement : MonoBehaviour, IPointerClickHandler
 
     public void OnPointerClick(PointerEventData e)
     {
-        // The queue is emptied on the first click, so later clicks do nothing until callbacks are
-        // added again.
-        while (_onClickCallbackQueue.Count > 0)
+        // The callbacks queued before the click are removed and run, so later clicks do nothing until
+        // callbacks are added again.
+        var count = _onClickCallbackQueue.Count;
+        while (count-- > 0)
         {
             var cb = _onClickCallbackQueue.Dequeue();
             cb();
