@@ -351,12 +351,13 @@ public class TopMenu : JellySingleton<TopMenu, TopMenu>, ITouchable
                 }
             }
 
+            // Awaited: deactivating below would end CloseContent before it marks the content
+            // closed and releases its lock.
+            yield return contentClose;
+
             MideRel.JellyServiceLocator.InputManager.UnlockInput(_inputLockContentShowing);
 
             IsVisible = false;
-
-            // The close-content lock is released here: deactivating ends CloseContent before its unlock.
-            MideRel.JellyServiceLocator.InputManager.UnlockInput(_inputLockCloseContent);
 
             // Deactivating ends any coroutine started on this object. Nothing that must still run
             // may be scheduled after this line.
