@@ -134,9 +134,10 @@ public class TreasureChest : JellySingleton<TreasureChest, TreasureChest>, ITouc
             yield break;
 
         _lockedAnimation = true;
-        // Shaking is stopped first so the shake loop does not start a new shake over this
-        // animation.
-        StopShakingChest();
+        // Any other animation stops the shake loop first, so the loop does not start a new shake
+        // over it; the loop's own shakes leave it running.
+        if (animationType != AnimationType.ShakeChest1 && animationType != AnimationType.ShakeChest2)
+            StopShakingChest();
 
         if (GetComponent<Animation>().IsPlaying(SHAKE_CHEST1) ||
             GetComponent<Animation>().IsPlaying(SHAKE_CHEST2))
@@ -297,6 +298,7 @@ public class TreasureChest : JellySingleton<TreasureChest, TreasureChest>, ITouc
         if (!_isCheating && !openChestResponse.IsValid)
         {
             Debug.LogError(string.Format("An error occured: {0}", openChestResponse.ErrorCode));
+            StartCoroutine(ReturnFromConnectionFailure());
             return;
         }
 
@@ -444,7 +446,9 @@ public class TreasureChest : JellySingleton<TreasureChest, TreasureChest>, ITouc
         if (IsReady && gameObject.activeInHierarchy)
         {
             // Started by name so StopShakingChest can stop it by name; both are skipped on an
-            // inactive object, where Unity cannot run coroutines.
+            // inactive object, where Unity cannot run coroutines. A loop already running is
+            // stopped first, so repeated calls never run two.
+            StopShakingChest();
             StartCoroutine("ShakeChest");
         }
     }
