@@ -138,6 +138,7 @@ public class WSCommunicator : ICommunicationBus
                 {
                     Error = "Failed to get web request. No error specified.";
                 }
+                IsDone = true;
                 return;
             }
 
