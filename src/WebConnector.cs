@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Text;
+using System.Threading;
 using UnityEngine;
 
 /// <summary>
@@ -50,6 +51,7 @@ public class WebConnector
 		_request.Proxy = null;
 		_request.AuthenticationLevel = System.Net.Security.AuthenticationLevel.None;
 		_request.Headers["Accept-Encoding"] = "gzip";
+		_request.AutomaticDecompression = DecompressionMethods.GZip;
 		// Converted to milliseconds, e.g. the 10 s default becomes 10000.
 		_request.Timeout = (int)(timeout * 1000.0f);
 
@@ -61,16 +63,31 @@ public class WebConnector
 			_request.AllowWriteStreamBuffering = false;
 			_request.ContentLength = postData.Length;
 			_request.ContentType = POST_CONTENT_TYPE;
-			_request.BeginGetRequestStream(OnReceivedRequestStream, postData);
+			RegisterTimeout(_request.BeginGetRequestStream(OnReceivedRequestStream, postData));
 		}
 		else
 		{
-			_request.BeginGetResponse(OnReceivedResponse, null);
+			RegisterTimeout(_request.BeginGetResponse(OnReceivedResponse, null));
 		}
 	}
 
 	//---------------------------------------------------------------
 	// Private methods
+	//---------------------------------------------------------------
+	void RegisterTimeout(IAsyncResult ar)
+	{
+		ThreadPool.RegisterWaitForSingleObject(ar.AsyncWaitHandle, OnTimeout, null, _request.Timeout, true);
+	}
+
+	//---------------------------------------------------------------
+	void OnTimeout(object state, bool timedOut)
+	{
+		if (timedOut)
+		{
+			_request.Abort();
+		}
+	}
+
 	//---------------------------------------------------------------
 	void OnReceivedRequestStream(IAsyncResult ar)
 	{
@@ -85,11 +102,12 @@ public class WebConnector
 				stream.Close();
 			}
 			// The response is requested only after the whole body is written.
-			_request.BeginGetResponse(OnReceivedResponse, null);
+			RegisterTimeout(_request.BeginGetResponse(OnReceivedResponse, null));
 		}
 		catch (Exception e)
 		{
 			error = e.Message;
+			isDone = true;
 			// Logs the message and stack trace of every nested inner exception.
 			Exception temp = e;
 			do
