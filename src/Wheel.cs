@@ -400,7 +400,7 @@ public class Wheel : JellySingleton<IWheel, Wheel>, IWheel
 
     /// <summary>
     /// Locks all input for the duration of the switch. The lock is released and
-    /// IsPlayingSwitchAnimation cleared only when the promise succeeds. The ended event is reported
+    /// IsPlayingSwitchAnimation cleared on any result of the promise. The ended event is reported
     /// on any result.
     /// </summary>
     private Promise PlayWheelSwitchAnimation(WheelEconomy economy, Texture2D wheelTexture, Texture2D decalTexture)
@@ -413,12 +413,12 @@ public class Wheel : JellySingleton<IWheel, Wheel>, IWheel
         int switchSlot = _currentEconomy.GetFirstDifferentSlot(economy);
         var promise = SwitchWheelWithAnimation(economy, wheelTexture, decalTexture, switchSlot);
 
-        promise.WhenSuccess(() =>
+        promise.WhenAnyResult(() =>
         {
             JellyServiceLocator.InputManager.UnlockInput(_inputLock);
         });
 
-        promise.WhenSuccess(() =>
+        promise.WhenAnyResult(() =>
         {
             IsPlayingSwitchAnimation = false;
         });
@@ -1222,10 +1222,11 @@ public class Wheel : JellySingleton<IWheel, Wheel>, IWheel
     }
 
     /// <summary>
-    /// Only the localisation and fourth-shield handlers are removed here.
+    /// The island-level, localisation and fourth-shield handlers are removed here.
     /// </summary>
     protected override void OnDestroy()
     {
+        CkmClient.OnPlayerIslandLevelChanged -= OnPlayerIslandLevelChangedCallback;
         LocalizationManager.OnLocalizeEvent -= LocalizationManagerOnLocalizeEvent;
 
         UnsubscribeToSendForthShieldFinishedEvent();
