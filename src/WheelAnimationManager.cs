@@ -68,12 +68,11 @@ public class WheelAnimationManager : JellySingleton<IWheelAnimationManager, Whee
 	}
 	
 	/// <summary>
-	/// With Steal assigned only Steal is checked, and Spins and Shield are ignored. Without it both
-	/// other animations are checked.
+	/// Steal is checked when it is assigned, and Spins and Shield are always checked.
 	/// </summary>
 	public bool IsPlaying() {
-		if (Steal != null)
-			return Steal.IsPlaying();
+		if (Steal != null && Steal.IsPlaying())
+			return true;
 		else
 			return Spins.IsPlaying() || Shield.IsPlaying();
 	}

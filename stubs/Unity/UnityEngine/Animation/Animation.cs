@@ -68,6 +68,14 @@ namespace UnityEngine
 			playing = enabled = false;
 			time = 0f;
 		}
+
+		// A clip that has played to its end has stopped, so a rewind does not start it again.
+		internal void Rewind()
+		{
+			if (!IsRunning)
+				playing = false;
+			time = 0f;
+		}
 	}
 
 	public class Animation : Behaviour
@@ -120,10 +128,10 @@ namespace UnityEngine
 		public void Rewind()
 		{
 			foreach (var s in _states.Values)
-				s.time = 0f;
+				s.Rewind();
 		}
 
-		public void Rewind(string name) => this[name].time = 0f;
+		public void Rewind(string name) => this[name].Rewind();
 	}
 
 	// Fires the events of legacy clips that are playing, once each per play, in time order (a reversed
