@@ -72,9 +72,8 @@ public class BuildersAnimation : MonoBehaviour
         }
 
         var rand = ReturnRandomPirateID();
-        // Never repeats the previous clip, so NumberOfAnimations must be at least 2 or this never
-        // exits.
-        while (rand == _currentPirateID)
+        // Never repeats the previous clip while another exists; with one clip it repeats.
+        while (rand == _currentPirateID && NumberOfAnimations > 1)
         {
             rand = ReturnRandomPirateID();
         }
