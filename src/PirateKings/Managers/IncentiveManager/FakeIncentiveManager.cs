@@ -101,6 +101,8 @@ namespace PirateKings.Managers.IncentiveManager
                 OnServerResponse(LoginResponseContainer.LoginResponse);
             }
 
+            // Removed before adding, so repeated calls keep a single handler.
+            global::MideRel.JellyServiceLocator.CkmClient.OnServerResponse -= OnServerResponse;
             global::MideRel.JellyServiceLocator.CkmClient.OnServerResponse += OnServerResponse;
         }
 
