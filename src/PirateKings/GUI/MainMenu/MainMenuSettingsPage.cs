@@ -81,9 +81,13 @@ namespace PirateKings.GUI.MainMenu
 
         private void SubscribeToEvents()
         {
-            // Nothing shown removes this handler, so the static event keeps a reference to this
-            // page after it is destroyed.
+            // OnDestroy removes this handler.
             LocalizationManager.OnLocalizeEvent += OnLocalizeEvent;
+        }
+
+        private void OnDestroy()
+        {
+            LocalizationManager.OnLocalizeEvent -= OnLocalizeEvent;
         }
 
         /// <summary>
