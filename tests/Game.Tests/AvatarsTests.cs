@@ -54,10 +54,11 @@ namespace Game.Tests
 				UnityEngine.GameObject.Find("PirateNameField").GetComponent<UnityEngine.UI.InputField>().text = "blackbeard";
 				game.Tap("SaveNameButton");
 				Assert.True(game.WaitFor("Received error from server: NameAlreadyInUse", 5f));
-				UnityEngine.GameObject.Find("PirateNameField").GetComponent<UnityEngine.UI.InputField>().text = "Redbeard";
+				// A name with letters beyond ASCII reaches the server as typed.
+				UnityEngine.GameObject.Find("PirateNameField").GetComponent<UnityEngine.UI.InputField>().text = "Rødbeard";
 				game.Tap("SaveNameButton");
 				Assert.True(game.WaitFor("Popup closed: AvatarEnterName", 5f));
-				Assert.Equal("Redbeard", player.Name);
+				Assert.Equal("Rødbeard", player.Name);
 			}
 		}
 
@@ -162,17 +163,35 @@ namespace Game.Tests
 		[Fact]
 		public void LanguageSwitchedAndPushTurnedOffAreSent()
 		{
-			GameServer.Player player;
-			using (var game = GameRun.Player(p => { }, out player))
+			var server = new GameServer.Server();
+			server.Start(0);
+			var dataDir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-test-" + System.Guid.NewGuid().ToString("N"));
+			try
 			{
-				OpenPage(game, "SettingsButton");
-				game.Tap("SwitchLanguageButton");
-				Assert.True(game.WaitFor("Language switched to: Spanish", 5f));
-				Assert.True(game.WaitFor("v3.5/set/language", 5f));
-				game.Tap("PushToggle");
-				game.WaitFor("never", 2f);
-				Assert.False(player.PushEnabled);
-				Assert.NotEqual("en", player.Language);
+				GameServer.Player player;
+				using (var game = GameRun.Player(p => { }, out player, server, dataDir))
+				{
+					OpenPage(game, "SettingsButton");
+					game.Tap("SwitchLanguageButton");
+					Assert.True(game.WaitFor("Language switched to: Spanish", 5f));
+					Assert.True(game.WaitFor("v3.5/set/language", 5f));
+					game.Tap("PushToggle");
+					game.WaitFor("never", 2f);
+					Assert.False(player.PushEnabled);
+					Assert.NotEqual("en", player.Language);
+				}
+				// The next start comes back in Spanish, and the switch goes on from there.
+				using (var game = new GameRun(server, dataDir).Start())
+				{
+					OpenPage(game, "SettingsButton");
+					var from = game.Log.Count;
+					game.Tap("SwitchLanguageButton");
+					Assert.True(EngineHost.RunUntil(() => game.Log.Skip(from).Any(l => l.Contains("Language switched to: English")), 5f));
+				}
+			}
+			finally
+			{
+				server.Stop();
 			}
 		}
 

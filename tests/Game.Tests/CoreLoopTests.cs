@@ -264,6 +264,12 @@ namespace Game.Tests
 					var from = game.Log.Count;
 					SpinToAttack(game);
 					Assert.False(game.Logged("Revenge target 0: Bart"));
+					// The closed news leave the back key alone: it asks to leave, and the target's top bar stays.
+					Input.PressKey(KeyCode.Escape);
+					Assert.True(game.WaitFor("Exit popup: leave the game?", 5f));
+					Assert.True(TopMenu.Instance.IsVisible);
+					game.Tap("ExitPlayButton");
+					EngineHost.RunFor(1f);
 					game.Tap("ShipAttackButton");
 					Assert.True(LoggedAfter(game, from, "View transition from: Attack to: Wheel", 20f));
 					EngineHost.RunFor(3f);

@@ -18,6 +18,9 @@ namespace I2.Loc
 		static readonly Dictionary<string, Dictionary<string, string>> Terms = new Dictionary<string, Dictionary<string, string>>(StringComparer.OrdinalIgnoreCase);
 		static string _currentLanguage = "English";
 
+		// A new start begins in English, as a new process would.
+		static LocalizationManager() { UnityEngine.EngineHost.OnReset += () => _currentLanguage = "English"; }
+
 		public static event OnLocalizeCallback OnLocalizeEvent;
 
 		public static bool IsRight2Left { get; set; }
