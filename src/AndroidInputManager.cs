@@ -5,6 +5,7 @@ using MideRel.Utils.JBMonoHelper;
 using PirateKings.Framework.DataTypes;
 using PirateKings.Framework.Services;
 using UnityEngine;
+using PirateKings.Game.Gameplay;
 
 /// <summary>
 /// Handles the device back key in order: popups first, then menus, then screen transitions, and
@@ -119,7 +120,7 @@ public class AndroidInputManager : IDisposable
 
     private bool IsGameplaySceneLoaded()
     {
-        return Application.loadedLevel == 2 || Application.loadedLevel == 3;
+        return Application.loadedLevel == PirateKingsSceneIndexes.MAIN_MOBILE_AND_WEB_SCENE_INDEX || Application.loadedLevel == PirateKingsSceneIndexes.MAIN_DESKTOP_SCENE_INDEX;
     }
 
     private bool HandleTransitioning()

@@ -5,6 +5,7 @@ using PirateKings.Framework.Services;
 using PirateKings.GUI.Darkbackground;
 using UnityEngine;
 using UnityEngine.UI;
+using PirateKings.Game.Gameplay;
 
 /// <summary>
 /// Facebook popup with four layouts: connect, invite, connected (rewards received) and
@@ -356,7 +357,7 @@ public class FacebookConnect : FadingPopup
             {
                 AnalyticsManager.LogPopupClosed(MessagePopup.PopupType.FB_FriendPermissions, AnalyticsManager.ExtraData.PermissionsGranted, _showPopupTrigger);
                 SaveManager.IsConnectedToFacebook = true;
-                Application.LoadLevel(1);
+                Application.LoadLevel(PirateKingsSceneIndexes.PRELOADER_SCENE_INDEX);
             }
         });
     }

@@ -22,6 +22,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Linq;
+using PirateKings.Game.Gameplay;
 
 /// <summary>
 /// This class manages all in-game visual aspects, also separated into sub GUI managers.
@@ -902,7 +903,7 @@ public class GUIManager : JellySingleton<GUIManager, GUIManager> {
             return;
         }
         
-        Application.LoadLevel(1);
+        Application.LoadLevel(PirateKingsSceneIndexes.PRELOADER_SCENE_INDEX);
     }
 
 	public IEnumerator ShowStealButtons() {

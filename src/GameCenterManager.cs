@@ -3,6 +3,7 @@ using MideRel;
 using MideRel.Extensions;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
+using PirateKings.Game.Gameplay;
 
 /// <summary>
 /// Signs in to the platform game service and reports achievement progress.
@@ -107,7 +108,7 @@ public static class GameCenterManager
       OnFinishedAuthentication(success);
     }
 
-    if(Application.loadedLevel == 1 || JellySingletonHolder<GUIManager, GUIManager>.Instance == null || !DidInitiateGooglePlayLogin) {
+    if(Application.loadedLevel == PirateKingsSceneIndexes.PRELOADER_SCENE_INDEX || JellySingletonHolder<GUIManager, GUIManager>.Instance == null || !DidInitiateGooglePlayLogin) {
       return;
     }
 

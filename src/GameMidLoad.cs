@@ -6,6 +6,7 @@ using PirateKings.CloudAnalytics.EventTypes;
 using MideRel.Logs;
 using PirateKings.Managers.IncentiveManager;
 using UnityEngine;
+using PirateKings.Game.Gameplay;
 
 /// <summary>
 /// Loads all the managers in the first scene.
@@ -55,7 +56,7 @@ public class GameMidLoad : MonoBehaviour
         LoginTimeAnalyticsStampper.LoadingStartTime = Time.unscaledTime;
 
         //If this is the preloader level
-        if (Application.loadedLevel == 1)
+        if (Application.loadedLevel == PirateKingsSceneIndexes.PRELOADER_SCENE_INDEX)
         {
             //If login is not required then just change preloader view
             if (SaveManager.IsConnectedRegular || SaveManager.IsConnectedToFacebook)

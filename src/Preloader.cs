@@ -16,6 +16,7 @@ using MideRel.Extensions;
 using MideRel.Facebook;
 using MideRel.Facebook.DataTypes.SdkCallResults;
 using UnityEngine.Profiling;
+using PirateKings.Game.Gameplay;
 
 [RequireComponent(typeof(WebReferralManager))]
 public class Preloader : MonoBehaviour
@@ -612,7 +613,7 @@ public class Preloader : MonoBehaviour
     void Update()
     {
         // Build index 1 is taken to be the preloader scene. The back key quits the app only there.
-        if(Application.loadedLevel == 1 && Input.GetKeyUp(KeyCode.Escape))
+        if(Application.loadedLevel == PirateKingsSceneIndexes.PRELOADER_SCENE_INDEX && Input.GetKeyUp(KeyCode.Escape))
         {
 			Debugger.Log("Closing application because back was pressed during preloader");
             Application.Quit();
@@ -699,7 +700,7 @@ public class Preloader : MonoBehaviour
 				// Clearing the Game Center flag makes StartGame on the next pass wait for an
 				// explicit login. It no longer continues straight to loading.
 				SaveManager.IsConnectedToGameCenter = false;
-				Application.LoadLevel(1);
+				Application.LoadLevel(PirateKingsSceneIndexes.PRELOADER_SCENE_INDEX);
 				return;
 			}
         }
@@ -782,7 +783,7 @@ public class Preloader : MonoBehaviour
 		// A callback can arrive after the scene changed or this object was destroyed. Unity's
 		// overloaded bool check catches destroyed objects, and the level check rejects callbacks
 		// that fire outside scene 1.
-		if (this == false || gameObject == false || Application.loadedLevel != 1)
+		if (this == false || gameObject == false || Application.loadedLevel != PirateKingsSceneIndexes.PRELOADER_SCENE_INDEX)
 		{
 			Debug.LogError("Server login complete, but something is wrong! Please verify that the scenes are in the correct order in the build-settings!");
 			return;
@@ -1143,7 +1144,7 @@ public class Preloader : MonoBehaviour
         SetProgressBarProgress(0.9f);
         #region Level Loading
         // The main scene is expected at build index 2, right after the preloader at 1.
-        SceneManager.LoadScene(2);
+        SceneManager.LoadScene(PirateKingsSceneIndexes.MAIN_MOBILE_AND_WEB_SCENE_INDEX);
         #endregion Level Loading
     }
 

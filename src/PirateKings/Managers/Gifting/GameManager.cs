@@ -20,6 +20,7 @@ using PirateKings.Managers.TraceLog;
 using UniRx;
 using UnityEngine;
 using StatisticsManager = Assets.Scripts.GUI.Side_Menu.StatisticsManager;
+using PirateKings.Game.Gameplay;
 
 public class GameManager : JellySingleton<GameManager, GameManager>
 {
@@ -89,7 +90,7 @@ public class GameManager : JellySingleton<GameManager, GameManager>
         // subscribed.
         if (LoginResponseContainer.LoginResponse == null)
         {
-            Application.LoadLevel(1);
+            Application.LoadLevel(PirateKingsSceneIndexes.PRELOADER_SCENE_INDEX);
             return;
         }
         SaveManager.LoadPlayerPrefs();
@@ -296,7 +297,7 @@ public class GameManager : JellySingleton<GameManager, GameManager>
 
     private void OutOfSync()
     {
-        Application.LoadLevel(1);
+        Application.LoadLevel(PirateKingsSceneIndexes.PRELOADER_SCENE_INDEX);
     }
 
     private void OnServerResponse(BaseServerResponse baseServerResponse)
@@ -386,14 +387,14 @@ public class GameManager : JellySingleton<GameManager, GameManager>
 
         // The scene reloads only when scene 2 is loaded. In other scenes the logout just updates
         // the saved flags.
-        if (Application.loadedLevel != 2)
+        if (Application.loadedLevel != PirateKingsSceneIndexes.MAIN_MOBILE_AND_WEB_SCENE_INDEX)
         {
             return;
         }
 
         LoadingIcon.Instance.Show();
         JellyServiceLocator.PirateAvatarsInventory.CancelUnfinishedAssetRequests();
-        Application.LoadLevel(1);
+        Application.LoadLevel(PirateKingsSceneIndexes.PRELOADER_SCENE_INDEX);
     }
 
     private void OnCompleteConnectionFailure()
@@ -431,7 +432,7 @@ public class GameManager : JellySingleton<GameManager, GameManager>
         }
         SaveManager.IsConnectedToFacebook = true;
 
-        Application.LoadLevel(1);
+        Application.LoadLevel(PirateKingsSceneIndexes.PRELOADER_SCENE_INDEX);
     }
 
     #endregion
@@ -440,12 +441,12 @@ public class GameManager : JellySingleton<GameManager, GameManager>
 
     private void OnFacebookLogin()
     {
-        Application.LoadLevel(1);
+        Application.LoadLevel(PirateKingsSceneIndexes.PRELOADER_SCENE_INDEX);
     }
 
     public void Relogin()
     {
-        Application.LoadLevel(1);
+        Application.LoadLevel(PirateKingsSceneIndexes.PRELOADER_SCENE_INDEX);
     }
 
     private void OnServerLoginComplete(LoginResponse loginResponse)

@@ -9,6 +9,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Web_Service.ServerObjects.DataObjects;
 using PirateKingsConfigurationEditor;
+using PirateKings.Game.Gameplay;
 
 namespace PirateKings.Debug.AdminPanel.MainScene
 {
@@ -102,7 +103,7 @@ namespace PirateKings.Debug.AdminPanel.MainScene
 					// On success the connection flag is saved and scene 1 reloads so the game
 					// picks up the new state.
 					SaveManager.IsConnectedToFacebook = true;
-					Application.LoadLevel(1);
+					Application.LoadLevel(PirateKingsSceneIndexes.PRELOADER_SCENE_INDEX);
 				}
 				else
 				{

@@ -2,6 +2,7 @@ using Assets.Scripts.Web_Service.ServerObjects;
 using MideRel;
 using PirateKings.Framework.DataTypes;
 using PirateKings.Framework.Services;
+using PirateKings.Game.Gameplay;
 
 namespace PirateKings.Framework.Commands.Popups
 {
@@ -159,7 +160,7 @@ namespace PirateKings.Framework.Commands.Popups
                     SaveManager.IsConnectedToFacebook = true;
                     // Reloads scene index 1 after the Facebook flag is saved, so the new friends
                     // permission is picked up by a fresh load.
-                    UnityEngine.Application.LoadLevel(1);
+                    UnityEngine.Application.LoadLevel(PirateKingsSceneIndexes.PRELOADER_SCENE_INDEX);
                 }
             });
         }

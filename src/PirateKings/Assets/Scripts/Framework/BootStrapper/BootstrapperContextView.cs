@@ -11,6 +11,7 @@ namespace PirateKings.Assets.Scripts.Framework.BootStrapper
     using global::MideRel.FacebookConnector.Utils;
 
     using Object = UnityEngine.Object;
+    using global::PirateKings.Game.Gameplay;
 
     /// <summary>
     /// Context view for bootstrap context, sits on singleton game object in first scene.
@@ -76,7 +77,7 @@ namespace PirateKings.Assets.Scripts.Framework.BootStrapper
         {
             // Scene index 1 in the build settings; index 0 is this bootstrap scene, so reordering
             // the build list changes what loads.
-            SceneManager.LoadSceneAsync(1);
+            SceneManager.LoadSceneAsync(PirateKingsSceneIndexes.PRELOADER_SCENE_INDEX);
         }
 
         #endregion BootTrap Operations

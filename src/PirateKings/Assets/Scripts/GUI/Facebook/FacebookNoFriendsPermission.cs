@@ -1,6 +1,7 @@
 using MideRel;
 using MideRel.Facebook.DataTypes.SdkCallResults;
 using UnityEngine;
+using PirateKings.Game.Gameplay;
 
 namespace PirateKings.Assets.Scripts.GUI.Facebook
 {
@@ -22,7 +23,7 @@ namespace PirateKings.Assets.Scripts.GUI.Facebook
                         SaveManager.IsConnectedToFacebook = true;
 
                         // Reloads scene 1 so everything restarts as a connected session.
-                        Application.LoadLevel(1);
+                        Application.LoadLevel(PirateKingsSceneIndexes.PRELOADER_SCENE_INDEX);
                     }
                 });
         }
