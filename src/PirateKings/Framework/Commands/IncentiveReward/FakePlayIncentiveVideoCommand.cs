@@ -194,7 +194,7 @@ namespace PirateKings.Framework.Commands.IncentiveReward
             JellySingletonHolder<GUIManager, GUIManager>.Instance.ShowSimpleTextPopup(
                     SimpleTextPopup.MessageTextType.FailedIncentiveReward,
                     false,
-                    3);
+                    MESSAGE_SHOW_TIME);
 
             // Fail also triggers DismissCommandElements through the override.
             this.Fail();
@@ -268,7 +268,7 @@ namespace PirateKings.Framework.Commands.IncentiveReward
                 JellySingletonHolder<GUIManager, GUIManager>.Instance.ShowSimpleTextPopup(
                     SimpleTextPopup.MessageTextType.FailedIncentiveReward,
                     false,
-                    3);
+                    MESSAGE_SHOW_TIME);
 
                 // Released rather than failed, so the cleanup still runs after the failure popup.
                 this.Release();
@@ -304,7 +304,7 @@ namespace PirateKings.Framework.Commands.IncentiveReward
             JellySingletonHolder<GUIManager, GUIManager>.Instance.ShowSimpleTextPopup(
                 SimpleTextPopup.MessageTextType.GotIncentiveReward,
                 false,
-                3,
+                MESSAGE_SHOW_TIME,
                 arguments);
         }
 
@@ -326,7 +326,7 @@ namespace PirateKings.Framework.Commands.IncentiveReward
                 JellySingletonHolder<GUIManager, GUIManager>.Instance.ShowSimpleTextPopup(
                     SimpleTextPopup.MessageTextType.FailedIncentiveReward,
                     false,
-                    3);
+                    MESSAGE_SHOW_TIME);
 
                 this.Release();
                 return;
