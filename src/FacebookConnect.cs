@@ -179,12 +179,12 @@ public class FacebookConnect : FadingPopup
     {
         // The reward texts are first filled with the "get" wording; the Connected case overwrites
         // them with the "received" wording.
-        string text = LoginResponseContainer.LoginResponse.Variables.fb_connect_spin_bonus.ToString();
-        string text2 = LoginResponseContainer.LoginResponse.Variables.fb_connect_cash_bonus.ToString("N0");
-        string text3 = LoginResponseContainer.LoginResponse.Variables.fb_connect_rank_point_bonus.ToString();
-        SpinRewardText.text = string.Format(PirateKingStrings.FacebookConnect.GetSpinsFormat, text);
-        StarRewardText.text = string.Format(PirateKingStrings.FacebookConnect.GetStarsFormat, text3);
-        CashRewardText.text = string.Format(PirateKingStrings.FacebookConnect.GetCashFormat, text2);
+        string spinBonus = LoginResponseContainer.LoginResponse.Variables.fb_connect_spin_bonus.ToString();
+        string cashBonus = LoginResponseContainer.LoginResponse.Variables.fb_connect_cash_bonus.ToString("N0");
+        string starBonus = LoginResponseContainer.LoginResponse.Variables.fb_connect_rank_point_bonus.ToString();
+        SpinRewardText.text = string.Format(PirateKingStrings.FacebookConnect.GetSpinsFormat, spinBonus);
+        StarRewardText.text = string.Format(PirateKingStrings.FacebookConnect.GetStarsFormat, starBonus);
+        CashRewardText.text = string.Format(PirateKingStrings.FacebookConnect.GetCashFormat, cashBonus);
         // Both titles are hidden first; each case turns on the one it needs.
         LowTitleText.gameObject.SetActive(false);
         HighTitleText.gameObject.SetActive(false);
@@ -213,9 +213,9 @@ public class FacebookConnect : FadingPopup
                 TitleRibbon.SetSprite("ribbon-blue-FB");
                 LowTitleText.gameObject.SetActive(true);
                 LowTitleText.text = PirateKingStrings.FacebookConnect.ConnectedTitle;
-                SpinRewardText.text = string.Format(PirateKingStrings.FacebookConnect.SpinRewardReceived, text);
-                StarRewardText.text = string.Format(PirateKingStrings.FacebookConnect.StarRewardReceived, text3);
-                CashRewardText.text = string.Format(PirateKingStrings.FacebookConnect.CashRewardReceived, text2);
+                SpinRewardText.text = string.Format(PirateKingStrings.FacebookConnect.SpinRewardReceived, spinBonus);
+                StarRewardText.text = string.Format(PirateKingStrings.FacebookConnect.StarRewardReceived, starBonus);
+                CashRewardText.text = string.Format(PirateKingStrings.FacebookConnect.CashRewardReceived, cashBonus);
                 GameSaveText.text = PirateKingStrings.FacebookConnect.GameSaved;
                 FacebookButton.gameObject.SetActive(false);
                 PlayButton.gameObject.SetActive(true);
