@@ -57,7 +57,7 @@ public class CannonAnimations : JellySingleton<CannonAnimations, CannonAnimation
     public IEnumerator ShowCannon()
     {
         gameObject.SetActive(true);
-        foreach (var renderer1 in _renderers) { renderer1.enabled = true; }
+        foreach (var cannonRenderer in _renderers) { cannonRenderer.enabled = true; }
         
         _moveTween.OnTweenComplete = OnShowTweenComplete;
         // Relative to the current position; if a show starts before a hide has reset the position,
@@ -114,7 +114,7 @@ public class CannonAnimations : JellySingleton<CannonAnimations, CannonAnimation
 
     void OnHideTweenComplete()
     {
-        foreach (var renderer1 in _renderers) { renderer1.enabled = false; }
+        foreach (var cannonRenderer in _renderers) { cannonRenderer.enabled = false; }
 
         CannonCompletelyHidden.SafeInvoke();
 

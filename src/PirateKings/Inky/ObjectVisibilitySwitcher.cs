@@ -44,25 +44,25 @@ namespace PirateKings.Inky
             switch (_axis)
             {
                 case Axis.X:
-                    Vector3 localPos = _joystick.localPosition;
-                    val = localPos.x;
-                    localPos.y = 0;
-                    localPos.z = 0;
-                    _joystick.localPosition = localPos;
+                    Vector3 localPosX = _joystick.localPosition;
+                    val = localPosX.x;
+                    localPosX.y = 0;
+                    localPosX.z = 0;
+                    _joystick.localPosition = localPosX;
                     break;
                 case Axis.Y:
-                    Vector3 localPos1 = _joystick.localPosition;
-                    val = localPos1.y;
-                    localPos1.x = 0;
-                    localPos1.z = 0;
-                    _joystick.localPosition = localPos1;
+                    Vector3 localPosY = _joystick.localPosition;
+                    val = localPosY.y;
+                    localPosY.x = 0;
+                    localPosY.z = 0;
+                    _joystick.localPosition = localPosY;
                     break;
                 case Axis.Z:
-                    Vector3 localPos2 = _joystick.localPosition;
-                    val = localPos2.z;
-                    localPos2.x = 0;
-                    localPos2.y = 0;
-                    _joystick.localPosition = localPos2;
+                    Vector3 localPosZ = _joystick.localPosition;
+                    val = localPosZ.z;
+                    localPosZ.x = 0;
+                    localPosZ.y = 0;
+                    _joystick.localPosition = localPosZ;
                     break;
                 default:
                     val = 0;
