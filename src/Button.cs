@@ -514,7 +514,7 @@ public class Button : MonoBehaviour, ITouchable
         }
 
         CkmClient.SpinWheel(
-            JellySingletonHolder<GameManager, GameManager>.Instance.CanUseCheat ? Wheel.Cheat : -1,
+            JellySingletonHolder<GameManager, GameManager>.Instance.CanUseCheat ? Wheel.Cheat : Wheel.WHEEL_CHEAT_DISABLED,
             SpinWheelCallback);
 
         JellyServiceLocator.TraceLogManager.WriteEntry("* SPIN!   cash: " + CkmClient.LatestPlayerImage.Cash, "Main");

@@ -188,7 +188,7 @@ public class CKMClient : IDisposable
 		CoroutineService.StartCoroutine(ServerCommunicator.WebServiceCall("v4.0/login", SerializeRequest(request),	GenerateCallbacksList<LoginResponse>(OnLoginResponseHandler, callback, LoginResponsePirateAvatarHandler), 1));
 	}
 
-	public void SpinWheel(int expectedResult = -1, Action<SpinWheelResponse> callback = null)
+	public void SpinWheel(int expectedResult = SpinWheelRequest.DEFAULT_EXPECTED_RESULT, Action<SpinWheelResponse> callback = null)
 	{
 		var request = new SpinWheelRequest(SecretKey, SessionToken, BusinessToken, expectedResult);
 

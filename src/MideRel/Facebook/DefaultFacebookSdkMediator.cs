@@ -462,7 +462,7 @@ namespace MideRel.Facebook
             }
         }
 
-        private void InitializeSdkInternal(string appId, Action initializedCallback, Action timeoutCallback, float timeout = 10, bool cookie = true, bool logging = true, bool status = true, bool xfbml = true, bool frictionlessRequests = true, string authResponse = null, string jsSdkLocale = "en_US")
+        private void InitializeSdkInternal(string appId, Action initializedCallback, Action timeoutCallback, float timeout = DEFAULT_TIMEOUT, bool cookie = true, bool logging = true, bool status = true, bool xfbml = true, bool frictionlessRequests = true, string authResponse = null, string jsSdkLocale = "en_US")
         {
             // Stored because FB.Init takes a parameterless completion callback. OnSdkInitComplete
             // fires it once and then clears it.
