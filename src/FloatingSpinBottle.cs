@@ -69,7 +69,7 @@ public class FloatingSpinBottle : JellySingleton<FloatingSpinBottle, FloatingSpi
 		JellySingletonHolder<IWheel, Wheel>.Instance.OnFinishSpin += OnFinishSpin;
 	}
     
-	private void OnTransitionStart(TransitionManager.TransitionState transitionState, TransitionManager.TransitionState arg2, float arg3)
+	private void OnTransitionStart(TransitionManager.TransitionState transitionState, TransitionManager.TransitionState to, float animationLength)
 	{
 		if (transitionState == TransitionManager.TransitionState.TransitionToMap)
 		{

@@ -251,7 +251,7 @@ public class NavFreeChestVideoButtonMediator : Mediator
         View.HideButton();
     }
 
-    void OnTransitionStart(TransitionManager.TransitionState startState, TransitionManager.TransitionState endState, float arg3)
+    void OnTransitionStart(TransitionManager.TransitionState startState, TransitionManager.TransitionState endState, float animationLength)
     {
         // A transition into None is not a real screen change, so the button is left as it is.
         if (endState == TransitionManager.TransitionState.None)

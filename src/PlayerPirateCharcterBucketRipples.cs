@@ -15,12 +15,12 @@ public class PlayerPirateCharcterBucketRipples : MonoBehaviour
     private const float CHANGE_EMISSION_ON_TRANSITION_DELY = 0.25f;
 
     private ParticleSystem _ripples;
-    private ParticleSystem.EmissionModule _ripplesEmmiEmissionModule;
+    private ParticleSystem.EmissionModule _ripplesEmissionModule;
 
     protected void Start()
     {
         _ripples = GetComponent<ParticleSystem>();
-        _ripplesEmmiEmissionModule = _ripples.emission;
+        _ripplesEmissionModule = _ripples.emission;
 
         SubscribeOnMainCameraEvents();
         TurnOnRipples();
@@ -81,7 +81,7 @@ public class PlayerPirateCharcterBucketRipples : MonoBehaviour
 
     private void TurnOffRipples()
     {
-        _ripplesEmmiEmissionModule.enabled = false;
+        _ripplesEmissionModule.enabled = false;
 
         if (_ripples == null)
         {
@@ -99,7 +99,7 @@ public class PlayerPirateCharcterBucketRipples : MonoBehaviour
             return;
         }
 
-        _ripplesEmmiEmissionModule.enabled = true;
+        _ripplesEmissionModule.enabled = true;
         // Runs on a helper object, so the burst still finishes even though this component only
         // checks activeSelf.
         HelperGameObject.StartCoroutine(ChangeEmissionOnDelay(CHANGE_EMISSION_ON_TRANSITION_DELY));
@@ -123,9 +123,9 @@ public class PlayerPirateCharcterBucketRipples : MonoBehaviour
     private void SetEmissionRate(float emissionRate)
     {
         // The rate curve is a struct copy, so it must be assigned back to take effect.
-        var t = _ripplesEmmiEmissionModule.rate;
-        t.constantMax = emissionRate;
-        _ripplesEmmiEmissionModule.rate = t;
+        var rate = _ripplesEmissionModule.rate;
+        rate.constantMax = emissionRate;
+        _ripplesEmissionModule.rate = rate;
     }
 
     protected void OnDestroy()

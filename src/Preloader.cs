@@ -1046,9 +1046,9 @@ public class Preloader : MonoBehaviour
 	void UpdateIdsToCloudAnalytics()
 	{
 		var cloudAnalytics = JellyServiceLocator.CloudAnalytics;
-		var fbScdkClient = JellyServiceLocator.PirateKingsFacebook;
-		cloudAnalytics.AddUpdateSuperProperty("FBID", fbScdkClient.UserId);
-		cloudAnalytics.AddUpdateSuperProperty("TPID", fbScdkClient.ThirdPartyId);
+		var facebook = JellyServiceLocator.PirateKingsFacebook;
+		cloudAnalytics.AddUpdateSuperProperty("FBID", facebook.UserId);
+		cloudAnalytics.AddUpdateSuperProperty("TPID", facebook.ThirdPartyId);
 	}
 
 	private static void SetupTheExpirationTime(LoginResponse loginResponse)

@@ -17,17 +17,17 @@ namespace Assets.Scripts.Managers
 
         public static void PostIslandAttack(int attackedIslandLevel, IslandItemType attackedItemType, string playerName, AttackResult attackType, string targetName, Action<bool, string, string> callback = null)
         {
-            string issemType;
+            string itemType;
             switch (attackType)
             {
                 case AttackResult.Shield:
-                    issemType = "blocked";
+                    itemType = "blocked";
                     break;
                 case AttackResult.DamagedItem:
-                    issemType = "damaged";
+                    itemType = "damaged";
                     break;
                 case AttackResult.DestroyedItem:
-                    issemType = "destroyed";
+                    itemType = "destroyed";
                     break;
                 default:
                     throw new ArgumentOutOfRangeException("attackType");
@@ -38,7 +38,7 @@ namespace Assets.Scripts.Managers
             {
                 //HACK They have an action and an "Object type" hardcoded on the site, we are using the object types. 
                 //You can then get the parameters by their names from GET action?fields=type
-                {"pirate_island_attack", string.Format("{0}?group=pirate_island_attack&item={1}&attacker_name={2}&attacked_item={3}&attacked_name={4}", OGURL, issemType, playerName, attackedItemType, targetName)}
+                {"pirate_island_attack", string.Format("{0}?group=pirate_island_attack&item={1}&attacker_name={2}&attacked_item={3}&attacked_name={4}", OGURL, itemType, playerName, attackedItemType, targetName)}
             };
 
             PostOG("attack", properties, callback);
@@ -54,14 +54,14 @@ namespace Assets.Scripts.Managers
         /// <param name="callback"></param>
         public static void PostIslandSteal(bool didStealFromTalviVo, string playerName, int amount, string targetFirstName, Action<bool, string, string> callback = null)
         {
-            string issemType = didStealFromTalviVo ? "wasCK" : "wasntCK";
+            string itemType = didStealFromTalviVo ? "wasCK" : "wasntCK";
 
             //open graph settings
             var properties = new Dictionary<string, string>
             {
                 //HACK They have an action and an "Object type" hardcoded on the site, we are using the object types. 
                 //You can then get the parameters by their names from GET action?fields=type
-                {"pirates_island_steal", string.Format("{0}?group=pirates_island_steal&item={1}&stealer_name={2}&steal_amount={3}&stolen_name={4}", OGURL, issemType, playerName, amount.ToString("n0"), targetFirstName)}
+                {"pirates_island_steal", string.Format("{0}?group=pirates_island_steal&item={1}&stealer_name={2}&steal_amount={3}&stolen_name={4}", OGURL, itemType, playerName, amount.ToString("n0"), targetFirstName)}
             };
 
             PostOG("steal", properties, callback);

@@ -31,12 +31,12 @@ namespace PirateKings.Game.Wheel.AutoSpin
         public PirateButtonShaderSetting GetShaderSetting()
         {
             float bloom = ButtonHueMaterial.GetFloat("_IllumAmount");
-            Vector4 vec4 = ButtonHueMaterial.GetVector("_HSVAAdjust");
+            Vector4 hsvaAdjust = ButtonHueMaterial.GetVector("_HSVAAdjust");
 
             return new PirateButtonShaderSetting
             {
                 bloom = bloom,
-                hsvColor = new HSVColor(vec4.x, vec4.y, vec4.z)
+                hsvColor = new HSVColor(hsvaAdjust.x, hsvaAdjust.y, hsvaAdjust.z)
             };
         }
     }
