@@ -177,8 +177,7 @@ public class Island : MonoBehaviour
         if (levelChanged)
         {
             IslandBundlePackage package = null;
-            var resourceManager = JellyServiceLocator.ResourceManager;
-            yield return resourceManager.GetIslandData<IslandBundlePackage>(island.Level, p => package = p);
+            yield return JellyServiceLocator.ResourceManager.GetIslandData<IslandBundlePackage>(island.Level, p => package = p);
             IslandData = package == null || package.IslandData == null ? new IslandData() : package.IslandData;
             IslandData.Level = island.Level;
             if (Ground != null && package != null && package.IslandSkin != null)

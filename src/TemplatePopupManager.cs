@@ -21,7 +21,7 @@ public class TemplatePopupManager : MonoBehaviour
     public TemplatePopupTemplate LoadPopupTemplate(PopupTemplateType popupType, Transform parent = null)
     {
         var prefab = Resources.Load<GameObject>("TemplatePopups/" + popupType);
-        var popup = (GameObject)Instantiate(prefab);
+        var popup = Instantiate(prefab);
         popup.name = popupType.ToString();
         popup.transform.SetParent(parent ?? transform, false);
         popup.SetActive(true);

@@ -672,8 +672,7 @@ namespace GameServer
 		{
 			int basePrice = Scale(_data.ShopBasePrice, islandLevel);
 			float value = basePrice * (1 + _data.ShopPriceStep * (itemLevel - 1));
-			int rounded = (int)Math.Round(value);
-			return rounded - rounded % 100;
+			return Round100((int)Math.Round(value));
 		}
 
 		private JObject ShopPrices(int islandLevel)

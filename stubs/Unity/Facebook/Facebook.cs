@@ -218,8 +218,7 @@ namespace Facebook.Unity
 			var asked = permissions != null ? permissions.ToList() : new List<string>();
 			Record(call + " " + string.Join(",", asked));
 			var held = AccessToken.CurrentAccessToken != null ? AccessToken.CurrentAccessToken.Permissions : Enumerable.Empty<string>();
-			var s = FacebookStandInSettings.UserId;
-			AccessToken.CurrentAccessToken = new AccessToken(FacebookStandInSettings.Token, s, DateTime.Now.AddDays(60), held.Union(asked));
+			AccessToken.CurrentAccessToken = new AccessToken(FacebookStandInSettings.Token, FacebookStandInSettings.UserId, DateTime.Now.AddDays(60), held.Union(asked));
 			Answer(callback, (ILoginResult)new LoginResult(new ResultContainer(AccessToken.CurrentAccessToken.ToDictionary())));
 		}
 
