@@ -5,6 +5,7 @@ using PirateKings.Framework.Services;
 using PirateKings.GUI.Darkbackground;
 using UnityEngine;
 using UnityEngine.UI;
+using PirateKings.Game.Gameplay;
 
 /// <summary>
 /// Facebook popup with four layouts: connect, invite, connected (rewards received) and
@@ -178,12 +179,12 @@ public class FacebookConnect : FadingPopup
     {
         // The reward texts are first filled with the "get" wording; the Connected case overwrites
         // them with the "received" wording.
-        string text = LoginResponseContainer.LoginResponse.Variables.fb_connect_spin_bonus.ToString();
-        string text2 = LoginResponseContainer.LoginResponse.Variables.fb_connect_cash_bonus.ToString("N0");
-        string text3 = LoginResponseContainer.LoginResponse.Variables.fb_connect_rank_point_bonus.ToString();
-        SpinRewardText.text = string.Format(PirateKingStrings.FacebookConnect.GetSpinsFormat, text);
-        StarRewardText.text = string.Format(PirateKingStrings.FacebookConnect.GetStarsFormat, text3);
-        CashRewardText.text = string.Format(PirateKingStrings.FacebookConnect.GetCashFormat, text2);
+        string spinBonus = LoginResponseContainer.LoginResponse.Variables.fb_connect_spin_bonus.ToString();
+        string cashBonus = LoginResponseContainer.LoginResponse.Variables.fb_connect_cash_bonus.ToString("N0");
+        string starBonus = LoginResponseContainer.LoginResponse.Variables.fb_connect_rank_point_bonus.ToString();
+        SpinRewardText.text = string.Format(PirateKingStrings.FacebookConnect.GetSpinsFormat, spinBonus);
+        StarRewardText.text = string.Format(PirateKingStrings.FacebookConnect.GetStarsFormat, starBonus);
+        CashRewardText.text = string.Format(PirateKingStrings.FacebookConnect.GetCashFormat, cashBonus);
         // Both titles are hidden first; each case turns on the one it needs.
         LowTitleText.gameObject.SetActive(false);
         HighTitleText.gameObject.SetActive(false);
@@ -212,9 +213,9 @@ public class FacebookConnect : FadingPopup
                 TitleRibbon.SetSprite("ribbon-blue-FB");
                 LowTitleText.gameObject.SetActive(true);
                 LowTitleText.text = PirateKingStrings.FacebookConnect.ConnectedTitle;
-                SpinRewardText.text = string.Format(PirateKingStrings.FacebookConnect.SpinRewardReceived, text);
-                StarRewardText.text = string.Format(PirateKingStrings.FacebookConnect.StarRewardReceived, text3);
-                CashRewardText.text = string.Format(PirateKingStrings.FacebookConnect.CashRewardReceived, text2);
+                SpinRewardText.text = string.Format(PirateKingStrings.FacebookConnect.SpinRewardReceived, spinBonus);
+                StarRewardText.text = string.Format(PirateKingStrings.FacebookConnect.StarRewardReceived, starBonus);
+                CashRewardText.text = string.Format(PirateKingStrings.FacebookConnect.CashRewardReceived, cashBonus);
                 GameSaveText.text = PirateKingStrings.FacebookConnect.GameSaved;
                 FacebookButton.gameObject.SetActive(false);
                 PlayButton.gameObject.SetActive(true);
@@ -356,7 +357,7 @@ public class FacebookConnect : FadingPopup
             {
                 AnalyticsManager.LogPopupClosed(MessagePopup.PopupType.FB_FriendPermissions, AnalyticsManager.ExtraData.PermissionsGranted, _showPopupTrigger);
                 SaveManager.IsConnectedToFacebook = true;
-                Application.LoadLevel(1);
+                Application.LoadLevel(PirateKingsSceneIndexes.PRELOADER_SCENE_INDEX);
             }
         });
     }
