@@ -44,7 +44,6 @@ public class GameMidLoad : MonoBehaviour
     //related to showing login buttons
     private PirateKings.Input.InputLockObject _inputLock;
     private TemplatePopupTemplate _loginBtnsPopup;
-    private bool _gameInitiated;
 
     /// <summary>
     /// Static, so it outlives this object and stays readable after the preloader is destroyed.
@@ -381,7 +380,6 @@ public class GameMidLoad : MonoBehaviour
         //Clear out any old listeners and setup new ones
         CkmClient.OnServerResponse -= SaveLoginState;
         CkmClient.OnServerResponse += SaveLoginState;
-        _gameInitiated = true;
         
         bool startedTutorial = false;
         // A tutorial state in this range is treated as a tutorial in progress, so the island view
@@ -451,10 +449,7 @@ public class GameMidLoad : MonoBehaviour
 
     protected void OnDestroy()
     {
-        if (!_gameInitiated)
-        {
-            CkmClient.OnServerResponse -= SaveLoginState;
-        }
+        // SaveLoginState stays subscribed, so the login state follows every later server response.
         GameCenterManager.OnFinishedAuthentication -= GameCenterCallback;
     }
 
