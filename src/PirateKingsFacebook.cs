@@ -133,7 +133,7 @@ public class PirateKingsFacebook
         // requested.
         _shouldRequestPublishPermissionOnIos9 = prelogin.Data != null && prelogin.Data.RequestPublishPermissionsOnIos9;
 
-        this.Manager.Initialize(this.OnInitializedSuccess, this.OnInitializedFail, null, 0f, applicationId, true, true, true, true, true, null, "en_US", null);
+        this.Manager.Initialize(this.OnInitializedSuccess, this.OnInitializedFail, () => this.OnInitializedFail(FacebookSdkCallFailReason.SdkIsNotInitialized), 0f, applicationId, true, true, true, true, true, null, "en_US", null);
     }
 
     private void OnInitializedSuccess()

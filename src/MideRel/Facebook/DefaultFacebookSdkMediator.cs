@@ -21,6 +21,7 @@ namespace MideRel.Facebook
         private const string REVOKE_LOGIN_QUERY = "/me/permissions";
 
         private Action _initializedCallback;
+        private UnityEngine.Coroutine _initTimeoutCoroutine;
 
         public bool IsInLoginProcess { get; private set; }
 
@@ -223,8 +224,9 @@ namespace MideRel.Facebook
 
         public void Initialize(string appId, Action initializedCallback, Action<FacebookSdkCallFailReason> initializeFailedCallback, Action timeoutCallback, float timeout, bool cookie = true, bool logging = true, bool status = true, bool xfbml = true, bool frictionlessRequests = true, string authResponse = null, string jsSdkLocale = "en_US")
         {
-            // The flag is cleared only in OnSdkInitComplete. If the SDK never calls back, every
-            // later Initialize call fails with AlreadyInProcessOfInit.
+            // The flag is cleared in OnSdkInitComplete, or in OnSdkInitTimeout if the SDK has not
+            // called back in time. Until then, a later Initialize call fails with
+            // AlreadyInProcessOfInit.
             if (IsInInitializationProcess)
             {
                 if (initializeFailedCallback != null)
@@ -467,6 +469,7 @@ namespace MideRel.Facebook
             // Stored because FB.Init takes a parameterless completion callback. OnSdkInitComplete
             // fires it once and then clears it.
             _initializedCallback = initializedCallback;
+            _initTimeoutCoroutine = JellyServiceLocator.CoroutineService.WaitFor(() => OnSdkInitTimeout(timeoutCallback), timeout);
             FB.Init(appId, cookie, logging, status, xfbml, frictionlessRequests, authResponse, jsSdkLocale, OnUnityHide, OnSdkInitComplete);
         }
 
@@ -596,6 +599,11 @@ namespace MideRel.Facebook
         {
             Debugger.Log("OnSdkInitComplete>>> ", Debugger.LogLevelType.Log);
             IsInInitializationProcess = false;
+            if (_initTimeoutCoroutine != null)
+            {
+                JellyServiceLocator.CoroutineService.StopCoroutine(_initTimeoutCoroutine);
+                _initTimeoutCoroutine = null;
+            }
 
             // The field is cleared after the invoke, so a later SDK completion does not fire the
             // same callback twice. If the callback throws, the field is not cleared.
@@ -603,6 +611,17 @@ namespace MideRel.Facebook
             {
                 _initializedCallback();
                 _initializedCallback = null;
+            }
+        }
+
+        private void OnSdkInitTimeout(Action timeoutCallback)
+        {
+            _initTimeoutCoroutine = null;
+            IsInInitializationProcess = false;
+
+            if (timeoutCallback != null)
+            {
+                timeoutCallback();
             }
         }
 
