@@ -190,6 +190,9 @@ namespace Game.Tests
 				Assert.True(game.WaitFor("StealIsland StealIsland3: ", 10f));
 				Assert.True(game.WaitFor("StealIsland StealIsland2: ", 10f));
 				Assert.True(game.WaitFor("Action popup: ", 10f));
+				// The raid's share sends the raid's text, not its title again.
+				game.Tap("ShareGameActionButton");
+				Assert.True(game.WaitFor("Share intent: subject \"Treasure!\", text \"I raided an island. ", 5f));
 				Assert.True(game.WaitFor("View transition from: Steal to: Wheel", 10f));
 				Assert.Equal("Spin bar: 49/50 spins", game.Log.Last(l => l.StartsWith("Spin bar: ")));
 				OpenStatistics(game);

@@ -98,9 +98,7 @@ namespace PirateKings.Framework.Commands.ShareGame
 				case ShareGameEvent.MainMenuClick:
 					return data.PromoPopupText;
 				case ShareGameEvent.Steal:
-					// Steal returns StealTitle as its text, so the title and the message start
-					// with the same string.
-					return data.StealTitle;
+					return data.StealText;
 				case ShareGameEvent.AttackShield:
 					return data.AttackShieldText;
 				case ShareGameEvent.AttackDamage:
