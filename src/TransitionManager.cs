@@ -188,10 +188,6 @@ public class TransitionManager : JellySingleton<TransitionManager, TransitionMan
 			yield break;
 		}
 		
-		// The spill bubble collider is active only while the wheel is the target view; this runs
-		// before the tutorial checks, so a move they block still changes it.
-		_spillBubbleCollider.SetActive(newState == TransitionState.Wheel);
-		
 		//This is for tutorial only
 		if (!TutorialManager.Instance.CanFreeSwipe)
 		{
@@ -217,6 +213,9 @@ public class TransitionManager : JellySingleton<TransitionManager, TransitionMan
 				yield break;
 			}
 		}
+
+		// The spill bubble collider is active only while the wheel is the target view.
+		_spillBubbleCollider.SetActive(newState == TransitionState.Wheel);
 
 		GUIManager.Instance.HideNavigationButtons();
 
